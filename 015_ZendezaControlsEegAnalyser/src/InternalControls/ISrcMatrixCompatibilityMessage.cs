@@ -1,0 +1,7 @@
+namespace Zendeza.Controls.EegAnalyser.InternalControls
+{
+    internal interface ISrcMatrixCompatibilityMessage
+    {
+        bool ShowSrcMatrixNotCompatible { get; set; }
+    }
+}

@@ -1,0 +1,29 @@
+namespace Zendeza.Controls.FileInformation.ViewModel {
+    using DevExpress.Mvvm;
+    #region usings
+
+
+    #endregion usings
+    public class FileInformationViewModel : ViewModelBase, IDialogOption {
+        #region Public Properties
+
+        public bool IsMaximized => false;
+
+        public bool CanResize => false;
+
+        public double Width => 400;
+
+        public double Height => 400;
+
+        public UICommand CommandOk { get; private set; }
+
+        public UICommand CommandCancel { get; private set; }
+
+        public bool Canceled { get; set; }
+        #endregion
+        #region Constructors
+
+        public FileInformationViewModel() { }
+        #endregion
+    }
+}

@@ -1,0 +1,19 @@
+using Zendeza.Controls.Reporting.Types;
+
+namespace Zendeza.Controls.Reporting.Objects
+{
+    public sealed class RepBlockElement
+    {
+        public string FilePath
+        {
+            get;
+            set;
+        }
+
+        public RepBlockType RepBlockType
+        {
+            get;
+            set;
+        }
+    }
+}

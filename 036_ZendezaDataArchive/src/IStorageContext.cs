@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+
+using Zendeza.Domain.Archive.Entities;
+using Zendeza.Data.Archive.Repos;
+using Zendeza.Domain.Archive.Properties;
+using Zendeza.Framework.Utility;
+
+namespace Zendeza.Data.Archive
+{
+    #region Storage_Context
+    public interface IStorageContext
+    {
+        SerializableDictionary<string, Storage> StorageDictionary { get; }
+
+        SerializableDictionary<string, Storage> MultistorageDictionary { get; }
+
+        List<Storage> Storages { get; }
+
+        void RefreshStorages();
+    }
+    #endregion
+}

@@ -1,0 +1,7 @@
+namespace Zendeza.Data.Common
+{
+    public interface IDataContext
+    {
+        bool SaveChanges(bool keepEntityStatus = false, bool forceSaveChanges = false);
+    }
+}

@@ -1,0 +1,39 @@
+using Zendeza.Data.Common;
+using Zendeza.Data.Event4;
+using Zendeza.Domain.Core.Common.Types;
+using Zendeza.Domain.Types;
+using System;
+using System.IO;
+
+namespace Zendeza.Data.Event
+{
+    public class EventContextFactory
+    {
+        public static IEventContext CreateNewEventContext(string filePath)
+        {
+            EventFileType typeCreate = EventFileType.Eve;
+
+            switch (typeCreate)
+            {
+                case EventFileType.Bin:
+                    throw new ArgumentException("Event File Unknown type");
+                case EventFileType.Eve:
+                    if (!File.Exists(filePath))
+                    {                       
+                        EventFileContext4.CreateEmptyFile(filePath);
+                    }      
+                    return new EventFileContext4(filePath, FileOpenMode.OpenRead,DateTime.MinValue,DateTime.MaxValue);
+                default:
+                    throw new ArgumentException("Event File Type expected!");
+            }
+        }
+
+        public static EventFileContext4 GetEventFileContext4(string eventFilePath)
+        {
+            var eventContext = new EventFileContext4(eventFilePath,
+                FileOpenMode.Update,DateTime.MinValue,DateTime.MaxValue);
+
+            return eventContext;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Zendeza.Domain.Types
+{
+    public enum AnalyserAlarmType
+    {
+        Acoustic,
+        Visible,
+        Mail,
+        Tcp,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Zendeza.Domain.Types
+{
+    public enum AnalyserCellType
+    {
+        Undefined,
+        Dsa,
+        Trends,
+        Cfm,
+        UserIndex
+    }
+}

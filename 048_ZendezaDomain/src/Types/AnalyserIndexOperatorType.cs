@@ -1,0 +1,10 @@
+namespace Zendeza.Domain.Types
+{
+    public enum AnalyserIndexOperatorType
+    {
+        Multiplication,
+        Addition,
+        Subtraction,
+        AbsoluteValueSubtraction,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Zendeza.Domain.Types
+{
+    public enum ArchivedStatusType
+    {
+        Archived,
+        External,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Zendeza.Domain.Types
+{
+    public enum AverageType
+    {
+        Normal,
+        Weighted,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Zendeza.Domain.Types
+{
+    public enum ChannelType
+    {
+        Eeg,
+        Polygraphic,
+        Marker,
+        Oxymeter,
+    }
+}

@@ -1,0 +1,12 @@
+namespace Zendeza.Domain.Types
+{
+    public enum ElectrodeType
+    {
+        G2,
+        Monopolar,
+        Bipolar,
+        Marker,
+        Oxymeter,
+        DC,
+    }
+}

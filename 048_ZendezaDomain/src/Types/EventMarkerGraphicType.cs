@@ -1,0 +1,11 @@
+namespace Zendeza.Domain.Types
+{
+    public enum EventMarkerGraphicType 
+    {
+        VerticalLine,
+        Underline,
+        FillRectangle,
+        EmptyRectangle,
+        Icon
+    }
+}

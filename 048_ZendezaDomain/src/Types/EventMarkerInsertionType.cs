@@ -1,0 +1,9 @@
+namespace Zendeza.Domain.Types
+{
+    public enum EventMarkerInsertionType
+    {
+        OneClick,
+        ClickAndDrag,
+        TwoClicks,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Zendeza.Domain.Types
+{
+    public enum EventMarkerTextType
+    {
+        Alphanumeric,
+        Numeric,
+        Memo,
+        FromDefinitionDescription,
+    }
+}

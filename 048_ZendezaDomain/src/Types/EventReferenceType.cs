@@ -1,0 +1,11 @@
+using System;
+
+namespace Zendeza.Domain.Types
+{
+    [Obsolete]
+    public enum EventReferenceType
+    {
+        SingleLine,
+        AllLines,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Zendeza.Domain.Types
+{
+    public enum HardwareDeviceType
+    {
+        AcquiringDevice,
+        StimulationgDevice,
+        CommunicationInterface,
+        Accessory,
+    }
+}

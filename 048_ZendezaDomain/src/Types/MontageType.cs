@@ -1,0 +1,11 @@
+namespace Zendeza.Domain.Types
+{
+    public enum MontageType
+    {
+        Archived,
+        System,
+        Central,
+        Raw,
+        AsRecorded,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Zendeza.Domain.Types
+{
+    public enum ReferenceType
+    {
+        G2,
+        AVG,
+        A1A2,
+        SRC
+    }
+}

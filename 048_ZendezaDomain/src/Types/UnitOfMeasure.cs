@@ -1,0 +1,13 @@
+namespace Zendeza.Domain.Types
+{
+    public enum UnitOfMeasure
+    {
+        Adimensional,
+        MicroVolt,
+        Percent,
+        BeatPerMinute,
+        CmH2O,
+        MmHg,
+        CelsiusDegree
+    }
+}

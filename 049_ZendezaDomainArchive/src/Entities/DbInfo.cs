@@ -1,0 +1,10 @@
+namespace Zendeza.Domain.Archive.Entities
+{
+   public class DbInfo
+    {
+        public string AllInfo
+        {
+            get; set;
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+
+namespace Zendeza.Domain.Archive.Entities
+{
+    public sealed class Marker : ICloneable
+    {
+        public int ID { get; set; }
+        public string Name { get; set; }
+
+
+        public override string ToString()
+        {
+            return Name;
+        }
+
+        public object Clone()
+        {
+            return this.MemberwiseClone();
+        }
+
+        public Marker GetCopy()
+        {
+            return (Marker) this.Clone();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zendeza.Domain.Archive.Types
+{
+    public enum CityTypeId
+    {
+        NullCity    = 23,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zendeza.Domain.Archive.Types
+{
+    public enum CountryTypeId
+    {
+        NullCountry = 6,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Zendeza.Domain.Archive.Types
+{
+    public enum EventFileType
+    {
+        Unknown = 0,
+        Event4 = 1,
+    }
+}

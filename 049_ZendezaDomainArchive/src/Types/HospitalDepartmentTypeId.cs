@@ -1,0 +1,7 @@
+namespace Zendeza.Domain.Archive.Types
+{
+    public enum HospitalDepartmentTypeId
+    {
+        NullHospDep = 8,
+    }
+}

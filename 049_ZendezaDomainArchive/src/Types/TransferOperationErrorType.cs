@@ -1,0 +1,9 @@
+namespace Zendeza.Domain.Archive.Types
+{
+    public enum TransferOperationErrorType
+    {
+        None,
+        IoError,
+        DatabaseError,
+    }
+}

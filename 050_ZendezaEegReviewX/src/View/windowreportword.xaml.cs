@@ -1,0 +1,14 @@
+using System.Windows;
+
+namespace Zendeza.EegReviewX.View
+{
+    /// <summary>
+    /// Interaction logic for WindowReportWord.xaml
+    /// </summary>
+    public partial class WindowReportWord
+    {
+        public WindowReportWord()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zendeza.Infrastructure.Reduction
+{
+    public enum SettingScopes
+    {
+        System
+    }
+}

@@ -1,0 +1,457 @@
+using Common.Logging;
+using System;
+using System.Net.Sockets;
+using System.Collections.Generic;
+using System.Text;
+using System.Threading;
+
+namespace Zendeza.Services.EvolutionClient
+{
+  public class RemoteControlSession : ISession
+  {
+    private static readonly ILog log = LogManager.GetLogger("filelogger");
+    private enum Commands : byte
+    {
+      Connect        = 0x33,
+      Open           = 0x09,
+      Close          = 0x0D,
+      OpenVideo      = 0x0B,
+      Run            = 0x0A,
+      Save           = 0x0C,
+      Ok             = 0x80,
+      ViscaTiltUp    = 0x15,
+      ViscaTiltDown  = 0x16,
+      ViscaTiltLeft  = 0x17,
+      ViscaTiltRight = 0x18,
+      ViscaTiltUpLeft = 0x19,
+      ViscaTiltUpRight = 0x1A,
+      ViscaTiltDownLeft = 0x1B,
+      ViscaTiltDownRight = 0x1C,
+      ViscaTiltDownStop  = 0x1D,
+      ViscaTiltDownHome  = 0x1E,
+      ViscaTiltDownReset = 0x1F,
+      ViscaZoomStop      = 0x20,
+      ViscaZoomTele      = 0x21,
+      ViscaZoomWide      = 0x22,
+      ViscaZoomTeleVar   = 0x23,
+      ViscaZoomWideVar   = 0x24,
+      ViscaZoomDirect    = 0x25,
+      ViscaZoomDigOn     = 0x26,
+      ViscaZoomDigOff    = 0x27,
+      ViscaMemoryReset1  = 0x28,
+      ViscaMemorySet1    = 0x29,
+      ViscaMemoryRecall1 = 0x2A,
+      ViscaMemoryReset2  = 0x2B,
+      ViscaMemorySet2    = 0x2C,
+      ViscaMemoryRecall2 = 0x2D,
+      ViscaCam1          = 0x2E,
+      ViscaCam2          = 0x2F,
+      ViscaAutoInfrared  = 0x30,
+      ViscaAutoPowerOff  = 0x34,
+      ViscaNightPowerOff = 0x35,
+      ReopenTrace = 0x0F
+    };
+    private TcpClient socket = new TcpClient();
+    private NetworkStream stream;
+    private List<byte[]> incomingPackets = new List<byte[]>();
+    private ManualResetEvent waitHandle = new ManualResetEvent(false);
+
+    public event EventHandler TraceChanged;
+    public int? ExamID { get; private set; }
+    public bool? IsOpen { get; private set; }
+    public bool? IsRunning { get; private set; }
+    public bool? IsVideoEnabled { get; private set; }
+    public bool? IsVisca1Enabled { get; private set; }
+    public bool? IsVisca2Enabled { get; private set; }
+    public int Port { get; private set; }
+    public string Name { get; private set; }
+    public string Host { get; private set; }
+    public bool? IsSaving { get; private set; }
+
+    public RemoteControlSession(string name, string host, int port)
+    {
+      Name = name;
+      Host = host;
+      Port = port;
+      socket = new TcpClient();
+    }
+
+    public bool Begin()
+    {
+      log.Trace("Begin");
+      if (socket.Connected)
+      {
+        log.Warn($"Socket is already connected.");
+        log.Trace("End");
+        return false;
+      }
+      socket.Connect(Host, Port);
+      if (!socket.Connected)
+      {
+        log.Error($"Socket failed to connect.");
+        log.Trace("End");
+        return false;
+      }
+      stream = socket.GetStream();
+      if (!stream.SendCommand((byte)Commands.Connect, Name, (d) =>
+      {
+        if (d[0] < 0x80)
+        {
+          incomingPackets.Add((byte[])d.Clone());
+          return null;
+        }
+        return d[0] == ((int)Commands.Ok + 0x33);
+      }))
+      {
+        log.Error($"Command failed.");
+        log.Trace("End");
+        return false;
+      }
+      Thread networkingThread = new Thread(ReceiveThread);
+      log.Trace("Before starting thread.");
+      networkingThread.Start();
+      log.Trace("End");
+      return true;
+    }
+
+    public bool Open()
+    {
+      log.Trace("Begin");
+      if (!socket.Connected)
+      {
+        log.Warn($"Socket is not connected.");
+        log.Trace("End");
+        return false;
+      }
+      waitHandle.Reset();
+      byte[] data = stream.GetData((byte)Commands.Open, Name, (d) =>
+      {
+        if (d[0] < 0x80)
+        {
+          incomingPackets.Add((byte[])d.Clone());
+          return null;
+        }
+        return d[0] == ((int)Commands.Ok + (int)Commands.Open);
+      });
+      waitHandle.Set();
+      if (data.Length == 0)
+      {
+        log.Error($"Command failed.");
+        log.Trace("End");
+        return false;
+      }
+      ExamID = Int32.Parse(Encoding.ASCII.GetString(data, 2 + data[1] + 2, 5));
+      IsOpen = ((data[2 + data[1]] & (1 << 1)) > 0);
+      IsVideoEnabled = ((data[2 + data[1]] & (1 << 2)) > 0);
+      IsRunning = ((data[2 + data[1]] & (1 << 3)) > 0);
+      IsSaving = ((data[2 + data[1]] & (1 << 4)) > 0);
+      IsVisca1Enabled = ((data[2 + data[1]] & (1 << 5)) > 0);
+      IsVisca2Enabled = ((data[2 + data[1]] & (1 << 6)) > 0);
+      log.Trace("End");
+      return true;
+    }
+
+    public bool OpenVideo()
+    {
+      log.Trace("Begin");
+      if (IsVideoEnabled == null)
+      {
+        log.Warn($"Video is null.");
+        log.Trace("End");
+        return false;
+      }
+      if (!Open())
+      {
+        log.Error($"Failed to open.");
+        log.Trace("End");
+        return false;
+      }
+      if (IsVideoEnabled == null || IsVideoEnabled == false)
+      {
+        log.Warn($"Video is null or not enabled.");
+        log.Trace("End");
+        return false;
+      }
+      waitHandle.Reset();
+      bool ok = stream.SendCommand((byte)Commands.OpenVideo, Name, (d) =>
+      {
+        if (d[0] < 0x80)
+        {
+          incomingPackets.Add((byte[])d.Clone());
+          return null;
+        }
+        return d[0] == ((int)Commands.Ok + (int)Commands.OpenVideo);
+      });
+      waitHandle.Set();
+      if (!ok)
+        log.Error($"Command failed.");
+
+      log.Trace("End");
+      return ok;
+    }
+
+    public bool CloseVideo()
+    {
+      log.Trace("Begin");
+      if (IsVideoEnabled == null)
+      {
+        log.Warn($"Video is null.");
+        log.Trace("End");
+        return false;
+      }
+      if (!Open())
+      {
+        log.Error($"Failed to open.");
+        log.Trace("End");
+        return false;
+      }
+      if (IsVideoEnabled == null || IsVideoEnabled == false)
+      {
+        log.Warn($"Video is null or not enabled.");
+        log.Trace("End");
+        return false;
+      }
+      waitHandle.Reset();
+      bool ok = stream.SendCommand((byte)Commands.OpenVideo, Name, (d) =>
+      {
+        if (d[0] < 0x80)
+        {
+          incomingPackets.Add((byte[])d.Clone());
+          return null;
+        }
+        return d[0] == ((int)Commands.Ok + (int)Commands.OpenVideo);
+      });
+      waitHandle.Set();
+      if (!ok)
+        log.Error($"Command failed.");
+
+      log.Trace("End");
+      return ok;
+    }
+
+    public bool End()
+    {
+      if (!socket.Connected)
+      {
+        log.Warn($"Socket is not connected.");
+        log.Trace("End");
+        return false;
+      }
+      waitHandle.Reset();
+      var ok = stream.SendCommand((byte)Commands.Close, Name, (d) =>
+      {
+        if (d[0] < 0x80)
+        {
+          incomingPackets.Add((byte[])d.Clone());
+          return null;
+        }
+        return d[0] == ((int)Commands.Ok + (int)Commands.Close);
+      });
+      waitHandle.Set();
+      ExamID = null;
+      IsOpen = null;
+      IsVideoEnabled = null;
+      IsVisca1Enabled = null;
+      IsVisca2Enabled = null;
+      IsRunning = null;
+      IsSaving = null;
+      stream.Close();
+      socket.Close();
+      if (!ok)
+        log.Error($"Command failed.");
+
+      log.Trace("End");
+      return ok;
+    }
+
+    public bool Run()
+    {
+      log.Trace("Begin");
+      if (IsRunning == null)
+      {
+        log.Warn($"IsRunning is null.");
+        log.Trace("End");
+        return false;
+      }
+      if (!Open())
+      {
+        log.Error($"Failed to open.");
+        log.Trace("End");
+        return false;
+      }
+      if (IsRunning == null || IsRunning == true)
+      {
+        log.Warn($"IsRunning is null or true.");
+        log.Trace("End");
+        return false;
+      }
+      waitHandle.Reset();
+      bool ok = stream.SendCommand((byte)Commands.Run, Name, (d) =>
+      {
+        if (d[0] < 0x80)
+        {
+          incomingPackets.Add((byte[])d.Clone());
+          return null;
+        }
+        return d[0] == ((int)Commands.Ok + (int)Commands.Run);
+      });
+      waitHandle.Set();
+      if (!ok)
+        log.Error($"Command failed.");
+
+      log.Trace("End");
+      return ok;
+    }
+
+    public bool Stop()
+    {
+      log.Trace("Begin");
+      if (IsRunning == null)
+      {
+        log.Warn($"IsRunning is null.");
+        log.Trace("End");
+        return false;
+      }
+      if (!Open())
+      {
+        log.Error($"Failed to open.");
+        log.Trace("End");
+        return false;
+      }
+      if (IsRunning == null || IsRunning == false)
+      {
+        log.Warn($"IsRunning is null or false.");
+        log.Trace("End");
+        return false;
+      }
+      waitHandle.Reset();
+      bool ok = stream.SendCommand((byte)Commands.Run, Name, (d) =>
+      {
+        if (d[0] < 0x80)
+        {
+          incomingPackets.Add((byte[])d.Clone());
+          return null;
+        }
+        return d[0] == ((int)Commands.Ok + (int)Commands.Run);
+      });
+      waitHandle.Set();
+      if (!ok) log.Error($"Command failed.");
+      log.Trace("End");
+      return ok;
+    }
+
+    public bool Save()
+    {
+      log.Trace("Begin");
+      if (IsSaving == null)
+      {
+        log.Warn($"IsSaving is null.");
+        log.Trace("End");
+        return false;
+      }
+      if (!Open())
+      {
+        log.Error($"Failed to open.");
+        log.Trace("End");
+        return false;
+      }
+      if (IsSaving == null || IsSaving == true)
+      {
+        log.Warn($"IsSaving is null or true.");
+        log.Trace("End");
+        return false;
+      }
+      waitHandle.Reset();
+      bool ok = stream.SendCommand((byte)Commands.Save, Name, (d) =>
+      {
+        if (d[0] < 0x80)
+        {
+          incomingPackets.Add((byte[])d.Clone());
+          return null;
+        }
+        return d[0] == ((int)Commands.Ok + (int)Commands.Save);
+      });
+      waitHandle.Set();
+      if (!ok)
+        log.Error($"Command failed.");
+
+      log.Trace("End");
+      return ok;
+    }
+
+    public bool Unsave()
+    {
+      log.Trace("Begin");
+      if (IsSaving == null)
+      {
+        log.Warn($"IsSaving is null.");
+        log.Trace("End");
+        return false;
+      }
+      if (!Open())
+      {
+        log.Error($"Failed to open.");
+        log.Trace("End");
+        return false;
+      }
+      if (IsSaving == null || IsSaving == false)
+      {
+        log.Warn($"IsSaving is null or false.");
+        log.Trace("End");
+        return false;
+      }
+      waitHandle.Reset();
+      bool ok = stream.SendCommand((byte)Commands.Save, Name, (d) =>
+      {
+        if (d[0] < 0x80)
+        {
+          incomingPackets.Add((byte[])d.Clone());
+          return null;
+        }
+        return d[0] == ((int)Commands.Ok + (int)Commands.Save);
+      });
+      waitHandle.Set();
+      if (!ok) log.Error($"Command failed.");
+      log.Trace("End");
+      return ok;
+    }
+
+    private void ReceiveThread()
+    {
+      log.Trace("Begin");
+      while (socket.Connected && stream != null && stream.CanRead)
+      {
+        if (stream.DataAvailable)
+        {
+          waitHandle.WaitOne();
+          if (socket.Available >= 100)
+          {
+            byte[] data = new byte[100];
+            stream.Read(data, 0, 100);
+            incomingPackets.Add(data);
+          }
+        }
+        else
+        {
+          if (incomingPackets.Count > 0)
+          {
+            switch (incomingPackets[0][0])
+            {
+              case (byte)Commands.ReopenTrace:
+                {
+                  log.Info("Received trace changed");
+                  TraceChanged?.Invoke(this, new EventArgs());
+                  break;
+                }
+              default:
+                break;
+            }
+            incomingPackets.RemoveAt(0);
+          }
+        }
+        Thread.Sleep(250);
+      }
+      log.Trace("End");
+    }
+  }
+}
