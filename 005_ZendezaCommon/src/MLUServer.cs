@@ -32,7 +32,7 @@ namespace Zendeza.Common
         public const short lengthApplicationCode = 2;
         public const short lengthApplicationVersion = 16;
         public const short lengthLicenseType = 2;
-        public const short lengthParam = 6;
+        public const short lengthParam = 8;
         public const short lengthTotal = ResponseCodeUnlocked.lengthMacAddress + ResponseCodeUnlocked.lengthApplicationCode + ResponseCodeUnlocked.lengthApplicationVersion + ResponseCodeUnlocked.lengthLicenseType + ResponseCodeUnlocked.lengthParam;
 
         public byte[] CodeUnlocked { get; private set; }

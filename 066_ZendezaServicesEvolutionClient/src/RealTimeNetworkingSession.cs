@@ -181,14 +181,14 @@ namespace Zendeza.Services.EvolutionClient
         return false;
       }
       waitHandle.Reset();
-      bool ok = stream.SendCommand((byte)Commands.OpenVideo, Name, (d) =>
+      bool ok = stream.SendCommand((byte)Commands.CloseVideo, Name, (d) =>
       {
         if (d[0] < 0x80)
         {
           incomingPackets.Add((byte[])d.Clone());
           return null;
         }
-        return d[0] == ((int)Commands.Ok + (int)Commands.OpenVideo);
+        return d[0] == ((int)Commands.Ok + (int)Commands.CloseVideo);
       });
       waitHandle.Set();
       if (!ok)

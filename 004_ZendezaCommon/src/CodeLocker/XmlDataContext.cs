@@ -35,6 +35,7 @@ namespace Zendeza.Common.CodeLocker
                 
                 if (!File.Exists(settingFilename))
                 {
+                    Directory.CreateDirectory(Path.GetDirectoryName(settingFilename));
                     CreateEmptySetting(settingFilename);
                 }
 

@@ -159,7 +159,7 @@ namespace Zendeza.Common.CodeToUnlock
             return uf.ShowDialog(windowOwner) == DialogResult.OK;
         }
 
-        static string subFolderAndFilename = "Zendeza\\" + Path.ChangeExtension(Path.GetFileName(Assembly.GetEntryAssembly().Location),"xml");
+        static string subFolderAndFilename = Path.Combine("Zendeza", Path.ChangeExtension(Path.GetFileName(Assembly.GetEntryAssembly().Location),"xml"));
         static string fullPathProgramData = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), subFolderAndFilename);
     }
 }

@@ -84,10 +84,15 @@ namespace Zendeza.Common.CodeToUnlock
               this.DialogResult = DialogResult.Abort;
             }
             // Setting DialogResult on a modal form closes it and hands the value to the caller.
-            if (codeLocker.IsUnlocked())
-                this.DialogResult = DialogResult.OK;
-            else
+            try
+            {
+                this.DialogResult = codeLocker.IsUnlocked() ? DialogResult.OK : DialogResult.Abort;
+            }
+            catch (ArgumentException ex)
+            {
+                MessageBox.Show(ex.Message);
                 this.DialogResult = DialogResult.Abort;
+            }
         }
 
 
