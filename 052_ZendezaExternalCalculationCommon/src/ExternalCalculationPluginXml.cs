@@ -57,6 +57,7 @@ namespace Zendeza.ExternalCalculation.Common
                 return 1;
             }
 
+            isRunning = true;
             int result;
             try
             {
@@ -67,8 +68,12 @@ namespace Zendeza.ExternalCalculation.Common
                 result = 2;
             }
 
-            isRunning = true;
+            isRunning = false;
             OnProgress(10);
+            if (result == 0)
+            {
+                OnCompleted();
+            }
 
             return result;
         }

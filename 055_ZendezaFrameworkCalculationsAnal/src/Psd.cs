@@ -47,7 +47,7 @@ namespace Zendeza.Framework.Calculations.Analysis
             double[] psd = new double[xscaleFactor];
 
             for (int i = 0; i < xscaleFactor; i++)
-                psd[i] = Math.Sqrt(Complex.Abs(Complex.Multiply(x[i],Complex.Conjugate(y[i])))); //Re(XY*) + i Im (XY*)
+                psd[i] = Complex.Abs(Complex.Multiply(x[i],Complex.Conjugate(y[i]))); //Re(XY*) + i Im (XY*)
 
             double tx = xLength/fSampling;
             double ttx = tx/xLength;
@@ -76,23 +76,23 @@ namespace Zendeza.Framework.Calculations.Analysis
     //      %  Avg  = valore medio
     public class Tachogram
     {
-        private static double _max, _min, _avg;
-        private static int _smoothLength;
-        private static int _campInterBeat;
+        private double _max, _min, _avg;
+        private int _smoothLength;
+        private int _campInterBeat;
 
-        private static bool _exceedThreshold;
-        private static long _previousCampPeak;
+        private bool _exceedThreshold;
+        private long _previousCampPeak;
 
-        private static long _peakCamp;
-        private static double _peakValue;
+        private long _peakCamp;
+        private double _peakValue;
 
-        private static double _smoothSum;
+        private double _smoothSum;
 
-        private static double _ecgMaxValue;
-        private static long _ecgMaxCamp;
+        private double _ecgMaxValue;
+        private long _ecgMaxCamp;
 
-        private static double[] _smoothArray, _ecgOriginalArray;
-        private static int _smoothIndex, _indexOriginalEcg, _indexBeginOriginalEcgAbsolute;
+        private double[] _smoothArray, _ecgOriginalArray;
+        private int _smoothIndex, _indexOriginalEcg, _indexBeginOriginalEcgAbsolute;
 
         // Properties
         public double Max { get { return _max; } }

@@ -124,7 +124,7 @@ namespace Zendeza.Framework.Filtering
 
             switch ( filterType )
             {
-                case FilterType.IirSimple:
+                case FilterType.Iir:
                     IFilter lowPass = new IirLowPass( samplingFrequency, lowPassCutoffFrequency );
                     filters.Add( lowPass );
 
@@ -132,10 +132,14 @@ namespace Zendeza.Framework.Filtering
                     filters.Add( highPass );
 
                     break;
-                case FilterType.FirKaiserWindow:
+                case FilterType.KaiserFir:
                     IFilter kaiserFilter = new KaiserFir( samplingFrequency, highPassCutoffFrequency, lowPassCutoffFrequency );
                     filters.Add( kaiserFilter );
 
+                    break;
+                case FilterType.Butterworth:
+                    filters.Add( new ButterworthLowPass( samplingFrequency, lowPassCutoffFrequency, 4 ) );
+                    filters.Add( new ButterworthHighPass( samplingFrequency, highPassCutoffFrequency, 4 ) );
                     break;
             }
         }

@@ -45,11 +45,11 @@ namespace Zendeza.Framework.Filtering
         public FilterBankSetting()
         {
             this.samplingFrequency = 0;
-            this.filterType = FilterType.IirSimple;
+            this.filterType = FilterType.Iir;
             this.lowPassCutoffFrequency = 0.0;
             this.highPassCutoffFrequency = 0.0;
             this.notchFrequency = 0.0;
-            this.notchType = NotchType.SingleFrequency;
+            this.notchType = NotchType.Iir;
         }
 
         /// <summary>

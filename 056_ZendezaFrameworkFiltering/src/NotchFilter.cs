@@ -131,9 +131,9 @@ namespace Zendeza.Framework.Filtering
                 throw new ArgumentException("fSampling must be positive");
             }
 
-            if (fNotch <= 0)
+            if (fNotch < 0)
             {
-                throw new ArgumentException("fNotch must be positive");
+                throw new ArgumentException("fNotch must not be negative");
             }
 
             if (bandWidth <= 0)
@@ -148,7 +148,7 @@ namespace Zendeza.Framework.Filtering
             this.yn_1 = 0.0;
             this.yn_2 = 0.0;
 
-            this.nyquistVerified = fNotch < fSampling / 2;
+            this.nyquistVerified = fNotch > 0 && fNotch < fSampling / 2;
 
             if (this.nyquistVerified && (fNotch > 0.0))
             {

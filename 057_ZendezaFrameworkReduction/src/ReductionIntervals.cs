@@ -271,7 +271,8 @@ namespace Zendeza.Framework.Reduction
         private static string brainQuickEegFolder = "BrainQuickEEG";
         private static string reductionServiceFolder = "ReductionService";
 
-        private static string publicDocumentPath = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments)).Parent.FullName;
+        private static string commonDocumentsPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments);
+        private static string publicDocumentPath = commonDocumentsPath.Length > 0 ? new DirectoryInfo(commonDocumentsPath).Parent.FullName : Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 
         private static string reductionCofigurationFolder = Path.Combine(publicDocumentPath, zendezaFolder, brainQuickEegFolder, reductionServiceFolder);
         private static string reductionCofigurationFilePath = Path.Combine(reductionCofigurationFolder, "reductionConfiguration.xml");
@@ -305,7 +306,7 @@ namespace Zendeza.Framework.Reduction
 
         public ReductionConfiguration()
         {
-            if (!Directory.Exists(reductionCofigurationFolder))
+            if (!File.Exists(reductionCofigurationFilePath))
             {
                 Directory.CreateDirectory(reductionCofigurationFolder);
                 Serialize();
@@ -394,15 +395,15 @@ namespace Zendeza.Framework.Reduction
             xml.WriteStartElement(this.GetType().Name);
             xml.WriteAttributeString("StartNote", StartNote);
             xml.WriteAttributeString("EndNote", EndNote);
-            xml.WriteAttributeString("Min", Range.Min.ToString());
-            xml.WriteAttributeString("Max", Range.Max.ToString());
+            xml.WriteAttributeString("Min", Range.Min.ToString("o"));
+            xml.WriteAttributeString("Max", Range.Max.ToString("o"));
             xml.WriteAttributeString("Trigger", Trigger);
 
             foreach (Range<DateTime> videoInterval in VideoIntervals)
             {
                 xml.WriteStartElement("VideoInterval");
-                xml.WriteAttributeString("Min", videoInterval.Min.ToString());
-                xml.WriteAttributeString("Max", videoInterval.Max.ToString());
+                xml.WriteAttributeString("Min", videoInterval.Min.ToString("o"));
+                xml.WriteAttributeString("Max", videoInterval.Max.ToString("o"));
                 xml.WriteEndElement();
             }
 
@@ -726,7 +727,7 @@ namespace Zendeza.Framework.Reduction
                                 }
                             case "Owner":
                                 {
-                                    Owner = new ClientLogin(element);
+                                    Owner = new ClientLogin(element.Elements().First());
                                     break;
                                 }
                             case "Groups":

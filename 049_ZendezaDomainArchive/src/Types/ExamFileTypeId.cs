@@ -17,7 +17,7 @@ namespace Zendeza.Domain.Archive.Types
         Maps                = 9,
         Slowp               = 10,
         ReportWord          = 11,
-        PatMkr              = 12,
+        PatientMarker       = 12,
         //From ITF_EXT
         ReportEmg           = 18,
         //From WaveManager

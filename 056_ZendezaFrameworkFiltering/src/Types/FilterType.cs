@@ -16,18 +16,38 @@ namespace Zendeza.Framework.Filtering.Types
         /// Advantages: no FIR delay, simple implementation, can easily be implemented in fixed point math.
         /// </remarks>
         [Description("IIR")]
-        IirSimple,
+        Iir,
 
         /// <summary>
         /// Linear phase FIR filter. Kaiser window, with an optional &quot;DC&quot; notch.
         /// </summary>
         [Description("FIR")]
-        FirKaiserWindow,
+        KaiserFir,
 
         /// <summary>
         /// Stable IIR digital implementation of a low order Butterworth analogue filter.
         /// </summary>
         [Description("IIR-B")]
-        IirButterworth
+        Butterworth,
+
+        /// <summary>
+        /// No filter on the line.
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// Filters chosen from the predefined cut-off lists.
+        /// </summary>
+        Predefined,
+
+        /// <summary>
+        /// Filters with user-defined cut-off frequencies.
+        /// </summary>
+        Custom,
+
+        /// <summary>
+        /// The signal was filtered outside (by the acquisition device).
+        /// </summary>
+        External
     }
 }

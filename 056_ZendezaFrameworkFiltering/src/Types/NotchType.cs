@@ -8,6 +8,11 @@ namespace Zendeza.Framework.Filtering.Types
         /// <summary>
         /// First and harmonics of defined frequency.
         /// </summary>
-        SingleFrequency
+        Iir,
+
+        /// <summary>
+        /// No notch filter.
+        /// </summary>
+        None
     }
 }

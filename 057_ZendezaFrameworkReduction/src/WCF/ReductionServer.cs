@@ -38,7 +38,7 @@ namespace Zendeza.Framework.Reduction.WCF
         public ReductionServer()
         {
             var config = new ReductionConfiguration();
-            config.Deserialize();
+            config = config.Deserialize();
 
             EndpointAddress = config.EndpointAddress;
 
