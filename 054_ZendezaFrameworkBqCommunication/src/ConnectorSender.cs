@@ -66,7 +66,7 @@ namespace Zendeza.Framework.BqCommunication
             // Run the callback and wait for result
             var result = await Task.Run(() => RunReductionTask(this, visitContext, task));
             // Log
-            if (result == RunReductionTaskResult.Success)
+            if (result == RunReductionTaskResult.OK)
                 log.Debug($"RunReductionTask.Invoke() = {result}");
             else
                 log.Error($"RunReductionTask.Invoke() = {result}");
