@@ -1,0 +1,147 @@
+// Stand-in for DevExpress.Mvvm.UI (not served): behaviours attached through Interaction.Behaviors, and ServiceBase, written from the project's calls.
+using System;
+using System.Windows;
+
+namespace DevExpress.Mvvm.UI.Interactivity
+{
+    /// <summary>Something attached to an element; it lives in the element's Behaviors collection, so bindings on it see the element's DataContext.</summary>
+    public abstract class Behavior : Freezable
+    {
+        public DependencyObject AssociatedObject { get; private set; }
+
+        internal void Attach(DependencyObject associatedObject)
+        {
+            if (ReferenceEquals(AssociatedObject, associatedObject))
+                return;
+            Detach();
+            AssociatedObject = associatedObject;
+            OnAttached();
+        }
+
+        internal void Detach()
+        {
+            if (AssociatedObject == null)
+                return;
+            OnDetaching();
+            AssociatedObject = null;
+        }
+
+        protected virtual void OnAttached()
+        {
+        }
+
+        protected virtual void OnDetaching()
+        {
+        }
+
+        protected override Freezable CreateInstanceCore()
+        {
+            return (Freezable)Activator.CreateInstance(GetType());
+        }
+    }
+
+    public sealed class BehaviorCollection : FreezableCollection<Behavior>
+    {
+        private DependencyObject owner;
+
+        public BehaviorCollection()
+        {
+            ((System.Collections.Specialized.INotifyCollectionChanged)this).CollectionChanged += (s, e) =>
+            {
+                if (e.OldItems != null)
+                    foreach (Behavior behavior in e.OldItems)
+                        behavior.Detach();
+                if (owner != null && e.NewItems != null)
+                    foreach (Behavior behavior in e.NewItems)
+                        behavior.Attach(owner);
+            };
+        }
+
+        internal void Attach(DependencyObject target)
+        {
+            owner = target;
+            foreach (Behavior behavior in this)
+                behavior.Attach(target);
+        }
+
+        protected override Freezable CreateInstanceCore()
+        {
+            return new BehaviorCollection();
+        }
+    }
+
+    public static class Interaction
+    {
+        private static readonly DependencyPropertyKey BehaviorsPropertyKey = DependencyProperty.RegisterAttachedReadOnly(
+            "BehaviorsInternal", typeof(BehaviorCollection), typeof(Interaction), new PropertyMetadata(null));
+
+        public static readonly DependencyProperty BehaviorsProperty = BehaviorsPropertyKey.DependencyProperty;
+
+        public static BehaviorCollection GetBehaviors(DependencyObject obj)
+        {
+            var behaviors = (BehaviorCollection)obj.GetValue(BehaviorsProperty);
+            if (behaviors == null)
+            {
+                behaviors = new BehaviorCollection();
+                obj.SetValue(BehaviorsPropertyKey, behaviors);
+                behaviors.Attach(obj);
+            }
+            return behaviors;
+        }
+    }
+}
+
+namespace DevExpress.Mvvm.UI
+{
+    using DevExpress.Mvvm.UI.Interactivity;
+
+    /// <summary>
+    /// A view service: attached to an element, it registers itself with the view model that is the
+    /// element's DataContext (when that view model holds services), and moves along when the DataContext changes.
+    /// </summary>
+    public abstract class ServiceBase : Behavior
+    {
+        private ISupportServices registeredWith;
+
+        protected FrameworkElement AssociatedElement { get { return AssociatedObject as FrameworkElement; } }
+
+        protected override void OnAttached()
+        {
+            if (AssociatedElement != null)
+            {
+                AssociatedElement.DataContextChanged += OnDataContextChanged;
+                Register(AssociatedElement.DataContext);
+            }
+        }
+
+        protected override void OnDetaching()
+        {
+            if (AssociatedElement != null)
+                AssociatedElement.DataContextChanged -= OnDataContextChanged;
+            Register(null);
+        }
+
+        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            Register(e.NewValue);
+        }
+
+        private void Register(object dataContext)
+        {
+            registeredWith?.ServiceContainer.UnregisterService(this);
+            registeredWith = dataContext as ISupportServices;
+            registeredWith?.ServiceContainer.RegisterService(this);
+        }
+
+        /// <summary>The window that owns what the service shows: the one holding the element, else the active one.</summary>
+        protected Window GetOwnerWindow()
+        {
+            Window owner = AssociatedObject == null ? null : Window.GetWindow(AssociatedObject);
+            if (owner == null && Application.Current != null)
+                foreach (Window window in Application.Current.Windows)
+                    if (window.IsActive)
+                        owner = window;
+            return owner;
+        }
+    }
+}

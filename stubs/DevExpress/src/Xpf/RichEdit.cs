@@ -1,0 +1,445 @@
+// Stand-in for DevExpress.Xpf.RichEdit, DevExpress.XtraRichEdit and DevExpress.Xpf.Office (not served): a WPF RichTextBox that loads
+// and saves documents, the command and service types the report editor names, and the ribbon items it creates; no document engine.
+using System;
+using System.IO;
+using System.IO.Packaging;
+using System.Text;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using DevExpress.Xpf.Bars;
+using DevExpress.XtraRichEdit;
+using DevExpress.XtraRichEdit.API.Native;
+
+namespace DevExpress.XtraRichEdit
+{
+    public enum DocumentFormat { Undefined, PlainText, Rtf, Html, OpenXml, Doc, OpenDocument }
+
+    public enum FieldsHighlightMode { Auto, Never, Always }
+
+    public class MergeFieldName
+    {
+        public MergeFieldName()
+        {
+        }
+
+        public MergeFieldName(string name, string displayName)
+        {
+            Name = name;
+            DisplayName = displayName;
+        }
+
+        public string Name { get; set; }
+        public string DisplayName { get; set; }
+    }
+
+    public delegate void CustomizeMergeFieldsEventHandler(object sender, CustomizeMergeFieldsEventArgs e);
+    public delegate void RichEditUnhandledExceptionEventHandler(object sender, RichEditUnhandledExceptionEventArgs e);
+    public delegate void RichEditInvalidFormatExceptionEventHandler(object sender, RichEditInvalidFormatExceptionEventArgs e);
+
+    /// <summary>Lets a handler give the merge fields offered to the user.</summary>
+    public class CustomizeMergeFieldsEventArgs : EventArgs
+    {
+        public MergeFieldName[] MergeFieldsNames { get; set; }
+    }
+
+    public class RichEditUnhandledExceptionEventArgs : EventArgs
+    {
+        public RichEditUnhandledExceptionEventArgs(Exception exception)
+        {
+            Exception = exception;
+        }
+
+        public Exception Exception { get; private set; }
+        public bool Handled { get; set; }
+    }
+
+    public class RichEditInvalidFormatExceptionEventArgs : EventArgs
+    {
+        public RichEditInvalidFormatExceptionEventArgs(Exception exception)
+        {
+            Exception = exception;
+        }
+
+        public Exception Exception { get; private set; }
+    }
+
+    /// <summary>A control that holds a document.</summary>
+    public interface IRichEditControl
+    {
+        Document Document { get; }
+    }
+
+    /// <summary>
+    /// Loads and saves one document without a document engine: plain text and RTF go through a WPF
+    /// FlowDocument; any other format is kept as the bytes read and written back unchanged. A new
+    /// document saved as OpenXml is an empty word-processing package.
+    /// </summary>
+    public class DocumentStore
+    {
+        private byte[] rawContent;
+        private DocumentFormat rawFormat;
+
+        public DocumentStore(FlowDocument flowDocument)
+        {
+            FlowDocument = flowDocument;
+        }
+
+        public FlowDocument FlowDocument { get; set; }
+
+        internal static bool IsShown(DocumentFormat format)
+        {
+            return format == DocumentFormat.PlainText || format == DocumentFormat.Rtf;
+        }
+
+        public void Load(Stream stream, DocumentFormat format)
+        {
+            var memory = new MemoryStream();
+            stream.CopyTo(memory);
+            FlowDocument.Blocks.Clear();
+            rawContent = null;
+            if (IsShown(format))
+            {
+                memory.Position = 0;
+                new TextRange(FlowDocument.ContentStart, FlowDocument.ContentEnd).Load(memory, format == DocumentFormat.Rtf ? DataFormats.Rtf : DataFormats.Text);
+            }
+            else
+            {
+                rawContent = memory.ToArray();
+                rawFormat = format;
+            }
+        }
+
+        public void CreateNew()
+        {
+            FlowDocument.Blocks.Clear();
+            rawContent = null;
+        }
+
+        public void Save(string path, DocumentFormat format)
+        {
+            using (var file = File.Create(path))
+            {
+                if (rawContent != null && (format == rawFormat || !IsShown(format)))
+                    file.Write(rawContent, 0, rawContent.Length);
+                else if (IsShown(format))
+                    new TextRange(FlowDocument.ContentStart, FlowDocument.ContentEnd).Save(file, format == DocumentFormat.Rtf ? DataFormats.Rtf : DataFormats.Text);
+                else if (format == DocumentFormat.OpenXml)
+                    WriteEmptyOpenXml(file);
+                else
+                    throw new NotSupportedException("Saving as " + format + " needs a document engine.");
+            }
+        }
+
+        private static void WriteEmptyOpenXml(Stream stream)
+        {
+            using (Package package = Package.Open(stream, FileMode.Create))
+            {
+                var uri = new Uri("/word/document.xml", UriKind.Relative);
+                PackagePart part = package.CreatePart(uri, "application/vnd.openxmlformats-officedocument.wordprocessingml.document.main+xml");
+                byte[] xml = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>" +
+                    "<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body><w:p/></w:body></w:document>");
+                using (Stream partStream = part.GetStream())
+                    partStream.Write(xml, 0, xml.Length);
+                package.CreateRelationship(uri, TargetMode.Internal, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument");
+            }
+        }
+    }
+
+    /// <summary>A document without a control, to create and save documents.</summary>
+    public class RichEditDocumentServer : IDisposable
+    {
+        private readonly DocumentStore store = new DocumentStore(new FlowDocument());
+
+        public void CreateNewDocument(bool raiseDocumentClosing)
+        {
+            store.CreateNew();
+        }
+
+        public void SaveDocument(string fileName, DocumentFormat format)
+        {
+            store.Save(fileName, format);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
+
+namespace DevExpress.XtraRichEdit.API.Native
+{
+    /// <summary>The document of a rich edit control.</summary>
+    public class Document
+    {
+        private readonly DocumentStore store;
+
+        internal Document(DocumentStore store)
+        {
+            this.store = store;
+        }
+
+        public void SaveDocument(string fileName, DocumentFormat format)
+        {
+            store.Save(fileName, format);
+        }
+    }
+}
+
+namespace DevExpress.XtraRichEdit.Commands
+{
+    public enum RichEditCommandId { FileSave, ToggleViewMergedData }
+
+    /// <summary>A command acting on a rich edit control; ExecuteCore does the work.</summary>
+    public abstract class RichEditCommand
+    {
+        protected RichEditCommand(IRichEditControl control)
+        {
+            Control = control;
+        }
+
+        public IRichEditControl Control { get; private set; }
+
+        public void Execute()
+        {
+            ExecuteCore();
+        }
+
+        protected abstract void ExecuteCore();
+    }
+
+    /// <summary>Saves the control's document under its current file name.</summary>
+    public class SaveDocumentCommand : RichEditCommand
+    {
+        public SaveDocumentCommand(IRichEditControl control) : base(control)
+        {
+        }
+
+        protected override void ExecuteCore()
+        {
+            if (Control is DevExpress.Xpf.RichEdit.RichEditControl editor && !string.IsNullOrEmpty(editor.Options.DocumentSaveOptions.CurrentFileName))
+            {
+                editor.SaveDocument(editor.Options.DocumentSaveOptions.CurrentFileName, DocumentFormat.OpenXml);
+                editor.Modified = false;
+            }
+        }
+    }
+
+    /// <summary>Switches between showing merge fields and their merged data.</summary>
+    public class ToggleViewMergedDataCommand : RichEditCommand
+    {
+        public ToggleViewMergedDataCommand(IRichEditControl control) : base(control)
+        {
+        }
+
+        protected override void ExecuteCore()
+        {
+            if (Control is DevExpress.Xpf.RichEdit.RichEditControl editor)
+                editor.Options.MailMerge.ViewMergedData = !editor.Options.MailMerge.ViewMergedData;
+        }
+    }
+}
+
+namespace DevExpress.XtraRichEdit.Services
+{
+    using DevExpress.XtraRichEdit.Commands;
+
+    public interface IRichEditCommandFactoryService
+    {
+        RichEditCommand CreateCommand(RichEditCommandId id);
+    }
+}
+
+namespace DevExpress.XtraRichEdit.Internal
+{
+    /// <summary>The inner part of a rich edit control that keyboard handlers are given.</summary>
+    public class InnerRichEditControl
+    {
+        public InnerRichEditControl(IRichEditControl owner)
+        {
+            Owner = owner;
+        }
+
+        public IRichEditControl Owner { get; private set; }
+    }
+}
+
+namespace DevExpress.XtraRichEdit.Services.Implementation
+{
+    using DevExpress.Portable.Input;
+    using DevExpress.Utils.KeyboardHandler;
+    using DevExpress.XtraRichEdit.Commands;
+    using DevExpress.XtraRichEdit.Internal;
+
+    /// <summary>Receives the keys of a rich edit control.</summary>
+    public class RichEditKeyboardHandlerService
+    {
+        public RichEditKeyboardHandlerService(InnerRichEditControl control)
+        {
+            Handler = new CommandBasedKeyboardHandler<RichEditCommandId>();
+        }
+
+        public object Handler { get; private set; }
+
+        public virtual void OnKeyDown(PortableKeyEventArgs e)
+        {
+        }
+
+        public virtual void OnKeyUp(PortableKeyEventArgs e)
+        {
+        }
+    }
+}
+
+namespace DevExpress.Xpf.RichEdit
+{
+    public class DocumentSaveOptions
+    {
+        public string CurrentFileName { get; set; }
+    }
+
+    public class UpdateFieldOptions
+    {
+        public bool Date { get; set; } = true;
+        public bool Time { get; set; } = true;
+    }
+
+    public class DocImportOptions
+    {
+        public UpdateFieldOptions UpdateField { get; } = new UpdateFieldOptions();
+    }
+
+    public class ImportOptions
+    {
+        public DocImportOptions Doc { get; } = new DocImportOptions();
+    }
+
+    public class MailMergeOptions
+    {
+        public bool ViewMergedData { get; set; }
+    }
+
+    public class RichEditControlOptions
+    {
+        public DocumentSaveOptions DocumentSaveOptions { get; } = new DocumentSaveOptions();
+        public ImportOptions Import { get; } = new ImportOptions();
+        public MailMergeOptions MailMerge { get; } = new MailMergeOptions();
+    }
+
+    public class PopupMenuShowingEventArgs : RoutedEventArgs
+    {
+    }
+
+    /// <summary>
+    /// A WPF RichTextBox that loads and saves whole documents (see DocumentStore), marks itself Modified
+    /// when its content changes, and reports load failures through InvalidFormatException.
+    /// </summary>
+    public class RichEditControl : RichTextBox, IRichEditControl
+    {
+        private readonly DocumentStore store;
+        private bool modified;
+        private bool loading;
+
+        public RichEditControl()
+        {
+            store = new DocumentStore(base.Document);
+            TextChanged += (s, e) =>
+            {
+                if (loading)
+                    return;
+                Modified = true;
+                ContentChanged?.Invoke(this, EventArgs.Empty);
+            };
+        }
+
+        public RichEditControlOptions Options { get; } = new RichEditControlOptions();
+
+        DevExpress.XtraRichEdit.API.Native.Document IRichEditControl.Document { get { return new DevExpress.XtraRichEdit.API.Native.Document(store); } }
+
+        public bool Modified
+        {
+            get { return modified; }
+            set
+            {
+                if (modified == value)
+                    return;
+                modified = value;
+                ModifiedChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public event EventHandler ContentChanged;
+        public event EventHandler ModifiedChanged;
+        public event CustomizeMergeFieldsEventHandler CustomizeMergeFields;
+        public event RichEditUnhandledExceptionEventHandler UnhandledException;
+        public event RichEditInvalidFormatExceptionEventHandler InvalidFormatException;
+
+        public void LoadDocument(string fileName, DocumentFormat format)
+        {
+            using (var stream = File.OpenRead(fileName))
+                if (Load(stream, format))
+                    Options.DocumentSaveOptions.CurrentFileName = fileName;
+        }
+
+        public void LoadDocumentTemplate(Stream stream, DocumentFormat format)
+        {
+            if (Load(stream, format))
+                Options.DocumentSaveOptions.CurrentFileName = null;
+        }
+
+        public void SaveDocument(string fileName, DocumentFormat format)
+        {
+            store.Save(fileName, format);
+        }
+
+        private bool Load(Stream stream, DocumentFormat format)
+        {
+            loading = true;
+            try
+            {
+                store.Load(stream, format);
+                Modified = false;
+                return true;
+            }
+            catch (Exception ex) when (ex is ArgumentException || ex is IOException || ex is NotSupportedException)
+            {
+                InvalidFormatException?.Invoke(this, new RichEditInvalidFormatExceptionEventArgs(ex));
+                return false;
+            }
+            finally
+            {
+                loading = false;
+            }
+        }
+    }
+}
+
+namespace DevExpress.Xpf.RichEdit.UI
+{
+    public class GalleryStyleItem : BarItem
+    {
+    }
+
+    public class ReviewersBarSubItem : BarSubItem
+    {
+    }
+
+    public class PaperKindBarListItem : BarItem
+    {
+    }
+
+    public class InsertMergeFieldsBarSubItem : BarSubItem
+    {
+    }
+}
+
+namespace DevExpress.Xpf.Office.UI
+{
+    public class BarButtonColorEditItem : BarItem
+    {
+    }
+
+    public class BarSplitButtonColorEditItem : BarItem
+    {
+    }
+}
