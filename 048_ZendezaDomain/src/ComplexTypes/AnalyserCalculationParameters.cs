@@ -28,17 +28,17 @@ namespace Zendeza.Domain.ComplexTypes
 
         public int EpochsInPeriod(int secondsInPeriod)
         {
-            return secondsInPeriod / this.EpochFft.Seconds;
+            return secondsInPeriod / (int)this.EpochFft.TotalSeconds;
         }
 
         public int FftEpochsInPeriod(int secondsInPeriod)
         {
-            return this.Overlapping ? (2 * secondsInPeriod / this.EpochFft.Seconds - 1) : (secondsInPeriod / this.EpochFft.Seconds);
+            return this.Overlapping ? (2 * secondsInPeriod / (int)this.EpochFft.TotalSeconds - 1) : (secondsInPeriod / (int)this.EpochFft.TotalSeconds);
         }
 
         public int EpochShiftInSeconds(int secondsInPeriod)
         {
-            return this.Overlapping ? (this.EpochFft.Seconds / 2) : this.EpochFft.Seconds;
+            return this.Overlapping ? ((int)this.EpochFft.TotalSeconds / 2) : (int)this.EpochFft.TotalSeconds;
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace Zendeza.Domain.ComplexTypes
                     if (this.HighPassFilter != other.HighPassFilter) { return false; }
                     if (this.LowPassFilter != other.LowPassFilter) { return false; }
                     if (this.NotchFilter != other.NotchFilter) { return false; }
-                    if (this.FrequencyBand != other.FrequencyBand) { return false; }
+                    if (!Equals(this.FrequencyBand, other.FrequencyBand)) { return false; }
                     break;
 
                 case AnalyserTrendType.AverageCoherence:
@@ -93,7 +93,7 @@ namespace Zendeza.Domain.ComplexTypes
                     if (this.HighPassFilter != other.HighPassFilter) { return false; }
                     if (this.LowPassFilter != other.LowPassFilter) { return false; }
                     if (this.NotchFilter != other.NotchFilter) { return false; }
-                    if (this.FrequencyBand != other.FrequencyBand) { return false; }
+                    if (!Equals(this.FrequencyBand, other.FrequencyBand)) { return false; }
                     if (this.BsrThreshold != other.BsrThreshold) { return false; }
                     if (this.BsrDuration != other.BsrDuration) { return false; }
                     if (this.CfmThreshold != other.CfmThreshold) { return false; }

@@ -33,7 +33,7 @@ namespace Zendeza.Domain.ComplexTypes
 
         public override bool Equals(object obj)
         {
-            return base.Equals(obj);
+            return Equals(obj as ExamContext);
         }
 
         public bool Equals(ExamContext other)

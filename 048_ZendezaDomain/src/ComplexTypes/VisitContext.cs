@@ -104,7 +104,7 @@ namespace Zendeza.Domain.ComplexTypes
         }
         public override bool Equals(object obj)
         {
-            return base.Equals(obj);
+            return Equals(obj as VisitContext);
         }
         public override int GetHashCode()
         {

@@ -129,6 +129,24 @@ namespace Zendeza.Domain.Entities
             set;
         }
 
+        /// <summary>
+        /// Sets CellType from the content: indexes make a user-index cell, a PSD trend a DSA, a
+        /// CFM trend a CFM, any other trend a trend cell.
+        /// </summary>
+        public void SetCellType()
+        {
+            if (IndexDefinitions != null && IndexDefinitions.Count > 0)
+                CellType = AnalyserCellType.UserIndex;
+            else if (TrendDefinitions == null || TrendDefinitions.Count == 0)
+                CellType = AnalyserCellType.Undefined;
+            else if (TrendDefinitions.Any(t => t.TrendType == AnalyserTrendType.Psd))
+                CellType = AnalyserCellType.Dsa;
+            else if (TrendDefinitions.Any(t => t.TrendType == AnalyserTrendType.Cfm))
+                CellType = AnalyserCellType.Cfm;
+            else
+                CellType = AnalyserCellType.Trends;
+        }
+
         public List<AnalyserTrendDefinition> GetTrendDefinitionsOfIndexes()
         {
             if (this.IndexDefinitions == null)

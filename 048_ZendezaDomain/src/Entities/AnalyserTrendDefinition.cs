@@ -49,7 +49,7 @@ namespace Zendeza.Domain.Entities
 
         #region Utility
 
-        public int NumberOfSamplesInEpoch => this.Channel.SamplingFrequency * this.CalculationParameters.EpochFft.Seconds;
+        public int NumberOfSamplesInEpoch => this.Channel.SamplingFrequency * (int)this.CalculationParameters.EpochFft.TotalSeconds;
 
         public int SamplingFrequency => this.Channel.SamplingFrequency;
 

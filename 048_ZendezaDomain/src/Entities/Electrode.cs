@@ -67,6 +67,12 @@ namespace Zendeza.Domain.Entities
         /// <summary>
         /// True only when Type is one of the four listed kinds.
         /// </summary>
+        /// <summary>
+        /// Bits of the ADC that recorded this electrode: log2 of its logic range, as
+        /// ElectrodeAdcConverter computes it.
+        /// </summary>
+        public int GetResolutionBits() => (int)Base2.Log((Int64)LogicMax - LogicMin + 1);
+
         public Boolean IsBipolar
         {
             get

@@ -8,5 +8,6 @@ namespace Zendeza.Domain.Types
         Marker,
         Oxymeter,
         DC,
+        NotPresent,
     }
 }

@@ -14,5 +14,9 @@ namespace Zendeza.Domain.Archive.Types
         STM = 6,
         STC = 7,
         MOB = 8,
+        AllPatientDatabase = 9,
+        HolterEcg = 10,
+        HolterMap = 11,
+        ECGPressCG = 12,
     }
 }
