@@ -751,411 +751,6 @@ namespace AxRalbeRia
         }
         #endregion
     }
-    #region Delegates
-
-    #region _DMMBedsideEvents_EEGPositionChangedEventHandler
-    /// <param name="sender">Sender of the event</param>
-    /// <param name="e">Event arguments for the event of type <see cref="_DMMBedsideEvents_EEGPositionChangedEventHandler"/></param>
-    [System.CLSCompliantAttribute(false)]
-    public delegate void _DMMBedsideEvents_EEGPositionChangedEventHandler(object sender, _DMMBedsideEvents_EEGPositionChangedEvent e);
-    
-    /// <summary>
-    ///Event arguments for the event of type <see cref="_DMMBedsideEvents_EEGPositionChangedEventHandler"/>. 
-    ///</summary>
-    public class _DMMBedsideEvents_EEGPositionChangedEvent : System.EventArgs
-    {
-        internal _DMMBedsideEvents_EEGPositionChangedEvent()
-        {
-            this.nSecondsSignature = System.Type.Missing;
-        }
-        #region UnmergedMethods
-        #endregion
-        
-        public _DMMBedsideEvents_EEGPositionChangedEvent(double nSeconds, ref object nSecondsSignature)
-        {
-            this.nSeconds = nSeconds;
-            this.nSecondsSignature = nSecondsSignature;
-        }
-        
-        public virtual double nSeconds { get; set; }
-        
-        public virtual object nSecondsSignature { get; set; }
-    }
-    #endregion
-    
-    #region _DMMBedsideEvents_MagicMarkerPositionChangedEventHandler
-    /// <param name="sender">Sender of the event</param>
-    /// <param name="e">Event arguments for the event of type <see cref="_DMMBedsideEvents_MagicMarkerPositionChangedEventHandler"/></param>
-    [System.CLSCompliantAttribute(false)]
-    public delegate void _DMMBedsideEvents_MagicMarkerPositionChangedEventHandler(object sender, _DMMBedsideEvents_MagicMarkerPositionChangedEvent e);
-    
-    /// <summary>
-    ///Event arguments for the event of type <see cref="_DMMBedsideEvents_MagicMarkerPositionChangedEventHandler"/>. 
-    ///</summary>
-    public class _DMMBedsideEvents_MagicMarkerPositionChangedEvent : System.EventArgs
-    {
-        internal _DMMBedsideEvents_MagicMarkerPositionChangedEvent()
-        {
-            this.nSecondsSignature = System.Type.Missing;
-        }
-        #region UnmergedMethods
-        #endregion
-        
-        public _DMMBedsideEvents_MagicMarkerPositionChangedEvent(double nSeconds, ref object nSecondsSignature)
-        {
-            this.nSeconds = nSeconds;
-            this.nSecondsSignature = nSecondsSignature;
-        }
-        
-        public virtual double nSeconds { get; set; }
-        
-        public virtual object nSecondsSignature { get; set; }
-    }
-    #endregion
-    
-    #region _DMMBedsideEvents_EEGCaretChangedEventHandler
-    /// <param name="sender">Sender of the event</param>
-    /// <param name="e">Event arguments for the event of type <see cref="_DMMBedsideEvents_EEGCaretChangedEventHandler"/></param>
-    [System.CLSCompliantAttribute(false)]
-    public delegate void _DMMBedsideEvents_EEGCaretChangedEventHandler(object sender, _DMMBedsideEvents_EEGCaretChangedEvent e);
-    
-    /// <summary>
-    ///Event arguments for the event of type <see cref="_DMMBedsideEvents_EEGCaretChangedEventHandler"/>. 
-    ///</summary>
-    public class _DMMBedsideEvents_EEGCaretChangedEvent : System.EventArgs
-    {
-        internal _DMMBedsideEvents_EEGCaretChangedEvent()
-        {
-            this.nSecondsSignature = System.Type.Missing;
-        }
-        #region UnmergedMethods
-        #endregion
-        
-        public _DMMBedsideEvents_EEGCaretChangedEvent(double nSeconds, ref object nSecondsSignature)
-        {
-            this.nSeconds = nSeconds;
-            this.nSecondsSignature = nSecondsSignature;
-        }
-        
-        public virtual double nSeconds { get; set; }
-        
-        public virtual object nSecondsSignature { get; set; }
-    }
-    #endregion
-    
-    #region _DMMBedsideEvents_MagicMarkerCaretChangedEventHandler
-    /// <param name="sender">Sender of the event</param>
-    /// <param name="e">Event arguments for the event of type <see cref="_DMMBedsideEvents_MagicMarkerCaretChangedEventHandler"/></param>
-    [System.CLSCompliantAttribute(false)]
-    public delegate void _DMMBedsideEvents_MagicMarkerCaretChangedEventHandler(object sender, _DMMBedsideEvents_MagicMarkerCaretChangedEvent e);
-    
-    /// <summary>
-    ///Event arguments for the event of type <see cref="_DMMBedsideEvents_MagicMarkerCaretChangedEventHandler"/>. 
-    ///</summary>
-    public class _DMMBedsideEvents_MagicMarkerCaretChangedEvent : System.EventArgs
-    {
-        internal _DMMBedsideEvents_MagicMarkerCaretChangedEvent()
-        {
-            this.nSecondsSignature = System.Type.Missing;
-        }
-        #region UnmergedMethods
-        #endregion
-        
-        public _DMMBedsideEvents_MagicMarkerCaretChangedEvent(double nSeconds, ref object nSecondsSignature)
-        {
-            this.nSeconds = nSeconds;
-            this.nSecondsSignature = nSecondsSignature;
-        }
-        
-        public virtual double nSeconds { get; set; }
-        
-        public virtual object nSecondsSignature { get; set; }
-    }
-    #endregion
-    
-    #region _DMMBedsideEvents_ProcessingChangedEventHandler
-    /// <param name="sender">Sender of the event</param>
-    /// <param name="e">Event arguments for the event of type <see cref="_DMMBedsideEvents_ProcessingChangedEventHandler"/></param>
-    [System.CLSCompliantAttribute(false)]
-    public delegate void _DMMBedsideEvents_ProcessingChangedEventHandler(object sender, _DMMBedsideEvents_ProcessingChangedEvent e);
-    
-    /// <summary>
-    ///Event arguments for the event of type <see cref="_DMMBedsideEvents_ProcessingChangedEventHandler"/>. 
-    ///</summary>
-    public class _DMMBedsideEvents_ProcessingChangedEvent : System.EventArgs
-    {
-        internal _DMMBedsideEvents_ProcessingChangedEvent()
-        {
-        }
-        #region UnmergedMethods
-        #endregion
-        
-        public _DMMBedsideEvents_ProcessingChangedEvent(bool processingStarted)
-        {
-            this.processingStarted = processingStarted;
-        }
-        
-        public virtual bool processingStarted { get; set; }
-    }
-    #endregion
-    
-    #region _DMMBedsideEvents_FileOpenedEventHandler
-    /// <param name="sender">Sender of the event</param>
-    /// <param name="e">Event arguments for the event of type <see cref="_DMMBedsideEvents_FileOpenedEventHandler"/></param>
-    [System.CLSCompliantAttribute(false)]
-    public delegate void _DMMBedsideEvents_FileOpenedEventHandler(object sender, _DMMBedsideEvents_FileOpenedEvent e);
-    
-    /// <summary>
-    ///Event arguments for the event of type <see cref="_DMMBedsideEvents_FileOpenedEventHandler"/>. 
-    ///</summary>
-    public class _DMMBedsideEvents_FileOpenedEvent : System.EventArgs
-    {
-        internal _DMMBedsideEvents_FileOpenedEvent()
-        {
-        }
-        #region UnmergedMethods
-        #endregion
-        
-        public _DMMBedsideEvents_FileOpenedEvent(string fileName)
-        {
-            this.fileName = fileName;
-        }
-        
-        public virtual string fileName { get; set; }
-    }
-    #endregion
-    
-    #region _DMMBedsideEvents_WantToExitEventHandler
-    /// <param name="sender">Sender of the event</param>
-    /// <param name="e">Event arguments for the event of type <see cref="_DMMBedsideEvents_WantToExitEventHandler"/></param>
-    public delegate void _DMMBedsideEvents_WantToExitEventHandler(object sender, _DMMBedsideEvents_WantToExitEvent e);
-    
-    /// <summary>
-    ///Event arguments for the event of type <see cref="_DMMBedsideEvents_WantToExitEventHandler"/>. 
-    ///</summary>
-    public class _DMMBedsideEvents_WantToExitEvent : System.EventArgs
-    {
-        internal _DMMBedsideEvents_WantToExitEvent()
-        {
-        }
-        #region UnmergedMethods
-        #endregion
-    }
-    #endregion
-    
-    #region _DMMBedsideEvents_EventAddedEventHandler
-    /// <param name="sender">Sender of the event</param>
-    /// <param name="e">Event arguments for the event of type <see cref="_DMMBedsideEvents_EventAddedEventHandler"/></param>
-    [System.CLSCompliantAttribute(false)]
-    public delegate void _DMMBedsideEvents_EventAddedEventHandler(object sender, _DMMBedsideEvents_EventAddedEvent e);
-    
-    /// <summary>
-    ///Event arguments for the event of type <see cref="_DMMBedsideEvents_EventAddedEventHandler"/>. 
-    ///</summary>
-    public class _DMMBedsideEvents_EventAddedEvent : System.EventArgs
-    {
-        internal _DMMBedsideEvents_EventAddedEvent()
-        {
-        }
-        #region UnmergedMethods
-        #endregion
-        
-        public _DMMBedsideEvents_EventAddedEvent(double nSeconds, RalbeRia.EventType eventType)
-        {
-            this.nSeconds = nSeconds;
-            this.eventType = eventType;
-        }
-        
-        public virtual double nSeconds { get; set; }
-        
-        public virtual RalbeRia.EventType eventType { get; set; }
-    }
-    #endregion
-    
-    #region _DMMBedsideEvents_EventRemovedEventHandler
-    /// <param name="sender">Sender of the event</param>
-    /// <param name="e">Event arguments for the event of type <see cref="_DMMBedsideEvents_EventRemovedEventHandler"/></param>
-    [System.CLSCompliantAttribute(false)]
-    public delegate void _DMMBedsideEvents_EventRemovedEventHandler(object sender, _DMMBedsideEvents_EventRemovedEvent e);
-    
-    /// <summary>
-    ///Event arguments for the event of type <see cref="_DMMBedsideEvents_EventRemovedEventHandler"/>. 
-    ///</summary>
-    public class _DMMBedsideEvents_EventRemovedEvent : System.EventArgs
-    {
-        internal _DMMBedsideEvents_EventRemovedEvent()
-        {
-        }
-        #region UnmergedMethods
-        #endregion
-        
-        public _DMMBedsideEvents_EventRemovedEvent(double nSeconds, RalbeRia.EventType eventType)
-        {
-            this.nSeconds = nSeconds;
-            this.eventType = eventType;
-        }
-        
-        public virtual double nSeconds { get; set; }
-        
-        public virtual RalbeRia.EventType eventType { get; set; }
-    }
-    #endregion
-    
-    #region _DMMBedsideEvents_MagicMarkerDblClickEventHandler
-    /// <param name="sender">Sender of the event</param>
-    /// <param name="e">Event arguments for the event of type <see cref="_DMMBedsideEvents_MagicMarkerDblClickEventHandler"/></param>
-    [System.CLSCompliantAttribute(false)]
-    public delegate void _DMMBedsideEvents_MagicMarkerDblClickEventHandler(object sender, _DMMBedsideEvents_MagicMarkerDblClickEvent e);
-    
-    /// <summary>
-    ///Event arguments for the event of type <see cref="_DMMBedsideEvents_MagicMarkerDblClickEventHandler"/>. 
-    ///</summary>
-    public class _DMMBedsideEvents_MagicMarkerDblClickEvent : System.EventArgs
-    {
-        internal _DMMBedsideEvents_MagicMarkerDblClickEvent()
-        {
-            this.nSecondsSignature = System.Type.Missing;
-        }
-        #region UnmergedMethods
-        #endregion
-        
-        public _DMMBedsideEvents_MagicMarkerDblClickEvent(double nSeconds, ref object nSecondsSignature)
-        {
-            this.nSeconds = nSeconds;
-            this.nSecondsSignature = nSecondsSignature;
-        }
-        
-        public virtual double nSeconds { get; set; }
-        
-        public virtual object nSecondsSignature { get; set; }
-    }
-    #endregion
-    
-    #region _DMMBedsideEvents_ExecErrorEventHandler
-    /// <param name="sender">Sender of the event</param>
-    /// <param name="e">Event arguments for the event of type <see cref="_DMMBedsideEvents_ExecErrorEventHandler"/></param>
-    [System.CLSCompliantAttribute(false)]
-    public delegate void _DMMBedsideEvents_ExecErrorEventHandler(object sender, _DMMBedsideEvents_ExecErrorEvent e);
-    
-    /// <summary>
-    ///Event arguments for the event of type <see cref="_DMMBedsideEvents_ExecErrorEventHandler"/>. 
-    ///</summary>
-    public class _DMMBedsideEvents_ExecErrorEvent : System.EventArgs
-    {
-        internal _DMMBedsideEvents_ExecErrorEvent()
-        {
-        }
-        #region UnmergedMethods
-        #endregion
-        
-        public _DMMBedsideEvents_ExecErrorEvent(ref string error)
-        {
-            this.error = error;
-        }
-        
-        public virtual string error { get; set; }
-    }
-    #endregion
-    
-    #region _DMMBedsideEvents_UserMessageEventHandler
-    /// <param name="sender">Sender of the event</param>
-    /// <param name="e">Event arguments for the event of type <see cref="_DMMBedsideEvents_UserMessageEventHandler"/></param>
-    [System.CLSCompliantAttribute(false)]
-    public delegate void _DMMBedsideEvents_UserMessageEventHandler(object sender, _DMMBedsideEvents_UserMessageEvent e);
-    
-    /// <summary>
-    ///Event arguments for the event of type <see cref="_DMMBedsideEvents_UserMessageEventHandler"/>. 
-    ///</summary>
-    public class _DMMBedsideEvents_UserMessageEvent : System.EventArgs
-    {
-        internal _DMMBedsideEvents_UserMessageEvent()
-        {
-        }
-        #region UnmergedMethods
-        #endregion
-        
-        public _DMMBedsideEvents_UserMessageEvent(ref string message)
-        {
-            this.message = message;
-        }
-        
-        public virtual string message { get; set; }
-    }
-    #endregion
-
-    #region _DMMBedsideEvents_CustomMessageEventHandler
-    /// <param name="sender">Sender of the event</param>
-    /// <param name="e">Event arguments for the event of type <see cref="_DMMBedsideEvents_CustomMessageEventHandler"/></param>
-    [System.CLSCompliantAttribute(false)]
-    public delegate void _DMMBedsideEvents_CustomMessageEventHandler(object sender, _DMMBedsideEvents_CustomMessageEvent e);
-    
-    /// <summary>
-    ///Event arguments for the event of type <see cref="_DMMBedsideEvents_CustomMessageEventHandler"/>. 
-    ///</summary>
-    public class _DMMBedsideEvents_CustomMessageEvent : System.EventArgs
-    {
-        internal _DMMBedsideEvents_CustomMessageEvent()
-        {
-        }
-        #region UnmergedMethods
-        #endregion
-        
-        public _DMMBedsideEvents_CustomMessageEvent(ref string message)
-        {
-            this.message = message;
-        }
-        
-        public virtual string message { get; set; }
-    }
-    #endregion
-
-    #region _DMMBedsideEvents_EventLoadedEventHandler
-    /// <param name="sender">Sender of the event</param>
-    /// <param name="e">Event arguments for the event of type <see cref="_DMMBedsideEvents_EventLoadedEventHandler"/></param>
-    public delegate void _DMMBedsideEvents_EventLoadedEventHandler(object sender, _DMMBedsideEvents_EventLoadedEvent e);
-    
-    /// <summary>
-    ///Event arguments for the event of type <see cref="_DMMBedsideEvents_EventLoadedEventHandler"/>. 
-    ///</summary>
-    public class _DMMBedsideEvents_EventLoadedEvent : System.EventArgs
-    {
-        internal _DMMBedsideEvents_EventLoadedEvent()
-        {
-        }
-        #region UnmergedMethods
-        #endregion
-    }
-    #endregion
-    
-    #region _DMMBedsideEvents_EventUnloadedEventHandler
-    /// <param name="sender">Sender of the event</param>
-    /// <param name="e">Event arguments for the event of type <see cref="_DMMBedsideEvents_EventUnloadedEventHandler"/></param>
-    [System.CLSCompliantAttribute(false)]
-    public delegate void _DMMBedsideEvents_EventUnloadedEventHandler(object sender, _DMMBedsideEvents_EventUnloadedEvent e);
-    
-    /// <summary>
-    ///Event arguments for the event of type <see cref="_DMMBedsideEvents_EventUnloadedEventHandler"/>. 
-    ///</summary>
-    public class _DMMBedsideEvents_EventUnloadedEvent : System.EventArgs
-    {
-        internal _DMMBedsideEvents_EventUnloadedEvent()
-        {
-        }
-        #region UnmergedMethods
-        #endregion
-        
-        public _DMMBedsideEvents_EventUnloadedEvent(string outFileName, ref int errorCode)
-        {
-            this.outFileName = outFileName;
-            this.errorCode = errorCode;
-        }
-        
-        public virtual string outFileName { get; set; }
-        
-        public virtual int errorCode { get; set; }
-    }
-    #endregion
-    #endregion
     
     /// <summary>
     ///Handles the event processing for the MMBedside control
@@ -1170,84 +765,86 @@ namespace AxRalbeRia
             this.parent = parent;
         }
         
-        public virtual void EEGPositionChanged(double nSeconds, ref object nSecondsSignature)
+        public virtual void EEGPositionChanged(double fPositionInSeconds)
         {
-            this.parent.RaiseOnEEGPositionChanged(this.parent, new _DMMBedsideEvents_EEGPositionChangedEvent(nSeconds, ref nSecondsSignature));
+            this.parent.RaiseOnEEGPositionChanged(this.parent, new _DMMBedsideEvents_EEGPositionChangedEvent(fPositionInSeconds));
         }
         
-        public virtual void MagicMarkerPositionChanged(double nSeconds, ref object nSecondsSignature)
+        public virtual void MagicMarkerPositionChanged(double fPositionInSeconds)
         {
-            this.parent.RaiseOnMagicMarkerPositionChanged(this.parent, new _DMMBedsideEvents_MagicMarkerPositionChangedEvent(nSeconds, ref nSecondsSignature));
+            this.parent.RaiseOnMagicMarkerPositionChanged(this.parent, new _DMMBedsideEvents_MagicMarkerPositionChangedEvent(fPositionInSeconds));
         }
         
-        public virtual void EEGCaretChanged(double nSeconds, ref object nSecondsSignature)
+        public virtual void EEGCaretChanged(double fPositionInSeconds)
         {
-            this.parent.RaiseOnEEGCaretChanged(this.parent, new _DMMBedsideEvents_EEGCaretChangedEvent(nSeconds, ref nSecondsSignature));
+            this.parent.RaiseOnEEGCaretChanged(this.parent, new _DMMBedsideEvents_EEGCaretChangedEvent(fPositionInSeconds));
         }
         
-        public virtual void MagicMarkerCaretChanged(double nSeconds, ref object nSecondsSignature)
+        public virtual void MagicMarkerCaretChanged(double fPositionInSeconds)
         {
-            this.parent.RaiseOnMagicMarkerCaretChanged(this.parent, new _DMMBedsideEvents_MagicMarkerCaretChangedEvent(nSeconds, ref nSecondsSignature));
+            this.parent.RaiseOnMagicMarkerCaretChanged(this.parent, new _DMMBedsideEvents_MagicMarkerCaretChangedEvent(fPositionInSeconds));
         }
         
-        public virtual void ProcessingChanged(bool processingStarted)
+        public virtual void ProcessingChanged(RalbeRia.ProcessorStatus nStatus)
         {
-            this.parent.RaiseOnProcessingChanged(this.parent, new _DMMBedsideEvents_ProcessingChangedEvent(processingStarted));
+            this.parent.RaiseOnProcessingChanged(this.parent, new _DMMBedsideEvents_ProcessingChangedEvent(nStatus));
         }
         
-        public virtual void FileOpened(ref string fileName)
+        public virtual void FileOpened(string sFileName)
         {
-            this.parent.RaiseOnFileOpened(this.parent, new _DMMBedsideEvents_FileOpenedEvent(fileName));
+            this.parent.RaiseOnFileOpened(this.parent, new _DMMBedsideEvents_FileOpenedEvent(sFileName));
         }
         
-        public virtual void WantToExit()
+        public virtual void WantToExit(short iReason)
         {
-            this.parent.RaiseOnWantToExit(this.parent, new _DMMBedsideEvents_WantToExitEvent());
+            this.parent.RaiseOnWantToExit(this.parent, new _DMMBedsideEvents_WantToExitEvent(iReason));
         }
         
-        public virtual void EventAdded(double nSeconds, RalbeRia.EventType eventType)
+        public virtual void EventAdded(string sText, double fPositionInSeconds, double fDurationInSeconds, RalbeRia.EventOrigin iOrigin, RalbeRia.EventType iType)
         {
-            this.parent.RaiseOnEventAdded(this.parent, new _DMMBedsideEvents_EventAddedEvent(nSeconds, eventType));
+            this.parent.RaiseOnEventAdded(this.parent, new _DMMBedsideEvents_EventAddedEvent(sText, fPositionInSeconds, fDurationInSeconds, iOrigin, iType));
         }
         
-        public virtual void EventRemoved(double nSeconds, RalbeRia.EventType eventType)
+        public virtual void EventRemoved(string sText, double fPositionInSeconds, double fDurationInSeconds, RalbeRia.EventOrigin iOrigin, RalbeRia.EventType iType)
         {
-            this.parent.RaiseOnEventRemoved(this.parent, new _DMMBedsideEvents_EventRemovedEvent(nSeconds, eventType));
+            this.parent.RaiseOnEventRemoved(this.parent, new _DMMBedsideEvents_EventRemovedEvent(sText, fPositionInSeconds, fDurationInSeconds, iOrigin, iType));
         }
         
-        public virtual void MagicMarkerDblClick(double nSeconds, ref object nSecondsSignature)
+        public virtual void MagicMarkerDblClick(int nKeys, double fTime)
         {
-            this.parent.RaiseOnMagicMarkerDblClick(this.parent, new _DMMBedsideEvents_MagicMarkerDblClickEvent(nSeconds, ref nSecondsSignature));
+            this.parent.RaiseOnMagicMarkerDblClick(this.parent, new _DMMBedsideEvents_MagicMarkerDblClickEvent(nKeys, fTime));
         }
         
-        public virtual void ExecError(ref string error)
+        public virtual void ExecError(RalbeRia.ExecErrorCode nCode, object pInfo)
         {
-            this.parent.RaiseOnExecError(this.parent, new _DMMBedsideEvents_ExecErrorEvent(ref error));
+            this.parent.RaiseOnExecError(this.parent, new _DMMBedsideEvents_ExecErrorEvent(nCode, pInfo));
         }
         
-        public virtual void UserMessage(ref string message)
+        public virtual void UserMessage(string sText, int nType, ref int pnRet)
         {
-            this.parent.RaiseOnUserMessage(this.parent, new _DMMBedsideEvents_UserMessageEvent(ref message));
+            var e = new _DMMBedsideEvents_UserMessageEvent(sText, nType, pnRet);
+            this.parent.RaiseOnUserMessage(this.parent, e);
+            pnRet = e.pnRet;
         }
         
         public virtual void MouseActivate()
         {
-            this.parent.RaiseOnMouseActivate(this.parent, new EventArgs());
+            this.parent.RaiseOnMouseActivate(this.parent, new System.EventArgs());
         }
         
-        public virtual void CustomMessage(ref string message)
+        public virtual void CustomMessage(RalbeRia.CustomMessageType iType, RalbeRia.CustomMessageSubtype iSubType, string sText)
         {
-            this.parent.RaiseOnCustomMessage(this.parent, new _DMMBedsideEvents_CustomMessageEvent(ref message));
+            this.parent.RaiseOnCustomMessage(this.parent, new _DMMBedsideEvents_CustomMessageEvent(iType, iSubType, sText));
         }
         
-        public virtual void EventLoaded()
+        public virtual void EventLoaded(string sText, double fPositionInSeconds, double fDurationInSeconds, RalbeRia.EventOrigin iOrigin, RalbeRia.EventType iType)
         {
-            this.parent.RaiseOnEventLoaded(this.parent, new _DMMBedsideEvents_EventLoadedEvent());
+            this.parent.RaiseOnEventLoaded(this.parent, new _DMMBedsideEvents_EventLoadedEvent(sText, fPositionInSeconds, fDurationInSeconds, iOrigin, iType));
         }
         
-        public virtual void EventUnloaded(string outFileName, ref int errorCode)
+        public virtual void EventUnloaded(string sText, double fPositionInSeconds, double fDurationInSeconds, RalbeRia.EventOrigin iOrigin, RalbeRia.EventType iType)
         {
-            this.parent.RaiseOnEventUnloaded(this.parent, new _DMMBedsideEvents_EventUnloadedEvent(outFileName, ref errorCode));
+            this.parent.RaiseOnEventUnloaded(this.parent, new _DMMBedsideEvents_EventUnloadedEvent(sText, fPositionInSeconds, fDurationInSeconds, iOrigin, iType));
         }
     }
 }

@@ -203,7 +203,7 @@ namespace RalbeRia
     }
 
     [Guid("F55B7CEE-BE69-4862-A72F-39A40BD3AA9A"), TypeLibType(TypeLibTypeFlags.FCanCreate | TypeLibTypeFlags.FControl), ComSourceInterfaces("RalbeRia._DMMBedsideEvents\0\0"), ClassInterface(ClassInterfaceType.None), ComImport]
-    public class MMBedsideClass : _DMMBedside, MMBedside, _DMMBedsideEvents_Event
+    public partial class MMBedsideClass : _DMMBedside, MMBedside, _DMMBedsideEvents_Event
     {
         [DispId(11), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         public virtual extern void FileOpen([MarshalAs(UnmanagedType.BStr)] string FileName);
@@ -303,7 +303,7 @@ namespace RalbeRia
     }
 
     [Guid("2753A41B-2549-4BCC-881B-B6DD32B3804A"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch), TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDispatchable), ComImport]
-    public interface _DMMBedside
+    public partial interface _DMMBedside
     {
         [DispId(11), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void FileOpen([MarshalAs(UnmanagedType.BStr)] string FileName);
