@@ -33,7 +33,7 @@ namespace BrainQuickViewer
     {
         #region Internal constants/variables
         /// <summary>
-        /// Compared with extensions taken from lowercased paths, so every entry must stay lowercase
+        /// Compared with lowercased file extensions, so every entry must stay lowercase
         /// to match.
         /// </summary>
         private readonly string[] managedVideoFileExtensions = { ".asf", ".mts", ".avi", ".mpg", ".wmv", ".mpe", ".mp4", ".264" };
@@ -117,7 +117,7 @@ namespace BrainQuickViewer
                 // The visit context is built from the header's file path and patient data, so the
                 // header must have been read successfully first.
                 VisitContext visitContext = CreateVisitContext(eegHeader);
-                if (!OpenEeg(visitContext))
+                if (visitContext == null || !OpenEeg(visitContext))
                     Environment.Exit(-1);
             }
             catch (Exception ex)
@@ -137,7 +137,7 @@ namespace BrainQuickViewer
             {
                 // Documents are closed before the reviewer is disposed, while it can still act on
                 // them.
-                eegReviewer.CloseAllDocuments();
+                eegReviewer.CloseAllDocuments().Wait();
                 eegReviewer.Dispose();
             }
         }
@@ -185,18 +185,18 @@ namespace BrainQuickViewer
                 // Example: for "Smith01.vwr" the prefix is "smith01", so "SMITH01.EVT",
                 // "smith01.fft" and "Smith01_a.avi" in the same folder become the events, analysis
                 // and video files. A match only needs the lowercased full path to contain the
-                // prefix, and the collected paths are lowercased copies. When no file has an
+                // prefix; the paths are kept as they are on disk. When no file has an
                 // extension, FirstOrDefault leaves that path null and the video list is empty.
                 string fileNamePrefix = Path.GetFileNameWithoutExtension(pathFileEeg).ToLower();
                 // select case unsensitive
-                List<string> eegFiles = Directory.EnumerateFiles(directory).Select(f => f.ToLower()).Where(f => f.Contains(fileNamePrefix)).ToList();
+                List<string> eegFiles = Directory.EnumerateFiles(directory).Where(f => f.ToLower().Contains(fileNamePrefix)).ToList();
 
                 //   EVENTS file
-                var pathFileEvents = eegFiles.FirstOrDefault(f => Path.GetExtension(f) == ".evt");
+                var pathFileEvents = eegFiles.FirstOrDefault(f => Path.GetExtension(f).ToLower() == ".evt");
                 //   ANALYSIS file
-                var pathFileAnalysis = eegFiles.FirstOrDefault(f => Path.GetExtension(f) == ".fft");
+                var pathFileAnalysis = eegFiles.FirstOrDefault(f => Path.GetExtension(f).ToLower() == ".fft");
                 //   VIDEO files
-                var listPathFileVideo = eegFiles.FindAll(f => managedVideoFileExtensions.Contains(Path.GetExtension(f)));
+                var listPathFileVideo = eegFiles.FindAll(f => managedVideoFileExtensions.Contains(Path.GetExtension(f).ToLower()));
 
                 ExamContext examContext = new ExamContext()
                 {
@@ -287,21 +287,26 @@ namespace BrainQuickViewer
             }
         }
         /// <summary>
-        /// Returns true when the reviewer opens the exam without throwing; the splash screen is
-        /// closed on both the success and failure paths.
+        /// Returns true when the reviewer opens the exam; the splash screen is closed on both the
+        /// success and failure paths.
         /// </summary>
         private bool OpenEeg(VisitContext visitContext)
         {
             try
             {
                 DXSplashScreen.Show<SplashScreenView>(WindowStartupLocation.CenterScreen);
-                eegReviewer.OpenEeg(1, visitContext);
+                bool opened = eegReviewer.OpenEeg(1, visitContext);
                 // The IsActive check avoids closing a splash screen that is not showing.
                 if (DXSplashScreen.IsActive)
                 {
                     DXSplashScreen.Close();
                 }
-                return true;
+                if (!opened)
+                {
+                    log.Error("OpenEeg failed: no exam was opened");
+                    MessageBox.Show("Error when opening the EEG trace", messageBoxTitle, MessageBoxButton.OK, MessageBoxImage.Error);
+                }
+                return opened;
             }
             catch (Exception ex)
             {

@@ -168,13 +168,13 @@ namespace Zendeza.ArchiveHelper
             if (reportID > -1)
             {
                 var _ExamFile = ArchiveService.GetFileById(_Resource, reportID);
-                var tmpOpenReport = ArchiveService.CanOpen(_ExamFile, _Resource);
+                var tmpOpenReport = (ExamFileCanOpenDto)ArchiveService.CanOpen(_ExamFile, _Resource);
                 if (tmpOpenReport != ExamFileCanOpenDto.FileNotPresent )
                 {
                     return tmpOpenReport;
                 }
                 MakeReportOnline(resourceID, reportID);
-                tmpOpenReport = ArchiveService.CanOpen(_ExamFile, _Resource);
+                tmpOpenReport = (ExamFileCanOpenDto)ArchiveService.CanOpen(_ExamFile, _Resource);
                 return tmpOpenReport;
             }
 
@@ -236,17 +236,17 @@ namespace Zendeza.ArchiveHelper
 
         public static string CreateEventsFile(Guid resourceId, int examId, string tempFilePath)
         {
-            return CreateFile(resourceId, examId, ExamFileTypeId.EventFile, tempFilePath);
+            return CreateFile(resourceId, examId, ExamFileTypeId.EventsFile, tempFilePath);
         }
 
         public static string CreateFftFile(Guid resourceId, int examId, string tempFilePath)
         {
-            return CreateFile(resourceId, examId, ExamFileTypeId.FFTFile, tempFilePath);
+            return CreateFile(resourceId, examId, ExamFileTypeId.Fft, tempFilePath);
         }
 
         public static bool CreateEegTraceExam(Guid resourceId, int examId, string tempFilePath, string comment)
         {
-            return CreateExam(resourceId, examId, ExamFileTypeId.EEGTrace, tempFilePath, comment);
+            return CreateExam(resourceId, examId, ExamFileTypeId.EegTrace, tempFilePath, comment);
         }
 
         private static string CreateFile(Guid resourceId, int examId, 
@@ -293,8 +293,8 @@ namespace Zendeza.ArchiveHelper
 
             switch (fileTypeId)
             {
-                case ExamFileTypeId.EEGTrace:
-                return ArchiveService.CreateExamFileAndExam(resourceId, ExamFileTypeId.EEGTrace,
+                case ExamFileTypeId.EegTrace:
+                return ArchiveService.CreateExamFileAndExam(resourceId, ExamFileTypeId.EegTrace,
                     patientId, tempfilePath, DateTime.Now, true, comment);
                 default:
                     return false;

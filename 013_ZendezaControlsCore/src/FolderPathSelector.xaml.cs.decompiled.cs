@@ -14,21 +14,11 @@ using DevExpress.Xpf.Editors;
 
 namespace Zendeza.Controls.Core
 {
-	public class FolderPathSelector : UserControl, IComponentConnector
+	public partial class FolderPathSelector : UserControl
 	{
 		public static readonly DependencyProperty FolderPathProperty = DependencyProperty.Register("FolderPath", typeof(string), typeof(FolderPathSelector), new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
 		public static readonly DependencyProperty ShowOpenFolderProperty = DependencyProperty.Register("ShowOpenFolder", typeof(bool), typeof(FolderPathSelector), new PropertyMetadata(true));
-
-		internal FolderPathSelector userControl;
-
-		internal TextEdit textEdit;
-
-		internal Button buttonBrowse;
-
-		internal Button buttonOpen;
-
-		private bool _contentLoaded;
 
 		[Category("Custom")]
 		public string FolderPath
@@ -81,45 +71,6 @@ namespace Zendeza.Controls.Core
 			catch (Exception ex)
 			{
 				DXMessageBox.Show("Cannot open folder \"" + FolderPath + "\": " + ex.Message, "", MessageBoxButton.OK, MessageBoxImage.Hand);
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "5.0.8.0")]
-		public void InitializeComponent()
-		{
-			if (!_contentLoaded)
-			{
-				_contentLoaded = true;
-				Uri resourceLocator = new Uri("/Zendeza.Controls.Core;V2.00.00.17;component/folderpathselector.xaml", UriKind.Relative);
-				Application.LoadComponent(this, resourceLocator);
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "5.0.8.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		void IComponentConnector.Connect(int connectionId, object target)
-		{
-			switch (connectionId)
-			{
-			case 1:
-				userControl = (FolderPathSelector)target;
-				break;
-			case 2:
-				textEdit = (TextEdit)target;
-				break;
-			case 3:
-				buttonBrowse = (Button)target;
-				buttonBrowse.Click += buttonBrowse_Click;
-				break;
-			case 4:
-				buttonOpen = (Button)target;
-				buttonOpen.Click += buttonOpen_Click;
-				break;
-			default:
-				_contentLoaded = true;
-				break;
 			}
 		}
 	}

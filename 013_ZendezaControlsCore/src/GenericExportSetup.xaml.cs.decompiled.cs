@@ -15,12 +15,11 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Validation;
 using Zendeza.Controls.Core.InternalHelpers;
 
 namespace Zendeza.Controls.Core
 {
-	public class GenericExportSetup : UserControl, IComponentConnector
+	public partial class GenericExportSetup : UserControl
 	{
 		private const string separatorString = "; ";
 
@@ -50,18 +49,6 @@ namespace Zendeza.Controls.Core
 		public static readonly DependencyProperty SelectedMarkerDefinitionProperty = DependencyProperty.Register("SelectedMarkerDefinition", typeof(Tuple<Guid, string>), typeof(GenericExportSetup), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
 		public static readonly DependencyProperty IsErrorProperty = DependencyProperty.Register("IsError", typeof(bool), typeof(GenericExportSetup), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
-
-		internal GenericExportSetup userControl;
-
-		internal Border borderComboSelectedLines;
-
-		internal ComboBoxEdit comboMontageLines;
-
-		internal RadioButton optionSelectedInterval;
-
-		internal ComboBoxEdit comboEventMarkerDefinition;
-
-		private bool _contentLoaded;
 
 		[Category("Custom")]
 		public List<Tuple<long, string>> MontageLines
@@ -285,54 +272,6 @@ namespace Zendeza.Controls.Core
 			{
 				IsOptionWholeTrace = true;
 				SelectedMarkerDefinition = AllLineIntervalMarkerDefinitions.First();
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "5.0.8.0")]
-		public void InitializeComponent()
-		{
-			if (!_contentLoaded)
-			{
-				_contentLoaded = true;
-				Uri resourceLocator = new Uri("/Zendeza.Controls.Core;V2.00.00.17;component/genericexportsetup.xaml", UriKind.Relative);
-				Application.LoadComponent(this, resourceLocator);
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "5.0.8.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		void IComponentConnector.Connect(int connectionId, object target)
-		{
-			switch (connectionId)
-			{
-			case 1:
-				userControl = (GenericExportSetup)target;
-				break;
-			case 2:
-				((RadioButton)target).Checked += selectedLines_StatusChanged;
-				((RadioButton)target).Unchecked += selectedLines_StatusChanged;
-				break;
-			case 3:
-				borderComboSelectedLines = (Border)target;
-				break;
-			case 4:
-				comboMontageLines = (ComboBoxEdit)target;
-				comboMontageLines.CustomDisplayText += comboMontageLines_CustomDisplayText;
-				comboMontageLines.Validate += comboMontageLines_Validate;
-				comboMontageLines.EditValueChanged += comboMontageLines_EditValueChanged;
-				break;
-			case 5:
-				optionSelectedInterval = (RadioButton)target;
-				break;
-			case 6:
-				comboEventMarkerDefinition = (ComboBoxEdit)target;
-				comboEventMarkerDefinition.Validate += comboEventMarkerDefinition_Validate;
-				break;
-			default:
-				_contentLoaded = true;
-				break;
 			}
 		}
 	}

@@ -9,15 +9,12 @@ using System.Windows.Media;
 using Common.Logging;
 using DevExpress.Mvvm;
 using Zendeza.Controls.Core;
-using Zendeza.Controls.Core.Events;
 using Zendeza.Controls.Core.Helpers;
 using Zendeza.Controls.Core.Objects;
 using Zendeza.Controls.Core.StaticData;
 using Zendeza.Controls.Core.ViewModel;
 using Zendeza.Domain.Core;
-using Zendeza.Core.Extensions;
 using Zendeza.Core.Style;
-using Zendeza.Facade.Eeg;
 using Zendeza.Framework.Filtering;
 using Zendeza.Framework.Graphics.Extensions;
 using Zendeza.Framework.Reduction;
@@ -215,7 +212,7 @@ namespace Zendeza.Controls.Eeg
                 return;
             using (var drawingContext = lwDrawerTimeCursor.RenderOpen())
             {
-                if (!ShowRuler && IsTimeCursorVisible && userInteractionStatus == UserInteractionStatus.NoDrag)
+                if (!ShowRuler && IsTimeCursorVisible && userInteractionStatus == UserInteractionStatus.Idle)
                 {
                     var x = Mouse.GetPosition(this).X + 0.5;
                     drawingContext.DrawLine(penTimeCursor, new Point(x, 0.0),

@@ -12,33 +12,19 @@ using DevExpress.Xpf.Bars;
 using Zendeza.Controls.Core;
 using Zendeza.Controls.Core.Helpers;
 using Zendeza.Controls.Core.Objects;
+using Zendeza.Framework.Utility;
 using Zendeza.Domain;
 using Zendeza.Domain.Core;
-using Zendeza.Domain.ProtocolColors;
 using System.Windows.Controls;
 using Common.Logging;
 using System.Windows.Threading;
 using Evt = Zendeza.Infrastructure.EegCommon.Events;
-using Zendeza.Domain.Traces;
 using Zendeza.Domain.Types;
 
 namespace Zendeza.Controls.Eeg
 {
     public partial class EegView : UserControl
     {
-        enum UserInteractionStatus
-        {
-            Idle,
-            UpdatingMarkerBeginPoint,
-            UpdatingMarkerEndPoint,
-            UpdatingMarkerPosition,
-            InsertingMarkerZeroDuration,
-            InsertingMarkerClickAndDrop,
-            InsertingMarkerWithClickAndDrag,
-            InsertingMarkerWithClickAndRelease,
-            InsertingMarkerFirstFlag,
-        }
-
         #region Private methods
 
         void InitializeMeasureCursorGraphics()
@@ -83,7 +69,7 @@ namespace Zendeza.Controls.Eeg
         {
             switch (unitOfMeasure)
             {
-                case UnitOfMeasure.Microvolt:
+                case UnitOfMeasure.MicroVolt:
                     {
                         double valueAbs = value>=0 ? value : -value;
                         if (valueAbs < 0.001)
@@ -107,15 +93,15 @@ namespace Zendeza.Controls.Eeg
                             return (value / 1e6).ToString("0.0 V");
                         }
                     }
-                case UnitOfMeasure.SpO2:
+                case UnitOfMeasure.Percent:
                     return string.Format("{0} %", value.ToString("0.0"));
-                case UnitOfMeasure.BPM:
+                case UnitOfMeasure.BeatPerMinute:
                     return value.ToString("0.0 bpm");
-                case UnitOfMeasure.cmH2O:
+                case UnitOfMeasure.CmH2O:
                     return value.ToString("0.0 cmH2O");
-                case UnitOfMeasure.mmHg:
+                case UnitOfMeasure.MmHg:
                     return value.ToString("0.0 mmHg");
-                case UnitOfMeasure.Celsius:
+                case UnitOfMeasure.CelsiusDegree:
                     return value.ToString("0.0 °C");
                 default:
                     return value.ToString("0.0");
@@ -127,7 +113,7 @@ namespace Zendeza.Controls.Eeg
             MarkerZone markerZone;
             Marker m = null;
 
-            if (FindMarker(p, ref m, out markerZone, false))
+            if (FindMarker(p, out m, out markerZone, false))
             {
                 if (!IsEnabledEditing)
                 {
@@ -173,7 +159,7 @@ namespace Zendeza.Controls.Eeg
 
                     HideVerticalCursor();
 
-                    if (editingMarker.ReferenceType == EventMarkerReferenceType.Trace)
+                    if (editingMarker.ReferenceType == EventMarkerReferenceType.AllLines)
                     {
                         HideBaseline();
                     }
@@ -268,7 +254,7 @@ namespace Zendeza.Controls.Eeg
 
             switch (marker.ReferenceType)
             {
-                case EventMarkerReferenceType.Page:
+                case EventMarkerReferenceType.SingleLine:
                     {
                         // if it is page-reference and line movement is not allowed, forget it - we cannot
                         // guess the position...
@@ -278,7 +264,7 @@ namespace Zendeza.Controls.Eeg
                             return;
                         }
 
-                        if (lineProperty.LineGroupFromLineProperty(Markers.Groups).IsCollapsed)
+                        if (Markers.Groups.LineGroupFromLineProperty(lineProperty).IsCollapsed)
                         {
                             return;
                         }
@@ -289,15 +275,15 @@ namespace Zendeza.Controls.Eeg
                         {
                             case EventMarkerDurationType.ZeroDuration:
                                 {
-                                    if (marker.InsertionType != EventMarkerInsertionType.FixedDuration)
+                                    if (marker.InsertionType != EventMarkerInsertionType.OneClick)
                                     {
                                         throw new InvalidOperationException(string.Format("0-duration events must use 1-click insertion"));
                                     }
 
                                     switch (marker.TextType)
                                     {
-                                        case EventMarkerTextType.SingleCharacter:
-                                        case EventMarkerTextType.PlainText:
+                                        case EventMarkerTextType.Numeric:
+                                        case EventMarkerTextType.Alphanumeric:
                                             // one shot insert: we need the eventual text to begin end and to evaluate the popupedit position
                                             marker.Begin = marker.End = clickPosition;
 
@@ -306,20 +292,20 @@ namespace Zendeza.Controls.Eeg
                                             popupMenuEdit.Tag = marker;
                                             ShowPopupEdit(marker, true);
                                             break;
-                                        case EventMarkerTextType.RTFText:
+                                        case EventMarkerTextType.Memo:
                                             throw new InvalidOperationException(string.Format("single-line events cannot have RTF text"));
-                                        case EventMarkerTextType.NoText:
+                                        case EventMarkerTextType.FromDefinitionDescription:
                                             // good to go: insert and be done with it!
                                             InsertZeroDurationMarker(marker, clickPosition);
                                             break;
                                     }
                                 }
                                 break;
-                            case EventMarkerDurationType.VariableDuration:
+                            case EventMarkerDurationType.Interval:
                                 {
                                     switch (marker.InsertionType)
                                     {
-                                        case EventMarkerInsertionType.FixedDuration:
+                                        case EventMarkerInsertionType.OneClick:
                                             marker.Begin = clickPosition;
                                             marker.End = clickPosition + marker.FixedInsertionDuration;
                                             marker.Text = marker.Description;
@@ -345,7 +331,7 @@ namespace Zendeza.Controls.Eeg
 
                                             Mouse.Capture(this);
                                             break;
-                                        case EventMarkerInsertionType.FirstFlag:
+                                        case EventMarkerInsertionType.TwoClicks:
                                             editingMarker = marker;
                                             editingMarker.Begin = editingMarker.End = clickPosition;
                                             mouseDownDeltaTime = TimeSpan.Zero;
@@ -359,7 +345,7 @@ namespace Zendeza.Controls.Eeg
                         }
                     }
                     break;
-                case EventMarkerReferenceType.Trace:
+                case EventMarkerReferenceType.AllLines:
                     {
                         marker.LineIndex = -1;
 
@@ -371,13 +357,13 @@ namespace Zendeza.Controls.Eeg
                                     {
                                         // a point sample or a ruler sample -> handle like page reference, but
                                         // forget the line selecting: it's the trace that does it
-                                        case EventMarkerVisualizationType.PointSample:
-                                        case EventMarkerVisualizationType.RulerSample:
+                                        case EventMarkerVisualizationType.Graphic:
+                                        case EventMarkerVisualizationType.TextAndGraphic:
                                             switch (marker.TextType)
                                             {
                                                 // only those that support text insertion may be inserted
-                                                case EventMarkerTextType.SingleCharacter:
-                                                case EventMarkerTextType.PlainText:
+                                                case EventMarkerTextType.Numeric:
+                                                case EventMarkerTextType.Alphanumeric:
                                                     // one shot insert: we need the eventual text to begin end and to evaluate the popupedit position
                                                     marker.Begin = marker.End = clickPosition;
 
@@ -386,7 +372,7 @@ namespace Zendeza.Controls.Eeg
                                                     popupMenuEdit.Tag = marker;
                                                     ShowPopupEdit(marker, true);
                                                     break;
-                                                case EventMarkerTextType.RTFText:
+                                                case EventMarkerTextType.Memo:
 
                                                     InsertAnnotation(marker.EventDefinitionGuid);
 
@@ -395,7 +381,7 @@ namespace Zendeza.Controls.Eeg
                                                         TemporaryInsertionMarker = null;
                                                     }
                                                     break;
-                                                case EventMarkerTextType.NoText:
+                                                case EventMarkerTextType.FromDefinitionDescription:
 
                                                     InsertZeroDurationMarker(marker, clickPosition);
 
@@ -406,20 +392,20 @@ namespace Zendeza.Controls.Eeg
                                                     break;
                                             }
                                             break;
-                                        case EventMarkerVisualizationType.Interval:
+                                        case EventMarkerVisualizationType.Text:
                                             // this is an impossible situation
                                             InsertZeroDurationMarker(marker, clickPosition);
                                             break;
                                     }
                                 }
                                 break;
-                            case EventMarkerDurationType.VariableDuration:
+                            case EventMarkerDurationType.Interval:
                                 {
                                     marker.LineIndex = -1;
 
                                     switch (marker.InsertionType)
                                     {
-                                        case EventMarkerInsertionType.FixedDuration:
+                                        case EventMarkerInsertionType.OneClick:
                                             marker.Begin = clickPosition;
                                             marker.End = clickPosition + marker.FixedInsertionDuration;
                                             marker.Text = marker.Description;
@@ -445,7 +431,7 @@ namespace Zendeza.Controls.Eeg
 
                                             Mouse.Capture(this);
                                             break;
-                                        case EventMarkerInsertionType.FirstFlag:
+                                        case EventMarkerInsertionType.TwoClicks:
                                             HideBaseline();
                                             HideVerticalCursor();
                                             editingMarker = marker;
@@ -467,7 +453,7 @@ namespace Zendeza.Controls.Eeg
         {
             List<Marker> returnList = new List<Marker>();
 
-            if (marker.DurationType == EventMarkerDurationType.VariableDuration)
+            if (marker.DurationType == EventMarkerDurationType.Interval)
             {
                 if (marker.End<marker.Begin)
                 {
@@ -505,7 +491,7 @@ namespace Zendeza.Controls.Eeg
                     {
                         // could be not found to block block contains marker begin, but marker begin is lagger or equal to previous block end
                         // and lower than next block begin
-                        beginBlock = EegBlocks.FirstOrDefault(block => block.End < marker.Begin);
+                        beginBlock = EegBlocks.FirstOrDefault(block => block.Begin > marker.Begin);
                     }
                     IdentifiedInterval endBlock = EegBlocks.Find(i => (i.Begin <= marker.End) && (marker.End <= i.End));
                     if (endBlock == null)
@@ -597,7 +583,7 @@ namespace Zendeza.Controls.Eeg
             switch (userInteractionStatus)
             {
                 case UserInteractionStatus.UpdatingMarkerBeginPoint:
-                    if (editingMarker.DurationType == EventMarkerDurationType.VariableDuration)
+                    if (editingMarker.DurationType == EventMarkerDurationType.Interval)
                     {
                         editingMarker.Begin = clickPosition.CoerceValue(RecordingBegin, RecordingEnd);
                         UpdateMarkerGraphics();
@@ -606,7 +592,7 @@ namespace Zendeza.Controls.Eeg
                     break;
                 case UserInteractionStatus.InsertingMarkerWithClickAndDrag:
                 case UserInteractionStatus.UpdatingMarkerEndPoint:
-                    if (editingMarker.DurationType == EventMarkerDurationType.VariableDuration)
+                    if (editingMarker.DurationType == EventMarkerDurationType.Interval)
                     {
                         editingMarker.End = clickPosition.CoerceValue(RecordingBegin, RecordingEnd);
                         UpdateMarkerGraphics();
@@ -614,7 +600,7 @@ namespace Zendeza.Controls.Eeg
                     }
                     break;
                 case UserInteractionStatus.UpdatingMarkerPosition:
-                    if (editingMarker.DurationType == EventMarkerDurationType.VariableDuration)
+                    if (editingMarker.DurationType == EventMarkerDurationType.Interval)
                     {
                         TimeSpan oldInterval = editingMarker.End - editingMarker.Begin;
 

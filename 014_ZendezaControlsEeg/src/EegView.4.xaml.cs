@@ -13,14 +13,10 @@ using System.Windows.Shapes;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.UI;
 using DevExpress.Xpf.Bars;
-using DevExpress.Xpf.Editors.Helpers;
 using Zendeza.Controls.Core.Helpers;
 using Zendeza.Controls.Core.Objects;
 using Zendeza.Domain.Entities;
 using Zendeza.Infrastructure.EegCommon.Events;
-using Zendeza.Infrastructure.EegCommon.Properties;
-using Zendeza.Infrastructure.EegCommon.ViewModel;
-using EventMarkerViewModel = Zendeza.Controls.Core.Objects.EventMarkerViewModel;
 using Zendeza.Controls.Core.ViewModel;
 using Zendeza.Domain.ExtensionMethods;
 using Zendeza.Domain.Types;
@@ -125,7 +121,7 @@ namespace Zendeza.Controls.Eeg {
 				HideBaseline();
 				this.popupMenuEdit.Tag = marker;
 				mouseDownDateTime = marker.Begin;
-				ShowPopupEdit(marker);
+				ShowPopupEdit(marker, false);
 			}
 			else {
 				if (IsEnabledEditing) {
@@ -416,7 +412,7 @@ namespace Zendeza.Controls.Eeg {
 
 				textWidth = span.TimeSpanToWidth(PageLength, RenderSize.Width);
 
-				var subTextWidth = 1.0 / splitsNumber * textWidth;
+				var subTextWidth = 1.0 / splitsNumber;
 				dc.DrawLine(penRuler, new Point((int)(mousePosition.X + 0.5) + 0.5, mousePosition.Y), new Point((int)(mousePosition.X + textWidth + 0.5) + 0.5, mousePosition.Y));
 				double y1 = (int)(mousePosition.Y - 4 + 0.5) + 0.5;
 				double y2 = (int)(mousePosition.Y + 4 + 0.5) + 0.5;

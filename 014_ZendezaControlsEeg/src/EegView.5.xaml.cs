@@ -29,7 +29,6 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Settings;
 using Zendeza.Domain.Core.Entities;
 using DevExpress.Xpf.Core;
-using Zendeza.Domain.Core.Types;
 
 namespace Zendeza.Controls.Eeg
 {
@@ -110,32 +109,32 @@ namespace Zendeza.Controls.Eeg
                 case EventMarkerDurationType.ZeroDuration:
                     switch (item.UserSetting.VisualizationType)
                     {
-                        case EventMarkerVisualizationType.Symbol:
-                        case EventMarkerVisualizationType.GraphicObject:
+                        case EventMarkerVisualizationType.Graphic:
+                        case EventMarkerVisualizationType.TextAndGraphic:
                             switch (item.TextType)
                             {
-                                case EventMarkerTextType.Text:
-                                case EventMarkerTextType.Integer:
+                                case EventMarkerTextType.Alphanumeric:
+                                case EventMarkerTextType.Numeric:
                                     TemporaryInsertionMarker = GetTemplateMarkerFromEventMarkerDefinition(item);
                                     userInteractionStatus = UserInteractionStatus.InsertingMarkerZeroDuration;
-                                    popupMenuEdit.Tag = GetTemplateMarkerFromEventMarkerDefinition(item, item.TextType == EventMarkerTextType.Text ? item.UserSetting.Description : "0");
+                                    popupMenuEdit.Tag = GetTemplateMarkerFromEventMarkerDefinition(item, item.TextType == EventMarkerTextType.Alphanumeric ? item.UserSetting.Description : "0");
                                     ShowPopupEdit(popupMenuEdit.Tag as Marker, true);
                                     break;
-                                case EventMarkerTextType.Annotation:
+                                case EventMarkerTextType.Memo:
                                     InsertAnnotation(eventDefinitionId);
                                     break;
-                                case EventMarkerTextType.Symbol:
+                                case EventMarkerTextType.FromDefinitionDescription:
                                     InsertZeroDurationMarker(GetTemplateMarkerFromEventMarkerDefinition(item, item.UserSetting.Description), mouseDownDateTime);
                                     break;
                             }
                             break;
-                        case EventMarkerVisualizationType.InvisibleObject:
+                        case EventMarkerVisualizationType.Text:
                             InsertZeroDurationMarker(GetTemplateMarkerFromEventMarkerDefinition(item, item.UserSetting.Description), mouseDownDateTime);
                             break;
                     }
 
                     break;
-                case EventMarkerDurationType.AllLineInterval:
+                case EventMarkerDurationType.Interval:
                     TemporaryInsertionMarker = GetTemplateMarkerFromEventMarkerDefinition(item);
                     break;
             }
@@ -166,7 +165,7 @@ namespace Zendeza.Controls.Eeg
                 }
                 else
                 {
-                    buttonAnnotationExpand.IsVisible = (marker.TextType == EventMarkerTextType.Annotation);
+                    buttonAnnotationExpand.IsVisible = (marker.TextType == EventMarkerTextType.Memo);
                     if (buttonAnnotationExpand.IsVisible)
                         buttonAnnotationExpand.Content = IsMemoExpanded ? resMgr.GetString("MarkersPanelPopupButtonAnnotationCollapse") : resMgr.GetString("MarkersPanelPopupButtonAnnotationExpand");
                     if (IsLockedEditing)
@@ -178,7 +177,7 @@ namespace Zendeza.Controls.Eeg
                     }
                     else
                     {
-                        editText.IsVisible = marker.TextType.In(EventMarkerTextType.Text, EventMarkerTextType.Integer);
+                        editText.IsVisible = marker.TextType.In(EventMarkerTextType.Alphanumeric, EventMarkerTextType.Numeric);
                         if (forInsertion)
                         {
                             buttonAnnotationEdit.IsVisible = false;
@@ -187,7 +186,7 @@ namespace Zendeza.Controls.Eeg
                         }
                         else
                         {
-                            buttonAnnotationEdit.IsVisible = (marker.TextType == EventMarkerTextType.Annotation);
+                            buttonAnnotationEdit.IsVisible = (marker.TextType == EventMarkerTextType.Memo);
                             buttonDelete.IsVisible = true;
                             buttonDelete.IsEnabled = marker.CanDelete;
                             buttonInfo.IsVisible = true;
@@ -202,7 +201,7 @@ namespace Zendeza.Controls.Eeg
                     editText.IsEnabled = marker.CanUpdateText;
                     switch (marker.TextType)
                     {
-                        case EventMarkerTextType.Text:
+                        case EventMarkerTextType.Alphanumeric:
                             settings.MaskType = MaskType.None;
                             settings.Mask = string.Empty;
                             if (marker.EventDefinitionGuid == Guid.Parse(EventMarkerDefinitionGuids.Note))
@@ -210,7 +209,7 @@ namespace Zendeza.Controls.Eeg
                             else
                                 settings.MaxLength = 0;
                             break;
-                        case EventMarkerTextType.Integer:
+                        case EventMarkerTextType.Numeric:
                             settings.MaskType = MaskType.Numeric;
                             settings.MaxLength = 0;
                             if (marker.EventDefinitionGuid == Guid.Parse(EventMarkerDefinitionGuids.DigitalTrigger))
@@ -242,9 +241,9 @@ namespace Zendeza.Controls.Eeg
         {
             if (CommandMarkerInsert != null)
             {
-                if (marker.InsertionType != EventMarkerInsertionType.OneClickInsertable)
+                if (marker.InsertionType != EventMarkerInsertionType.OneClick)
                     throw new InvalidOperationException(string.Format("0-duration graphic events must use 1-click insertion"));
-                CommandMarkerInsert.Execute(new Tuple<Guid, DateTime, DateTime, string, int>(marker.EventDefinitionGuid, position, position, marker.Text, marker.ReferenceType == EventMarkerReferenceType.AllRecording ? -1 : mouseDownLineIndex));
+                CommandMarkerInsert.Execute(new Tuple<Guid, DateTime, DateTime, string, int>(marker.EventDefinitionGuid, position, position, marker.Text, marker.ReferenceType == EventMarkerReferenceType.AllLines ? -1 : mouseDownLineIndex));
             }
         }
         private Marker GetTemplateMarkerFromEventMarkerDefinition(EventMarkerDefinition eventMarkerDefinition, string text = "")
@@ -305,7 +304,7 @@ namespace Zendeza.Controls.Eeg
         {
             if (IsOutsideRecordingZone(mouseDownDateTime))
                 return;
-            if (userInteractionStatus != UserInteractionStatus.None)
+            if (userInteractionStatus != UserInteractionStatus.Idle)
                 return;
             if (timeMeasurementCursorBegin == DateTime.MinValue)
                 timeMeasurementCursorBegin = e.GetPosition(this).X.PositionToDateTime(PageBegin, PageLength, RenderSize.Width);
@@ -429,7 +428,7 @@ namespace Zendeza.Controls.Eeg
         private void InitializeSubMenuReassignableAllLineIntervalEvents(List<EventMarkerDefinition> eventMarkerDefinitions)
         {
             var items = eventMarkerDefinitions.FindAll(
-                ev => ev.ReferenceType == EventMarkerReferenceType.AllRecording && ev.DurationType == EventMarkerDurationType.AllLineInterval);
+                ev => ev.ReferenceType == EventMarkerReferenceType.AllLines && ev.DurationType == EventMarkerDurationType.Interval);
             if (ReassignableAllLineIntervalPredefined == null) // It has not yet been initialized
             {
                 ReassignableAllLineIntervalPredefined = new ObservableCollection<BarButtonItemViewModel>();

@@ -207,7 +207,7 @@ protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
 				case UserInteractionStatus.InsertingMarkerFirstFlag:
 					if (editingMarker != null)
 					{
-						if (editingMarker.InsertionType == Domain.Types.EventMarkerInsertionType.TwoSteps)
+						if (editingMarker.InsertionType == Domain.Types.EventMarkerInsertionType.TwoClicks)
 						{
 							userInteractionStatus = UserInteractionStatus.InsertingMarkerSecondFlag;
 						}
@@ -334,7 +334,7 @@ protected override void OnMouseMove(MouseEventArgs e)
 					if (popupMenu.IsOpen || popupMenuEdit.IsOpen)
 					{ return; }
 
-					CursorPosition = e.GetPosition(this).X.CalculateCursorPosition(PageBegin, PageLength, this.RenderSize.Width, PageSampleExtension.TypeOfAlignment.Continuous);
+					CursorPosition = e.GetPosition(this).X.CalculateCursorPosition(PageBegin, PageLength, this.RenderSize.Width);
 					if (ShowRuler)
 					{
 						if (EnableCursorMovement)
@@ -385,7 +385,7 @@ protected override void OnMouseMove(MouseEventArgs e)
 					{
 						MarkerZone markerZone;
 						Marker marker = null;
-						if (FindMarker(currentMousePosition, ref marker, out markerZone))
+						if (FindMarker(currentMousePosition, out marker, out markerZone))
 						{
 							if (IsLockedEditing && marker.EventDefinitionGuid != Guid.Parse(EventMarkerDefinitionGuids.Note))
 							{
@@ -417,7 +417,7 @@ protected override void OnMouseMove(MouseEventArgs e)
 					break;
 
 				case UserInteractionStatus.MovingVideoCursor:
-					var newVideoCursorBegin = (e.GetPosition(this).X.CalculateCursorPosition(PageBegin, PageLength, this.RenderSize.Width, PageSampleExtension.TypeOfAlignment.Continuous) - mouseDownDeltaTime)
+					var newVideoCursorBegin = (e.GetPosition(this).X.CalculateCursorPosition(PageBegin, PageLength, this.RenderSize.Width) - mouseDownDeltaTime)
 						.CoerceValue(PageBegin, PageBegin + PageLength - videoCursorActualLength)
 						.CoerceValue(RecordingBegin, RecordingEnd - videoCursorActualLength);
 					CommandChangeVideoCursorPosition?.Execute(newVideoCursorBegin);
@@ -490,9 +490,9 @@ protected override void OnMouseMove(MouseEventArgs e)
 					break;
 
 				case UserInteractionStatus.InsertingMarkerSecondFlag:
-					if (editingMarker != null && editingMarker.DurationType == Domain.Types.EventMarkerDurationType.WithDuration)
+					if (editingMarker != null && editingMarker.DurationType == Domain.Types.EventMarkerDurationType.Interval)
 					{
-						var mouseTime = e.GetPosition(this).X.CalculateCursorPosition(PageBegin, PageLength, this.RenderSize.Width, PageSampleExtension.TypeOfAlignment.Continuous) - mouseDownDeltaTime;
+						var mouseTime = e.GetPosition(this).X.CalculateCursorPosition(PageBegin, PageLength, this.RenderSize.Width) - mouseDownDeltaTime;
 						editingMarker.End = mouseTime.CoerceValue(RecordingBegin, RecordingEnd);
 						UpdateMarkerGraphics();
 					}
@@ -526,14 +526,14 @@ protected override void OnMouseMove(MouseEventArgs e)
 				UpdateAmplitudeMapCursorPositions();
 			}
 			var mousePosition = Mouse.GetPosition(this);
-			CursorPosition = mousePosition.X.CalculateCursorPosition(PageBegin, PageLength, this.RenderSize.Width, PageSampleExtension.TypeOfAlignment.Continuous);
+			CursorPosition = mousePosition.X.CalculateCursorPosition(PageBegin, PageLength, this.RenderSize.Width);
 
 			if (userInteractionStatus == UserInteractionStatus.InsertingMarkerSecondFlag)
 			{
 				var position = Mouse.GetPosition(this);
-				if (editingMarker != null && editingMarker.DurationType == Domain.Types.EventMarkerDurationType.WithDuration)
+				if (editingMarker != null && editingMarker.DurationType == Domain.Types.EventMarkerDurationType.Interval)
 				{
-					var mouseTime = position.X.CalculateCursorPosition(PageBegin, PageLength, this.RenderSize.Width, PageSampleExtension.TypeOfAlignment.Continuous) - mouseDownDeltaTime;
+					var mouseTime = position.X.CalculateCursorPosition(PageBegin, PageLength, this.RenderSize.Width) - mouseDownDeltaTime;
 					editingMarker.End = mouseTime.CoerceValue(RecordingBegin, RecordingEnd);
 					UpdateMarkerGraphics();
 				}
@@ -567,7 +567,7 @@ protected override void OnMouseMove(MouseEventArgs e)
 				UpdateAmplitudeMapCursorPositions();
 			}
 			var position = Mouse.GetPosition(this);
-			CursorPosition = position.X.CalculateCursorPosition(PageBegin, PageLength, this.RenderSize.Width, PageSampleExtension.TypeOfAlignment.Continuous);
+			CursorPosition = position.X.CalculateCursorPosition(PageBegin, PageLength, this.RenderSize.Width);
 
 			// Redraw all the markers
 			UpdateMarkerGraphics();
@@ -623,7 +623,7 @@ protected override void OnMouseMove(MouseEventArgs e)
 			IsTimeCursorVisible = false;
 			Mouse.OverrideCursor = videoCursorDragIcon;
 			Mouse.Capture(this);
-			mouseDownDeltaTime = mouseDownPosition.X.CalculateCursorPosition(PageBegin, PageLength, this.RenderSize.Width, PageSampleExtension.TypeOfAlignment.Continuous) - VideoCursorPosition;
+			mouseDownDeltaTime = mouseDownPosition.X.CalculateCursorPosition(PageBegin, PageLength, this.RenderSize.Width) - VideoCursorPosition;
 			userInteractionStatus = UserInteractionStatus.MovingVideoCursor;
 		}
 		#endregion

@@ -22,9 +22,9 @@ namespace Zendeza.Data.Archive
             : base(connectionString)
         {
         }
-        public DbSet<IntermediateEntities.T_DBVersion> T_DBVersions { get; set; }
-        public DbSet<IntermediateEntities.T_RequestExchange> T_Exchanges { get; set; }
-        public DbSet<IntermediateEntities.T_PatientExchange> T_PatientExchanges { get; set; }
+        public DbSet<IntermediateEntities.OrderRequest.T_DBVersion> T_DBVersions { get; set; }
+        public DbSet<IntermediateEntities.OrderRequest.T_RequestExchange> T_Exchanges { get; set; }
+        public DbSet<IntermediateEntities.OrderRequest.T_PatientExchange> T_PatientExchanges { get; set; }
         protected override void OnModelCreating(DbModelBuilder modelBuilder)
         {
             modelBuilder.Conventions.Remove<System.Data.Entity.ModelConfiguration.Conventions.PluralizingTableNameConvention>();

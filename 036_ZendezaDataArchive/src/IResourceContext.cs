@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Zendeza.Domain.Archive.Entities;
-using Zendeza.Data.Archive.Repos;
-using Zendeza.Domain.Archive.Properties;
 using Zendeza.Framework.Utility;
 
 namespace Zendeza.Data.Archive

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 
 using Zendeza.Domain.Archive.Entities;
-using Zendeza.Data.Archive.Repos;
-using Zendeza.Domain.Archive.Properties;
 using Zendeza.Framework.Utility;
 
 namespace Zendeza.Data.Archive

@@ -287,6 +287,24 @@ namespace Zendeza.Data.Archive
         }
 
         /// <summary>
+        /// Writes the changed resources to the XML file: deleted ones are removed, new and modified ones added or replaced.
+        /// </summary>
+        public bool SaveChanges(bool keepEntityStatus = false)
+        {
+            foreach (var resource in Resources.Where(r => r.EntityStatus == EntityStatus.Deleted))
+            {
+                TryDeleteResource(resource);
+            }
+
+            if (!PrepareEntitiesToSerialize(resources)) return true;
+
+            var saved = resources.Where(r => r.EntityStatus != EntityStatus.Unchanged).Select(TryAddUpdateResource).ToList().All(r => r);
+
+            if (!keepEntityStatus) PrepareEntitiesAfterSerialization(resources);
+            return saved;
+        }
+
+        /// <summary>
         /// Remove deleted row from resources and generate Guid
         /// </summary>
         /// <param name="resourceList"></param>
@@ -294,7 +312,7 @@ namespace Zendeza.Data.Archive
         private bool PrepareEntitiesToSerialize(List<Resource> resourceList)
         {
             if (resourceList == null) return false;
-            if (!resourceList.Exists(n => n.EntityStatus != EntityStatus.None)) return false;
+            if (!resourceList.Exists(n => n.EntityStatus != EntityStatus.Unchanged)) return false;
             resourceList.RemoveAll(n => n.EntityStatus == EntityStatus.Deleted);
 
             foreach (var resource in resourceList)
@@ -308,7 +326,7 @@ namespace Zendeza.Data.Archive
         {
             foreach (var resource in resourceList)
             {
-                resource.EntityStatus = EntityStatus.None;
+                resource.EntityStatus = EntityStatus.Unchanged;
             }
         }
 

@@ -81,7 +81,7 @@ namespace Zendeza.Data.Archive
             }
             catch
             {
-                resource.ResourceType = ResourceDescriptionType.Disk;
+                resource.ResourceType = ResourceDescriptionType.LOC;
             }
 
             resource.Provider = dataRow.Field<string>("Res_Provider");
@@ -128,6 +128,14 @@ namespace Zendeza.Data.Archive
         {
             log.Debug("RefreshResources");
             resources = GetAllResources();
+        }
+
+        /// <summary>
+        /// The legacy resource list is read-only.
+        /// </summary>
+        public bool SaveChanges(bool keepEntityStatus = false)
+        {
+            throw new NotSupportedException("The legacy resource list is read-only");
         }
 
         public void Dispose()

@@ -33,7 +33,7 @@ namespace Zendeza.Data.Common
                         auditableEntity.CreatedDate = utcNow;
                     }
                     if (auditable.EntityStatus == EntityStatus.New ||
-                        auditable.EntityStatus == EntityStatus.Updated)
+                        auditable.EntityStatus == EntityStatus.Modified)
                     {
                         auditableEntity.UpdatedBy = username;
                         auditableEntity.UpdatedDate = utcNow;

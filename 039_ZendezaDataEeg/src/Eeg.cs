@@ -9,12 +9,12 @@ using Zendeza.Data.Eeg4;
 using Zendeza.Data.EegMoberg;
 using Zendeza.Domain;
 using Zendeza.Domain.ComplexTypes;
+using Zendeza.Domain.Core.Common.Exceptions;
 using Zendeza.Domain.Core.Common.Types;
 using Zendeza.Domain.Core.Entities;
 using Zendeza.Domain.Entities;
 using Zendeza.Domain.Repositories;
 using Zendeza.Domain.Types;
-using Zendeza.Domain.ValueObjects;
 using Zendeza.Framework.Utility;
 
 namespace Zendeza.Data.Eeg
@@ -24,10 +24,10 @@ namespace Zendeza.Data.Eeg
         public static IEegDataContext CreateEegDataContext(string filePath, IReadOnlyCollection<string> videoFilePaths,
             FileOpenMode eegFileOpenMode, int id = 0)
         {
-            var fileType = EegHeaderHelper.GetZendezaFileType(filePath);
+            EegFileType fileType;
             if (filePath.EndsWith("patient.info"))
             {
-                fileType = EegFileType.MobergDiskFile;
+                fileType = EegFileType.Moberg;
             }
             else
             {
@@ -36,27 +36,27 @@ namespace Zendeza.Data.Eeg
 
             switch (fileType)
             {
-                case EegFileType.NotDefined:
+                case EegFileType.Header0:
                     throw new NotImplementedException(
                         "Zendeza EEG file not managed (type 0)");
-                case EegFileType.InvalidFile:
+                case EegFileType.Header1:
                     throw new NotImplementedException(
                         "Zendeza EEG file not managed (type 1)");
-                case EegFileType.Coherence2:
+                case EegFileType.Header2:
                     throw new NotImplementedException(
                         "Zendeza EEG file not managed (type 2)");
-                case EegFileType.Coherence3:
+                case EegFileType.Header3:
                     eegFileOpenMode = FileOpenMode.ReadOnly;
                     return new EegFileContext3(filePath, videoFilePaths, eegFileOpenMode) { ID = id };
-                case EegFileType.Coherence4:
+                case EegFileType.Header4:
                     return new EegFileContext4(filePath, videoFilePaths, eegFileOpenMode) { ID = id };
-                case EegFileType.EdfFile:
+                case EegFileType.Edf:
                     throw new NotImplementedException(
                         "Eeg File actually not managed (Edf type)");
                 case EegFileType.EdfPlus:
                     throw new NotImplementedException(
                         "Eeg File actually not managed (EdfPlus type)");
-                case EegFileType.MobergDiskFile:
+                case EegFileType.Moberg:
                     return new MobergCNSFileContext(filePath, videoFilePaths, eegFileOpenMode);
                 default:
                     throw new ArgumentException(
@@ -125,7 +125,7 @@ namespace Zendeza.Data.Eeg
 
                     var ctx =EegDataContextFactory.CreateEegDataContext(filePath, videoFilePathList,fileOpenMode,id);
 
-                    if (ctx.EegFileType >= EegFileType.Coherence4)
+                    if (ctx.EegFileType >= EegFileType.Header4)
                     {
                         ctx.FileChanged += EegDataContext_FileChanged;
                     }
@@ -202,7 +202,7 @@ namespace Zendeza.Data.Eeg
                     entity.ID = Guid.NewGuid();
                 }
 
-                entity.EntityStatus = EntityStatus.Unknown;
+                entity.EntityStatus = EntityStatus.Unchanged;
             }
         }
 
@@ -244,18 +244,19 @@ namespace Zendeza.Data.Eeg
 
             if (brainImageChanged)
             {
-                brainImage.EntityStatus = EntityStatus.Unknown;
+                brainImage.EntityStatus = EntityStatus.Unchanged;
             }
 
 
             if (archivedMontagesChanged)
             {
+                archivedMontages.RemoveAll(m => m.EntityStatus == EntityStatus.Deleted);
                 PrepareEntitiesAfterSerialization(archivedMontages);
             }
 
             if (connectChanged)
             {
-                connect.EntityStatus = EntityStatus.Unknown;
+                connect.EntityStatus = EntityStatus.Unchanged;
             }
 
 

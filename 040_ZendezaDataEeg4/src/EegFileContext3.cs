@@ -26,7 +26,7 @@ namespace Zendeza.Data.Eeg4
         #region public properties
         public string FilePath { get; private set; }
 
-        public EegFileType EegFileType => EegFileType.Eeg3;
+        public EegFileType EegFileType => EegFileType.Header3;
 
         public DateTime RecordingDate => recordingDate;
         public DateTime RecordingBegin => Sections.First().StartTime;
@@ -147,11 +147,7 @@ namespace Zendeza.Data.Eeg4
             remove { throw new NotSupportedException(); }
         }
 
-        public int ID
-        {
-            get => throw new NotSupportedException();
-            set => throw new NotSupportedException();
-        }
+        public int ID { get; set; }
 
         public int SamplingFrequency => header3.SamplingFrequency;
         public long Multiplexer => header3.Multiplexer;
@@ -219,7 +215,7 @@ namespace Zendeza.Data.Eeg4
 
             if (!File.Exists(FilePath)) throw new ArgumentException("Eeg file path '" + FilePath + "' does not exists!");
 
-            bool open4Readonly = openMode == FileOpenMode.OpenReadOnly;
+            bool open4Readonly = openMode == FileOpenMode.ReadOnly;
 
             // opening file stream (read only if requested)
             stream = FileOperation.OpenFile(FilePath, open4Readonly, out isReadOnly);
@@ -342,7 +338,7 @@ namespace Zendeza.Data.Eeg4
         [Obsolete]
         public List<int[]> GetRawDataCompressed(DateTime begin, TimeSpan duration)
         {
-            var compressed = rawDataSerializer.DeserializeCompressed(begin, duration);
+            var compressed = rawDataSerializer.DeserializeCompressed(begin, duration, sections);
             return compressed;
         }
         public void ResetAllRecordedMontage()
@@ -365,7 +361,7 @@ namespace Zendeza.Data.Eeg4
             {
                 reloadedMontage.ID = savedMontage.ID;
                 archivedMontages[index] = reloadedMontage;
-                reloadedMontage.EntityStatus = EntityStatus.NotModified;
+                reloadedMontage.EntityStatus = EntityStatus.Unchanged;
             }
         }
         
@@ -373,10 +369,10 @@ namespace Zendeza.Data.Eeg4
         {            
             connectSerializer.Serialize(connect, false);
            
-            notesSerializer.Serialize(this.eventMarkers, forceSaveChanges, false);
-            redFlagPairsSerializer.Serialize(this.eventMarkers, forceSaveChanges, false);
-            cyanEventASerializer.Serialize(this.eventMarkers, forceSaveChanges, false);
-            greenEventBSerializer.Serialize(this.eventMarkers, forceSaveChanges, false);
+            notesSerializer.Serialize(this.eventMarkers, false, forceSaveChanges);
+            redFlagPairsSerializer.Serialize(this.eventMarkers, false, forceSaveChanges);
+            cyanEventASerializer.Serialize(this.eventMarkers, false, forceSaveChanges);
+            greenEventBSerializer.Serialize(this.eventMarkers, false, forceSaveChanges);
 
             return true;
         }

@@ -68,15 +68,15 @@ namespace Zendeza.Data.Eeg4
         public event EventHandler FileChanged;
 
         //Constructors:
-        public EegFileContext4(string eegFilePath, IReadOnlyCollection<string> videoFilePaths,
-            FileOpenMode openMode)
+        public EegFileContext4(string eegFilePath, IReadOnlyCollection<string> videoFilePaths = null,
+            FileOpenMode openMode = FileOpenMode.ReadOnly)
         {
             try
             {
                 FilePath = eegFilePath;
 
                 //Open stream
-                bool readOnly = (openMode == FileOpenMode.Read);
+                bool readOnly = (openMode == FileOpenMode.ReadOnly);
                 this.Stream = FileOperation.OpenFile(eegFilePath, readOnly, out this.isReadOnly);
 
                 //Header
@@ -105,14 +105,14 @@ namespace Zendeza.Data.Eeg4
 
                 //section
                 this.sectionsSerializer = new SectionsSerializer(Stream, header4.SamplingFrequency, RecordingDate,
-                    header4.DescReduction, maxPages: 100);
-                if (openMode == FileOpenMode.Create)
+                    header4.DescReduction, maxSegment: 100);
+                if (openMode == FileOpenMode.CreateNew)
                 {
                     this.sectionsSerializer.SerializeEmptyValue();
                 }
 
                 this.TotalSamplesInFile = GetTotalSamples();
-                if (this.TotalSamplesInFile == 0 && openMode.In(FileOpenMode.Read, FileOpenMode.Edit))
+                if (this.TotalSamplesInFile == 0 && openMode.In(FileOpenMode.ReadOnly, FileOpenMode.Edit))
                 {
                     throw new InvalidDataException("eeg file has no samples");
                 }
@@ -168,7 +168,7 @@ namespace Zendeza.Data.Eeg4
                 //brain image
                 this.brainImageSerializer = new BrainImageSerializer(Stream, header4.DescBrainImage, connectSerializer);
 
-                if (openMode == FileOpenMode.Create)
+                if (openMode == FileOpenMode.CreateNew)
                 {
                     //events:
                     this.eventMarkers = new List<EventMarker>();
@@ -186,7 +186,7 @@ namespace Zendeza.Data.Eeg4
 
                 DumpHeader();
 
-                if (openMode != FileOpenMode.Create && openMode != FileOpenMode.Append)
+                if (openMode != FileOpenMode.CreateNew && openMode != FileOpenMode.Append)
                 {
                     watcherTimeout.Change(TimeSpan.FromSeconds(5), TimeSpan.FromSeconds(5));
                 }
@@ -201,7 +201,7 @@ namespace Zendeza.Data.Eeg4
         public string FilePath { get; }
         public int ID { get; set; }
 
-        public EegFileType EegFileType => EegFileType.EegFileVersion4;
+        public EegFileType EegFileType => EegFileType.Header4;
 
         public DateTime RecordingDate { get; private set; }
 
@@ -381,7 +381,7 @@ namespace Zendeza.Data.Eeg4
         [Obsolete]
         public List<int[]> GetRawDataCompressed(DateTime begin, TimeSpan duration)
         {
-            return rawDataSerializer.DeserializeCompressed(begin, duration);
+            return rawDataSerializer.DeserializeCompressed(begin, duration, sections);
         }
 
         public List<int[]> GetRawData(DateTime begin, TimeSpan duration)
@@ -421,7 +421,7 @@ namespace Zendeza.Data.Eeg4
             lastSection.Enlarge(duration);
         }
 
-        public IEegDataContext CreateDuplicatedHeader(string destfilePath, FileOpenMode destOpenMode)
+        public IEegDataContext CreateDuplicatedHeader(string destfilePath, FileOpenMode destOpenMode = FileOpenMode.CreateNew)
         {
             if (this.Stream == null)
             {
@@ -572,21 +572,21 @@ namespace Zendeza.Data.Eeg4
             {
                 switch (electrode.Type)
                 {
-                    case ElectrodeType.Eeg:
+                    case ElectrodeType.Monopolar:
                     case ElectrodeType.Ecg:
-                        if (electrode.UnitOfMeasure == UnitOfMeasure.Microvolt)
+                        if (electrode.UnitOfMeasure == UnitOfMeasure.MicroVolt)
                         {
                             electrode.PhysicMax = outputWindow;
                             electrode.PhysicMin = -outputWindow;
                         }
 
                         break;
-                    case ElectrodeType.Polygraph:
-                        if (applyWindowToPolygraphic && electrode.UnitOfMeasure == UnitOfMeasure.Microvolt)
+                    case ElectrodeType.Bipolar:
+                        if (applyWindowToPolygraphic && electrode.UnitOfMeasure == UnitOfMeasure.MicroVolt)
                         {
                             electrode.PhysicMax = outputWindow;
                             electrode.PhysicMin = -outputWindow;
-                            electrode.UnitOfMeasure = UnitOfMeasure.Microvolt;
+                            electrode.UnitOfMeasure = UnitOfMeasure.MicroVolt;
                         }
 
                         break;
@@ -599,7 +599,7 @@ namespace Zendeza.Data.Eeg4
                 }
             }
 
-            connect.EntityStatus = EntityStatus.Dirty;
+            connect.EntityStatus = EntityStatus.Modified;
             connectSerializer.SerializeForDataAverage(this.connect, false);
             rawDataSerializer = new RawDataSerializer(Stream, header4.DataOffset, header4.SamplingFrequency,
                 header4.SampleSizeByte, connect.ActiveElectrodes);
@@ -698,7 +698,7 @@ namespace Zendeza.Data.Eeg4
             List<EventMarker> predefinedEventMarkers = new List<EventMarker>();
             foreach (var eventMarker in this.EventMarkers)
             {
-                if (eventMarker.ID.IsInternalInEegHeader4() &&
+                if (eventMarker.EventDefinition.ID.IsInternalInEegHeader4() &&
                     eventMarker.EntityStatus != EntityStatus.Unchanged)
                 {
                     predefinedEventMarkers.Add(new EventMarker(eventMarker));

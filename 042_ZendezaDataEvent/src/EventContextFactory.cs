@@ -11,18 +11,18 @@ namespace Zendeza.Data.Event
     {
         public static IEventContext CreateNewEventContext(string filePath)
         {
-            EventFileType typeCreate = EventFileType.Eve;
+            EventFileType typeCreate = EventFileType.Event4;
 
             switch (typeCreate)
             {
                 case EventFileType.Bin:
                     throw new ArgumentException("Event File Unknown type");
-                case EventFileType.Eve:
+                case EventFileType.Event4:
                     if (!File.Exists(filePath))
                     {                       
                         EventFileContext4.CreateEmptyFile(filePath);
                     }      
-                    return new EventFileContext4(filePath, FileOpenMode.OpenRead,DateTime.MinValue,DateTime.MaxValue);
+                    return new EventFileContext4(filePath, FileOpenMode.Edit,DateTime.MinValue,DateTime.MaxValue);
                 default:
                     throw new ArgumentException("Event File Type expected!");
             }
@@ -31,7 +31,7 @@ namespace Zendeza.Data.Event
         public static EventFileContext4 GetEventFileContext4(string eventFilePath)
         {
             var eventContext = new EventFileContext4(eventFilePath,
-                FileOpenMode.Update,DateTime.MinValue,DateTime.MaxValue);
+                FileOpenMode.Edit,DateTime.MinValue,DateTime.MaxValue);
 
             return eventContext;
         }

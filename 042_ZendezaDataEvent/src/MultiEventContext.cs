@@ -32,7 +32,7 @@ namespace Zendeza.Data.Event
 
             foreach (var fileInformation in fileInformationList)
             {
-                FileOpenMode fileOpenMode = fileInformation.Item2 ? FileOpenMode.ReadOnly : globalOpenMode;
+                FileOpenMode fileOpenMode = fileInformation.Item2 ? FileOpenMode.CreateNew : globalOpenMode;
 
                 var context = new Zendeza.Data.Event4.EventFileContext4(fileInformation.Item1, fileOpenMode, fileInformation.Item3, fileInformation.Item4);
 

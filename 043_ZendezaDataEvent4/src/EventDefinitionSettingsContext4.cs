@@ -6,7 +6,7 @@ namespace Zendeza.Data.Event4
     using System.Linq;
     using System.Xml.Linq;
 
-    using Common.Logging;
+    using global::Common.Logging;
 
     using Zendeza.Data.Common;
     using Zendeza.Data.Event4.Serializers;

@@ -7,7 +7,7 @@ namespace Zendeza.Data.Event4
     using System.Linq;
     using System.Xml.Linq;
 
-    using Common.Logging;
+    using global::Common.Logging;
 
     using Zendeza.Data.Common;
     using Zendeza.Data.Event4.Serializers;
@@ -402,7 +402,7 @@ namespace Zendeza.Data.Event4
             // After the first save a newly created file is opened for writing.
             if (this.openMode == FileOpenMode.CreateNew)
             {
-                this.openMode = FileOpenMode.OpenForewrite;
+                this.openMode = FileOpenMode.Edit;
                 if (this.FileCreated != null)
                 {
                     this.FileCreated(this, this.FilePath);
@@ -461,7 +461,7 @@ namespace Zendeza.Data.Event4
                         auditable.CreatedDate = now;
                     }
 
-                    if (item.EntityStatus == EntityStatus.New || item.EntityStatus == EntityStatus.Changed)
+                    if (item.EntityStatus == EntityStatus.New || item.EntityStatus == EntityStatus.Modified)
                     {
                         auditable.UpdatedBy = loggedUser2;
                         auditable.UpdatedDate = now;

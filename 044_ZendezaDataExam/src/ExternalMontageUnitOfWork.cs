@@ -39,16 +39,16 @@ namespace Zendeza.Data.Exam {
             foreach (var montage in montageCache) {
                 montage.Disconnect();
                 clonedMontageCache.Add((Montage)montage.Clone());
-                if (montage.IsTransient() || externalMontageRepository.GetByID(montage.ID) == null) {
-                    externalMontageRepository.Add(montage);
+                if (montage.IsTransient() || ExternalMontageRepository.GetByID(montage.ID) == null) {
+                    ExternalMontageRepository.Add(montage);
                 } else {
-                    UpdateMontage(externalMontageRepository, montage);
+                    UpdateMontage(ExternalMontageRepository, montage);
                 }
             }
 
-            foreach (var montageToRemove in externalMontageRepository.GetAll()) {
+            foreach (var montageToRemove in ExternalMontageRepository.GetAll()) {
                 if (montageCache.FirstOrDefault(m => m.ID == montageToRemove.ID) == null) {
-                    externalMontageRepository.Remove(montageToRemove);
+                    ExternalMontageRepository.Remove(montageToRemove);
                 }
             }
         }

@@ -59,8 +59,9 @@ namespace Zendeza.Data.Exam {
 
         private static readonly ILog log = LogManager.GetLogger("filelogger");
 
-        public MultiExamEegUnitOfWork(VisitContext visitContext, FileOpenMode globalOpenMode, int id = 0) {
+        public MultiExamEegUnitOfWork(VisitContext visitContext, FileOpenMode globalOpenMode, int id = 0, string externalSrcMatrixFullPath = null) {
             this.VisitContext = visitContext;
+            this.matrixContext = externalSrcMatrixFullPath == null ? null : ExternalSrcMatrixContextFactory.GetExternalSrcMatrixContext(externalSrcMatrixFullPath);
             var multiExamPathFileVideo = new List<string>();
             foreach (var exam in visitContext.ExamFiles) {
                 multiExamPathFileVideo.AddRange(exam.ListPathFileVideo);

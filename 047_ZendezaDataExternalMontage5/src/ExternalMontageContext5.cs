@@ -110,7 +110,7 @@ namespace Zendeza.Data.ExternalMontage5
 			var updatedMontage = copyMontages.Find(m => m.ID == montageID);
 			var localMontage = montages.Find(m => m.ID == montageID);
 			montages[montages.IndexOf(localMontage)] = updatedMontage;
-			updatedMontage.EntityStatus = EntityStatus.Cached;
+			updatedMontage.EntityStatus = EntityStatus.Unchanged;
 		}
 	}
 

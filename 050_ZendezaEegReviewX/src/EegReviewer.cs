@@ -52,7 +52,7 @@ namespace Zendeza.EegReviewX
 		/// <summary>
 		/// Static, so all instances write to the same named logger.
 		/// </summary>
-		private static readonly Common.Logging.ILog log = Common.Logging.LogManager.GetLogger("filelogger");
+		private static readonly global::Common.Logging.ILog log = global::Common.Logging.LogManager.GetLogger("filelogger");
 
 		/// <summary>
 		/// Event raised when an Eeg was closed and EegClosed event is notified
@@ -288,7 +288,8 @@ namespace Zendeza.EegReviewX
 		{
 			log.Trace("EegReviewX: CloseAllDocuments");
 			// Completes only when the window manager has finished closing every document.
-			await this.windowsManager.CloseAllDocuments();
+			// Not resumed on the UI thread, so a caller there can wait for it.
+			await this.windowsManager.CloseAllDocuments().ConfigureAwait(false);
 		}
 
 		public void Dispose()

@@ -1,5 +1,4 @@
 using Common.Logging;
-using Zendeza.Domain.Core.Helpers;
 
 namespace Zendeza.EegReviewX.Services
 {

@@ -109,7 +109,7 @@ namespace Zendeza.EegReviewX.Services
 
         public bool OpenModels(string pathSettings)
         {
-            log.DebugFormat("reportService->OpenModels: {0}");
+            log.DebugFormat("reportService->OpenModels: {0}", pathSettings);
 
             CreateReportContextForModels(pathSettings);
 
@@ -145,7 +145,7 @@ namespace Zendeza.EegReviewX.Services
             List<ReportBlockSetting> mockBlocks = MockSettingsService.Instance.GetReportBlocks(Path.Combine(installationPath, "Blocks"));
             reportBlocks = ReportBlockAdapter.ToReportBlocks(mockBlocks);
 
-            ReportModelElement model = ReportModelAdapter.ToReportModel(MockSettingsService.Instance.GetSelectedReportModel(Path.Combine(installationPath, "Blocks")));
+            ReportModelElement model = ReportModelAdapter.ToReportModel(MockSettingsService.Instance.GetSelectedReportModel(Path.Combine(installationPath, "Models")));
 
             reportModelContext = ReportModelContext.CreateForManageModels(reportModels, model, reportBlocks);
         }
@@ -266,7 +266,7 @@ namespace Zendeza.EegReviewX.Services
                         ExamRequiring = primaryExamContext?.ExamRequiring,
                         ExamComment = primaryExamContext?.ExamComment,
                         ExamHospital = primaryExamContext?.ExamHospital,
-                        ExamRecordingDate = primaryExamContext.ExamFileDate.ToString(),
+                        ExamRecordingDate = primaryExamContext?.ExamFileDate.ToString(),
                         PatientComment = VisitContext.PatientComment,
                         ExamMarker = examContext.ExamMarker
                     };
@@ -276,7 +276,7 @@ namespace Zendeza.EegReviewX.Services
                     switch (reportType)
                     {
                         case ReportType.Anamnesis:
-                            examContext = VisitContext;
+                            examContext = VisitContext.ExamFiles.FirstOrDefault();
                             f = new ReportFields
                             {                                
                                 FirstName = VisitContext.PatientFirstName,
@@ -348,7 +348,7 @@ namespace Zendeza.EegReviewX.Services
                                     ExamRequiring = primaryExamContext?.ExamRequiring,
                                     ExamComment = primaryExamContext?.ExamComment,
                                     ExamHospital = primaryExamContext?.ExamHospital,
-                                    ExamRecordingDate = primaryExamContext.ExamFileDate.ToString(),
+                                    ExamRecordingDate = primaryExamContext?.ExamFileDate.ToString(),
                                     PatientComment = VisitContext.PatientComment,
                                     ExamMarker = examContext.ExamMarker
                                 };

@@ -18,7 +18,7 @@ namespace Zendeza.Framework.Utility
         /// </summary>
         public static ResourceManager GetResourceManagerFromAssembly(Assembly assembly)
         {
-            var names = assembly.GetManifestResourceNames().Where(n => n.EndsWith(resourcesExtension)).ToList();
+            var names = assembly.GetManifestResourceNames().Where(n => n.EndsWith(resourcesExtension) && !n.EndsWith(".g" + resourcesExtension)).ToList();
             var name = names.FirstOrDefault(n => n.EndsWith(".Properties.Resources" + resourcesExtension))
                 ?? names.FirstOrDefault(n => n.EndsWith("Resources" + resourcesExtension))
                 ?? names.FirstOrDefault();

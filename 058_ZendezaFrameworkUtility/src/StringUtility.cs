@@ -8,7 +8,7 @@ namespace Zendeza.Framework.Utility
         private const string randomChars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
         private static readonly Random random = new Random();
 
-        public static bool IsNullOrWhiteSpace(string value)
+        public static bool IsNullOrWhiteSpace(this string value)
         {
             return string.IsNullOrWhiteSpace(value);
         }

@@ -232,8 +232,8 @@ namespace Zendeza.Lanrelor.Common
                 try
                 {
                     return service.GetAllEventDefinitions().FindAll(
-                        e => (e.DurationType == EventMarkerDurationType.LineInterval) &&
-                        (e.ReferenceType == EventMarkerReferenceType.AllLine));
+                        e => (e.DurationType == EventMarkerDurationType.Interval) &&
+                        (e.ReferenceType == EventMarkerReferenceType.AllLines));
                 }
                 catch
                 {
@@ -261,7 +261,7 @@ namespace Zendeza.Lanrelor.Common
                 try
                 {
                     return service.GetAllEventDefinitions().FindAll(
-                        e => (e.DurationType == EventMarkerDurationType.Instant) &&
+                        e => (e.DurationType == EventMarkerDurationType.ZeroDuration) &&
                         (e.ReferenceType == EventMarkerReferenceType.SingleLine));
                 }
                 catch

@@ -129,7 +129,7 @@ namespace Zendeza.Services.Archive
             newResourceContext.Resources = oldResourceList;
             foreach (Resource r in oldResourceList)
             {
-                r.EntityStatus = Domain.Core.Common.Types.EntityStatus.ToAdd;
+                r.EntityStatus = Domain.Core.Common.Types.EntityStatus.New;
             }
             newResourceContext.SaveChanges(false);
             log.InfoFormat("Converted Resources File '{0}' to '{1}'", oldResourceFilePath, newResourceFilePath);
@@ -138,7 +138,7 @@ namespace Zendeza.Services.Archive
 
         public Resource AddResource(Resource resource)
         {
-            resource.EntityStatus = Domain.Core.Common.Types.EntityStatus.ToAdd;            
+            resource.EntityStatus = Domain.Core.Common.Types.EntityStatus.New;            
             resourceContext.Resources.Add(resource);
             resourceContext.SaveChanges(false);
             return resource;
@@ -165,7 +165,7 @@ namespace Zendeza.Services.Archive
                 toModify.Icon = resource.Icon;
                 toModify.Provider = resource.Provider;
 
-                toModify.EntityStatus = Domain.Core.Common.Types.EntityStatus.ToModify;
+                toModify.EntityStatus = Domain.Core.Common.Types.EntityStatus.Modified;
                 resourceContext.SaveChanges(false);
             }
         }
@@ -175,7 +175,7 @@ namespace Zendeza.Services.Archive
             Resource toRemove = resourceContext.Resources.FirstOrDefault(r => r.ID == resource.ID);
             if (toRemove != null)
             {
-                toRemove.EntityStatus = Domain.Core.Common.Types.EntityStatus.ToDelete;
+                toRemove.EntityStatus = Domain.Core.Common.Types.EntityStatus.Deleted;
                 resourceContext.SaveChanges(false);
             }
         }
@@ -710,7 +710,7 @@ namespace Zendeza.Services.Archive
             return examList;
         }
 
-        public ExamFileCanOpen CanOpen(ExamFile examFile, Resource resource)
+        public Domain.Archive.Types.ExamFileCanOpen CanOpen(ExamFile examFile, Resource resource)
         {
             return examFile.CanOpen;
         }
@@ -1007,7 +1007,7 @@ namespace Zendeza.Services.Archive
             List<Resource> resources = resourceContext.Resources.FindAll(r => resourceIDs.Exists(id => id == r.ID)).ToList();
 
             //if there is a database with all the patients, we use only that one
-            Resource databaseWithAllPatients = resources.FirstOrDefault(r => r.ResourceType == ResourceDescriptionType.AllPatientDatabase);
+            Resource databaseWithAllPatients = resources.FirstOrDefault(r => r.ResourceType == ResourceDescriptionType.DAT);
             if (databaseWithAllPatients != null)
                 return GetAllPatientsInDatabase(databaseWithAllPatients);
 
@@ -1562,7 +1562,7 @@ namespace Zendeza.Services.Archive
             log.Trace("GetStoragePathsFromConnectionString create storage list");
             //add mono-storage paths
             foreach (Resource r in resourceContext.Resources
-                .Where(r => r.ResourceType == ResourceDescriptionType.Storage && r.ConnectionString == connectionString)
+                .Where(r => r.ResourceType == ResourceDescriptionType.STO && r.ConnectionString == connectionString)
                 .ToList())
             {
                     monoStoragePathList.Add(Path.Combine(r.PathResource, SettingsFiles.StorageSystem98));
@@ -1570,7 +1570,7 @@ namespace Zendeza.Services.Archive
             log.Trace("GetStoragePathsFromConnectionString create multiStorage list");
             //add multi-storage paths
             foreach (Resource r in resourceContext.Resources
-                .Where(r => r.ResourceType == ResourceDescriptionType.MultiStorage && r.ConnectionString == connectionString)
+                .Where(r => r.ResourceType == ResourceDescriptionType.STM && r.ConnectionString == connectionString)
                 .ToList())
             {
 

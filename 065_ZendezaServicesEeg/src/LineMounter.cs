@@ -31,16 +31,16 @@ namespace Zendeza.Services.Eeg
 
             switch (montage.ReferenceType)
             {
-                case ReferenceType.RefNone:
+                case ReferenceType.G2:
                     referenceCache = null;
                     break;
-                case ReferenceType.RefAvg:
+                case ReferenceType.AVG:
                     referenceCache = CalculateAvgReference(data, activeElectrodes, referenceCache);
                     break;
-                case ReferenceType.RefA1A2:
+                case ReferenceType.A1A2:
                     referenceCache = CalculateA1A2Reference(data, activeElectrodes, referenceCache);
                     break;
-                case ReferenceType.RefSource:
+                case ReferenceType.SRC:
                     referenceCache = null;
                     currentSrcMatrix = srcMatrixes.FirstOrDefault(m => m.ID == sourceMatrixID);
                     if (currentSrcMatrix == null)
@@ -54,26 +54,26 @@ namespace Zendeza.Services.Eeg
                 MontageLine line = montage.MontageLines[curLine];
                 switch (line.DerivationType)
                 {
-                    case DerivationType.InvNotInvNone:
-                    case DerivationType.InvREFNone:
+                    case DerivationType.NotPresent:
+                    case DerivationType.ReferenceReference:
                         outputLines[curLine] = new double[0];
                         break;
-                    case DerivationType.InvREFNotInv:
-                        if (montage.ReferenceType == ReferenceType.RefSource)
+                    case DerivationType.ReferenceNotInv:
+                        if (montage.ReferenceType == ReferenceType.SRC)
                             outputLines[curLine] = GetSingleLineSrcNotInv(currentSrcMatrix, line, data, activeElectrodes, outputLines[curLine]);
                         else
                             outputLines[curLine] = GetSingleLineReferenceNotInv(referenceCache, line, data, activeElectrodes, outputLines[curLine]);
                         break;
-                    case DerivationType.InvREFInv:
-                        if (montage.ReferenceType == ReferenceType.RefSource)
+                    case DerivationType.InvReference:
+                        if (montage.ReferenceType == ReferenceType.SRC)
                             outputLines[curLine] = GetSingleLineInvSrc(currentSrcMatrix, line, data, activeElectrodes, outputLines[curLine]);
                         else
                             outputLines[curLine] = GetSingleLineInvReference(referenceCache, line, data, activeElectrodes, outputLines[curLine]);
                         break;
-                    case DerivationType.InvNotInvNotInv:
+                    case DerivationType.InvNotInv:
                         outputLines[curLine] = GetSingleLineInvNotInv(line, data, activeElectrodes, outputLines[curLine]);
                         break;
-                    case DerivationType.InvNotInvGeneratedMarker:
+                    case DerivationType.GeneratedMarker:
                         outputLines[curLine] = GetSingleLineGeneratedMarker(data, activeElectrodes, outputLines[curLine], begin, digitalTriggerOnGeneratedMarkerPositions);
                         break;
                     default:
@@ -130,7 +130,7 @@ namespace Zendeza.Services.Eeg
             double[] dataNotInv = data[activeElectrodes.IndexOf(line.ElectrodeNotInv)];
             double[] output = GetMemoryCache(outputLineCache, dataNotInv.Length);
 
-            if (reference == null || line.ChannelType != ChannelType.Data)
+            if (reference == null || line.ChannelType != ChannelType.Eeg)
             {
                 for (int i = 0; i < dataNotInv.Length; i++)
                     output[i] = dataNotInv[i];
@@ -164,7 +164,7 @@ namespace Zendeza.Services.Eeg
             double[] dataInv = data[activeElectrodes.IndexOf(line.ElectrodeInv)];
             double[] output = GetMemoryCache(outputLineCache, dataInv.Length);
 
-            if (reference == null || line.ChannelType != ChannelType.Data)
+            if (reference == null || line.ChannelType != ChannelType.Eeg)
             {
                 for (int i = 0; i < dataInv.Length; i++)
                     output[i] = -dataInv[i];

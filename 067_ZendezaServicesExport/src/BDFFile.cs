@@ -2,6 +2,7 @@ using System.Text;
 using System.Collections.Generic;
 using System.IO;
 using System;
+using System.Globalization;
 using System.Linq;
 
 namespace Zendeza.Services.Export
@@ -43,8 +44,8 @@ namespace Zendeza.Services.Export
         /// </summary>
         private List<BDFSignal> _signals = new List<BDFSignal>();
 
-        private static Common.Logging.ILog LOG =
-           Common.Logging.LogManager.GetLogger("filelogger");
+        private static global::Common.Logging.ILog LOG =
+           global::Common.Logging.LogManager.GetLogger("filelogger");
 
         public readonly BDFSignal AnnotationSignal = new BDFSignal()
         {
@@ -100,7 +101,7 @@ namespace Zendeza.Services.Export
             {
                 value = value.Trim();
 
-                if (value != Encoding.Default.GetString(new byte[] { 255, (byte)'B', (byte)'I', (byte)'O', (byte)'S', (byte)'E', (byte)'M', (byte)'I' }))
+                if (value != Encoding.GetEncoding(28591).GetString(new byte[] { 255, (byte)'B', (byte)'I', (byte)'O', (byte)'S', (byte)'E', (byte)'M', (byte)'I' }))
                 {
                     throw new ArgumentOutOfRangeException("Version not supported.");
                 }
@@ -165,7 +166,7 @@ namespace Zendeza.Services.Export
                 _mode = FileAccess.Write;
 
                 //header values are stored as simple char values
-                _stream.Write(Encoding.Default.GetBytes(this.Version), 32, offsetVERSION, lengthVERSION);
+                _stream.Write(Encoding.GetEncoding(28591).GetBytes(this.Version), 32, offsetVERSION, lengthVERSION);
 
                 _stream.Write(this.PatientID.ToString().ToCharArray(), 32, offsetPATIENT_ID, lengthPATIENT_ID);
                 _stream.Write(this.RecordingID.ToString().ToCharArray(), 32, offsetRECORDING_ID, lengthRECORDING_ID);
@@ -175,8 +176,8 @@ namespace Zendeza.Services.Export
                 {
                     throw new Exception("RecordingDateTime outside of allowable range.");
                 }
-                _stream.Write(RecordingDateTime.ToString("dd.MM.yy").ToCharArray(), 32, offsetSTARTDATE, lengthSTARTDATE);
-                _stream.Write(RecordingDateTime.ToString("HH.mm.ss").ToCharArray(), 32, offsetSTARTTIME, lengthSTARTTIME);
+                _stream.Write(RecordingDateTime.ToString("dd.MM.yy", CultureInfo.InvariantCulture).ToCharArray(), 32, offsetSTARTDATE, lengthSTARTDATE);
+                _stream.Write(RecordingDateTime.ToString("HH.mm.ss", CultureInfo.InvariantCulture).ToCharArray(), 32, offsetSTARTTIME, lengthSTARTTIME);
 
                 _stream.Write(HeaderReserved.ToCharArray(), 32, offsetHEADER_RESERVED, lengthHEADER_RESERVED);
 
@@ -202,12 +203,12 @@ namespace Zendeza.Services.Export
                 }
                 for (int i = 0; i < Signals.Count; i++)
                 {
-                    _stream.Write(Signals[i].PhysicalMinimum.ToString().ToCharArray(), 32, offset, BDFSignal.lengthP_MIN);
+                    _stream.Write(Signals[i].PhysicalMinimum.ToString(CultureInfo.InvariantCulture).ToCharArray(), 32, offset, BDFSignal.lengthP_MIN);
                     offset += BDFSignal.lengthP_MIN;
                 }
                 for (int i = 0; i < Signals.Count; i++)
                 {
-                    _stream.Write(Signals[i].PhysicalMaximum.ToString().ToCharArray(), 32, offset, BDFSignal.lengthP_MAX);
+                    _stream.Write(Signals[i].PhysicalMaximum.ToString(CultureInfo.InvariantCulture).ToCharArray(), 32, offset, BDFSignal.lengthP_MAX);
                     offset += BDFSignal.lengthP_MAX;
                 }
                 for (int i = 0; i < Signals.Count; i++)
@@ -455,7 +456,7 @@ namespace Zendeza.Services.Export
                 _stream.Read(ref data, offsetSTARTTIME, 8);
                 seconds = new string(data);
 
-                RecordingDateTime = DateTime.ParseExact(subseconds + " " + seconds, "dd.MM.yy HH.mm.ss", null);
+                RecordingDateTime = DateTime.ParseExact(subseconds + " " + seconds, "dd.MM.yy HH.mm.ss", CultureInfo.InvariantCulture);
 
                 //obtain all the values for each channel in the BDF
                 var numSignals = 0;
@@ -490,7 +491,7 @@ namespace Zendeza.Services.Export
                     tmpoffset += numSignals * BDFSignal.lengthUNIT;
                     data = new char[8];
                     _stream.Read(ref data, tmpoffset + BDFSignal.lengthP_MIN * signal, BDFSignal.lengthP_MIN);
-                    if (double.TryParse(new string(data), out d))
+                    if (double.TryParse(new string(data), NumberStyles.Float, CultureInfo.InvariantCulture, out d))
                     {
                         newSignal.PhysicalMinimum = d;
                     }
@@ -502,7 +503,7 @@ namespace Zendeza.Services.Export
                     tmpoffset += numSignals * BDFSignal.lengthP_MIN;
                     data = new char[8];
                     _stream.Read(ref data, tmpoffset + BDFSignal.lengthP_MAX * signal, BDFSignal.lengthP_MAX);
-                    if (double.TryParse(new string(data), out d))
+                    if (double.TryParse(new string(data), NumberStyles.Float, CultureInfo.InvariantCulture, out d))
                     {
                         newSignal.PhysicalMaximum = d;
                     }

@@ -46,7 +46,7 @@ namespace Zendeza.Services.Export
             if (mysplit.Length < 5) throw new FormatException("Input string is not the correct format. Not enough fields.");
             if (mysplit[0].ToLower() != "startdate") throw new FormatException("Input string is not the correct format. Not enough fields.");
 
-            if (!DateTime.TryParseExact(mysplit[1], "dd-MMM-yyyy", null, DateTimeStyles.None, out _startdate))
+            if (!DateTime.TryParseExact(mysplit[1], "dd-MMM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out _startdate))
                 throw new Exception("StartDate field is not the correct format.");
 
             _code = mysplit[2];
@@ -128,7 +128,7 @@ namespace Zendeza.Services.Export
         {
             return "" +
                 "Startdate " +
-                (_startdate == DateTime.MinValue ? "X" : _startdate.ToString("dd-MMM-yyyy").ToUpper()) + " " +
+                (_startdate == DateTime.MinValue ? "X" : _startdate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture).ToUpper()) + " " +
                 (_code == null || _code == "" ? "X" : _code) + " " +
                 (_technician == null || _technician == "" ? "X" : _technician) + " " +
                 (_equipment == null || _equipment == "" ? "X" : _equipment) + " " +

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using Common.Logging;
@@ -194,8 +195,8 @@ namespace Zendeza.Services.Export
                 _stream.Write(PatientID.ToString().ToCharArray(), (byte)' ', offsetPATIENT_ID, lengthPATIENT_ID);
                 _stream.Write(RecordingID.ToString().ToCharArray(), (byte)' ', offsetRECORDING_ID, lengthRECORDING_ID);
                 if(RecordingDateTime.Year<1984) { throw new Exception("RecordingDateTime outside of allowable range.");}
-                _stream.Write(RecordingDateTime.ToString("dd.MM.yy").ToCharArray(), (byte)' ', offsetSTARTDATE, lengthSTARTDATE);
-                _stream.Write(RecordingDateTime.ToString("HH.mm.ss").ToCharArray(), (byte)' ', offsetSTARTTIME, lengthSTARTTIME);
+                _stream.Write(RecordingDateTime.ToString("dd.MM.yy", CultureInfo.InvariantCulture).ToCharArray(), (byte)' ', offsetSTARTDATE, lengthSTARTDATE);
+                _stream.Write(RecordingDateTime.ToString("HH.mm.ss", CultureInfo.InvariantCulture).ToCharArray(), (byte)' ', offsetSTARTTIME, lengthSTARTTIME);
                 _stream.Write(HeaderReserved.ToCharArray(), (byte)' ', offsetHEADER_RESERVED, lengthHEADER_RESERVED);
                 _stream.Write("1".ToCharArray(), (byte)' ' , offsetDR_DURATION, lengthDR_DURATION);
                 _stream.Write(Signals.Count.ToString().ToCharArray(), (byte)' ', offsetNS, lengthNS);
@@ -218,12 +219,12 @@ namespace Zendeza.Services.Export
                 }
                 for (int i = 0; i < Signals.Count; i++)
                 {
-                    _stream.Write(Signals[i].PhysicalMinimum.ToString().ToCharArray(), (byte)' ', offset, 8);
+                    _stream.Write(Signals[i].PhysicalMinimum.ToString(CultureInfo.InvariantCulture).ToCharArray(), (byte)' ', offset, 8);
                     offset += 8;
                 }
                 for (int i = 0; i < Signals.Count; i++)
                 {
-                    _stream.Write(Signals[i].PhysicalMaximum.ToString().ToCharArray(), (byte)' ', offset, 8);
+                    _stream.Write(Signals[i].PhysicalMaximum.ToString(CultureInfo.InvariantCulture).ToCharArray(), (byte)' ', offset, 8);
                     offset += 8;
                 }
                 for (int i = 0; i < Signals.Count; i++)
@@ -419,7 +420,7 @@ namespace Zendeza.Services.Export
                 _stream.Read(ref temp, offsetSTARTTIME, lengthSTARTTIME);
                 StartTimeString = new string(temp);
 
-                RecordingDateTime = DateTime.ParseExact(StartDateString + " " + StartTimeString, @"dd.MM.yy HH.mm.ss", null);
+                RecordingDateTime = DateTime.ParseExact(StartDateString + " " + StartTimeString, @"dd.MM.yy HH.mm.ss", CultureInfo.InvariantCulture);
                 
                 int NumberofSignals = 0;
 
@@ -454,7 +455,7 @@ namespace Zendeza.Services.Export
                     
                     temp = new char[8];
                     _stream.Read(ref temp, offset + 8 * i, 8);
-                    if( double.TryParse(new string(temp),out tempDouble))
+                    if( double.TryParse(new string(temp), NumberStyles.Float, CultureInfo.InvariantCulture, out tempDouble))
                     {
                         tempSignal.PhysicalMinimum = tempDouble;
                     }
@@ -466,7 +467,7 @@ namespace Zendeza.Services.Export
                     
                     temp = new char[8];
                     _stream.Read(ref temp, offset + 8 * i, 8);
-                    if (double.TryParse(new string(temp), out tempDouble))
+                    if (double.TryParse(new string(temp), NumberStyles.Float, CultureInfo.InvariantCulture, out tempDouble))
                     {
                         tempSignal.PhysicalMaximum = tempDouble;
                     }

@@ -56,7 +56,7 @@ namespace Zendeza.Services.Export
             if (!Boolean.TryParse(mysplit[1], out _gender))
                 throw new Exception("Gender field is not in the correct format.");
 
-            if (!DateTime.TryParseExact(mysplit[2], "dd-MMM-yyyy", null, DateTimeStyles.None, out _birthdate))
+            if (!DateTime.TryParseExact(mysplit[2], "dd-MMM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out _birthdate))
                 throw new Exception("Birthdate field is not the correct format.");
 
             _name = mysplit[3];
@@ -128,7 +128,7 @@ namespace Zendeza.Services.Export
             return "" +
             (_code == null || _code == "" ? "X" : _code) + " " +
             (_gender == true ? "M" : "F") + " " +
-            (_birthdate == DateTime.MinValue ? "X" : _birthdate.ToString("dd-MMM-yyyy").ToUpper()) + " " +
+            (_birthdate == DateTime.MinValue ? "X" : _birthdate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture).ToUpper()) + " " +
             (_name == null || _name == "" ? "X" : _name) + " " +
             (_other != "" ? _other : "");
         }

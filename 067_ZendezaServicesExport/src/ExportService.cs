@@ -223,7 +223,7 @@ namespace Zendeza.Services.Export
                     result.NumberOfSamples += (ulong)args.Service.GetTraceDataService(args.WindowID).GetTotalSamples(
                         interval.Start, interval.Duration);
 
-                    result.Files.Add($"{args.Intervals.Count + 1}.mxt");
+                    result.Files.Add($"{result.Files.Count + 1}.mxt");
                 }
 
                 result.Successful = true;
@@ -321,11 +321,11 @@ namespace Zendeza.Services.Export
                                         _signal.Label = "EEG";
                                         _signal.Unit = "uV";
                                         break;
-                                    case ChannelType.Generic:
+                                    case ChannelType.Polygraphic:
                                         _signal.Label = "Value";
                                         _signal.Unit = "NLG";
                                         break;
-                                    case ChannelType.Saturation:
+                                    case ChannelType.Oxymeter:
                                         _signal.Label = "SaO2";
                                         _signal.Unit = "%";
                                         break;
@@ -348,7 +348,7 @@ namespace Zendeza.Services.Export
                                     args.ConversionMode,
                                     (double)_mntlin.ElectrodeNotInv.PhysicMax,
                                     (double)_mntlin.ElectrodeNotInv.PhysicMin,
-                                    _mntlin.ElectrodeInv.LogicMax,
+                                    _mntlin.ElectrodeNotInv.LogicMax,
                                     _mntlin.ElectrodeNotInv.LogicMin,
                                     16,
                                     args.CustomRange,
@@ -392,16 +392,16 @@ namespace Zendeza.Services.Export
 
                                 switch (electrode.Type)
                                 {
-                                    case ElectrodeType.Eeg:
-                                    case ElectrodeType.Generic:
+                                    case ElectrodeType.Monopolar:
+                                    case ElectrodeType.Bipolar:
                                         _signal.Label = "EEG";
                                         _signal.Unit = "uV";
                                         break;
-                                    case ElectrodeType.Dc:
+                                    case ElectrodeType.DC:
                                         _signal.Label = "DC";
                                         _signal.Unit = "V";
                                         break;
-                                    case ElectrodeType.PulseOximetry:
+                                    case ElectrodeType.Oxymeter:
                                         _signal.Label = "SaO2";
                                         _signal.Unit = "%";
                                         break;
@@ -581,7 +581,7 @@ namespace Zendeza.Services.Export
                             args.ConversionMode,
                             (double)_mntlin.ElectrodeNotInv.PhysicMax,
                             (double)_mntlin.ElectrodeNotInv.PhysicMin,
-                            _mntlin.ElectrodeInv.LogicMax,
+                            _mntlin.ElectrodeNotInv.LogicMax,
                             _mntlin.ElectrodeNotInv.LogicMin,
                             16,
                             args.CustomRange,
@@ -720,7 +720,7 @@ namespace Zendeza.Services.Export
                         SelectSpecificMontageLines(montage, args.DerivationIDs, ref derivations);
 
                         // Header stuff.
-                        file.Version = Encoding.Default.GetString(new byte[] { 0xFF, 0x42, 0x49, 0x4F, 0x53, 0x45, 0x4D, 0x49 });
+                        file.Version = Encoding.GetEncoding(28591).GetString(new byte[] { 0xFF, 0x42, 0x49, 0x4F, 0x53, 0x45, 0x4D, 0x49 });
                         file.PatientID = new BDFPatientIdentification(
                             visitContext.PatientCode1,
                             visitContext.PatientSexMale,
@@ -753,11 +753,11 @@ namespace Zendeza.Services.Export
                                         _signal.Label = "EEG";
                                         _signal.Unit = "uV";
                                         break;
-                                    case ChannelType.Generic:
+                                    case ChannelType.Polygraphic:
                                         _signal.Label = "Value";
                                         _signal.Unit = "NLG";
                                         break;
-                                    case ChannelType.Saturation:
+                                    case ChannelType.Oxymeter:
                                         _signal.Label = "SaO2";
                                         _signal.Unit = "%";
                                         break;
@@ -822,16 +822,16 @@ namespace Zendeza.Services.Export
 
                                 switch (electrode.Type)
                                 {
-                                    case ElectrodeType.Eeg:
-                                    case ElectrodeType.Generic:
+                                    case ElectrodeType.Monopolar:
+                                    case ElectrodeType.Bipolar:
                                         _signal.Label = "EEG";
                                         _signal.Unit = "uV";
                                         break;
-                                    case ElectrodeType.Dc:
+                                    case ElectrodeType.DC:
                                         _signal.Label = "DC";
                                         _signal.Unit = "V";
                                         break;
-                                    case ElectrodeType.PulseOximetry:
+                                    case ElectrodeType.Oxymeter:
                                         _signal.Label = "SaO2";
                                         _signal.Unit = "%";
                                         break;
@@ -1015,7 +1015,7 @@ namespace Zendeza.Services.Export
                             CalculateSignalParameters(args.ConversionMode,
                                 (double)_mntlin.ElectrodeNotInv.PhysicMax,
                                 (double)_mntlin.ElectrodeNotInv.PhysicMin,
-                                _mntlin.ElectrodeInv.LogicMax,
+                                _mntlin.ElectrodeNotInv.LogicMax,
                                 _mntlin.ElectrodeNotInv.LogicMin,
                                 24,
                                 args.CustomRange,
@@ -1191,25 +1191,25 @@ namespace Zendeza.Services.Export
                         {
                             switch (line.UnitOfMeasure)
                             {
-                                case UnitOfMeasure.None:
+                                case UnitOfMeasure.Adimensional:
                                     file.Write("  {0,10}", "N/A");
                                     break;
-                                case UnitOfMeasure.Dop:
+                                case UnitOfMeasure.BeatPerMinute:
                                     file.Write("  {0,10}", "BPM");
                                     break;
-                                case UnitOfMeasure.CelsiusDeg:
+                                case UnitOfMeasure.CelsiusDegree:
                                     file.Write("  {0,10}", "C");
                                     break;
-                                case UnitOfMeasure.JPressure:
+                                case UnitOfMeasure.CmH2O:
                                     file.Write("  {0,10}", "cmH20");
                                     break;
-                                case UnitOfMeasure.Microvolts:
+                                case UnitOfMeasure.MicroVolt:
                                     file.Write("  {0,10}", "uV");
                                     break;
-                                case UnitOfMeasure.Pressure1:
+                                case UnitOfMeasure.MmHg:
                                     file.Write("  {0,10}", "mmHg");
                                     break;
-                                case UnitOfMeasure.Saturation:
+                                case UnitOfMeasure.Percent:
                                     file.Write("  {0,10}", "%");
                                     break;
                                 default:

@@ -238,7 +238,7 @@ namespace Zendeza.Services.Export
 
             if (result)
             {
-                data = Encoding.Default.GetChars(arr);
+                data = Encoding.GetEncoding(28591).GetChars(arr);
             }
 
             return result;

@@ -122,7 +122,8 @@ namespace Zendeza.Services.Reduction
             });
 
             eegTask.Start();
-            if (!await eegTask)
+            try { await eegTask; } catch { }
+            if (eegTask.IsFaulted || !eegTask.Result)
             {
                 if (token.IsCancellationRequested)
                     throw new TaskCanceledException();
@@ -130,8 +131,8 @@ namespace Zendeza.Services.Reduction
                     throw EegReducer.UnknownReductionError();
                 else
                 {
-                    Exception exception = eegTask.Exception.Flatten();
-                    if (exception.InnerException.GetType() != typeof(EegReducerException))
+                    Exception exception = eegTask.Exception.Flatten().InnerException;
+                    if (exception.GetType() != typeof(EegReducerException))
                         exception = EegReducer.UnknownReductionError(exception);
 
                     throw exception;
@@ -180,13 +181,13 @@ namespace Zendeza.Services.Reduction
                         sysLOG.Info(string.Format("{0} Execute Plan End = {1}", videoReducer.Name, r));
                     }
                 });
-                task.Start(); task.Wait();
+                task.Start();
 
                 tasks[i] = task;
             };
 
-            await Task.WhenAll(tasks);
-            var processFailed = tasks.FirstOrDefault(t => !t.Result);
+            try { await Task.WhenAll(tasks); } catch { }
+            var processFailed = tasks.FirstOrDefault(t => t.IsFaulted || !t.Result);
             if (processFailed != null)
             {
                 if (token.IsCancellationRequested)
@@ -195,8 +196,8 @@ namespace Zendeza.Services.Reduction
                     throw VideoReducer.UnknownReductionError();
                 else
                 {
-                    Exception exception = processFailed.Exception.Flatten();
-                    if (exception.InnerException.GetType() != typeof(EegReducerException))
+                    Exception exception = processFailed.Exception.Flatten().InnerException;
+                    if (exception.GetType() != typeof(EegReducerException))
                         exception = VideoReducer.UnknownReductionError(exception);
 
                     throw exception;
@@ -274,7 +275,7 @@ namespace Zendeza.Services.Reduction
         /// <returns></returns>
         public static EegReducerException EventFileNotFound(string path)
         {
-            return new EegReducerException(104, "Trace file (\"" + path + "\") not found");
+            return new EegReducerException(104, "Event file (\"" + path + "\") not found");
         }
 
         /// <summary>

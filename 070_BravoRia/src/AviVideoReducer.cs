@@ -11,10 +11,8 @@ using Zendeza.Data.Common;
 using Zendeza.Data.Event;
 using Zendeza.Data.Event4;
 using Zendeza.Data.Eeg4;
-using Zendeza.Data.Eeg.Extensions;
 using Zendeza.Framework.Reduction;
 using Zendeza.Framework.Utility;
-using Zendeza.Utility;
 using BravoRia.Helpers;
 using Zendeza.Services.Reduction;
 

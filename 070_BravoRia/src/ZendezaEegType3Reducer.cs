@@ -12,10 +12,8 @@ using Zendeza.Data.Common;
 using Zendeza.Data.Event;
 using Zendeza.Data.Event4;
 using Zendeza.Data.Eeg4;
-using Zendeza.Data.Eeg.Extensions;
 using Zendeza.Framework.Reduction;
 using Zendeza.Framework.Utility;
-using Zendeza.Utility;
 using Zendeza.Services.Reduction;
 
 namespace BravoRia
@@ -51,7 +49,7 @@ namespace BravoRia
                 LOG.Debug(string.Format("EegFileInfo(\"{0}\").FileType = {1}", eegPath, efi.FileType));
                 switch (efi.FileType)
                 {
-                    case EegFileType.Eeg3:
+                    case EegFileType.Header3:
                         return true;
                     default:
                         return false;
@@ -87,7 +85,7 @@ namespace BravoRia
                     throw TraceFileNotFound(eegPath);
                 }
 
-                src = new EegFileContext3(fi.FullName, videoPaths);
+                src = new EegFileContext3(fi.FullName, videoPaths, FileOpenMode.ReadOnly);
 
                 if (intervals.Last().Range.Max > src.RecordingEnd)
                 {
@@ -168,21 +166,21 @@ namespace BravoRia
                     throw TraceFileNotFound(plan.SourceEegPath);
                 }
 
-                src = new EegFileContext4(fi.FullName, plan.SourceVideoPaths);
+                src = new EegFileContext3(fi.FullName, plan.SourceVideoPaths, FileOpenMode.ReadOnly);
 
-                dst = src.CreateDuplicatedHeader(plan.DestinationEegPath, FileOpenMode.Create);
+                dst = src.CreateDuplicatedHeader(plan.DestinationEegPath, FileOpenMode.CreateNew);
                 ev = EventContextFactory.CreateNewEventContext(plan.DestinationEvtPath);
 
                 dst.Videos.Clear();
                 foreach (var video in src.Videos)
                 {
                     var clonedvideo = (new VideoInfo(video));
-                    clonedvideo.EntityStatus = Zendeza.Domain.Core.Common.Types.EntityStatus.New;
+                    clonedvideo.EntityStatus = Zendeza.Domain.Core.Common.Types.EntityStatus.Deleted;
                     dst.Videos.Add(clonedvideo);
                 }
 
                 dst.EventMarkers.Clear();
-                dst.SaveChanges(innerTransaction: false, acceptChanges: false);
+                dst.SaveChanges(false, false);
 
                 var intervalProgress = new double[plan.Plans.Count];
 
@@ -204,7 +202,7 @@ namespace BravoRia
                         dst.AppendDataBuffer(buffer);
                         current = current.Add(span);
 
-                        intervalProgress[pindex] = (((current - iplan.Source.Range.Min).TotalSeconds / duration));
+                        intervalProgress[pindex] = 100.0 * (current - iplan.Source.Range.Min).TotalSeconds / duration;
 
                         progress.Report(+intervalProgress.Sum(p2 => ((100.0 / intervalProgress.Length) * p2) / 100));
                     }
@@ -285,8 +283,8 @@ namespace BravoRia
                     }
                 }
 
-                dst.SaveChanges(innerTransaction: false, acceptChanges: false);
-                ev.SaveChanges(innerTransaction: false, acceptChanges: false);
+                dst.SaveChanges(false, false);
+                ev.SaveChanges(false, false);
 
                 return true;
 

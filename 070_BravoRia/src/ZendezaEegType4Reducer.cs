@@ -37,7 +37,7 @@ namespace BravoRia
 				}
 
 				LOG.Debug( $"EegFileInfo(\"{eegPath}\").FileType = {info.FileType}" );
-				if( info.FileType == EegFileType.Type4 )
+				if( info.FileType == EegFileType.Header4 )
 					return true;
 
 				return false;
@@ -178,13 +178,13 @@ namespace BravoRia
 						destEeg.AppendDataBuffer( buffer );
 
 						timestamp = timestamp.Add( chunk );
-						intervalProgress[i] = (timestamp - itvPlan.Source.Range.Min).TotalSeconds / totalSeconds;
+						intervalProgress[i] = 100.0 * (timestamp - itvPlan.Source.Range.Min).TotalSeconds / totalSeconds;
 						progress.Report( Enumerable.Sum( intervalProgress, p2 => 100.0 / (intervalProgress.Length) * p2 / 100 ) );
 					}
 
 					foreach( VideoPlan video in itvPlan.VideoPlans )
 					{
-						VideoInfo v = new VideoInfo( video.Source ) {Source = new Uri( video.DestinationPath ), EntityStatus = EntityStatus.Added, Begin = video.Range.Min, Duration = video.Range.Max - video.Range.Min};
+						VideoInfo v = new VideoInfo( video.Source ) {Source = new Uri( video.DestinationPath ), EntityStatus = EntityStatus.New, Begin = video.Range.Min, Duration = video.Range.Max - video.Range.Min};
 						destEeg.Videos.Add( v );
 					}
 				}
@@ -200,7 +200,7 @@ namespace BravoRia
 						{
 							source.Begin = reducedEvent.Min == interval.Min ? reducedEvent.Min + TimeSpan.FromMilliseconds( 1 ) : reducedEvent.Min;
 							source.End = reducedEvent.Max == interval.Max ? reducedEvent.Max - TimeSpan.FromMilliseconds( 1 ) : reducedEvent.Max;
-							source.EntityStatus = EntityStatus.Added;
+							source.EntityStatus = EntityStatus.New;
 							destEeg.EventMarkers.Add( source );
 						}
 					}
@@ -216,7 +216,7 @@ namespace BravoRia
 							{
 								source.Begin = reducedEvent.Min == interval.Min ? reducedEvent.Min + TimeSpan.FromMilliseconds( 1 ) : reducedEvent.Min;
 								source.End = reducedEvent.Max == interval.Max ? reducedEvent.Max - TimeSpan.FromMilliseconds( 1 ) : reducedEvent.Max;
-								source.EntityStatus = EntityStatus.Added;
+								source.EntityStatus = EntityStatus.New;
 								destEvt.EventMarkers.Add( source );
 							}
 						}
@@ -229,14 +229,14 @@ namespace BravoRia
 					if( !string.IsNullOrWhiteSpace( interval.StartNote ) )
 					{
 						string text = HandleNoteTokens( interval.StartNote, i, interval.Range.Min, interval.Range.Max );
-						EventMarker evt = new EventMarker( EventMarkerDefinitionPredefined.DefinitionNote, interval.Range.Min + TimeSpan.FromMilliseconds( 1 ), text ) {EntityStatus = EntityStatus.Added};
+						EventMarker evt = new EventMarker( EventMarkerDefinitionPredefined.DefinitionNote, interval.Range.Min + TimeSpan.FromMilliseconds( 1 ), text ) {EntityStatus = EntityStatus.New};
 						destEeg.EventMarkers.Add( evt );
 					}
 
 					if( !string.IsNullOrWhiteSpace( interval.EndNote ) )
 					{
 						string text = HandleNoteTokens( interval.EndNote, i, interval.Range.Min, interval.Range.Max );
-						EventMarker evt = new EventMarker( EventMarkerDefinitionPredefined.DefinitionNote, interval.Range.Max - TimeSpan.FromMilliseconds( 1 ), text ) {EntityStatus = EntityStatus.Added};
+						EventMarker evt = new EventMarker( EventMarkerDefinitionPredefined.DefinitionNote, interval.Range.Max - TimeSpan.FromMilliseconds( 1 ), text ) {EntityStatus = EntityStatus.New};
 						destEeg.EventMarkers.Add( evt );
 					}
 				}

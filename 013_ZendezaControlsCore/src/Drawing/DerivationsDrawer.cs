@@ -222,7 +222,7 @@ namespace Zendeza.Controls.Core.Drawing
                 CultureInfo.CurrentUICulture,
                 FlowDirection.LeftToRight,
                 typeface,
-                fontSize * opacityLabelCollapsed,
+                fontSize,
                 brush);
         }
 
@@ -278,7 +278,7 @@ namespace Zendeza.Controls.Core.Drawing
 
         private static bool HasWarning(MontageLine montageLine, Gain masterGain, decimal masterHighPass, decimal masterLowPass, bool masterNotch)
         {
-            if (montageLine.ChannelType.In(ChannelType.Auxiliary, ChannelType.Status))
+            if (montageLine.ChannelType.In(ChannelType.Marker, ChannelType.Oxymeter))
             {
                 return false;
             }
@@ -288,7 +288,7 @@ namespace Zendeza.Controls.Core.Drawing
                 return true;
             }
 
-            if (montageLine.ChannelType == ChannelType.Photo)
+            if (montageLine.ChannelType == ChannelType.Oxymeter)
             {
                 return false;
             }
@@ -313,7 +313,7 @@ namespace Zendeza.Controls.Core.Drawing
 
         private static bool HasClipping(MontageLine montageLine)
         {
-            return montageLine.ClippingType == ClippingType.Clip;
+            return montageLine.ClippingType == ClippingType.Auto;
         }
 
         private static string GetGroupLabel(LineGroup lineGroup, MontageLine firstLine, MontageLine lastLine)

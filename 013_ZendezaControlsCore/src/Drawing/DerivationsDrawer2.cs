@@ -409,7 +409,7 @@ namespace Zendeza.Controls.Core.Drawing
         {
 
             // Se la derivazione non è di segnale e non è un montaggio visualizzato ignoro altri potenziali warning
-            if (montageLine.ChannelType.In(ChannelType.Event, ChannelType.StatusEvento))
+            if (montageLine.ChannelType.In(ChannelType.Marker, ChannelType.Oxymeter))
                 return false;
 
 
@@ -419,7 +419,7 @@ namespace Zendeza.Controls.Core.Drawing
 
 
             // Se la derivazione è di tipo DC non devo controllare altro
-            if (montageLine.ChannelType == ChannelType.DC)
+            if (montageLine.ChannelType == ChannelType.Polygraphic)
                 return false;
 
 
@@ -443,7 +443,7 @@ namespace Zendeza.Controls.Core.Drawing
 
         private bool HasClipping(MontageLine montageLine)
         {
-            if (montageLine.ClippingType == ClippingType.Saturation)
+            if (montageLine.ClippingType == ClippingType.Auto)
                 return true;
 
             return false;

@@ -46,7 +46,7 @@ namespace Zendeza.Controls.Core.Drawing
 			if (markers == null) return;
 			var penBrushHolder = new PenBrushHolder();
 
-			var intervalMarkers = markers.Where(m => m.ReferenceType == EventMarkerReferenceType.TimeBased);
+			var intervalMarkers = markers.Where(m => m.ReferenceType == EventMarkerReferenceType.AllLines);
 			var allLineMarkers = intervalMarkers.Where(m => m.DurationType == EventMarkerDurationType.Interval);
 			List<Rect> intervalMarkersUnderlineRects = new List<Rect>();
 			foreach (var marker in allLineMarkers)
@@ -62,7 +62,7 @@ namespace Zendeza.Controls.Core.Drawing
 				DrawAllLineZeroDurationMarker(drawingContext, renderSize, leftMargin, marker, pageBegin, pageLength, zeroDurationMarkersTopTextRects, zeroDurationMarkersBottomTextRects, penBrushHolder, isMemoExpanded);
 			}
 
-			var lineBasedMarkers = markers.Where(m => m.ReferenceType == EventMarkerReferenceType.PositionBased);
+			var lineBasedMarkers = markers.Where(m => m.ReferenceType == EventMarkerReferenceType.SingleLine);
 			var singleLineMarkers = lineBasedMarkers.Where(m => m.DurationType == EventMarkerDurationType.Interval);
 			double totalNumberOfLines = Math.Max(numberOfLines, 1);
 			var markerHeight = (int)NumberExtension.CoerceValue((renderSize.Height / totalNumberOfLines) - 4, Constants.MinMarkerHeight, Constants.MaxMarkerHeight);
@@ -97,7 +97,7 @@ namespace Zendeza.Controls.Core.Drawing
 			var penBrushHolder = new PenBrushHolder();
 
 			var editingId = editingMarker != null ? editingMarker.ID : Guid.Empty;
-			var intervalMarkers = markers.DataObjects.Where(m => m.ReferenceType == EventMarkerReferenceType.TimeBased && m.ID != editingId);
+			var intervalMarkers = markers.DataObjects.Where(m => m.ReferenceType == EventMarkerReferenceType.AllLines && m.ID != editingId);
 			var allLineMarkers = intervalMarkers.Where(m => m.DurationType == EventMarkerDurationType.Interval).OrderByDescending(m => m.GraphicType);
 			List<Rect> intervalMarkersUnderlineRects = new List<Rect>();
 			foreach (var marker in allLineMarkers)
@@ -115,7 +115,7 @@ namespace Zendeza.Controls.Core.Drawing
 				if (graphic != null) graphics.Add(graphic);
 			}
 
-			var lineBasedMarkers = markers.DataObjects.Where(m => m.ReferenceType == EventMarkerReferenceType.PositionBased && m.ID != editingId);
+			var lineBasedMarkers = markers.DataObjects.Where(m => m.ReferenceType == EventMarkerReferenceType.SingleLine && m.ID != editingId);
 			var singleLineMarkers = lineBasedMarkers.Where(m => m.DurationType == EventMarkerDurationType.Interval);
 			var numberOfBaselines = Math.Max(markers.Groups.TotalNumberOfBaselines(), 1);
 			var markerHeight = (int)NumberExtension.CoerceValue((renderSize.Height / numberOfBaselines), Constants.MinMarkerHeight, Constants.MaxMarkerHeight) - 2; // single line markers drawn below the baseline => maxheight = distance between baselines - 2
@@ -137,7 +137,7 @@ namespace Zendeza.Controls.Core.Drawing
 			// always one at the end
 			if (editingMarker != null)
 			{
-				if (editingMarker.ReferenceType == EventMarkerReferenceType.TimeBased)
+				if (editingMarker.ReferenceType == EventMarkerReferenceType.AllLines)
 				{
 					// all line markers
 					if (editingMarker.DurationType == EventMarkerDurationType.Interval)
@@ -213,7 +213,7 @@ namespace Zendeza.Controls.Core.Drawing
 						drawingContext.DrawRectangle(penBrushHolder.GetBrush(marker.GraphicColor), penBrushHolder.GetPen(marker.GraphicColor, 1), graphicRect);
 						previousMarkersUnderlineRects.Add(graphicRect);
 						break;
-					case EventMarkerGraphicType.Rectangle:
+					case EventMarkerGraphicType.FillRectangle:
 						var brush = penBrushHolder.GetBrush(marker.GraphicColor);
 						drawingContext.DrawRectangle(brush, penBrushHolder.GetPen(marker.GraphicColor, 1), graphicRect);
 						break;
@@ -237,7 +237,7 @@ namespace Zendeza.Controls.Core.Drawing
 			}
 			else
 			{
-				if (marker.VisualizationType == EventMarkerVisualizationType.Graphic || marker.VisualizationType == EventMarkerVisualizationType.GraphicAndText)
+				if (marker.VisualizationType == EventMarkerVisualizationType.Graphic || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 				{
 					var x = ((int)(beginOffset + 0.5)) + 0.5;
 					var width = (int)(endOffset - beginOffset + 0.5);
@@ -259,7 +259,7 @@ namespace Zendeza.Controls.Core.Drawing
 							drawingContext.DrawRectangle(penBrushHolder.GetBrush(marker.GraphicColor), penBrushHolder.GetPen(marker.GraphicColor, 1), graphicRect);
 							previousMarkersUnderlineRects.Add(graphicRect);
 							break;
-						case EventMarkerGraphicType.Rectangle:
+						case EventMarkerGraphicType.FillRectangle:
 							var brush = penBrushHolder.GetBrush(marker.GraphicColor);
 							drawingContext.DrawRectangle(brush, penBrushHolder.GetPen(marker.GraphicColor, 1), graphicRect);
 							break;
@@ -273,7 +273,7 @@ namespace Zendeza.Controls.Core.Drawing
 					graphic.RightCaptureRect = new Rect(graphicRect.Right - Constants.CapturePixels, graphicRect.Top, Constants.CapturePixels * 2, graphicRect.Height);
 				}
 
-				if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.GraphicAndText)
+				if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 				{
 					var formattedText = GetIntervalMarkerFormattedText(marker, penBrushHolder, graphic.GraphicRect.Width);
 					if (formattedText is object)
@@ -282,7 +282,7 @@ namespace Zendeza.Controls.Core.Drawing
 
 						switch (marker.TextVerticalAlignment)
 						{
-							case VerticalAlignmentType.Middle:
+							case VerticalAlignmentType.Center:
 								textRect.Y = (renderSize.Height - formattedText.Height) / 2;
 								break;
 							case VerticalAlignmentType.Bottom:
@@ -309,7 +309,7 @@ namespace Zendeza.Controls.Core.Drawing
 			switch (marker.GraphicType)
 			{
 				case EventMarkerGraphicType.Underline:
-				case EventMarkerGraphicType.Rectangle:
+				case EventMarkerGraphicType.FillRectangle:
 				case EventMarkerGraphicType.EmptyRectangle:
 					throw new InvalidOperationException(string.Format("{0} all-line events can't use {1} graphic type", marker.DurationType, marker.GraphicType));
 			}
@@ -317,7 +317,7 @@ namespace Zendeza.Controls.Core.Drawing
 			var graphic = new MarkerGraphic() { Marker = marker };
 			var markerOffset = NumberExtension.CoerceValue(marker.Begin.DateTimeToPosition(pageBegin, pageLength, renderSize.Width), renderSize.Width) + leftMargin;
 
-			if (marker.VisualizationType == EventMarkerVisualizationType.Graphic || marker.VisualizationType == EventMarkerVisualizationType.GraphicAndText)
+			if (marker.VisualizationType == EventMarkerVisualizationType.Graphic || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 			{
 				if (marker.TextType == EventMarkerTextType.Memo)
 				{
@@ -328,7 +328,7 @@ namespace Zendeza.Controls.Core.Drawing
 						var graphicRect = new Rect(x, Constants.VerticalMargin, imageMemo.PixelWidth, imageMemo.PixelHeight);
 						switch (marker.TextVerticalAlignment)
 						{
-							case VerticalAlignmentType.None:
+							case VerticalAlignmentType.Top:
 								// check if there is an upper memo rect on this position
 								while (graphicRect.Bottom < renderSize.Height - Constants.VerticalMargin)
 								{
@@ -340,7 +340,7 @@ namespace Zendeza.Controls.Core.Drawing
 								}
 								previousMarkersTopTextRects.Add(graphicRect);
 								break;
-							case VerticalAlignmentType.Middle:
+							case VerticalAlignmentType.Center:
 								graphicRect.Y = (int)((renderSize.Height - imageMemo.PixelHeight) / 2);
 								break;
 							case VerticalAlignmentType.Bottom:
@@ -370,7 +370,7 @@ namespace Zendeza.Controls.Core.Drawing
 				}
 			}
 
-			if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.GraphicAndText)
+			if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 			{
 				var textRect = new Rect();
 				var typeface = new Typeface(new FontFamily(marker.FontFamily), marker.FontItalic ? FontStyles.Italic : FontStyles.Normal, marker.FontBold ? FontWeights.Bold : FontWeights.Normal, FontStretches.Medium);
@@ -378,11 +378,11 @@ namespace Zendeza.Controls.Core.Drawing
 
 				switch (marker.TextType)
 				{
-					case EventMarkerTextType.NotSet:
-					case EventMarkerTextType.ShortText:
+					case EventMarkerTextType.Numeric:
+					case EventMarkerTextType.Alphanumeric:
 						text = marker.Text ?? string.Empty;
 						break;
-					case EventMarkerTextType.ExtendedText:
+					case EventMarkerTextType.FromDefinitionDescription:
 						text = marker.Description ?? string.Empty;
 						break;
 					case EventMarkerTextType.Memo:
@@ -405,7 +405,7 @@ namespace Zendeza.Controls.Core.Drawing
 
 					switch (marker.TextVerticalAlignment)
 					{
-						case VerticalAlignmentType.None:
+						case VerticalAlignmentType.Top:
 							// check if there is an upper text rect on this position
 							while (textRect.Bottom < renderSize.Height - Constants.VerticalMargin)
 							{
@@ -417,7 +417,7 @@ namespace Zendeza.Controls.Core.Drawing
 							}
 							previousMarkersTopTextRects.Add(textRect);
 							break;
-						case VerticalAlignmentType.Middle:
+						case VerticalAlignmentType.Center:
 							textRect.Y = (renderSize.Height - formattedText.Height) / 2;
 							break;
 						case VerticalAlignmentType.Bottom:
@@ -474,7 +474,7 @@ namespace Zendeza.Controls.Core.Drawing
 			var beginOffset = NumberExtension.CoerceValue(rectMarkerBegin.DateTimeToPosition(pageBegin, pageLength, renderSize.Width), renderSize.Width) + leftMargin;
 			var endOffset = NumberExtension.CoerceValue(rectMarkerEnd.DateTimeToPosition(pageBegin, pageLength, renderSize.Width), renderSize.Width) + leftMargin;
 
-			if (marker.VisualizationType == EventMarkerVisualizationType.Graphic || marker.VisualizationType == EventMarkerVisualizationType.GraphicAndText)
+			if (marker.VisualizationType == EventMarkerVisualizationType.Graphic || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 			{
 				var x = ((int)(beginOffset + 0.5)) + 0.5;
 				var width = (int)(endOffset - beginOffset + 0.5);
@@ -488,7 +488,7 @@ namespace Zendeza.Controls.Core.Drawing
 						graphicRect.Height = 3;
 						drawingContext.DrawRectangle(penBrushHolder.GetBrush(marker.GraphicColor), penBrushHolder.GetPen(marker.GraphicColor, 1), graphicRect);
 						break;
-					case EventMarkerGraphicType.Rectangle:
+					case EventMarkerGraphicType.FillRectangle:
 						var brush = penBrushHolder.GetBrush(marker.GraphicColor);
 						drawingContext.DrawRectangle(brush, penBrushHolder.GetPen(marker.GraphicColor, 1), graphicRect);
 						break;
@@ -501,7 +501,7 @@ namespace Zendeza.Controls.Core.Drawing
 				graphic.RightCaptureRect = new Rect(graphicRect.Right - Constants.CapturePixels, graphicRect.Top, Constants.CapturePixels * 2, graphicRect.Height);
 			}
 
-			if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.GraphicAndText)
+			if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 			{
 				var formattedText = GetIntervalMarkerFormattedText(marker, penBrushHolder, graphic.GraphicRect.Width);
 				if (formattedText is object)
@@ -509,10 +509,10 @@ namespace Zendeza.Controls.Core.Drawing
 					double textOffset = 0;
 					switch (marker.TextVerticalAlignment)
 					{
-						case VerticalAlignmentType.None:
+						case VerticalAlignmentType.Top:
 							textOffset = offset - (markerHeight / 2) - formattedText.Height;
 							break;
-						case VerticalAlignmentType.Middle:
+						case VerticalAlignmentType.Center:
 							textOffset = offset - (formattedText.Height / 2);
 							break;
 						case VerticalAlignmentType.Bottom:
@@ -539,7 +539,7 @@ namespace Zendeza.Controls.Core.Drawing
 			switch (marker.GraphicType)
 			{
 				case EventMarkerGraphicType.Underline:
-				case EventMarkerGraphicType.Rectangle:
+				case EventMarkerGraphicType.FillRectangle:
 				case EventMarkerGraphicType.EmptyRectangle:
 					throw new InvalidOperationException(string.Format("{0} all-line events can't use {1} graphic type", marker.DurationType, marker.GraphicType));
 			}
@@ -548,7 +548,7 @@ namespace Zendeza.Controls.Core.Drawing
 
 			var markerOffset = NumberExtension.CoerceValue(marker.Begin.DateTimeToPosition(pageBegin, pageLength, renderSize.Width), renderSize.Width) + leftMargin;
 
-			if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.GraphicAndText)
+			if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 			{
 				if (!string.IsNullOrEmpty(marker.Text))
 				{
@@ -557,11 +557,11 @@ namespace Zendeza.Controls.Core.Drawing
 
 					switch (marker.TextType)
 					{
-						case EventMarkerTextType.NotSet:
-						case EventMarkerTextType.ShortText:
+						case EventMarkerTextType.Numeric:
+						case EventMarkerTextType.Alphanumeric:
 							text = marker.Text ?? string.Empty;
 							break;
-						case EventMarkerTextType.ExtendedText:
+						case EventMarkerTextType.FromDefinitionDescription:
 							text = marker.Description ?? string.Empty;
 							break;
 						case EventMarkerTextType.Memo:
@@ -572,10 +572,10 @@ namespace Zendeza.Controls.Core.Drawing
 					double textOffset = 0;
 					switch (marker.TextVerticalAlignment)
 					{
-						case VerticalAlignmentType.None:
+						case VerticalAlignmentType.Top:
 							textOffset = offset - (markerHeight / 2);
 							break;
-						case VerticalAlignmentType.Middle:
+						case VerticalAlignmentType.Center:
 							textOffset = offset - (formattedText.Height / 2);
 							break;
 						case VerticalAlignmentType.Bottom:
@@ -587,7 +587,7 @@ namespace Zendeza.Controls.Core.Drawing
 				}
 			}
 
-			if (marker.VisualizationType == EventMarkerVisualizationType.Graphic || marker.VisualizationType == EventMarkerVisualizationType.GraphicAndText)
+			if (marker.VisualizationType == EventMarkerVisualizationType.Graphic || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 			{
 				var x = ((int)(markerOffset + 0.5)) + 0.5;
 
@@ -631,11 +631,11 @@ namespace Zendeza.Controls.Core.Drawing
 			var text = string.Empty;
 			switch (marker.TextType)
 			{
-				case EventMarkerTextType.NotSet:
-				case EventMarkerTextType.ShortText:
+				case EventMarkerTextType.Numeric:
+				case EventMarkerTextType.Alphanumeric:
 					text = marker.Text ?? string.Empty;
 					break;
-				case EventMarkerTextType.ExtendedText:
+				case EventMarkerTextType.FromDefinitionDescription:
 					text = marker.Description ?? string.Empty;
 					break;
 				case EventMarkerTextType.Memo:

@@ -8,18 +8,14 @@ using Common.Logging;
 using Zendeza.Controls.Core.Helpers;
 using Zendeza.Controls.Core.Objects;
 using Zendeza.Controls.Core.StaticData;
-using Zendeza.Domain.Contracts;
 using Zendeza.Domain.Types;
 using Zendeza.Framework.Utility;
 using Zendeza.Infrastructure.EegCommon.Events;
-using Zendeza.Infrastructure.EegCommon.FluentApi;
 using Zendeza.Infrastructure.EegCommon.General;
-using Zendeza.Infrastructure.EegCommon.Views;
 using Color = System.Windows.Media.Color;
 using FontFamily = System.Windows.Media.FontFamily;
 using Pen = System.Windows.Media.Pen;
 using Point = System.Windows.Point;
-using Rectangle = System.Windows.Shapes.Rectangle;
 
 namespace Zendeza.Controls.Core.Drawing
 {
@@ -53,7 +49,7 @@ namespace Zendeza.Controls.Core.Drawing
 			var penBrushHolder = new PenBrushHolder();
 
 			// display all-line markers first, to make sure that line markers will appear over them
-			var filteredMarkers = markers.Where(m => m.ReferenceType == EventMarkerReferenceType.AllLine);
+			var filteredMarkers = markers.Where(m => m.ReferenceType == EventMarkerReferenceType.AllLines);
 
 			IEnumerable<Marker> filteredMarkersByType = filteredMarkers.Where(m => m.DurationType == EventMarkerDurationType.Interval);
 
@@ -121,7 +117,7 @@ namespace Zendeza.Controls.Core.Drawing
 
 			// display all-line markers first, to make sure that line markers will appear over them
 
-			var filteredMarkers = markers.DataObjects.Where(m => m.ReferenceType == EventMarkerReferenceType.AllLine && m.ID != excludedId);
+			var filteredMarkers = markers.DataObjects.Where(m => m.ReferenceType == EventMarkerReferenceType.AllLines && m.ID != excludedId);
 
 			var filteredMarkersByType = filteredMarkers.Where(m => m.DurationType == EventMarkerDurationType.Interval).OrderByDescending(m => m.GraphicType);
 
@@ -175,7 +171,7 @@ namespace Zendeza.Controls.Core.Drawing
 			// draw the editing marker on top of all the other markers
 			if (editingMarker != null)
 			{
-                if (editingMarker.ReferenceType == EventMarkerReferenceType.AllLine)
+                if (editingMarker.ReferenceType == EventMarkerReferenceType.AllLines)
                 {
                     if (editingMarker.DurationType == EventMarkerDurationType.Interval)
 						DrawAllLineIntervalMarker(drawingContext, renderRect, editingMarker, pageBegin, pageLength, previousMarkerRects, penBrushHolder);
@@ -227,7 +223,7 @@ namespace Zendeza.Controls.Core.Drawing
 			double x = NumberExtension.CoerceValue(PageSampleExtension.DateTimeToPosition(start, pageBegin, pageLength, renderRect.Width), renderRect.Width) + renderRect.X;
 			double xWidth = NumberExtension.CoerceValue(PageSampleExtension.DateTimeToPosition(end, pageBegin, pageLength, renderRect.Width), renderRect.Width) + renderRect.X;
 
-			if (marker.VisualizationType == EventMarkerVisualizationType.Graphic || marker.VisualizationType == EventMarkerVisualizationType.GraphicAndText)
+			if (marker.VisualizationType == EventMarkerVisualizationType.Graphic || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 			{
 				var x1 = (int)(x + 0.5) + 0.5;
 				var w = (int)(xWidth - x + 0.5);
@@ -257,11 +253,11 @@ namespace Zendeza.Controls.Core.Drawing
 						// store the rect for previous markers
 						previousMarkersUnderlineRects.Add(graphicRect);
 						break;
-					case EventMarkerGraphicType.Fill:
+					case EventMarkerGraphicType.FillRectangle:
 						var brush = penBrushHolder.GetBrush(marker.GraphicColor);
 						drawingContext.DrawRectangle(brush, penBrushHolder.GetPen(marker.GraphicColor), graphicRect);
 						break;
-					case EventMarkerGraphicType.Box:
+					case EventMarkerGraphicType.EmptyRectangle:
 						drawingContext.DrawRectangle(null, penBrushHolder.GetPen(marker.GraphicColor), graphicRect);
 						break;
 				}
@@ -271,7 +267,7 @@ namespace Zendeza.Controls.Core.Drawing
 				markerGraphics.RightCaptureRect = new Rect(graphicRect.Right - Constants.CapturePixels, graphicRect.Top, Constants.CapturePixels * 2, graphicRect.Height);
 			}
 
-			if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.GraphicAndText)
+			if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 			{
 				var formattedText = GetIntervalMarkerFormattedText(marker, penBrushHolder, markerGraphics.GraphicRect);
 
@@ -282,7 +278,7 @@ namespace Zendeza.Controls.Core.Drawing
 
 					switch (marker.TextVerticalAlignment)
 					{
-						case VerticalAlignmentType.Middle:
+						case VerticalAlignmentType.Center:
 							textRect.Y = renderRect.Y + (renderRect.Height - formattedText.Height) / 2;
 							break;
 						case VerticalAlignmentType.Bottom:
@@ -314,8 +310,8 @@ namespace Zendeza.Controls.Core.Drawing
 			switch (marker.GraphicType)
 			{
 				case EventMarkerGraphicType.Underline:
-				case EventMarkerGraphicType.Fill:
-				case EventMarkerGraphicType.Box:
+				case EventMarkerGraphicType.FillRectangle:
+				case EventMarkerGraphicType.EmptyRectangle:
 					throw new InvalidOperationException(String.Format("{0} all-line events can't use {1} graphic type", marker.DurationType, marker.GraphicType));
 			}
 
@@ -324,7 +320,7 @@ namespace Zendeza.Controls.Core.Drawing
 			// date time position
 			double x = NumberExtension.CoerceValue(PageSampleExtension.DateTimeToPosition(marker.Begin, pageBegin, pageLength, renderRect.Width), renderRect.Width) + renderRect.X;
 
-			if (marker.VisualizationType == EventMarkerVisualizationType.Graphic || marker.VisualizationType == EventMarkerVisualizationType.GraphicAndText)
+			if (marker.VisualizationType == EventMarkerVisualizationType.Graphic || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 			{
 				if (marker.TextType == EventMarkerTextType.Memo)
 				{
@@ -348,7 +344,7 @@ namespace Zendeza.Controls.Core.Drawing
 								}
 								previousMarkersTopTextRects.Add(graphicRect);
 								break;
-							case VerticalAlignmentType.Middle:
+							case VerticalAlignmentType.Center:
 								graphicRect.Y = (int)((renderRect.Height - imageMemo.PixelHeight) / 2d);
 								break;
 							case VerticalAlignmentType.Bottom:
@@ -376,12 +372,12 @@ namespace Zendeza.Controls.Core.Drawing
 				{
 					var x1 = (int)(x + 0.5) + 0.5;  // position 100 points on the grpahic means x-100.5
 					drawingContext.DrawLine(penBrushHolder.GetPen(marker.GraphicColor), new Point(x1, renderRect.Y), new Point(x1, renderRect.Height + renderRect.Y));
-					markerGraphics.GraphicRect = new Rect(x1 - Constants.CapturePixels + renderRect.X, renderRect.Y, Constants.CapturePixels * 2, renderRect.Height);
+					markerGraphics.GraphicRect = new Rect(x1 - Constants.CapturePixels, renderRect.Y, Constants.CapturePixels * 2, renderRect.Height);
 				}
 			}
 
 
-			if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.GraphicAndText)
+			if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 			{
 				var typeface = new Typeface(new FontFamily(marker.FontFamily), marker.FontItalic ? FontStyles.Italic : FontStyles.Normal,
 					marker.FontBold ? FontWeights.Bold : FontWeights.Normal, FontStretches.Medium);
@@ -389,11 +385,11 @@ namespace Zendeza.Controls.Core.Drawing
 				var text = string.Empty;
 				switch (marker.TextType)
 				{
-					case EventMarkerTextType.Annotation:
-					case EventMarkerTextType.PlainText:
+					case EventMarkerTextType.Numeric:
+					case EventMarkerTextType.Alphanumeric:
 						text = marker.Text ?? string.Empty;
 						break;
-					case EventMarkerTextType.Description:
+					case EventMarkerTextType.FromDefinitionDescription:
 						text = marker.Description ?? string.Empty;
 						break;
 					case EventMarkerTextType.Memo:
@@ -436,7 +432,7 @@ namespace Zendeza.Controls.Core.Drawing
 							}
 							previousMarkersTopTextRects.Add(textRect);
 							break;
-						case VerticalAlignmentType.Middle:
+						case VerticalAlignmentType.Center:
 							textRect.Y = renderRect.Y + (renderRect.Height - formattedText.Height) / 2;
 							break;
 						case VerticalAlignmentType.Bottom:
@@ -449,11 +445,11 @@ namespace Zendeza.Controls.Core.Drawing
 								if (r2.Width > 0)
 								{
 									textRect.Y = r2.Top - formattedText.Height - 1;
-									previousMarkersBottomTextRects.Add(textRect);
 								}
 								else
 									break;
 							}
+							previousMarkersBottomTextRects.Add(textRect);
 							break;
 					}
 
@@ -497,7 +493,7 @@ namespace Zendeza.Controls.Core.Drawing
 			double x = NumberExtension.CoerceValue(PageSampleExtension.DateTimeToPosition(start, pageBegin, pageLength, renderRect.Width), renderRect.Width) + renderRect.X;
 			double xWidth = NumberExtension.CoerceValue(PageSampleExtension.DateTimeToPosition(end, pageBegin, pageLength, renderRect.Width), renderRect.Width) + renderRect.X;
 
-			if (marker.VisualizationType == EventMarkerVisualizationType.Graphic || marker.VisualizationType == EventMarkerVisualizationType.GraphicAndText)
+			if (marker.VisualizationType == EventMarkerVisualizationType.Graphic || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 			{
 				var x1 = (int)(x + 0.5) + 0.5;
 
@@ -513,11 +509,11 @@ namespace Zendeza.Controls.Core.Drawing
 						graphicRect.Height = 3;
 						drawingContext.DrawRectangle(penBrushHolder.GetBrush(marker.GraphicColor), penBrushHolder.GetPen(marker.GraphicColor), graphicRect);
 						break;
-					case EventMarkerGraphicType.Fill:
+					case EventMarkerGraphicType.FillRectangle:
 						var brush = penBrushHolder.GetBrush(marker.GraphicColor);
 						drawingContext.DrawRectangle(brush, penBrushHolder.GetPen(marker.GraphicColor), graphicRect);
 						break;
-					case EventMarkerGraphicType.Box:
+					case EventMarkerGraphicType.EmptyRectangle:
 						drawingContext.DrawRectangle(null, penBrushHolder.GetPen(marker.GraphicColor), graphicRect);
 						break;
 				}
@@ -527,7 +523,7 @@ namespace Zendeza.Controls.Core.Drawing
 				markerGraphics.RightCaptureRect = new Rect(graphicRect.Right - Constants.CapturePixels, graphicRect.Top, Constants.CapturePixels * 2, graphicRect.Height);
 			}
 
-			if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.GraphicAndText)
+			if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 			{
 				var formattedText = GetIntervalMarkerFormattedText(marker, penBrushHolder, markerGraphics.GraphicRect);
 				if (formattedText != null)
@@ -539,7 +535,7 @@ namespace Zendeza.Controls.Core.Drawing
 						case VerticalAlignmentType.Top:
 							y = offset - markerHeight / 2;
 							break;
-						case VerticalAlignmentType.Middle:
+						case VerticalAlignmentType.Center:
 							y = offset - formattedText.Height / 2;
 							break;
 						case VerticalAlignmentType.Bottom:
@@ -579,15 +575,15 @@ namespace Zendeza.Controls.Core.Drawing
 			switch (marker.GraphicType)
 			{
 				case EventMarkerGraphicType.Underline:
-				case EventMarkerGraphicType.Fill:
-				case EventMarkerGraphicType.Box:
+				case EventMarkerGraphicType.FillRectangle:
+				case EventMarkerGraphicType.EmptyRectangle:
 					throw new InvalidOperationException(String.Format("{0} all-line events can't use {1} graphic type", marker.DurationType, marker.GraphicType));
 			}
 
 			MarkerGraphic markerGraphics = new MarkerGraphic { Marker = marker };
 			double x = NumberExtension.CoerceValue(PageSampleExtension.DateTimeToPosition(marker.Begin, pageBegin, pageLength, renderRect.Width), renderRect.Width) + renderRect.X;
 
-			if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.GraphicAndText)
+			if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 			{
 				if (!string.IsNullOrEmpty(marker.Text))
 				{
@@ -596,11 +592,11 @@ namespace Zendeza.Controls.Core.Drawing
 					var text = string.Empty;
 					switch (marker.TextType)
 					{
-						case EventMarkerTextType.Annotation:
-						case EventMarkerTextType.PlainText:
+						case EventMarkerTextType.Numeric:
+						case EventMarkerTextType.Alphanumeric:
 							text = marker.Text ?? string.Empty;
 							break;
-						case EventMarkerTextType.Description:
+						case EventMarkerTextType.FromDefinitionDescription:
 							text = marker.Description ?? string.Empty;
 							break;
 						case EventMarkerTextType.Memo: throw new InvalidOperationException("interval markers cannot have RTF text");
@@ -615,7 +611,7 @@ namespace Zendeza.Controls.Core.Drawing
 						case VerticalAlignmentType.Top:
 							y = offset - markerHeight / 2;
 							break;
-						case VerticalAlignmentType.Middle:
+						case VerticalAlignmentType.Center:
 							y = offset - formattedText.Height / 2;
 							break;
 						case VerticalAlignmentType.Bottom:
@@ -628,7 +624,7 @@ namespace Zendeza.Controls.Core.Drawing
 				}
 			}
 
-			if (marker.VisualizationType == EventMarkerVisualizationType.Graphic || marker.VisualizationType == EventMarkerVisualizationType.GraphicAndText)
+			if (marker.VisualizationType == EventMarkerVisualizationType.Graphic || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 			{
 				var x1 = (int)(x + 0.5) + 0.5; // position 100 points on the grpahic means x-100.5
 				var point1 = new Point(x1, (int)(offset - markerHeight / 2 + 0.5) + 0.5);
@@ -657,11 +653,11 @@ namespace Zendeza.Controls.Core.Drawing
 			var text = string.Empty;
 			switch (marker.TextType)
 			{
-				case EventMarkerTextType.Annotation:
-				case EventMarkerTextType.PlainText:
+				case EventMarkerTextType.Numeric:
+				case EventMarkerTextType.Alphanumeric:
 					text = marker.Text ?? string.Empty;
 					break;
-				case EventMarkerTextType.Description:
+				case EventMarkerTextType.FromDefinitionDescription:
 					text = marker.Description ?? string.Empty;
 					break;
 				case EventMarkerTextType.Memo: throw new InvalidOperationException("interval markers cannot be of type memo");

@@ -79,7 +79,7 @@ namespace Zendeza.Controls.Core.Helpers
         {
             var duplicatedMontage = montage.Clone() as Montage;
             duplicatedMontage.ID = Guid.NewGuid();
-            duplicatedMontage.MontageType = MontageType.User;
+            duplicatedMontage.MontageType = MontageType.System;
             duplicatedMontage.OrderNumber = int.MaxValue;
             duplicatedMontage.Name = "Copy of " + montage.Name;
 
@@ -100,7 +100,7 @@ namespace Zendeza.Controls.Core.Helpers
                 system[systemIndex].OrderNumber = systemIndex;
             }
 
-            var user = montages.FindAll(m => m.MontageType == MontageType.User);
+            var user = montages.FindAll(m => m.MontageType == MontageType.System);
 
             for (var userIndex = 0; userIndex < user.Count; userIndex++)
             {
@@ -162,10 +162,10 @@ namespace Zendeza.Controls.Core.Helpers
                 MasterHighPass = 1.6M,
                 MasterLowPass = 70,
                 MontageLines = new List<MontageLine>(),
-                MontageType = MontageType.User,
+                MontageType = MontageType.System,
                 Name = "New Montage",
                 OrderNumber = int.MaxValue,
-                ReferenceType = ReferenceType.CommonBipolarMontage
+                ReferenceType = ReferenceType.Bipolar
             };
 
             montage.MontageLines.Add(montage.ReferenceType.CreateNew());
@@ -179,20 +179,20 @@ namespace Zendeza.Controls.Core.Helpers
         /// <param name="montage"></param>
         /// <param name="eegFileType"></param>
         /// <returns></returns>
-        public static int GetMaxNumberOfLines(this Montage montage, EegFileType eegFileType = EegFileType.Type6)
+        public static int GetMaxNumberOfLines(this Montage montage, EegFileType eegFileType = EegFileType.Header5)
         {
             if (montage.MontageType == MontageType.Archived)
             {
                 switch (eegFileType)
                 {
-                    case EegFileType.Type1:
-                    case EegFileType.Type2:
-                    case EegFileType.Type3:
-                    case EegFileType.Type4:
-                    case EegFileType.Type5:
+                    case EegFileType.Header0:
+                    case EegFileType.Header1:
+                    case EegFileType.Header2:
+                    case EegFileType.Header3:
+                    case EegFileType.Header4:
                         return 128;
 
-                    case EegFileType.Type6:
+                    case EegFileType.Header5:
                         return 1024;
                 }
             }
@@ -206,7 +206,7 @@ namespace Zendeza.Controls.Core.Helpers
         /// <param name="montage"></param>
         /// <param name="numberOfLines"></param>
         /// <param name="eegFileType"></param>
-       public static void SetMontageLines(this Montage montage, int numberOfLines, EegFileType eegFileType = EegFileType.Type6)
+       public static void SetMontageLines(this Montage montage, int numberOfLines, EegFileType eegFileType = EegFileType.Header5)
         {
             if (numberOfLines < 1 || numberOfLines > montage.GetMaxNumberOfLines(eegFileType))
             {

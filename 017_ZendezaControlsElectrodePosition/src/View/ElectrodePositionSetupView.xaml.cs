@@ -366,16 +366,16 @@ namespace Zendeza.Controls.ElectrodePosition.View
             (sender as MoveThumb).PositionChanged = vm.ItemPositionChanged;
             (sender as MoveThumb).CanMove = (ctx, offset) =>
             {
-                // The first tuple item, named horizontalOffset, is added to Top and the second to
-                // Left. A move is allowed while the shifted strip, widened by half its size on
-                // each side, still overlaps the canvas. For example, Height 100 on a canvas 600
+                // MoveThumb passes (X, Y): the vertical offset is added to Top and the horizontal
+                // one to Left. A move is allowed while the shifted strip, widened by half its size
+                // on each side, still overlaps the canvas. For example, Height 100 on a canvas 600
                 // high allows Top from -50 to 650.
                 var (horizontalOffset, verticalOffset) = offset;
-                if ((element.Top + horizontalOffset + (element.Height / 2)) < 0 ||
-                    (element.Top + horizontalOffset - (element.Height / 2)) > MainCanvas.ActualHeight)
+                if ((element.Top + verticalOffset + (element.Height / 2)) < 0 ||
+                    (element.Top + verticalOffset - (element.Height / 2)) > MainCanvas.ActualHeight)
                 { return false; }
-                else if ((element.Left + verticalOffset + (element.Width / 2)) < 0 ||
-                    (element.Left + verticalOffset - (element.Width / 2)) > MainCanvas.ActualWidth)
+                else if ((element.Left + horizontalOffset + (element.Width / 2)) < 0 ||
+                    (element.Left + horizontalOffset - (element.Width / 2)) > MainCanvas.ActualWidth)
                 { return false; }
                 else { return true; }
             };
@@ -401,7 +401,7 @@ namespace Zendeza.Controls.ElectrodePosition.View
                 }
                 LockElectrodes(element.Electrodes.OfType<NotifyElectrode>());
             }
-            if(e.Action != GridStripAction.Reset || e.Action != GridStripAction.Init)
+            if(e.Action != GridStripAction.Reset && e.Action != GridStripAction.Init)
             {
                 NotifyElectrode[,] matrix = element.Electrodes;
                 // GetUpperBound returns the last valid index, not a count, so the loops use <= and
@@ -489,6 +489,34 @@ namespace Zendeza.Controls.ElectrodePosition.View
                 if (data != null)
                 {
                     UpdateElectrodePosition(element as ContentPresenter, data);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Electrodes taken into a strip can no longer be dragged on their own.
+        /// </summary>
+        public void LockElectrodes(IEnumerable<NotifyElectrode> electrodes)
+        {
+            SetElectrodesDraggable(electrodes, false);
+        }
+
+        /// <summary>
+        /// Electrodes released from a strip can be dragged on their own again.
+        /// </summary>
+        public void UnlockElectrodes(IEnumerable<NotifyElectrode> electrodes)
+        {
+            SetElectrodesDraggable(electrodes, true);
+        }
+
+        private void SetElectrodesDraggable(IEnumerable<NotifyElectrode> electrodes, bool draggable)
+        {
+            var set = new HashSet<NotifyElectrode>(electrodes);
+            foreach (FrameworkElement element in MainCanvas.Children)
+            {
+                if (element.DataContext is NotifyElectrode data && set.Contains(data))
+                {
+                    element.IsHitTestVisible = draggable;
                 }
             }
         }

@@ -2,7 +2,6 @@
 
 using DevExpress.Mvvm;
 using Zendeza.Controls.ElectrodePosition.Model;
-using Zendeza.Controls.ElectrodePosition.Utilities;
 using Zendeza.Domain.Entities;
 using Zendeza.Framework.Utility;
 using System;
@@ -176,6 +175,7 @@ namespace Zendeza.Controls.ElectrodePosition.ViewModel
                     });
 
                     hasSaved = true;
+                    CloseWindowDelegate?.Invoke();
                 });
             }
         }
@@ -401,7 +401,7 @@ namespace Zendeza.Controls.ElectrodePosition.ViewModel
                                 electrode.IsInMap = nameLookup != null && electrode.IsInMap;
                             }
 
-                            Electrodes = plainElectrodes.Select(y => new NotifyElectrode(y));
+                            Electrodes = plainElectrodes.Select(y => new NotifyElectrode(y)).ToList();
 
                             RefreshElectrodesPositionDelegate();
                         },

@@ -1,5 +1,7 @@
-using Zendeza.Controls.Core.DataAverage;
+using System;
+using System.Linq;
 using System.Windows.Controls;
+using Zendeza.Controls.ErpManager.ViewModel;
 
 
 namespace Zendeza.Controls.ErpManager.View;
@@ -18,4 +20,20 @@ public partial class DataAverageSetup : UserControl
 
 
     #endregion Construction
+
+    private void ListDigitalTriggers_SelectionChanged(object sender, SelectionChangedEventArgs e)
+    {
+        if (DataContext is DataAverageViewModel vm)
+        {
+            vm.SelectedDigitalTriggers = listDigitalTriggers.SelectedItems.OfType<Tuple<string, int>>().ToList();
+        }
+    }
+
+    private void ListRejectionChannels_SelectionChanged(object sender, SelectionChangedEventArgs e)
+    {
+        if (DataContext is DataAverageViewModel vm)
+        {
+            vm.SelectedRejectionChannels = listRejectionChannels.SelectedItems.OfType<string>().ToList();
+        }
+    }
 }

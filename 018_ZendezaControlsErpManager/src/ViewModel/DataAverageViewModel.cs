@@ -9,7 +9,6 @@
  * CancellationTokenSource field is shared by the scan and the averaging run.
  */
 using DevExpress.Mvvm;
-using Zendeza.Controls.Core.Eeg;
 using Zendeza.Controls.Core.Messages;
 using Zendeza.Controls.Core.Objects;
 using Zendeza.Controls.Core.ServiceContracts;
@@ -977,7 +976,8 @@ namespace Zendeza.Controls.ErpManager.ViewModel
 
             switch (messageType)
             {
-                case MarkingMessageType.DefinitionChanged:
+                case MarkingMessageType.Changed:
+                case MarkingMessageType.MarkersChanged:
                     GetDigitalTriggers();
                     ProcessingIntervals = LoadProcessingIntervals();
                     // Keeps the current interval when its GUID still exists; otherwise it falls
@@ -1008,8 +1008,8 @@ namespace Zendeza.Controls.ErpManager.ViewModel
             catch (Exception e)
             {
                 log.ErrorFormat("DataAverageViewModel.LoadProcessingIntervals failed: {0}", e.ToString());
-                // Returns null after logging.
-                return null;
+                // Falls back to the whole trace entry alone, which the callers select with First().
+                return new List<Tuple<Guid, string>> { new Tuple<Guid, string>(Guid.Empty, strWholeTrace) };
             }
         }
 

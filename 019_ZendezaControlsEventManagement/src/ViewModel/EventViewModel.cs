@@ -261,9 +261,9 @@ namespace Zendeza.Controls.EventManagement.ViewModel
                             EventMarker toUpdateMarker =
                             this.visitService.EventService.GetAllEvents().Find(evt => evt.ID == toUpdate.ID);
 
-                            EventMarker newEventMarker = new EventMarker(toUpdateMarker);
                             if (toUpdateMarker != null)
                             {
+                                EventMarker newEventMarker = new EventMarker(toUpdateMarker);
                                 newEventMarker.Begin = toUpdate.Begin;
                                 newEventMarker.End = toUpdate.End;
                                 newEventMarker.Text = toUpdate.Text;

@@ -1,4 +1,6 @@
+using System;
 using System.Windows.Controls;
+using Zendeza.Services.Dto.Types;
 
 namespace Zendeza.Controls.Export.View
 {
@@ -10,6 +12,7 @@ namespace Zendeza.Controls.Export.View
         public ExportAnalyserDataView()
         {            
             InitializeComponent();
+            comboFileType.ItemsSource = Enum.GetValues(typeof(ExportFileTypes));
         }
     }
 }

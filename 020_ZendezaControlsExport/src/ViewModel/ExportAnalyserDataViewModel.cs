@@ -165,7 +165,7 @@ namespace Zendeza.Controls.Export.ViewModel
 
             switch (FileType)
             {
-                case ExportFileTypes.Excel:
+                case ExportFileTypes.ExcelFile:
                     dialog.Filter = resMgr.GetString("ExportFileTypeStrExcel") + " (*.xlsx)|*.xlsx|" + resMgr.GetString("ExportFileTypeStrAll") + "|*.*";
                     ext = "xlsx";
                     break;

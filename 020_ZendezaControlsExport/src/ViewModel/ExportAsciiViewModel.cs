@@ -33,7 +33,7 @@ namespace Zendeza.Controls.Export.ViewModel
     {
         private Guid matrixID = Guid.Empty;
         /// <summary>
-        /// Holds the montage from the latest MontageMessageType.Select message and is passed as
+        /// Holds the montage from the latest MontageMessageType.SetSelectedMontageId message and is passed as
         /// MontageID to both the export and the estimate; it stays Guid.Empty until such a message
         /// arrives.
         /// </summary>
@@ -346,7 +346,7 @@ namespace Zendeza.Controls.Export.ViewModel
             {
                 FilePath = filePath,
                 Intervals = new List<Interval>(),
-                MatrixID = Guid.Empty,
+                MatrixID = matrixID,
                 Service = visitService,
                 WindowID = windowId
             };
@@ -474,7 +474,7 @@ namespace Zendeza.Controls.Export.ViewModel
             var arguments = new AsciiExportArguments
             {
                 Intervals = new List<Interval>(),
-                MatrixID = Guid.Empty,
+                MatrixID = matrixID,
                 Service = visitService,
                 WindowID = windowId
             };
@@ -547,21 +547,22 @@ namespace Zendeza.Controls.Export.ViewModel
         }
 
         /// <summary>
-        /// After all markers are cleared, the definition list is rebuilt from the remaining events.
+        /// After the markers change, the definition list is rebuilt from the remaining events.
         /// The current selection is not re-checked here, only in Reload.
         /// </summary>
         private void OnMarkingMessage(MarkingMessageType messageType)
         {
             switch (messageType)
             {
-                case MarkingMessageType.ClearAll:
+                case MarkingMessageType.Changed:
+                case MarkingMessageType.MarkersChanged:
                     AllLineIntervalMarkerDefinitions = LoadAllLineIntervalMarkerDefinitions();
                     break;
             }
         }
 
         /// <summary>
-        /// Select only records the montage ID. DataChanged resets the channel mode to all channels
+        /// SetSelectedMontageId only records the montage ID. SetMontageLines resets the channel mode to all channels
         /// and puts the same new list instance into both MontageLines and SelectedLines. Each of
         /// these setters triggers another estimate.
         /// </summary>
@@ -569,10 +570,11 @@ namespace Zendeza.Controls.Export.ViewModel
         {
             switch (message.MessageType)
             {
-                case MontageMessageType.Select:
+                case MontageMessageType.SetSelectedMontageId:
                     montageId = message.MontageID;
                     break;
-                case MontageMessageType.DataChanged:
+                case MontageMessageType.SetMontageLines:
+                case MontageMessageType.ContentLoaded:
                     DataMode = ExportDataModes.AllChannels;
                     MontageLines = SelectedLines = message.MontageLines.Select(l => new Tuple<long, string>(l.ID, l.LabelDerivation)).ToList();
                     break;

@@ -324,7 +324,7 @@ namespace Zendeza.Controls.Export.ViewModel
                 FilePath = filePath,
                 Intervals = new List<Interval>(),
                 ConversionMode = ConversionMode,
-                MatrixID = Guid.Empty,
+                MatrixID = matrixID,
                 Service = visitService,
                 WindowID = windowId,
                 CustomRange = CustomRange
@@ -449,7 +449,7 @@ namespace Zendeza.Controls.Export.ViewModel
             {
                 Intervals = new List<Interval>(),
                 ConversionMode = ConversionMode,
-                MatrixID = Guid.Empty,
+                MatrixID = matrixID,
                 Service = visitService,
                 WindowID = windowId,
                 CustomRange = CustomRange
@@ -536,7 +536,7 @@ namespace Zendeza.Controls.Export.ViewModel
 
         private void OnMarkingMessage(MarkingMessageType messageType)
         {
-            if (messageType != MarkingMessageType.ListUpdate) { return; }
+            if (messageType != MarkingMessageType.Changed && messageType != MarkingMessageType.MarkersChanged) { return; }
             AllLineIntervalMarkerDefinitions = LoadAllLineIntervalMarkerDefinitions();
         }
 
@@ -544,11 +544,12 @@ namespace Zendeza.Controls.Export.ViewModel
         {
             switch (message.MessageType)
             {
-                case MontageMessageType.SaveMontage:
+                case MontageMessageType.SetSelectedMontageId:
                     montageId = message.MontageID;
                     break;
 
-                case MontageMessageType.ChangeMontage:
+                case MontageMessageType.SetMontageLines:
+                case MontageMessageType.ContentLoaded:
                     DataMode = ExportDataModes.AllDerivation;
                     MontageLines = SelectedLines = message.MontageLines.Select(l => new Tuple<long, string>(l.ID, l.LabelDerivation)).ToList();
                     break;

@@ -147,7 +147,7 @@ namespace Zendeza.Controls.Export.ViewModel
             };
             string defaultExt = "txt";
             var sprDTFolder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            if (FileType == ExportFileTypes.XLS)
+            if (FileType == ExportFileTypes.ExcelFile)
             {
                 dlg.Filter = resMgr.GetString("ExportFileTypeStrExcel") + " (*.xlsx)|*.xlsx|" + resMgr.GetString("ExportFileTypeStrAll") + "|*.*";
                 defaultExt = "xlsx";

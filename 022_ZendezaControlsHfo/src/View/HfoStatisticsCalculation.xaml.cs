@@ -9,6 +9,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -25,6 +26,16 @@ namespace Zendeza.Controls.Hfo.View
             // touched. The dependency properties need no setup here, because their defaults come
             // from the static registrations.
             InitializeComponent();            
+        }
+
+        private void ListLines_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            SelectedLines = listLines.SelectedItems.OfType<Tuple<long, string>>().ToList();
+        }
+
+        private void ListUsers_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            SelectedUsers = listUsers.SelectedItems.OfType<string>().ToList();
         }
 
         #region Public properties...

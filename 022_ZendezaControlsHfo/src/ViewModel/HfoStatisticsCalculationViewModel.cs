@@ -176,7 +176,7 @@ namespace Zendeza.Controls.Hfo.ViewModel
 
 			// commands
 			this.CommandOk = new UICommand { Caption = "OK", IsCancel = false, IsDefault = true, Command = new DelegateCommand<CancelEventArgs>(ExecuteCommandProcess, CanExecuteCommandProcess) };
-			this.CommandCancel = new UICommand { Caption = "Cancel", IsCancel = false, IsDefault = true, Command = new DelegateCommand(() => { }) };
+			this.CommandCancel = new UICommand { Caption = "Cancel", IsCancel = true, IsDefault = false, Command = new DelegateCommand(() => { }) };
 		}
 
 		#endregion

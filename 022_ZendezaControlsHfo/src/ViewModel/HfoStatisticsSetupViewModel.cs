@@ -112,8 +112,8 @@ namespace Zendeza.Controls.Hfo.ViewModel
             this.CommandCancel = new UICommand()
             {
                 Caption = "Cancel",
-                IsCancel = false,
-                IsDefault = true,
+                IsCancel = true,
+                IsDefault = false,
                 Command = new DelegateCommand(() =>
                 {
                 }),

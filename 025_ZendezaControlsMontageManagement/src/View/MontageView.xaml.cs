@@ -411,20 +411,20 @@ namespace Zendeza.Controls.MontageManagement.View
         private void InitializeElectrodes(List<Electrode> monopolarActiveElectrodes)
         {
             canvasElectrodes.Children.Clear();
+            textMessage.Visibility = Visibility.Collapsed;
 
             if (monopolarActiveElectrodes != null && monopolarActiveElectrodes.Count > 0)
             {
                 // Keeps only active EEG electrodes that are not A1 or A2; if none remain, the
                 // canvas stays empty.
-                monopolarActiveElectrodes = monopolarActiveElectrodes.FindAll(e => e.Type == ElectrodeType.EEG && e.Active && !e.IsA1 && !e.IsA2);
+                monopolarActiveElectrodes = monopolarActiveElectrodes.FindAll(e => e.Type == ElectrodeType.Monopolar && e.Active && !e.IsA1 && !e.IsA2);
 
                 if (monopolarActiveElectrodes.Count > 0)
                 {
                     // A position of zero on both coordinates counts as unmapped. The message
                     // appears only when every remaining electrode is unmapped.
                     List<Electrode> notmappedElectrodes = monopolarActiveElectrodes.FindAll(e => e.MapLatitude == 0 && e.MapLongitude == 0);
-                    if (notmappedElectrodes.Count == monopolarActiveElectrodes.Count)
-                        textMessage.Visibility = notmappedElectrodes.Count == monopolarActiveElectrodes.Count ? Visibility.Visible : Visibility.Collapsed;
+                    textMessage.Visibility = notmappedElectrodes.Count == monopolarActiveElectrodes.Count ? Visibility.Visible : Visibility.Collapsed;
 
                     // The grouping key is the exact coordinate pair: two electrodes both at (45,
                     // 90) share one button, while (45, 90) and (45, 90.1) give two.
@@ -488,7 +488,7 @@ namespace Zendeza.Controls.MontageManagement.View
                         idA2 = electrodeA2.ID;
                 }
 
-                foreach (MontageLine derivation in montageLines.FindAll(d => !d.IsNotPresent && d.ChannelType == ChannelType.EEG &&
+                foreach (MontageLine derivation in montageLines.FindAll(d => !d.IsNotPresent && d.ChannelType == ChannelType.Eeg &&
                     d.InvNotInvElectrodeIDs.Item1 != 0 && d.InvNotInvElectrodeIDs.Item2 != 0 &&
                     d.InvNotInvElectrodeIDs.Item1 != idA1 && d.InvNotInvElectrodeIDs.Item2 != idA1 && d.InvNotInvElectrodeIDs.Item1 != idA2 && d.InvNotInvElectrodeIDs.Item2 != idA2))
                 {

@@ -158,7 +158,7 @@ namespace Zendeza.Data.Analyser.Data
         {
             try
             {
-                bool openReadOnly = (openMode == FileOpenMode.Read);
+                bool openReadOnly = (openMode == FileOpenMode.ReadOnly);
                 stream = FileOperation.OpenFile(this.FilePath, openReadOnly, out bool isReadOnly);
                 this.IsReadOnly = isReadOnly;
                 TrendSamples = new List<int>();
@@ -359,7 +359,7 @@ namespace Zendeza.Data.Analyser.Data
                     if (FileOpenMode.CreateNewTempFile == openMode)
                     {
                         stream.Dispose();
-                        openMode = FileOpenMode.Write;
+                        openMode = FileOpenMode.Edit;
                         stream = null;
                         headerSerializer.Dispose();
                         headerSerializer = null;
@@ -391,7 +391,7 @@ namespace Zendeza.Data.Analyser.Data
 
         public int NumberOfSamplesInEpoch(AnalyserTrendDefinition trend)
         {
-            return trend.Channel.SamplingFrequency * trend.CalculationParameters.EpochFft.Seconds;
+            return trend.Channel.SamplingFrequency * (int)trend.CalculationParameters.EpochFft.TotalSeconds;
 
         }
 
@@ -402,41 +402,41 @@ namespace Zendeza.Data.Analyser.Data
             {
                 switch( trend.TrendType)
                 {
-                    case AnalyserTrendType.Fft:
+                    case AnalyserTrendType.Psd:
                         this.TrendSamples.Add(Psd.PsdArrayLength(this.NumberOfSamplesInEpoch(trend)));
                         break;
-                    case AnalyserTrendType.ClusterFifteen:
-                    case AnalyserTrendType.DeltaAbs:
-                    case AnalyserTrendType.DeltaMax:
-                    case AnalyserTrendType.DeltaMedian:
-                    case AnalyserTrendType.ThetaAbs:
-                    case AnalyserTrendType.ThetaMax:                    
+                    case AnalyserTrendType.AbsolutePower:
+                    case AnalyserTrendType.RelativePower:
+                    case AnalyserTrendType.Sef:
+                    case AnalyserTrendType.Pf:
+                    case AnalyserTrendType.Mdf:
+                    case AnalyserTrendType.Mf:
                         this.TrendSamples.Add(1);
                         break;
-                    case AnalyserTrendType.PeakFrequency:
+                    case AnalyserTrendType.AverageCoherence:
                         this.TrendSamples.Add(Psd.PsdArrayLength(this.NumberOfSamplesInEpoch(trend)));
                         break;
-                    case AnalyserTrendType.SpectralEdgeFrequency50:
-                    case AnalyserTrendType.SpectralEdgeFrequency75:
-                    case AnalyserTrendType.SpectralEdgeFrequency85:
+                    case AnalyserTrendType.BsrMax:
+                    case AnalyserTrendType.BsrMin:
+                    case AnalyserTrendType.BsrMean:
+                    case AnalyserTrendType.SignalValueMax:
+                    case AnalyserTrendType.SignalValueMin:
+                    case AnalyserTrendType.SignalValueMean:
                         this.TrendSamples.Add(1);
                         break;
-                    case AnalyserTrendType.SevenPointsReferenceMonopolar:
-                    case AnalyserTrendType.SevenPointsReferenceCentral:
-                    case AnalyserTrendType.SevenPointsReferenceAverage:
+                    case AnalyserTrendType.TachogramMax_bpm:
+                    case AnalyserTrendType.TachogramMin_bpm:
+                    case AnalyserTrendType.TachogramMean_bpm:
 
-                    case AnalyserTrendType.Statistics:
-                    case AnalyserTrendType.Cluster:
-                    case AnalyserTrendType.MaximumSpindle:
-                    case AnalyserTrendType.MaximumSpindle_test:
-                    case AnalyserTrendType.Height:
-                    case AnalyserTrendType.Duration:
+                    case AnalyserTrendType.TachogramMax_sec:
+                    case AnalyserTrendType.TachogramMin_sec:
+                    case AnalyserTrendType.TachogramMean_sec:
                         this.TrendSamples.Add(1);
                         break;
-                    case AnalyserTrendType.ActivationTest:
+                    case AnalyserTrendType.Cfm:
                         this.TrendSamples.Add(2);
                         break;
-                    case AnalyserTrendType.Raw:
+                    case AnalyserTrendType.NumericalValue:
                         this.TrendSamples.Add(1);
                         break;
                     default:

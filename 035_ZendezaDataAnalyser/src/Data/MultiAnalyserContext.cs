@@ -29,7 +29,7 @@ namespace Zendeza.Data.Analyser.Data
 			foreach (var fileInformationTuple in fileInformationList)
 			{
 				string fileName = fileInformationTuple.Item1;
-				FileOpenMode openMode = fileInformationTuple.Item2 ? FileOpenMode.ReadOnly : globalOpenMode;
+				FileOpenMode openMode = fileInformationTuple.Item2 ? FileOpenMode.CreateNewTempFile : globalOpenMode;
 				DateTime beginDate = fileInformationTuple.Item3;
 				DateTime endDate = fileInformationTuple.Item4;
 

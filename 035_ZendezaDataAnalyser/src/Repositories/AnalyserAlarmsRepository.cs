@@ -33,7 +33,7 @@ namespace Zendeza.Data.Analyser.Repositories
                 throw new InvalidOperationException("Cannot add Alarm (file is read-only)");
 
             this.analyserSettingsContext.AnalyserAlarms.Add(t);
-            t.EntityStatus = EntityStatus.INSERTED;
+            t.EntityStatus = EntityStatus.New;
 
             return t;
         }
@@ -60,12 +60,12 @@ namespace Zendeza.Data.Analyser.Repositories
 
         public void Update(AnalyserAlarmDefinition t)
         {
-            t.EntityStatus = EntityStatus.MODIFIED;
+            t.EntityStatus = EntityStatus.Modified;
         }
 
         public void Remove(AnalyserAlarmDefinition t)
         {
-            t.EntityStatus = EntityStatus.DELETED;
+            t.EntityStatus = EntityStatus.Deleted;
         }
 
         public IEnumerable<AnalyserAlarmDefinition> Find(Expression<Func<AnalyserAlarmDefinition, bool>> filter)

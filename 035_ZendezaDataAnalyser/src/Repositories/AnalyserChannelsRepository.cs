@@ -33,7 +33,7 @@ namespace Zendeza.Data.Analyser.Repositories
                 throw new InvalidOperationException("Cannot add AnalyserChannel (file is read-only)");
 
             this.analyserSettingsContext.AnalyserChannels.Add(t);
-            t.EntityStatus = EntityStatus.INSERTED;
+            t.EntityStatus = EntityStatus.New;
 
             return t;
         }
@@ -60,12 +60,12 @@ namespace Zendeza.Data.Analyser.Repositories
 
         public void Update(AnalyserChannel t)
         {
-            t.EntityStatus = EntityStatus.MODIFIED;
+            t.EntityStatus = EntityStatus.Modified;
         }
 
         public void Remove(AnalyserChannel t)
         {
-            t.EntityStatus = EntityStatus.DELETED;
+            t.EntityStatus = EntityStatus.Deleted;
         }
 
         public IEnumerable<AnalyserChannel> Find(Expression<Func<AnalyserChannel, bool>> filter)

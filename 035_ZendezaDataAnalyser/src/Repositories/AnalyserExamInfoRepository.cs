@@ -35,7 +35,7 @@ namespace Zendeza.Data.Analyser.Repositories
 
         public void Update(AnalyserExamInfo t)
         {
-            t.EntityStatus = EntityStatus.MODIFIED;
+            t.EntityStatus = EntityStatus.Modified;
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Zendeza.Data.Analyser.Repositories
                 throw new InvalidOperationException("Cannot add Frequency Band (file is read-only)");
 
             this.analyserSettingsContext.AnalyserFrequencyBands.Add(t);
-            t.EntityStatus = EntityStatus.INSERTED;
+            t.EntityStatus = EntityStatus.New;
 
             return t;
         }
@@ -61,12 +61,12 @@ namespace Zendeza.Data.Analyser.Repositories
 
         public void Update(FrequencyBand t)
         {
-            t.EntityStatus = EntityStatus.MODIFIED;
+            t.EntityStatus = EntityStatus.Modified;
         }
 
         public void Remove(FrequencyBand t)
         {
-            t.EntityStatus = EntityStatus.DELETED;
+            t.EntityStatus = EntityStatus.Deleted;
         }
 
         public IEnumerable<FrequencyBand> Find(Expression<Func<FrequencyBand, bool>> filter)

@@ -34,7 +34,7 @@ namespace Zendeza.Data.Analyser.Repositories
                 throw new InvalidOperationException("Cannot add AnalyserIndexDefinition (file is read-only)");
 
             this.analyserSettingsContext.AnalyserIndexDefinitions.Add(t);
-            t.EntityStatus = EntityStatus.INSERTED;
+            t.EntityStatus = EntityStatus.New;
 
             return t;
         }
@@ -61,12 +61,12 @@ namespace Zendeza.Data.Analyser.Repositories
 
         public void Update(AnalyserIndexDefinition t)
         {
-            t.EntityStatus = EntityStatus.MODIFIED;
+            t.EntityStatus = EntityStatus.Modified;
         }
 
         public void Remove(AnalyserIndexDefinition t)
         {
-            t.EntityStatus = EntityStatus.DELETED;
+            t.EntityStatus = EntityStatus.Deleted;
         }
 
         public IEnumerable<AnalyserIndexDefinition> Find(Expression<Func<AnalyserIndexDefinition, bool>> filter)

@@ -34,7 +34,7 @@ namespace Zendeza.Data.Analyser.Repositories
                 throw new InvalidOperationException("Cannot add AnalyserProtocol (file is read-only)");
 
             this.analyserSettingsContext.AnalyserProtocols.Add(t);
-            t.EntityStatus = EntityStatus.INSERTED;
+            t.EntityStatus = EntityStatus.New;
 
             return t;
         }
@@ -61,12 +61,12 @@ namespace Zendeza.Data.Analyser.Repositories
 
         public void Update(AnalyserProtocol t)
         {
-            t.EntityStatus = EntityStatus.MODIFIED;
+            t.EntityStatus = EntityStatus.Modified;
         }
 
         public void Remove(AnalyserProtocol t)
         {
-            t.EntityStatus = EntityStatus.DELETED;
+            t.EntityStatus = EntityStatus.Deleted;
         }
 
         public IEnumerable<AnalyserProtocol> Find(Expression<Func<AnalyserProtocol, bool>> filter)

@@ -1,5 +1,4 @@
 using Zendeza.Data.Analyser.Structures;
-using Zendeza.Data.Common4.Serializers;
 using Zendeza.Data.Common4.Structures;
 using Zendeza.Domain.Entities;
 using Zendeza.Framework.Utility;
@@ -44,19 +43,19 @@ namespace Zendeza.Data.Analyser.Serializers
                 switch (analyserAlarm4.AlarmType)
                 {
                     case 0:
-                        analyserAlarmDefinition.AlarmType = Domain.Types.AnalyserAlarmType.None;
+                        analyserAlarmDefinition.AlarmType = Domain.Types.AnalyserAlarmType.Acoustic;
                         break;
                     case 1:
-                        analyserAlarmDefinition.AlarmType = Domain.Types.AnalyserAlarmType.Low;
+                        analyserAlarmDefinition.AlarmType = Domain.Types.AnalyserAlarmType.Visible;
                         break;
                     case 2:
-                        analyserAlarmDefinition.AlarmType = Domain.Types.AnalyserAlarmType.Medium;
+                        analyserAlarmDefinition.AlarmType = Domain.Types.AnalyserAlarmType.Mail;
                         break;
                     case 3:
-                        analyserAlarmDefinition.AlarmType = Domain.Types.AnalyserAlarmType.High;
+                        analyserAlarmDefinition.AlarmType = Domain.Types.AnalyserAlarmType.Tcp;
                         break;
                     default:
-                        analyserAlarmDefinition.AlarmType = Domain.Types.AnalyserAlarmType.Low;
+                        analyserAlarmDefinition.AlarmType = Domain.Types.AnalyserAlarmType.Visible;
                         break;
                 }
                 analyserAlarmDefinition.Description = analyserAlarm4.AnalyserAlarmDescription;

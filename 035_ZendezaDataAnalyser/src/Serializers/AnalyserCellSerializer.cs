@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using Zendeza.Data.Common4.Serializers;
 using Zendeza.Data.Common4.Structures;
 using Zendeza.Domain.Types;
 
@@ -54,25 +53,25 @@ namespace Zendeza.Data.Analyser.Serializers
                 switch (analyserCell4.DsaColorScaleType)
                 {
                     case 0:
-                        analyserCellDefinition.DsaColorScaleType = ColorScaleType.Densities;
+                        analyserCellDefinition.DsaColorScaleType = ColorScaleType.BCGYRM;
                         break;
                     case 1:
-                        analyserCellDefinition.DsaColorScaleType = ColorScaleType.LinearMono;
+                        analyserCellDefinition.DsaColorScaleType = ColorScaleType.BGR;
                         break;
                     case 2:
-                        analyserCellDefinition.DsaColorScaleType = ColorScaleType.LinearRGB_BBR;
+                        analyserCellDefinition.DsaColorScaleType = ColorScaleType.KBGRW;
                         break;
                     case 3:
-                        analyserCellDefinition.DsaColorScaleType = ColorScaleType.LinearRGB_GGR;
+                        analyserCellDefinition.DsaColorScaleType = ColorScaleType.KCMYW;
                         break;
                     case 4:
-                        analyserCellDefinition.DsaColorScaleType = ColorScaleType.Logarithmic;
+                        analyserCellDefinition.DsaColorScaleType = ColorScaleType.CMY;
                         break;
                     case 5:
-                        analyserCellDefinition.DsaColorScaleType = ColorScaleType.PowerAudio;
+                        analyserCellDefinition.DsaColorScaleType = ColorScaleType.GrayScale;
                         break;
                     default:
-                        analyserCellDefinition.DsaColorScaleType = ColorScaleType.PowerAudio;
+                        analyserCellDefinition.DsaColorScaleType = ColorScaleType.GrayScale;
                         break;
                 }
                 analyserCellDefinition.DsaGain = ((decimal)analyserCell4.DsaGain / 1000);
@@ -107,16 +106,16 @@ namespace Zendeza.Data.Analyser.Serializers
                 switch (analyserCell4.AlarmThresholdType)
                 {
                     case 0:
-                        analyserCellDefinition.AlarmThresholdType = AnalyserAlarmThresholdType.LessThanInf;
+                        analyserCellDefinition.AlarmThresholdType = AnalyserAlarmThresholdType.Off;
                         break;
                     case 1:
-                        analyserCellDefinition.AlarmThresholdType = AnalyserAlarmThresholdType.OutOfOfInfSup;
+                        analyserCellDefinition.AlarmThresholdType = AnalyserAlarmThresholdType.InsideLimit;
                         break;
                     case 2:
-                        analyserCellDefinition.AlarmThresholdType = AnalyserAlarmThresholdType.MoreThanInfSup;
+                        analyserCellDefinition.AlarmThresholdType = AnalyserAlarmThresholdType.OutsideLimit;
                         break;
                     default:
-                        analyserCellDefinition.AlarmThresholdType = AnalyserAlarmThresholdType.LessThanInf;
+                        analyserCellDefinition.AlarmThresholdType = AnalyserAlarmThresholdType.Off;
                         break;
                 }
                 analyserCellDefinition.AlarmInfThreshold = ((decimal)analyserCell4.AlarmThresholdInf / 1000);

@@ -6,9 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Zendeza.Data.Common4;
-using Zendeza.Data.Common4.Serializers;
 using Zendeza.Data.Common4.Structures;
-using Zendeza.Domain.Conversions.Types;
 
 namespace Zendeza.Data.Analyser.Serializers
 {

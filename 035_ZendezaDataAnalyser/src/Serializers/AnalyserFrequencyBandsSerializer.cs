@@ -1,5 +1,4 @@
 using Zendeza.Data.Analyser.Structures;
-using Zendeza.Data.Common4.Serializers;
 using Zendeza.Data.Common4.Structures;
 using Zendeza.Domain.Entities;
 using Zendeza.Framework.Utility;

@@ -58,8 +58,8 @@ namespace Zendeza.Data.Analyser.Serializers
                     case (int)AnalyserIndexOperatorType.Multiplication:
                         this.analyserIndexDefinition.OperatorDenum = AnalyserIndexOperatorType.Multiplication;
                         break;
-                    case (int)AnalyserIndexOperatorType.Division:
-                        this.analyserIndexDefinition.OperatorDenum = AnalyserIndexOperatorType.Division;
+                    case (int)AnalyserIndexOperatorType.AbsoluteValueSubtraction:
+                        this.analyserIndexDefinition.OperatorDenum = AnalyserIndexOperatorType.AbsoluteValueSubtraction;
                         break;
                 }
                 switch (this.analyserIndex4.OperatorNum)
@@ -73,8 +73,8 @@ namespace Zendeza.Data.Analyser.Serializers
                     case (int)AnalyserIndexOperatorType.Multiplication:
                         this.analyserIndexDefinition.OperatorNum = AnalyserIndexOperatorType.Multiplication;
                         break;
-                    case (int)AnalyserIndexOperatorType.Division:
-                        this.analyserIndexDefinition.OperatorNum = AnalyserIndexOperatorType.Division;
+                    case (int)AnalyserIndexOperatorType.AbsoluteValueSubtraction:
+                        this.analyserIndexDefinition.OperatorNum = AnalyserIndexOperatorType.AbsoluteValueSubtraction;
                         break;
                 }
                 this.analyserIndexDefinition.TrendAId = new Guid(this.analyserIndex4.TrendA);

@@ -65,7 +65,7 @@ namespace Zendeza.Data.Analyser.Serializers
 
                 analyserTrend.CalculationParameters.HighPassFilter = (decimal)analyserTrend4.HighPassFilter / 1000;
                 analyserTrend.CalculationParameters.LowPassFilter = (decimal)analyserTrend4.LowPassFilter / 100;
-                analyserTrend.CalculationParameters.NotchFilter = analyserTrend4.Notch;
+                analyserTrend.CalculationParameters.NotchFilter = Convert.ToBoolean(analyserTrend4.Notch);
 
                 analyserTrend.CalculationParameters.Overlapping = Convert.ToBoolean(analyserTrend4.Overlapping);
 
@@ -73,17 +73,17 @@ namespace Zendeza.Data.Analyser.Serializers
 
                 switch (analyserTrend4.ReferenceType)
                 {
-                    case (byte)ReferenceType.Linked:
-                        analyserTrend.CalculationParameters.ReferenceType = Domain.Types.ReferenceType.Linked;
+                    case (byte)ReferenceType.G2:
+                        analyserTrend.CalculationParameters.ReferenceType = Domain.Types.ReferenceType.G2;
                         break;
-                    case (byte)ReferenceType.Bipolar:
-                        analyserTrend.CalculationParameters.ReferenceType = Domain.Types.ReferenceType.Bipolar;
+                    case (byte)ReferenceType.AVG:
+                        analyserTrend.CalculationParameters.ReferenceType = Domain.Types.ReferenceType.AVG;
                         break;
-                    case (byte)ReferenceType.Laplacian:
-                        analyserTrend.CalculationParameters.ReferenceType = Domain.Types.ReferenceType.Laplacian;
+                    case (byte)ReferenceType.A1A2:
+                        analyserTrend.CalculationParameters.ReferenceType = Domain.Types.ReferenceType.A1A2;
                         break;
-                    case (byte)ReferenceType.CSD:
-                        analyserTrend.CalculationParameters.ReferenceType = Domain.Types.ReferenceType.CSD;
+                    case (byte)ReferenceType.SRC:
+                        analyserTrend.CalculationParameters.ReferenceType = Domain.Types.ReferenceType.SRC;
                         break;
                     default:
                         break;
@@ -141,7 +141,7 @@ namespace Zendeza.Data.Analyser.Serializers
 
                 analyserTrend4.HighPassFilter = (uint)(analyserTrend.CalculationParameters.HighPassFilter * 1000);
                 analyserTrend4.LowPassFilter = (uint)(analyserTrend.CalculationParameters.LowPassFilter * 100);
-                analyserTrend4.Notch = (uint)analyserTrend.CalculationParameters.NotchFilter;
+                analyserTrend4.Notch = Convert.ToUInt32(analyserTrend.CalculationParameters.NotchFilter);
                 analyserTrend4.Overlapping = Convert.ToByte(analyserTrend.CalculationParameters.Overlapping);
                 analyserTrend4.Tapering = Convert.ToByte(analyserTrend.CalculationParameters.Tapering);
                 analyserTrend4.ReferenceType = (byte)analyserTrend.CalculationParameters.ReferenceType;

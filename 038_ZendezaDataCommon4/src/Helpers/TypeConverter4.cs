@@ -12,15 +12,15 @@ namespace Zendeza.Data.Common4.Helpers
         {
             switch (electrodeType)
             {
-                case ElectrodeType.Bio:
+                case ElectrodeType.Bipolar:
                     return CombinedTypeDefs4.CombinedTypeBio;
-                case ElectrodeType.Unknown:
+                case ElectrodeType.NotPresent:
                     return CombinedTypeDefs4.CombinedTypeBio;
-                case ElectrodeType.Trigger:
+                case ElectrodeType.Marker:
                     return CombinedTypeDefs4.CombinedTypeTrigger;
                 case ElectrodeType.Phase:
                     return CombinedTypeDefs4.CombinedTypePhase;
-                case ElectrodeType.Eeg64:
+                case ElectrodeType.Monopolar:
                     return CombinedTypeDefs4.CombinedTypeEeg;
                 case ElectrodeType.HZ350001:
                     return CombinedTypeDefs4.CombinedTypeHZ350001;
@@ -31,7 +31,7 @@ namespace Zendeza.Data.Common4.Helpers
 
         public static bool ToElectrodeType(byte combinedType, out ElectrodeType electrodeType)
         {
-            electrodeType = ElectrodeType.Bio;
+            electrodeType = ElectrodeType.Bipolar;
 
             switch (combinedType)
             {
@@ -39,11 +39,11 @@ namespace Zendeza.Data.Common4.Helpers
                     break;
 
                 case CombinedTypeDefs4.CombinedTypeEeg:
-                    electrodeType = ElectrodeType.Eeg64;
+                    electrodeType = ElectrodeType.Monopolar;
                     break;
 
                 case CombinedTypeDefs4.CombinedTypeTrigger:
-                    electrodeType = ElectrodeType.Trigger;
+                    electrodeType = ElectrodeType.Marker;
                     break;
 
                 case CombinedTypeDefs4.CombinedTypePhase:
@@ -78,7 +78,7 @@ namespace Zendeza.Data.Common4.Helpers
             {   
                 case ElectrodePropertyType.NoReferenceAvgP:
                     return INPSElectrode.ChannelType_NoreferenceAvgP;
-                case ElectrodePropertyType.Ecg:
+                case ElectrodePropertyType.EcgBeat:
                     return INPSElectrode.ChannelType_ECG;
                 case ElectrodePropertyType.PatMotion:
                     return INPSElectrode.ChannelType_PatMotion;
@@ -100,7 +100,7 @@ namespace Zendeza.Data.Common4.Helpers
                     return INPSElectrode.ChannelType_Phase;
                 case ElectrodePropertyType.Iw:
                     return INPSElectrode.ChannelType_IW;
-                case ElectrodePropertyType.None:
+                case ElectrodePropertyType.Unknown:
                     return INPSElectrode.ChannelType_NoreferenceAvgP;
                 default:
                     return INPSElectrode.ChannelType_NoreferenceAvgP;
@@ -108,14 +108,14 @@ namespace Zendeza.Data.Common4.Helpers
 
         }
 
-        public static ElectrodePropertyType ToElectrodePropertyType(byte channelProperty)
+        public static ElectrodePropertyType ToElectrodePropertyType(this byte channelProperty)
         {
             switch (channelProperty)
             {
                 case INPSElectrode.ChannelType_NoreferenceAvgP:
                     return ElectrodePropertyType.NoReferenceAvgP;
                 case INPSElectrode.ChannelType_ECG:
-                    return ElectrodePropertyType.Ecg;
+                    return ElectrodePropertyType.EcgBeat;
                 case INPSElectrode.ChannelType_PatMotion:
                     return ElectrodePropertyType.PatMotion;
                 case INPSElectrode.ChannelType_BandScalp:
@@ -137,7 +137,7 @@ namespace Zendeza.Data.Common4.Helpers
                 case INPSElectrode.ChannelType_IW:
                     return ElectrodePropertyType.Iw;
                 default:
-                    return ElectrodePropertyType.None;
+                    return ElectrodePropertyType.Unknown;
             }
         }
 
@@ -355,29 +355,29 @@ namespace Zendeza.Data.Common4.Helpers
             switch(referenceType4)
             {
                 case ReferenceTypeDefs4.IWFMontageReferenceTypeCOMMON:
-                    return ReferenceType.COMMON;
+                    return ReferenceType.G2;
                 case ReferenceTypeDefs4.IWFMontageReferenceTypeBIPOLAR:
-                    return ReferenceType.BIPOLAR;
+                    return ReferenceType.Bipolar;
                 case ReferenceTypeDefs4.IWFMontageReferenceTypeMONOPOLAR:
-                    return ReferenceType.MONOPOLAR;
+                    return ReferenceType.Monopolar;
                 case ReferenceTypeDefs4.IWFMontageReferenceTypeECG:
-                    return ReferenceType.ECG;
+                    return ReferenceType.Ecg;
             }
 
-            return ReferenceType.COMMON;
+            return ReferenceType.G2;
         }
 
         public static byte ToReferenceType(ReferenceType referenceType)
         {
             switch(referenceType)
             {
-                case ReferenceType.COMMON:
+                case ReferenceType.G2:
                     return ReferenceTypeDefs4.IWFMontageReferenceTypeCOMMON;
-                case ReferenceType.BIPOLAR:
+                case ReferenceType.Bipolar:
                     return ReferenceTypeDefs4.IWFMontageReferenceTypeBIPOLAR;
-                case ReferenceType.MONOPOLAR:
+                case ReferenceType.Monopolar:
                     return ReferenceTypeDefs4.IWFMontageReferenceTypeMONOPOLAR;
-                case ReferenceType.ECG:
+                case ReferenceType.Ecg:
                     return ReferenceTypeDefs4.IWFMontageReferenceTypeECG;
             }
 
@@ -397,7 +397,7 @@ namespace Zendeza.Data.Common4.Helpers
             switch (compoundValue & 0x03)
             {
                 case 0:
-                    return GraphicLineType.None;
+                    return GraphicLineType.Lines;
 
                 case 1:
                     return GraphicLineType.LFF;
@@ -406,7 +406,7 @@ namespace Zendeza.Data.Common4.Helpers
                     return GraphicLineType.HFF;
             }
 
-            return GraphicLineType.None;
+            return GraphicLineType.Lines;
         }
 
         public static byte ToCompoundField(GraphicLineType graphicLineType, FilterType filterType)
@@ -415,7 +415,7 @@ namespace Zendeza.Data.Common4.Helpers
 
             switch (graphicLineType)
             {
-                case GraphicLineType.None:
+                case GraphicLineType.Lines:
                     break;
                 case GraphicLineType.LFF:
                     bits |= 0x01;
@@ -466,13 +466,13 @@ namespace Zendeza.Data.Common4.Helpers
         {
             switch (unitOfMeasure)
             {
-                case UnitOfMeasure.None:
+                case UnitOfMeasure.Adimensional:
                     return UnitDefs4.IWFUnitTypeNO_UNIT;
                 case UnitOfMeasure.Hertz:
                     return UnitDefs4.IWFUnitTypeHERTZ;
-                case UnitOfMeasure.Microvolt:
+                case UnitOfMeasure.MicroVolt:
                     return UnitDefs4.IWFUnitTypeMICROVOLT;
-                case UnitOfMeasure.Millivolt:
+                case UnitOfMeasure.MilliVolt:
                     return UnitDefs4.IWFUnitTypeMILLIVOLT;
                 case UnitOfMeasure.Millimeters:
                     return UnitDefs4.IWFUnitTypeMILLIMETER;

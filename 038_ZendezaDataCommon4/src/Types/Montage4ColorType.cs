@@ -51,6 +51,11 @@ namespace Zendeza.Data.Common4.Types
         MAGENTA3,       // 0xFFFF00FF
         MAGENTA4,       // 0xFFC000C0
         MAGENTA5,       // 0xFF800080
-        MAGENTA6        // 0xFF400040
+        MAGENTA6,       // 0xFF400040
+
+        // colours of the type 3 palette (TypeConverter3)
+        Blue, Spring, Klein, Periwinkle, DarkGreen, Ligh, Ivy, Red,
+        Espresso, Khaki, Rosewood, Lilac, Brown, YellowGreen, Jade, Black,
+        Unknown
     };
 }

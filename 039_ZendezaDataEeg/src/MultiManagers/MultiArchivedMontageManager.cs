@@ -45,6 +45,7 @@ namespace Zendeza.Data.Eeg.MultiManagers
                         AddArchivedMontage(montage, changedEegFileContext4s);
                         break;
                     case EntityStatus.Modified:
+                    case EntityStatus.Deleted:
                         ModifyArchivedMontage(montage, changedEegFileContext4s);
                         break;
                     case EntityStatus.Unchanged:
@@ -67,6 +68,16 @@ namespace Zendeza.Data.Eeg.MultiManagers
 
         private void ModifyArchivedMontage(Montage montage, List<IEegDataContext> changedEegFileContext4s)
         {
+            foreach (var t in eegFileContextList.EegDataContexts)
+            {
+                var index = t.ArchivedMontages.FindIndex(m => m.ID == montage.ID || m.OrderNumber == montage.OrderNumber);
+                if (index >= 0)
+                {
+                    t.ArchivedMontages[index] = montage;
+                }
+            }
+
+            changedEegFileContext4s.AddRange(eegFileContextList.EegDataContexts);
         }
     }
 }

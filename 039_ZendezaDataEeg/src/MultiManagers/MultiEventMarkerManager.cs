@@ -37,7 +37,6 @@ namespace Zendeza.Data.Eeg.MultiManagers
                 switch (eventMarker.EntityStatus)
                 {
                     case EntityStatus.New:
-                    case EntityStatus.Copied:
                         AddEventMarker(eventMarker, changedEegFileContexts);
                         break;
                     case EntityStatus.Modified:

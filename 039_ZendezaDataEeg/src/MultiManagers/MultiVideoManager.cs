@@ -88,8 +88,8 @@ namespace Zendeza.Data.Eeg.MultiManagers
 
             // aggiungo la nuova a destinationEegFileContext4
             // tolgo la vecchia a originalEegFileContext4
-            video.EntityStatus = EntityStatus.REMOVED;
-            var newVideoInfo = new VideoInfo(video) { ID = video.ID, EntityStatus = EntityStatus.ADDED };
+            video.EntityStatus = EntityStatus.Deleted;
+            var newVideoInfo = new VideoInfo(video) { ID = video.ID, EntityStatus = EntityStatus.New };
             destinationEegFileContext4.Videos.Add(newVideoInfo);
             if (!changedEegFileContext4s.Contains(destinationEegFileContext4))
             {

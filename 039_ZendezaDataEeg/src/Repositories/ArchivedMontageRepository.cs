@@ -46,7 +46,7 @@ namespace Zendeza.Data.Eeg.Repositories
             {
                 throw new InvalidOperationException("Cannot add Montage (file is read-only)");
             }
-            t.EntityStatus = EntityStatus.Changed;
+            t.EntityStatus = EntityStatus.Modified;
         }
 
         public void Remove(Montage t)

@@ -41,7 +41,7 @@ namespace Zendeza.Data.Eeg.Repositories
             }
             else
             {
-                t.EntityStatus = EntityStatus.Changed;
+                t.EntityStatus = EntityStatus.Modified;
             }
 
             eegDataContext.BrainImage = t;

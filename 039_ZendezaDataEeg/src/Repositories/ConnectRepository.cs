@@ -25,7 +25,7 @@ namespace Zendeza.Data.Eeg.Repositories
                 throw new InvalidOperationException("Cannot modify connect (file is read-only)");
             }
 
-            t.EntityStatus = EntityStatus.Changed;
+            t.EntityStatus = EntityStatus.Modified;
         }
 
         public bool IsReadOnly => eegDataContext.IsReadOnly;

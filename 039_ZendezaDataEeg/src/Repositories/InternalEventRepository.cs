@@ -49,7 +49,7 @@ namespace Zendeza.Data.Eeg.Repositories
                 throw new InvalidOperationException("Cannot add EventMarkers (file is read-only)");
             }
 
-            t.EntityStatus = EntityStatus.Changed;
+            t.EntityStatus = EntityStatus.Modified;
         }
 
         public void Remove(EventMarker t)

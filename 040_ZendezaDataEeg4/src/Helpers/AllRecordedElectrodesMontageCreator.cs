@@ -25,7 +25,7 @@ namespace Zendeza.Data.Eeg4.Helpers
 
                     LowPassCutoffFrequency = new decimal(70),
 
-                    NotchType = NotchType.Off,
+                    NotchType = NotchType.None,
 
                     Gain = new decimal(100),
 
@@ -35,7 +35,7 @@ namespace Zendeza.Data.Eeg4.Helpers
                     IsLinkedToMasterNotch = true,
 
                     InvNotInvElectrodeIDs = Tuple.Create(electrode.ID, (long)0),
-                    GraphicLineType = GraphicLineType.EEG,
+                    GraphicLineType = GraphicLineType.Lines,
                     SoundType = SoundType.None,
                     ClippingType = ClippingType.None,
 
@@ -50,11 +50,11 @@ namespace Zendeza.Data.Eeg4.Helpers
             {
                 ID = MontageDefinitionGuids.AllRecordedElectrodesGuid,
                 OrderNumber = 0,
-                MontageType = MontageType.Acquisition,
+                MontageType = MontageType.Raw,
                 Name = "All recorded electrodes",
 
                 BaseTime = baseTime,
-                ReferenceType = ReferenceType.Distant,
+                ReferenceType = ReferenceType.G2,
 
                 MontageLines = montageLines,
                 MasterGain = new decimal(100),

@@ -58,7 +58,7 @@ namespace Zendeza.Data.Eeg4.Helpers
 
                     montageLine.InvNotInvElectrodeIDs = new Tuple<long, long>(montage3.Derivations[lineNumber * 2 + 1], montage3.Derivations[lineNumber * 2]);
 
-                    montageLine.GraphicLineType = Domain.Types.GraphicLineType.EEG;
+                    montageLine.GraphicLineType = Domain.Types.GraphicLineType.Lines;
 
                     var hp = (((decimal)montage3.HighPassCutoffFrequency[lineNumber]) / 1000);
                     var lp = (((decimal)montage3.LowPassCutoffFrequency[lineNumber]) / 100);
@@ -66,7 +66,7 @@ namespace Zendeza.Data.Eeg4.Helpers
                     montageLine.FilterType = FilterType.External;
                     montageLine.HighPassCutoffFrequency = Globals.FindNearestHighPassFilter(hp);
                     montageLine.LowPassCutoffFrequency = Globals.FindNearestLowPassFilter(lp);
-                    montageLine.NotchType = NotchType.Off;
+                    montageLine.NotchType = NotchType.None;
 
                     montageLine.Visible = true;
                     montage.MontageLines.Add(montageLine);

@@ -81,7 +81,7 @@ namespace Zendeza.Data.Eeg4.Helpers
             switch (referenceType3)
             {
                 case 0:
-                    return ReferenceType.Mondiale;
+                    return ReferenceType.G2;
 
                 case 1:
                     return ReferenceType.Ipsilaterale;
@@ -90,10 +90,10 @@ namespace Zendeza.Data.Eeg4.Helpers
                     return ReferenceType.Controlaterale;
 
                 case 3:
-                    return ReferenceType.Media;
+                    return ReferenceType.AVG;
 
                 default:
-                    return ReferenceType.Mondiale;
+                    return ReferenceType.G2;
             }
         }
     }

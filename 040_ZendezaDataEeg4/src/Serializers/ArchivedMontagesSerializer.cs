@@ -15,7 +15,7 @@ namespace Zendeza.Data.Eeg4.Serializers
 {
     internal class ArchivedMontagesSerializer : DataArraySerializerBaseGuid<Montage>
     {
-        private static readonly Common.Logging.ILog log = Common.Logging.LogManager.GetLogger("filelogger");
+        private static readonly global::Common.Logging.ILog log = global::Common.Logging.LogManager.GetLogger("filelogger");
         private static readonly string className = "ArchivedMontagesSerializer";
         private const int numberOfArchivedMontagesFilePosition = 152;
         private readonly SerializationHelper<Montage4> serializationHelper;
@@ -43,7 +43,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                         {
                             montage.ID = Guid.NewGuid();
                             montage.OrderNumber = i;
-                            montage.MontageType = MontageType.Undefined;
+                            montage.MontageType = MontageType.Archived;
                             archivedMontages.Add(montage);
                         }
                     }

@@ -39,7 +39,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                 {
                     montage.ID = Guid.NewGuid();
                     montage.OrderNumber = i;
-                    montage.MontageType = MontageType.Undefined;
+                    montage.MontageType = MontageType.Archived;
                     archivedMontages.Add(montage);
                 }
             }

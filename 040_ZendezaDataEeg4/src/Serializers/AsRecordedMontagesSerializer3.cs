@@ -18,7 +18,7 @@ namespace Zendeza.Data.Eeg4.Serializers
 {
     internal class AsRecordedMontagesSerializer3 : DataArraySerializerBaseGuid<Montage>
     {
-        private static readonly Common.Logging.ILog log = Common.Logging.LogManager.GetLogger("filelogger");
+        private static readonly global::Common.Logging.ILog log = global::Common.Logging.LogManager.GetLogger("filelogger");
         private static readonly string className = "AsRecordedMontagesSerializer3";
         private readonly SerializationHelper<Montage3> serializationHelper;
         private const int MAX_ASRECORDED_STARTINGSAMPLES = 128;
@@ -89,6 +89,18 @@ namespace Zendeza.Data.Eeg4.Serializers
                 log.Error(className + "->Deserialize failed: " + exc.Message);
                 throw;
             }
+        }
+
+        /// <summary>The as-recorded montages are written by the acquisition only.</summary>
+        public override void Serialize(List<Montage> montages, bool keepEntityStatus = false, bool forceSaveChanges = false)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>Writes the end mark of the starting samples: no as-recorded montage.</summary>
+        public override void SerializeEmptyValue()
+        {
+            stream.SafeWrite(descriptor4.Offset, BitConverter.GetBytes(UInt32.MaxValue), 4);
         }
     }
 }

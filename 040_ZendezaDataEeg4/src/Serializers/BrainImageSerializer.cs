@@ -88,7 +88,7 @@ namespace Zendeza.Data.Eeg4.Serializers
             }
             else
             {
-                if (brainImage.EntityStatus == EntityStatus.Undefined)
+                if (brainImage.EntityStatus == EntityStatus.Unchanged)
                 {
                     return;
                 }

@@ -234,7 +234,7 @@ namespace Zendeza.Data.Eeg4.Serializers
         public void SerializeConnectHeader()
         {
             connect4.BytesPerSample = (short)sampleSizeByte;
-            var offset = (long)MAX_ELECTRODES * connectSerializationHelper.ObjectSize;
+            var offset = (long)MAX_ELECTRODES * electrodeSerializationHelper.ObjectSize;
             connectSerializationHelper.SafeWrite(connect4, descriptorElectrode.Offset + offset);
         }
 
@@ -254,24 +254,24 @@ namespace Zendeza.Data.Eeg4.Serializers
                 originalElectrodeList[i] = electrode;
 
 
-                var unitOfMeasure = UnitOfMeasure.Microvolt;
+                var unitOfMeasure = UnitOfMeasure.MicroVolt;
                 decimal scale = new decimal(10, 0, 0, false, 1);
                 switch (electrode.UnitOfMeasure)
                 {
                     case -1:
-                        unitOfMeasure = UnitOfMeasure.Microvolt;
+                        unitOfMeasure = UnitOfMeasure.MicroVolt;
                         scale = new decimal(1, 0, 0, false, 3);
                         break;
                     case 0:
-                        unitOfMeasure = UnitOfMeasure.Microvolt;
+                        unitOfMeasure = UnitOfMeasure.MicroVolt;
                         scale = new decimal(10, 0, 0, false, 1);
                         break;
                     case 1:
-                        unitOfMeasure = UnitOfMeasure.Microvolt;
+                        unitOfMeasure = UnitOfMeasure.MicroVolt;
                         scale = new decimal(10000, 0, 0, false, 1);
                         break;
                     case 2:
-                        unitOfMeasure = UnitOfMeasure.Microvolt;
+                        unitOfMeasure = UnitOfMeasure.MicroVolt;
                         scale = new decimal(10000000, 0, 0, false, 1);
                         break;
                     case 100:
@@ -293,7 +293,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                         unitOfMeasure = UnitOfMeasure.MicroGauss;
                         break;
                     default:
-                        unitOfMeasure = UnitOfMeasure.Microvolt;
+                        unitOfMeasure = UnitOfMeasure.MicroVolt;
                         log.TraceFormat("invalid unit of measure {0} (electrode #{1})", electrode.UnitOfMeasure, i);
                         foundIntegrityErrors = true;
                         break;
@@ -341,11 +341,11 @@ namespace Zendeza.Data.Eeg4.Serializers
                 var electrodeType = ElectrodeType.Other;
                 if (i == 0)
                 {
-                    electrodeType = ElectrodeType.BN_1;
+                    electrodeType = ElectrodeType.G2;
                 }
                 else if (i == 174 && electrode.NotInvertingInputLabel.ToUpper().Contains("MKR"))
                 {
-                    electrodeType = ElectrodeType.PhotoStimulation;
+                    electrodeType = ElectrodeType.Marker;
                 }
                 else if (!TypeConverter4.ToElectrodeType(electrode.CombinedType, out electrodeType))
                 {
@@ -362,7 +362,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                         AcquirePosition = 0,
                         NotInvertingInputLabel = ".....",
                         InvertingInputLabel = ".....",
-                        UnitOfMeasure = UnitOfMeasure.Microvolt,
+                        UnitOfMeasure = UnitOfMeasure.MicroVolt,
                         Description = string.Empty
                     });
                     continue;
@@ -417,7 +417,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                 originalElectrodeList[i].MapLongitude = (float)electrodes[i].MapLongitude;
 
                 electrodeSerializationHelper.SafeWrite(originalElectrodeList[i],
-                    descriptorElectrode.Offset + i * connectSerializationHelper.ObjectSize);
+                    descriptorElectrode.Offset + i * electrodeSerializationHelper.ObjectSize);
             }
         }
 
@@ -434,7 +434,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                 originalElectrodeList[i].UnitOfMeasure = TypeConverter4.ToUnitOfMeasure(electrodes[i].UnitOfMeasure);
 
                 electrodeSerializationHelper.SafeWrite(originalElectrodeList[i],
-                    descriptorElectrode.Offset + i * connectSerializationHelper.ObjectSize);
+                    descriptorElectrode.Offset + i * electrodeSerializationHelper.ObjectSize);
             }
         }
 
@@ -675,24 +675,24 @@ namespace Zendeza.Data.Eeg4.Serializers
                 originalElectrodeList[i] = electrodeSerializationHelper.SafeRead(descriptorElectrode.Offset + Marshal.SizeOf<Electrode3>() * i);
                 var electrode = originalElectrodeList[i];
 
-                var unitOfMeasure = UnitOfMeasure.Microvolt;
+                var unitOfMeasure = UnitOfMeasure.MicroVolt;
                 decimal scale = new decimal(10, 0, 0, false, 1);
                 switch ((short)electrode.UnitOfMeasure)
                 {
                     case -1:
-                        unitOfMeasure = UnitOfMeasure.Microvolt;
+                        unitOfMeasure = UnitOfMeasure.MicroVolt;
                         scale = new decimal(1, 0, 0, false, 3);
                         break;
                     case 0:
-                        unitOfMeasure = UnitOfMeasure.Microvolt;
+                        unitOfMeasure = UnitOfMeasure.MicroVolt;
                         scale = new decimal(10, 0, 0, false, 1);
                         break;
                     case 1:
-                        unitOfMeasure = UnitOfMeasure.Microvolt;
+                        unitOfMeasure = UnitOfMeasure.MicroVolt;
                         scale = new decimal(10000, 0, 0, false, 1);
                         break;
                     case 2:
-                        unitOfMeasure = UnitOfMeasure.Microvolt;
+                        unitOfMeasure = UnitOfMeasure.MicroVolt;
                         scale = new decimal(10000000, 0, 0, false, 1);
                         break;
                     case 100:
@@ -706,7 +706,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                         break;
                 }
 
-                const ElectrodePropertyType NoneType = ElectrodePropertyType.None;
+                const ElectrodePropertyType NoneType = ElectrodePropertyType.Unknown;
 
                 var add = new Electrode
                 {
@@ -736,13 +736,13 @@ namespace Zendeza.Data.Eeg4.Serializers
                     Property = NoneType
                 };
                 if (i == 0) //Battery
-                    add.Type = ElectrodeType.BN_1;
+                    add.Type = ElectrodeType.G2;
                 else if (i < 160) //Eeg (standard connect)
-                    add.Type = ElectrodeType.Eeg;
+                    add.Type = ElectrodeType.Monopolar;
                 else if (i == 174) //markers
-                    add.Type = ElectrodeType.PhotoStimulation; //Marker (photostimulation);
+                    add.Type = ElectrodeType.Marker; //Marker (photostimulation);
                 else if (i == 172 || i == 173 || i == 175 || i == 187 || i == 188 || i == 190)
-                    add.Type = ElectrodeType.Poly; //Aux
+                    add.Type = ElectrodeType.Bipolar; //Aux
                 else
                     add.Type = ElectrodeType.Other;
 

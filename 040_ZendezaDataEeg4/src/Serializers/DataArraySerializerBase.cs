@@ -97,8 +97,8 @@ namespace Zendeza.Data.Eeg4.Serializers
 
             // If any of the input "t" items has changes, the whole input is "dirty". 
             if (!t.Exists(n => n.EntityStatus != EntityStatus.Unchanged)) return false;
-            // We can safely remove all the items flagged as unchanged
-            t.RemoveAll(n => n.EntityStatus == EntityStatus.Unchanged);
+            // Remove the items flagged as deleted: the others are written
+            t.RemoveAll(n => n.EntityStatus == EntityStatus.Deleted);
 
             return true;
         }

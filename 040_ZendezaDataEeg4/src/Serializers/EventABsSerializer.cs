@@ -127,7 +127,7 @@ namespace Zendeza.Data.Eeg4.Serializers
 
                     switch (e.EntityStatus)
                     {
-                        case Domain.Core.Common.Types.EntityStatus.Created:
+                        case Domain.Core.Common.Types.EntityStatus.New:
                         case Domain.Core.Common.Types.EntityStatus.Modified:
                             {
                                 var isValid = false;

@@ -84,9 +84,9 @@ namespace Zendeza.Data.Eeg4.Serializers
                         switch (e.EntityStatus)
                         {
                             case EntityStatus.New:
-                            case EntityStatus.Updated:
+                            case EntityStatus.Modified:
                                 if ((Session as RemoteReviewSession).InsertNote((uint)sample, e.Text))
-                                    e.EntityStatus = EntityStatus.Persisted;
+                                    e.EntityStatus = EntityStatus.Unchanged;
                                 break;
                             case EntityStatus.Deleted:
                                 if ((Session as RemoteReviewSession).DeleteNote((uint)sample))

@@ -58,6 +58,15 @@ namespace Zendeza.Data.Eeg4.Serializers
             return DeserializeDataBufferInternal(startSample, numberOfSamples, GetTotalSamples());
         }
 
+        /// <summary>
+        /// Reads the samples from <paramref name="begin"/> on for <paramref name="duration"/>, the gaps between sections excluded.
+        /// </summary>
+        [Obsolete]
+        public List<int[]> DeserializeCompressed(DateTime begin, TimeSpan duration, List<Section> sections)
+        {
+            return DeserializeDataRaw(sections.GetSampleFromAbsoluteTime(begin, samplingFrequency), duration.ToSamples(samplingFrequency), GetTotalSamples());
+        }
+
         public List<int[]> DeserializeRaw(DateTime begin, TimeSpan duration, List<Section> sections)
         {
             var tmpList = sections.FindAll(e => e.EndTime > begin && e.StartTime < begin + duration);

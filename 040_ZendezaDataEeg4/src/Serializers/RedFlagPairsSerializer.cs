@@ -1,4 +1,3 @@
-using Zendeza.Data.Common4;
 using Zendeza.Data.Common4.Helpers;
 using Zendeza.Data.Common4.Structures;
 using Zendeza.Data.Eeg4.ExtensionMethods;
@@ -6,7 +5,6 @@ using Zendeza.Data.Eeg4.Structures;
 using Zendeza.Domain;
 using Zendeza.Domain.Core.Common.Types;
 using Zendeza.Domain.Entities;
-using Zendeza.Framework.FileOperations.Helpers;
 using Zendeza.Framework.Utility;
 using Zendeza.Services.EvolutionClient;
 using System;
@@ -113,7 +111,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                         switch (e.EntityStatus)
                         {
                             case EntityStatus.New:
-                            case EntityStatus.Updated:
+                            case EntityStatus.Modified:
                                 if ((Session as RemoteReviewSession).InsertFlag((uint)beginSample) && (Session as RemoteReviewSession).InsertFlag((uint)endSample))
                                 {
                                     e.EntityStatus = EntityStatus.Unchanged;

@@ -1,4 +1,3 @@
-using Zendeza.Data.Common4;
 using Zendeza.Data.Common4.Helpers;
 using Zendeza.Data.Common4.Structures;
 using Zendeza.Data.Eeg4.ExtensionMethods;
@@ -118,7 +117,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                         switch (e.EntityStatus)
                         {
                             case EntityStatus.New:
-                            case EntityStatus.Updated:
+                            case EntityStatus.Modified:
                                 if ((Session as RemoteReviewSession).InsertDigitalTrigger((uint)sample, e.Text))
                                 {
                                     e.EntityStatus = EntityStatus.Unchanged;

@@ -1,6 +1,5 @@
 using System;
 using Common.Logging;
-using Zendeza.Data.Common4;
 using Zendeza.Data.Common4.Helpers;
 using Zendeza.Data.Common4.Structures;
 using Zendeza.Domain.Entities;

@@ -2,7 +2,6 @@ using Zendeza.Data.Common;
 using Zendeza.Data.Event4;
 using Zendeza.Domain.Core;
 using Zendeza.Domain.Core.Entities;
-using Zendeza.Domain.Core.EventManagement;
 using Zendeza.Domain.Entities;
 using System;
 

@@ -40,9 +40,9 @@ namespace Zendeza.Data.Event.MultiManagers
             {
                 switch (eventMarker.EntityStatus)
                 {
-                    case EntityStatus.Loaded:
+                    case EntityStatus.Unchanged:
                         continue;
-                    case EntityStatus.Added:
+                    case EntityStatus.New:
                     case EntityStatus.AddedWithNicControlUser:
                         AddEntity(eventMarker, changedDataContext);
                         break;
@@ -102,7 +102,7 @@ namespace Zendeza.Data.Event.MultiManagers
             //Eseguo un add sulla nuova lista; solo per il nuovo context setto i dati del Marker modificati
             EventMarker newEventMarkerModified = new EventMarker(eventMarker);
             newEventMarkerModified.ID = eventMarker.ID;
-            newEventMarkerModified.EntityStatus = EntityStatus.Added;
+            newEventMarkerModified.EntityStatus = EntityStatus.New;
             newEventFileContext.EventMarkers.Add(newEventMarkerModified);
 
 

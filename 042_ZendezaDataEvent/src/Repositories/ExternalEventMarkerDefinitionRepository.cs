@@ -29,7 +29,7 @@ namespace Zendeza.Data.Event.Repositories
                 throw new InvalidOperationException($"Cannot add {nameof(EventMarkerDefinition)} (eventContext is null)");
 
             eventContextList.EventMarkerDefinitions.Add(t);
-            t.EntityStatus = EntityStatus.Added;
+            t.EntityStatus = EntityStatus.New;
 
             return t;
         }

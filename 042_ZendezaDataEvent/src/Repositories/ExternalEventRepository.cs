@@ -32,7 +32,7 @@ namespace Zendeza.Data.Event.Repositories
                 throw new InvalidOperationException($"Cannot add {nameof(EventMarker)} (eventContext is null)");
 
             eventContextList.EventMarkers.Add(t);
-            t.EntityStatus = EntityStatus.Added;
+            t.EntityStatus = EntityStatus.New;
 
             return t;
         }

@@ -29,7 +29,7 @@ namespace Zendeza.Data.Event.Repositories
                 throw new InvalidOperationException($"Cannot add {nameof(EventSubCategoryDefinition)} (eventContext is null)");
 
             eventContextList.EventSubCategoryDefinitions.Add(t);
-            t.EntityStatus = EntityStatus.Added;
+            t.EntityStatus = EntityStatus.New;
 
             return t;
         }

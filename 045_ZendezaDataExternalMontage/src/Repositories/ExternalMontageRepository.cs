@@ -35,7 +35,7 @@ namespace Zendeza.Data.ExternalMontage.Repositories
                 throw new InvalidOperationException("Cannot add Montage (file is read-only)");
             }
 
-            t.MontageType = MontageType.EEG;
+            t.MontageType = MontageType.System;
 
             externalMontageContext.Montages.Add(t);
 

@@ -414,7 +414,7 @@ namespace Zendeza.Data.ExternalMontage5.Serializers
 				if (reader.Name == "Montage")
 				{
 					Montage montage = ReadMontage(reader);
-					montage.MontageType = Domain.Types.MontageType.External;
+					montage.MontageType = Domain.Types.MontageType.System;
 					montage.OrderNumber = montageIndex++;
 					result.Add(montage);
 				}

@@ -4,5 +4,6 @@ namespace Zendeza.Domain.Types
     {
         Normal,
         Weighted,
+        Unknown,
     }
 }

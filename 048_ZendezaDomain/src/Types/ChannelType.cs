@@ -6,5 +6,6 @@ namespace Zendeza.Domain.Types
         Polygraphic,
         Marker,
         Oxymeter,
+        Ecg,
     }
 }

@@ -11,5 +11,7 @@ namespace Zendeza.Domain.Types
         Edf,
         EdfPlus,
         Moberg,
+        ErdEegFile,
+        EegErp,
     }
 }

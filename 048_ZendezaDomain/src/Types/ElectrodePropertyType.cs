@@ -15,5 +15,16 @@ namespace Zendeza.Domain.Types
         Ecog,
         Micro,
         Marker,
+        NoReferenceAvgP,
+        PatMotion,
+        BandScalp,
+        SmallScalp,
+        UnknownReference,
+        CarL,
+        CarR,
+        Photic,
+        PtGaita,
+        Phase,
+        Iw,
     }
 }

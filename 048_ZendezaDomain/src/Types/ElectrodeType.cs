@@ -9,5 +9,12 @@ namespace Zendeza.Domain.Types
         Oxymeter,
         DC,
         NotPresent,
+        Ecg,
+        Phase,
+        HZ350001,
+        Analog,
+        Spectrum,
+        Manual,
+        Other,
     }
 }

@@ -3,6 +3,7 @@ namespace Zendeza.Domain.Types
     public enum EventFileType
     {
         Unknown,
-        Event4
+        Event4,
+        Bin
     }
 }

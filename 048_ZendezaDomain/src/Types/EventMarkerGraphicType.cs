@@ -6,6 +6,7 @@ namespace Zendeza.Domain.Types
         Underline,
         FillRectangle,
         EmptyRectangle,
-        Icon
+        Icon,
+        None,
     }
 }

@@ -5,5 +5,7 @@ namespace Zendeza.Domain.Types
         Lines,
         Numbers,
         LinesAndNumbers,
+        LFF,
+        HFF,
     }
 }

@@ -5,6 +5,12 @@ namespace Zendeza.Domain.Types
         G2,
         AVG,
         A1A2,
-        SRC
+        SRC,
+        Bipolar,
+        Monopolar,
+        Ecg,
+        Ipsilaterale,
+        Controlaterale,
+        Unknown
     }
 }

@@ -8,6 +8,15 @@ namespace Zendeza.Domain.Types
         BeatPerMinute,
         CmH2O,
         MmHg,
-        CelsiusDegree
+        CelsiusDegree,
+        MilliVolt,
+        Volt,
+        Gauss,
+        MilliGauss,
+        MicroGauss,
+        Hertz,
+        Millimeters,
+        Second,
+        Milliseconds
     }
 }

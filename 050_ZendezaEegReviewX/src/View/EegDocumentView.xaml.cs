@@ -98,6 +98,14 @@ namespace Zendeza.EegReviewX.View
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
+        /// <summary>
+        /// The trace view model loads the page only once it knows the width the page is drawn on.
+        /// </summary>
+        private void eegView_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            (DataContext as ViewModel.EegDocumentViewModel)?.CommandChangeWidth.Execute(e.NewSize.Width);
+        }
+
         private void scrollZoom_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             ((ScrollBar)sender).Value = (int)e.NewValue;

@@ -2,7 +2,6 @@ using DevExpress.Mvvm;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Ribbon;
-using Zendeza.Controls.Reporting.DataContext;
 using Zendeza.EegReviewX.DataContext;
 using Zendeza.EegReviewX.Messages;
 using Zendeza.EegReviewX.Services;

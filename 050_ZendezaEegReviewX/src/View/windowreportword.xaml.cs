@@ -9,6 +9,7 @@ namespace Zendeza.EegReviewX.View
     {
         public WindowReportWord()
         {
+            InitializeComponent();
         }
     }
 }

@@ -8,97 +8,39 @@ using System.Linq;
 using System.Windows.Media;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
-using DevExpress.Xpf.Grid.Serialization;
 using DevExpress.Xpf.Ribbon;
-using Zendeza.Application.View.Notification;
 using Zendeza.ArchiveHelper;
-using Zendeza.Controls.AtrEditor.Model;
-using Zendeza.Controls.AtrEditor.View;
-using Zendeza.Controls.AtrEditor.ViewModel;
-using Zendeza.Controls.Common.InfoDialog;
-using Zendeza.Controls.Core.Macros;
 using Zendeza.Controls.Core.Messages;
 using Zendeza.Controls.Core.Objects;
 using Zendeza.Controls.Core.Types;
 using Zendeza.Controls.Core.ViewModelContracts;
-using Zendeza.Controls.Export.Model;
 using Zendeza.Controls.Export.View;
 using Zendeza.Controls.Export.ViewModel;
 using Zendeza.Controls.Hfo.ViewModel;
 using Zendeza.Controls.MontageManagement.ViewModel;
 using Zendeza.Controls.PluginsManagement.ViewModel;
 using Zendeza.Controls.Printing.ViewModel;
-using Zendeza.Controls.Reporting.Model;
-using Zendeza.Controls.Reporting.Persistence;
-using Zendeza.Controls.Shortcuts.Model;
-using Zendeza.Controls.Shortcuts.Utility;
-using Zendeza.Domain.Core.Enumerations;
 using Zendeza.Domain.Entities;
-using Zendeza.Domain.Events.Eeg;
-using Zendeza.Domain.Objects;
-using Zendeza.Domain.Process.Events.Calculation;
-using Zendeza.Domain.Process.Events.Eeg;
-using Zendeza.Domain.Process.Events.Print;
-using Zendeza.Domain.Process.EventsManagement;
 using Zendeza.Domain.Types;
-using Zendeza.EegReviewX.ExceptionHandling;
-using Zendeza.EegReviewX.Logging;
-using Zendeza.EegReviewX.Model.Connect;
-using Zendeza.EegReviewX.Redaction.Model;
-using Zendeza.EegReviewX.Redaction.View;
-using Zendeza.EegReviewX.Redaction.ViewModel;
-using Zendeza.EegReviewX.Report.CustomModels;
-using Zendeza.EegReviewX.Report.TestHelpers;
 using Zendeza.EegReviewX.Services;
 using Zendeza.EegReviewX.Services.DirectServices;
-using Zendeza.EegReviewX.Services.HfoExportService;
-using Zendeza.EegReviewX.Services.Policies;
 using Zendeza.EegReviewX.Services.Services;
-using Zendeza.EegReviewX.SpecialCases;
-using Zendeza.EegReviewX.Views;
-using Zendeza.EegReviewX.Views.Factories;
-using Zendeza.EegReviewX.Views.Lanrelor;
 using Zendeza.Framework.Calculations;
 using Zendeza.Framework.Utility;
-using Zendeza.Framework.Utility.HashCodeCombiner;
 using Zendeza.Infrastructure.EegCommon;
-using Zendeza.Infrastructure.Reduction.Measurements;
-using Zendeza.Infrastructure.Reduction.Measurements.Exceptions;
-using Zendeza.Infrastructure.Reduction.ViewModelContracts;
-using Zendeza.Service.Eeg.Objects;
-using Zendeza.Service.Lanrelor;
-using Zendeza.Service.ScreenCapture.Services;
 using Zendeza.Services.Common;
-using Zendeza.Services.Common.Enumerations;
-using Zendeza.Services.Common.Services;
-using Zendeza.Services.Communication;
-using Zendeza.Services.Communication.Events;
-using Zendeza.Services.Communication.Events.Erp;
-using Zendeza.Services.Communication.Events.SigmaController;
-using Zendeza.Services.Eeg.Objects;
 using Zendeza.Services.Print;
-using Zendeza.Services.Print.Objects;
-using Zendeza.Services.Reduction.Settings;
 using Zendeza.Services.Settings;
 using Zendeza.Services.Settings.Objects;
-using Microsoft.Toolkit.Mvvm.Input;
 using d2 = DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Docking;
 using Siesta = Zendeza.Domain.Process.Events.Calculation;
 using DevExpress.Xpf.Docking.Base;
 using System.Windows.Controls;
 using Page = Zendeza.Domain.Entities.Page;
-using Zendeza.EegReviewX.Views.Notch;
-using Zendeza.Services.Reduction.Dto;
 using Macro = Zendeza.Domain.Entities.Macro;
 using Zendeza.Infrastructure.Reduction;
-using Zendeza.Infrastructure.Reduction.Measurements.Contracts;
-using Zendeza.Domain.Core.EntityRelated.Utility;
-using Zendeza.Application.View.Services;
-using Zendeza.Services.Print.ReportObjects.ReportObjectsMacros;
-using Zendeza.Services.Print.ReportObjects;
 using Zendeza.Domain.Core.Entities;
-using Zendeza.Controls.Core.Objects.BaseTime;
 
 #endregion
 
@@ -384,7 +326,7 @@ namespace Zendeza.EegReviewX.ViewModel
         {
             if (this.AsRecorded)
             {
-                if (this.EegReviewer.BrainQuickType == BrainQuickType.Zendeza && !selectArchived)
+                if (EegReviewer.BrainQuickType == BrainQuickType.Zendeza && !selectArchived)
                 {
                     return;
                 }

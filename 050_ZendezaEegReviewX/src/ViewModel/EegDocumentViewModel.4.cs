@@ -1,8 +1,6 @@
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Docking;
 using Zendeza.Controls.Core.Messages;
-using Zendeza.Controls.Core.ModelContracts;
-using Zendeza.Controls.Core.ModelContracts.EegMeasure;
 using Zendeza.Controls.Core.Objects;
 using Zendeza.Controls.Core.ServiceContracts;
 using Zendeza.Controls.Core.ViewModel;
@@ -10,17 +8,12 @@ using Zendeza.Controls.Core.ViewModelContracts;
 using Zendeza.Controls.ErpManager.ViewModel;
 using Zendeza.Controls.Printing.ViewModel;
 using Zendeza.Controls.Shortcuts.Messages;
-using Zendeza.Controls.Video.Extensions;
 using Zendeza.Controls.Video.Types;
-using Zendeza.Data.Exam.ProcessData;
 using Zendeza.Domain;
 using Zendeza.Domain.ComplexTypes;
-using Zendeza.Domain.ComplexTypes.EventItems;
 using Zendeza.Domain.Core.Entities;
-using Zendeza.Domain.DataSetup;
 using Zendeza.Domain.Entities;
 using Zendeza.Domain.Types;
-using Zendeza.EegReviewX.Commands;
 using Zendeza.EegReviewX.Services;
 using Zendeza.EegReviewX.Services.DirectServices;
 using Zendeza.Framework.FileOperations;
@@ -32,7 +25,6 @@ using Zendeza.Services.Settings;
 using Zendeza.Services.Settings.Eeg;
 using Zendeza.Services.Settings.Objects;
 using Zendeza.Services.Settings.Types;
-using Microsoft.Toolkit.Mvvm.Messaging;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -307,25 +299,25 @@ namespace Zendeza.EegReviewX.ViewModel
             HighPassFilters = Globals.HighPassFrequencies.ToList();
             LowPassFilters = Globals.LowPassFrequencies.ToList();
             BaseTimes = Globals.BaseTimes;
-            MasterGains = Globals.Gains[UnitOfMeasure.MicroVoltsPerCms];
+            MasterGains = Globals.Gains[UnitOfMeasure.MicroVolt];
             switch (EegReviewer.BrainQuickType)
             {
                 case BrainQuickType.Normal:
+                case BrainQuickType.BrainQuick:
                     MontageReferenceTypes = new List<ReferenceType>
                     {
-                        ReferenceType.Hardware,
-                        ReferenceType.Average,
-                        ReferenceType.RightMarkerInverting,
-                        ReferenceType.FixedReference
+                        ReferenceType.G2,
+                        ReferenceType.AVG,
+                        ReferenceType.A1A2,
+                        ReferenceType.SRC
                     };
                     break;
-                case BrainQuickType.Bristol:
-                case BrainQuickType.BristolResearch:
+                default:
                     MontageReferenceTypes = new List<ReferenceType>
                     {
-                        ReferenceType.Hardware,
-                        ReferenceType.Average,
-                        ReferenceType.RightMarkerInverting
+                        ReferenceType.G2,
+                        ReferenceType.AVG,
+                        ReferenceType.A1A2
                     };
                     break;
             }
@@ -378,7 +370,7 @@ namespace Zendeza.EegReviewX.ViewModel
             #endregion
 
             #region Erp Manager / Data Average
-            if (multiExamInfo.EegFileType >= EegFileType.EegErp && EegReviewer.BrainQuickType == BrainQuickType.Normal)
+            if (multiExamInfo.EegFileType >= EegFileType.EegErp && IsFullVersion)
             {
                 IsEnabledDataAverage = true;
                 DataAverageViewModel = new DataAverageViewModel(serviceId, windowId, parentViewModel);
@@ -436,8 +428,7 @@ namespace Zendeza.EegReviewX.ViewModel
             InitializeSleepRespirationInsertionEvents(EventMarkerDefinitions);
             InitializeSleepScoringInsertionEvents(EventMarkerDefinitions);
             InitializeHfoVisibilityEvents(EventMarkerDefinitions);
-            IsHfoEnabled = IocServiceContainer.GetService<KeyManagerService>().IsHfoEnabled &&
-                                                    EegReviewer.BrainQuickType == BrainQuickType.Normal;
+            IsHfoEnabled = IocServiceContainer.GetService<KeyManagerService>().IsHfoEnabled && IsFullVersion;
             IsAnalyserEnabled = IocServiceContainer.GetService<KeyManagerService>().IsAnalyserReviewEnabled;
             IsLanrelorEnabled = IocServiceContainer.GetService<KeyManagerService>().IsLanrelorEnabled;
             IsMapEnabled = IocServiceContainer.GetService<KeyManagerService>().IsMapEnabled;

@@ -16,28 +16,18 @@ using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
 using DevExpress.Xpf.Docking;
 
-using Zendeza.AudioService;
-using Zendeza.Controls.Core.Constants;
 using Zendeza.Controls.Core.Helpers;
 using Zendeza.Controls.Core.Messages;
 using Zendeza.Controls.Core.Objects;
 using Zendeza.Controls.Core.Types;
 using Zendeza.Controls.Core.ViewModel;
 using Zendeza.Controls.Core.ViewModelContracts;
-using Zendeza.Controls.Eeg.Helpers;
-using Zendeza.Controls.Eeg.Objects;
-using Zendeza.Controls.Eeg.Types;
 using Zendeza.Controls.ReactionAnalyser.ViewModel;
 using Zendeza.Controls.Shortcuts.Messages;
-using Zendeza.Controls.Video.Messages;
 using Zendeza.Controls.Video.Types;
-using Zendeza.Data.Messaging;
 using Zendeza.Domain.ComplexTypes;
-using Zendeza.Domain.Constants;
 using Zendeza.Domain.Entities;
 using Zendeza.Domain.Types;
-using Zendeza.EegReviewX.Helpers;
-using Zendeza.EegReviewX.Model;
 using Zendeza.Framework.Calculations;
 using Zendeza.Framework.Reduction;
 using Zendeza.Framework.Utility;
@@ -45,7 +35,6 @@ using Zendeza.Infrastructure.EegCommon;
 using Zendeza.Services.Common;
 using Zendeza.Services.Dto;
 using Zendeza.Services.Eeg;
-using Zendeza.Services.Eeg.Objects;
 using Zendeza.Services.Print;
 using Zendeza.Services.Settings;
 using Zendeza.Services.Settings.Eeg;
@@ -205,10 +194,10 @@ namespace Zendeza.EegReviewX.ViewModel {
                     break;
 
                 case ShortcutMessageType.NextPage:
-                    ExecuteCommandWheelUp(ModifierKeys.Control);
+                    ExecuteCommandWheelDown(ModifierKeys.None);
                     break;
                 case ShortcutMessageType.PreviousPage:
-                    ExecuteCommandWheelDown(ModifierKeys.Control);
+                    ExecuteCommandWheelUp(ModifierKeys.None);
                     break;
 
                 default:

@@ -58,7 +58,7 @@ using Zendeza.Framework.Reduction;
 using Zendeza.Service.ScreenCapture;
 using Zendeza.Services.Settings.Objects;
 using Common.Logging;
-using Microsoft.Toolkit.Mvvm.DependencyInjection;
+using CommunityToolkit.Mvvm.DependencyInjection;
 
 namespace Zendeza.EegReviewX.ViewModel
 {
@@ -2537,7 +2537,6 @@ namespace Zendeza.EegReviewX.ViewModel
                 SetProperty(() => IsEnabledScreenCapture, value, () =>
                 {
                     SetScreenCapture(filePath);
-                    isScreenCapturing = value;
                 });
             }
         }
@@ -2713,12 +2712,12 @@ namespace Zendeza.EegReviewX.ViewModel
                 if (commandActivateWindow == null)
                 {
                     // The command parameter must be an int window id, such as a value from
-                    // WindowsListTags. It is broadcast with no token as the new active window.
+                    // WindowsListTags. It is sent with no token as a request to activate that window.
                     commandActivateWindow = new DelegateCommand<object>(value =>
                     {
                         var message = new MessagePrimaryWindows
                         {
-                            MessageType = MessagePrimaryWindowsType.ChangedActiveWindow,
+                            MessageType = MessagePrimaryWindowsType.ActivateWindow,
                             ActiveWindow = (int)value,
                         };
                         Messenger.Default.Send(message);

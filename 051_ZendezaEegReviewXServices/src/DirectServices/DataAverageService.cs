@@ -151,7 +151,7 @@ namespace Zendeza.EegReviewX.Services.DirectServices
                 averagedRawData.Add(new double[interpolatedData]);
             }
 
-            var channelFilterSettings = activeElectrodes.Select(electrode => new FilterBankSetting(samplingFrequency, FilterType.IIR, (double)lowPassFilter, (double)highPassFilter, NotchFilterFrequency, notchType, applyNotchFilter)).ToList();
+            var channelFilterSettings = activeElectrodes.Select(electrode => new FilterBankSetting(samplingFrequency, FilterType.Iir, (double)lowPassFilter, (double)highPassFilter, NotchFilterFrequency, notchType, applyNotchFilter)).ToList();
             preProcessingMultiLineFilterBank.Initialize(channelFilterSettings);
             await Task.Factory.StartNew(() =>
             {
@@ -266,11 +266,11 @@ namespace Zendeza.EegReviewX.Services.DirectServices
             target.EventMarkers.Clear();
             target.EventMarkers.Add(new EventMarker(EventMarkerDefinitionPredefined.DefinitionNote, date + preTriggerInterval, analysisTitle)
             {
-                EntityStatus = EntityStatus.Added
+                EntityStatus = EntityStatus.New
             });
             target.EventMarkers.Add(new EventMarker(EventMarkerDefinitionPredefined.DefinitionNote, date + preTriggerInterval, string.Format("Averaged {0}{1}Rejected {2}", averagedTriggersCount, Environment.NewLine, rejectedTriggersCount))
             {
-                EntityStatus = EntityStatus.Added
+                EntityStatus = EntityStatus.New
             });
             target.Average = new AverageInfo
             {
@@ -278,8 +278,8 @@ namespace Zendeza.EegReviewX.Services.DirectServices
                 AveragedFiles = 1,
                 PreTriggerInterval = (int)preTriggerInterval.TotalMilliseconds,
                 PostTriggerInterval = (int)postTriggerInterval.TotalMilliseconds,
-                AverageType = AverageType.OriginalData,
-                EntityStatus = EntityStatus.Added,
+                AverageType = AverageType.Normal,
+                EntityStatus = EntityStatus.New,
                 CreatedBy = IocServiceContainer.GetService<UserManagerService>().Username,
                 CreatedDate = DateTime.UtcNow
             };

@@ -61,7 +61,7 @@ namespace Zendeza.EegReviewX.Services.DirectServices
 			for (int i = 0; i < numberOfMapLines; i++)
 			{
 				filterSettings.Add(new FilterBankSetting(samplingFrequency, FilterType.Iir,
-				                                  settings.LowPassFilter, settings.HighPassFilter,
+				                                  (double)settings.LowPassFilter, (double)settings.HighPassFilter,
 				                                  notchFrequency,
 				                                  NotchType.Iir, settings.UseNotchFilter));
 			}
@@ -86,7 +86,7 @@ namespace Zendeza.EegReviewX.Services.DirectServices
 			for (int i = 0; i < numberOfMapLines; i++)
 			{
 				filterSettings.Add(new FilterBankSetting(samplingFrequency, FilterType.Iir,
-				                                  settings.LowPassFilter, settings.HighPassFilter,
+				                                  (double)settings.LowPassFilter, (double)settings.HighPassFilter,
 				                                  notchFrequency,
 				                                  NotchType.Iir, settings.UseNotchFilter));
 			}
@@ -384,9 +384,9 @@ namespace Zendeza.EegReviewX.Services.DirectServices
 			int samplingFrequency, MapAmplitudeSettings settings)
 		{
 			var filterLPF =
-				new IirLowPass(samplingFrequency, settings.LowPassFilter);
+				new IirLowPass(samplingFrequency, (double)settings.LowPassFilter);
 			var filterHPF = new IirHighPass(samplingFrequency,
-				settings.HighPassFilter);
+				(double)settings.HighPassFilter);
 			var filterNotch = new NotchFilter(samplingFrequency, 50);
 
 			if (settings.UseNotchFilter)

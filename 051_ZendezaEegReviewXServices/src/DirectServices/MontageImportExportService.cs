@@ -2,15 +2,11 @@ using System.IO;
 using System;
 using Zendeza.Domain.Entities;
 using Zendeza.Domain.Types;
-using Zendeza.Data.Common.Functions.Converters;
 using Zendeza.Data.Common4;
 using Zendeza.Data.Common4.Helpers;
 using Zendeza.Data.Common4.Structures;
 using Zendeza.Framework.FileOperations;
 using Zendeza.Framework.Utility;
-using Zendeza.Infrastructure.EegCommon.Types;
-using Zendeza.Services.Dto.Adapters.Mappers;
-using Zendeza.Domain.Types.Common;
 using Zendeza.Domain.Core.Entities;
 
 namespace Zendeza.EegReviewX.Services.DirectServices
@@ -28,7 +24,7 @@ namespace Zendeza.EegReviewX.Services.DirectServices
             {
                 destinationMontage.ID = Guid.NewGuid();
                 destinationMontage.OrderNumber = int.MaxValue;
-                destinationMontage.MontageType = MontageType.UserDefined;
+                destinationMontage.MontageType = MontageType.System;
                 return destinationMontage;
             }
             return null;

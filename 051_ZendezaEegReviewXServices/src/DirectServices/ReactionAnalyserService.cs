@@ -117,7 +117,7 @@ namespace Zendeza.EegReviewX.Services.DirectServices
         private bool IsToBeCalculated(MontageLine montageLine)
         {
             var zeroElectrodes = new Tuple<long, long>(0, 0);
-            return (montageLine.ChannelType == Zendeza.Domain.Types.ChannelType.EEG) && (!montageLine.InvNotInvElectrodeIDs.Equals(zeroElectrodes));
+            return (montageLine.ChannelType == Zendeza.Domain.Types.ChannelType.Eeg) && (!montageLine.InvNotInvElectrodeIDs.Equals(zeroElectrodes));
         }
 
         private List<double[]> GetPsdList(int numSampleInEpoch, int numEpochsInPeriod, int samplingFrequency, List<LineData> lineData)

@@ -175,7 +175,7 @@ namespace Zendeza.EegReviewX.Services.Services
         {
             AnalyserProtocol analyserProtocol = ConnectedAnalyserProtocolManager.GetConnectedAnalyserProtocolByID(analyserProtocolID, multiExamUnitOfWork, analyserSettingsUnitOfWork);
 
-            if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.SessionOnly) // Nothing to do
+            if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.External) // Nothing to do
                 return new List<AnalyserTrendData>(); // Empty List
 
             if (!analyserProtocol.IsValidFormat)
@@ -190,7 +190,7 @@ namespace Zendeza.EegReviewX.Services.Services
             {
                 AnalyserProtocol analyserProtocol = ConnectedAnalyserProtocolManager.GetConnectedAnalyserProtocolByID(analyserProtocolID, multiExamUnitOfWork, analyserSettingsUnitOfWork);
 
-                if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.SessionOnly || controlWidth == 0) // Nothing to do
+                if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.External || controlWidth == 0) // Nothing to do
                     return null;
 
                 if (!analyserProtocol.IsValidFormat)
@@ -440,10 +440,10 @@ namespace Zendeza.EegReviewX.Services.Services
                 out analyserProtocolList, out analyserTrendDefinitionList, out analyserChannelList, out analyserFrequencyBandList, out analyserIndexDefinitionList);
 
             ConnectedAnalyserProtocolManager.SetAllAnalyserProtocols(analyserSettingsUnitOfWork, multiExamUnitOfWork, analyserProtocolList);
-            ConnectedAnalyserProtocolManager.SetAllExternalTrendDefinitions(analyserSettingsUnitOfWork, analyserTrendDefinitionList.FindAll(t => t.ArchivedStatusType != ArchivedStatusType.Stored ).ToList());
-            ConnectedAnalyserProtocolManager.SetAllExternalChannels(analyserSettingsUnitOfWork, analyserChannelList.FindAll(c => c.ArchivedStatusType != ArchivedStatusType.Stored).ToList());
-            ConnectedAnalyserProtocolManager.SetAllExternalFrequencyBands(analyserSettingsUnitOfWork, analyserFrequencyBandList.FindAll(f => f.ArchivedStatusType != ArchivedStatusType.Stored).ToList());
-            ConnectedAnalyserProtocolManager.SetAllExternalUserIndexDefinitions(analyserSettingsUnitOfWork, analyserIndexDefinitionList.FindAll(i => i.ArchivedStatusType != ArchivedStatusType.Stored).ToList());
+            ConnectedAnalyserProtocolManager.SetAllExternalTrendDefinitions(analyserSettingsUnitOfWork, analyserTrendDefinitionList.FindAll(t => t.ArchivedStatusType != ArchivedStatusType.Archived ).ToList());
+            ConnectedAnalyserProtocolManager.SetAllExternalChannels(analyserSettingsUnitOfWork, analyserChannelList.FindAll(c => c.ArchivedStatusType != ArchivedStatusType.Archived).ToList());
+            ConnectedAnalyserProtocolManager.SetAllExternalFrequencyBands(analyserSettingsUnitOfWork, analyserFrequencyBandList.FindAll(f => f.ArchivedStatusType != ArchivedStatusType.Archived).ToList());
+            ConnectedAnalyserProtocolManager.SetAllExternalUserIndexDefinitions(analyserSettingsUnitOfWork, analyserIndexDefinitionList.FindAll(i => i.ArchivedStatusType != ArchivedStatusType.Archived).ToList());
             analyserSettingsUnitOfWork.Commit();
         }
 
@@ -451,7 +451,7 @@ namespace Zendeza.EegReviewX.Services.Services
         {
             AnalyserProtocol analyserProtocol = ConnectedAnalyserProtocolManager.GetConnectedAnalyserProtocolByID(analyserProtocolID, multiExamUnitOfWork, analyserSettingsUnitOfWork);
             
-            if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.SessionOnly)
+            if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.External)
             {
                 AnalyserProtocol newAnalyserProtocol = analyserProtocol.Clone();
                 newAnalyserProtocol.ID = Guid.NewGuid();
@@ -468,11 +468,11 @@ namespace Zendeza.EegReviewX.Services.Services
                 newAnalyserProtocol.CellDefinitions.ForEach(t => t.ID = Guid.NewGuid());
                 newAnalyserProtocol.AlignTrendDefinitionIDs();
                 newAnalyserProtocol.AlignIndexDefinitionIDs();
-                newAnalyserProtocol.ArchivedStatusType = ArchivedStatusType.Stored;
-                newAnalyserProtocol.AllTrendDefinitions.ForEach(t => t.ArchivedStatusType = ArchivedStatusType.Stored);
-                newAnalyserProtocol.AllChannels.ForEach(c => c.ArchivedStatusType = ArchivedStatusType.Stored);
-                newAnalyserProtocol.AllFrequencyBands.ForEach(f => f.ArchivedStatusType = ArchivedStatusType.Stored);
-				newAnalyserProtocol.AllAlarmDefinitions.ForEach(t => t.ArchivedStatusType = ArchivedStatusType.Stored);
+                newAnalyserProtocol.ArchivedStatusType = ArchivedStatusType.Archived;
+                newAnalyserProtocol.AllTrendDefinitions.ForEach(t => t.ArchivedStatusType = ArchivedStatusType.Archived);
+                newAnalyserProtocol.AllChannels.ForEach(c => c.ArchivedStatusType = ArchivedStatusType.Archived);
+                newAnalyserProtocol.AllFrequencyBands.ForEach(f => f.ArchivedStatusType = ArchivedStatusType.Archived);
+				newAnalyserProtocol.AllAlarmDefinitions.ForEach(t => t.ArchivedStatusType = ArchivedStatusType.Archived);
                 newAnalyserProtocol.OrderNumber = 0;
 
                 ConnectedAnalyserProtocolManager.SetArchivedAnalyserProtocol(multiExamUnitOfWork, newAnalyserProtocol);
@@ -495,7 +495,7 @@ namespace Zendeza.EegReviewX.Services.Services
             AnalyserProtocol analyserProtocol = ConnectedAnalyserProtocolManager.GetConnectedAnalyserProtocolByID(analyserProtocolID, multiExamUnitOfWork, analyserSettingsUnitOfWork);
             analyserProtocol.LinkedToTimebar = value;
 
-            if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Stored)
+            if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Archived)
             {
                 multiExamUnitOfWork.ArchivedAnalyserProtocolRepository.Update(analyserProtocol);
                 multiExamUnitOfWork.Commit();
@@ -512,7 +512,7 @@ namespace Zendeza.EegReviewX.Services.Services
             AnalyserProtocol analyserProtocol = ConnectedAnalyserProtocolManager.GetConnectedAnalyserProtocolByID(analyserProtocolID, multiExamUnitOfWork, analyserSettingsUnitOfWork);
             analyserProtocol.PageLength = value;
 
-            if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Stored)
+            if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Archived)
             {
                 multiExamUnitOfWork.ArchivedAnalyserProtocolRepository.Update(analyserProtocol);
                 multiExamUnitOfWork.Commit();
@@ -532,7 +532,7 @@ namespace Zendeza.EegReviewX.Services.Services
             {
                 analyserCellDefinition.DsaGain = value;
 
-                if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Stored)
+                if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Archived)
                 {
                     multiExamUnitOfWork.ArchivedAnalyserProtocolRepository.Update(analyserProtocol);
                     multiExamUnitOfWork.Commit();
@@ -553,7 +553,7 @@ namespace Zendeza.EegReviewX.Services.Services
             {
                 analyserCellDefinition.DsaColorScaleType = value;
 
-                if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Stored)
+                if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Archived)
                 {
                     multiExamUnitOfWork.ArchivedAnalyserProtocolRepository.Update(analyserProtocol);
                     multiExamUnitOfWork.Commit();
@@ -574,7 +574,7 @@ namespace Zendeza.EegReviewX.Services.Services
             {
                 analyserCellDefinition.VisualRangeValueMin = value;
 
-                if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Stored)
+                if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Archived)
                 {
                     multiExamUnitOfWork.ArchivedAnalyserProtocolRepository.Update(analyserProtocol);
                     multiExamUnitOfWork.Commit();
@@ -595,7 +595,7 @@ namespace Zendeza.EegReviewX.Services.Services
             {
                 analyserCellDefinition.VisualRangeValueMax = value;
 
-                if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Stored)
+                if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Archived)
                 {
                     multiExamUnitOfWork.ArchivedAnalyserProtocolRepository.Update(analyserProtocol);
                     multiExamUnitOfWork.Commit();
@@ -616,7 +616,7 @@ namespace Zendeza.EegReviewX.Services.Services
             {
                 analyserCellDefinition.AutoFit = value;
 
-                if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Stored)
+                if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Archived)
                 {
                     multiExamUnitOfWork.ArchivedAnalyserProtocolRepository.Update(analyserProtocol);
                     multiExamUnitOfWork.Commit();
@@ -637,7 +637,7 @@ namespace Zendeza.EegReviewX.Services.Services
             {
                 analyserCellDefinition.IsVisibleGridX = value;
 
-                if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Stored)
+                if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Archived)
                 {
                     multiExamUnitOfWork.ArchivedAnalyserProtocolRepository.Update(analyserProtocol);
                     multiExamUnitOfWork.Commit();
@@ -658,7 +658,7 @@ namespace Zendeza.EegReviewX.Services.Services
             {
                 analyserCellDefinition.IsVisibleGridY = value;
 
-                if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Stored)
+                if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Archived)
                 {
                     multiExamUnitOfWork.ArchivedAnalyserProtocolRepository.Update(analyserProtocol);
                     multiExamUnitOfWork.Commit();
@@ -683,7 +683,7 @@ namespace Zendeza.EegReviewX.Services.Services
                     analyserCellDefinition.Column = item.Item3;
                 }
             }
-            if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Stored)
+            if (analyserProtocol.ArchivedStatusType == ArchivedStatusType.Archived)
             {
                 multiExamUnitOfWork.ArchivedAnalyserProtocolRepository.Update(analyserProtocol);
                 multiExamUnitOfWork.Commit();

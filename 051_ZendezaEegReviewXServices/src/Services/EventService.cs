@@ -7,7 +7,7 @@ using Zendeza.Domain.Repositories;
 using Zendeza.Framework.BqCommunication.EventArguments;
 using Zendeza.Framework.Utility;
 using Zendeza.Infrastructure.EegCommon.Helpers;
-using Zendeza.Services.Dto.Core;
+using Zendeza.Services.Dto;
 using Zendeza.Services.Eeg.Event;
 using Zendeza.Services.Eeg.Reference;
 using Zendeza.Services.Settings;

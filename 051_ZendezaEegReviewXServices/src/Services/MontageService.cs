@@ -38,6 +38,7 @@ namespace Zendeza.EegReviewX.Services.Services
 
             switch (brainQuickType)
             {
+                default:
                 case BrainQuickType.BrainQuick:
                     this.montageCache = this.GetClonedMontages(true, true, true, true, true);
                     break;
@@ -78,8 +79,8 @@ namespace Zendeza.EegReviewX.Services.Services
                 return false;
 
             return this.montageCache.FindAll(m => m.EntityStatus == EntityStatus.Modified &&
-                                                     m.MontageType != MontageType.AllRecordedElectrodesMontage &&
-                                                     m.MontageType != MontageType.AsRecordedMontage &&
+                                                     m.MontageType != MontageType.Raw &&
+                                                     m.MontageType != MontageType.AsRecorded &&
                                                      !m.IsLocked).Count > 0;
         }
 
@@ -117,10 +118,10 @@ namespace Zendeza.EegReviewX.Services.Services
             }
 
             List<Montage> asRecordedMontages = this.montageCache
-                .FindAll(m => m.MontageType == MontageType.AsRecordedMontage);
+                .FindAll(m => m.MontageType == MontageType.AsRecorded);
 
             List<Montage> allRecordedMontages = this.montageCache
-                .FindAll(m => m.MontageType == MontageType.AllRecordedElectrodesMontage);
+                .FindAll(m => m.MontageType == MontageType.Raw);
 
             this.montageCache = new List<Montage>();
             this.montageCache.AddRange(asRecordedMontages);
@@ -145,7 +146,7 @@ namespace Zendeza.EegReviewX.Services.Services
             {
                 switch (montage.MontageType)
                 {
-                    case MontageType.ArchivedMontage:
+                    case MontageType.Archived:
                         if (!this.multiExamUnitOfWork.MultiExamInfoTrace.IsReadOnly)
                         {
                             if (montage.IsTransient() || this.multiExamUnitOfWork.ArchivedMontageRepository
@@ -155,7 +156,7 @@ namespace Zendeza.EegReviewX.Services.Services
                                 this.UpdateMontage(this.multiExamUnitOfWork.ArchivedMontageRepository, montage);
                         }
                         break;
-                    case MontageType.ExternalMontage:
+                    case MontageType.System:
                         if (montage.IsTransient() || this.externalMontageUnitOfWork.ExternalMontageRepository.GetByID((Guid)montage.ID) == null)
                             this.externalMontageUnitOfWork.ExternalMontageRepository.Add(montage);
                         else
@@ -181,8 +182,8 @@ namespace Zendeza.EegReviewX.Services.Services
             // mark modified montages as unmodified
             foreach (Montage montage in this.montageCache)
             {
-                if (montage.MontageType != MontageType.AllRecordedElectrodesMontage)
-                    montage.EntityStatus = EntityStatus.Unmodified;
+                if (montage.MontageType != MontageType.Raw)
+                    montage.EntityStatus = EntityStatus.Unchanged;
             }
         }
 
@@ -198,7 +199,7 @@ namespace Zendeza.EegReviewX.Services.Services
 
             switch (currentMontage.MontageType)
             {
-                case MontageType.ArchivedMontage:
+                case MontageType.Archived:
                     if (!this.multiExamUnitOfWork.MultiExamInfoTrace.IsReadOnly)
                     {
                         if (clonedCurrentMontage.IsTransient() || this.multiExamUnitOfWork.ArchivedMontageRepository
@@ -208,7 +209,7 @@ namespace Zendeza.EegReviewX.Services.Services
                             this.UpdateMontage(this.multiExamUnitOfWork.ArchivedMontageRepository, clonedCurrentMontage);
                     }
                     break;
-                case MontageType.ExternalMontage:
+                case MontageType.System:
                     if (clonedCurrentMontage.IsTransient() || this.externalMontageUnitOfWork.ExternalMontageRepository.GetByID((Guid)clonedCurrentMontage.ID) == null)
                         this.externalMontageUnitOfWork.ExternalMontageRepository.Add(clonedCurrentMontage);
                     else
@@ -221,12 +222,12 @@ namespace Zendeza.EegReviewX.Services.Services
 
             this.externalMontageUnitOfWork.Commit();
 
-            currentMontage.EntityStatus = EntityStatus.Unmodified;
+            currentMontage.EntityStatus = EntityStatus.Unchanged;
         }
 
         public bool CanArchiveMontages()
         {
-            int numArchivedMontages = this.montageCache.FindAll(m => m.MontageType == MontageType.ArchivedMontage).Count;
+            int numArchivedMontages = this.montageCache.FindAll(m => m.MontageType == MontageType.Archived).Count;
 
             int maxArchivedMontages = this.multiExamUnitOfWork.MultiExamInfoTrace.EegFileType == EegFileType.ErdEegFile
                 ? 30
@@ -249,10 +250,10 @@ namespace Zendeza.EegReviewX.Services.Services
             montageToArchive.ID = Guid.NewGuid();
 
             // change the montage type
-            montageToArchive.MontageType = MontageType.ArchivedMontage;
+            montageToArchive.MontageType = MontageType.Archived;
 
             // update the order
-            montageToArchive.OrderNumber = this.montageCache.FindAll(m => m.MontageType == MontageType.ArchivedMontage).Count;
+            montageToArchive.OrderNumber = this.montageCache.FindAll(m => m.MontageType == MontageType.Archived).Count;
 
             montageToArchive.Connect(this.connect);
 
@@ -313,7 +314,7 @@ namespace Zendeza.EegReviewX.Services.Services
         {
             Montage montage = this.montageCache.Find(m => m.ID == montageId);
 
-            List<MontageLine> montageLines = montage.MontageLines.Where(line => line.ChannelType == ChannelType.EegChannel && line.IsLinkedToMasterLowPass)
+            List<MontageLine> montageLines = montage.MontageLines.Where(line => line.ChannelType == ChannelType.Eeg && line.IsLinkedToMasterLowPass)
                 .ToList();
 
             montage.MasterLowPass = cutOffFrequency;
@@ -341,7 +342,7 @@ namespace Zendeza.EegReviewX.Services.Services
         {
             Montage montage = this.montageCache.Find(m => m.ID == montageId);
 
-            List<MontageLine> montageLines = montage.MontageLines.Where(line => line.ChannelType == ChannelType.EegChannel && line.IsLinkedToMasterHighPass)
+            List<MontageLine> montageLines = montage.MontageLines.Where(line => line.ChannelType == ChannelType.Eeg && line.IsLinkedToMasterHighPass)
                 .ToList();
 
             montage.MasterHighPass = cutOffFrequency;
@@ -798,7 +799,7 @@ namespace Zendeza.EegReviewX.Services.Services
             Montage montage = this.montageCache.Find(m => m.ID == montageId);
             
             int maxMontageLinesCount;
-            if (montage.MontageType == MontageType.ArchivedMontage)
+            if (montage.MontageType == MontageType.Archived)
             {
                 maxMontageLinesCount = this.multiExamUnitOfWork.MultiExamInfoTrace.EegFileType == EegFileType.ErdEegFile
                     ? 128
@@ -1006,18 +1007,18 @@ namespace Zendeza.EegReviewX.Services.Services
 
             switch (montage.MontageType)
             {
-                case MontageType.ArchivedMontage:
+                case MontageType.Archived:
                     original = this.multiExamUnitOfWork.ArchivedMontageRepository.GetByID((Guid)montage.ID);
                     break;
-                case MontageType.ExternalMontage:
+                case MontageType.System:
 
                     IExternalMontageUnitOfWork templatesUnitOfWork = new ExternalMontageUnitOfWork(this.montagePath);
                     original = templatesUnitOfWork.ExternalMontageRepository.GetByID((Guid)montage.ID);
                     break;
-                case MontageType.AllRecordedElectrodesMontage:
+                case MontageType.Raw:
                     original = this.multiExamUnitOfWork.AllRecordedElectrodesMontageRepository.Get();
                     break;
-                case MontageType.AsRecordedMontage:
+                case MontageType.AsRecorded:
                     original = this.multiExamUnitOfWork.AsRecordedMontageRepository.GetByID((Guid)montage.ID);
                     break;
             }

@@ -16,7 +16,8 @@ namespace Zendeza.EegReviewX.Services.Services
         /// </summary>
         private readonly ReportType[] reportTypes =
         {
-            ReportType.Report
+            ReportType.Report,
+            ReportType.TextReport
         };
 
         /// <summary>

@@ -125,7 +125,7 @@ namespace Zendeza.EegReviewX.Services.Services
 
             externalSrcMatrixUnitOfWork.Commit();
 
-            srcMatrix.EntityStatus = Domain.Core.Common.Types.EntityStatus.Unmodified;
+            srcMatrix.EntityStatus = Domain.Core.Common.Types.EntityStatus.Unchanged;
         }
 
         /// <summary>
@@ -175,7 +175,7 @@ namespace Zendeza.EegReviewX.Services.Services
             }
             var electrodes = multiExamUnitOfWork.ConnectRepository.Get()
                                                            .Electrodes
-                                                           .Where(currentElec => currentElec.Active && currentElec.Type == Domain.Types.ElectrodeType.eeg)
+                                                           .Where(currentElec => currentElec.Active && currentElec.Type == Domain.Types.ElectrodeType.Monopolar)
                                                            .ToList();
 
             var electrodesIdFromMatrix = srcMatrix.Lines.Select(x => x.ElectrodeID).ToList();

@@ -1,9 +1,7 @@
 using Zendeza.Data.Exam;
-using Zendeza.Data.Exam.Extensions;
 using Zendeza.Domain.Entities;
 using Zendeza.Framework.Filtering.Types;
 using Zendeza.Framework.Utility;
-using Zendeza.Services.Eeg.Math;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -24,8 +24,9 @@ namespace Zendeza.EegReviewX.Services.Session
 
         private Dictionary<String, String> unmapped = new Dictionary<String, String>();
 
-        public static Boolean TryDeserialize(string path, ref SessionFile output)
+        public static Boolean TryDeserialize(string path, out SessionFile output)
         {
+            output = null;
             try
             {
                 byte[] buffer = new byte[0];
@@ -46,6 +47,7 @@ namespace Zendeza.EegReviewX.Services.Session
                         {
                             case "Hostname": output.Hostname = element.Value; break;
                             case "Username": output.Username = element.Value; break;
+                            case "ServiceId": output.ServiceId = int.Parse(element.Value); break;
                             case "Modified": output.Modified = DateTime.Parse(element.Value); break;
                             case "Created": output.Created = DateTime.Parse(element.Value); break;
                             case "Content": output.Content = new SessionContent(element); break;
@@ -75,6 +77,7 @@ namespace Zendeza.EegReviewX.Services.Session
                         xWriter.WriteEndElement();
                         xWriter.WriteElementString("Hostname", this.Hostname);
                         xWriter.WriteElementString("Username", this.Username);
+                        xWriter.WriteElementString("ServiceId", this.ServiceId.ToString());
                         xWriter.WriteElementString("Modified", this.Modified.ToString());
                         xWriter.WriteElementString("Created", this.Created.ToString());
                         foreach (var kvp in this.unmapped)

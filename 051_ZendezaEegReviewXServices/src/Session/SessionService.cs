@@ -161,6 +161,7 @@ namespace Zendeza.EegReviewX.Services.Session
 				{
 					Hostname = Dns.GetHostName(),
 					Username = Username,
+					ServiceId = ServiceID,
 					Created = DateTime.Now,
 					Modified = DateTime.Now,
 					Content = Content

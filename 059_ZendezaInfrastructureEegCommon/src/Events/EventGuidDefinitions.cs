@@ -95,4 +95,20 @@ namespace Zendeza.Infrastructure.EegCommon.Events
         public static string ScoringLightsOut => "{1F746379-823E-459D-85CB-EA16D4099F9F}";
         public static string ScoringLightsOn => "{67546BC3-5812-459E-A238-2EF789A0D82D}";
     }
+
+    /// <summary>
+    /// Guids of the predefined event sub-categories
+    /// </summary>
+    public static class EventSubCategoryDefinitionGuids
+    {
+        public static string SpecialAnnotation => "{1D417016-16CB-46E4-B70E-17E03CED72E9}";
+        public static string Annotation => "{1E34311C-B279-4F32-8B62-4DD85E112C84}";
+        public static string Trigger => "{FA1B0E2F-BA20-4F4F-94D2-B9183D0F661B}";
+        public static string Selection => "{09608881-E1AD-4F92-A392-A299862D8D65}";
+        public static string Observation => "{BE04B1FE-B95A-4BEE-8B1E-B2A38C898186}";
+        public static string Detection => "{5171662B-1A61-4342-8D10-517A4EB66585}";
+        public static string DefaultHfo => "{B37D47DC-6893-4508-B914-ABDE12252AC7}";
+        public static string Respiration => "{C3450B86-85D5-4BB3-844B-2D427C1BE882}";
+        public static string Scoring => "{CB09C2B2-2C55-4129-ABF9-28AA64DD7C9D}";
+    }
 }

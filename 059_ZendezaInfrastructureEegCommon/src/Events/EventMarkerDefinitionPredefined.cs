@@ -279,13 +279,13 @@ namespace Zendeza.Infrastructure.EegCommon.Events
                 EventMarkerDefinitionReadName, EventMarkerDefinitionReadDescription)
             {
                 SubCategoryDefinition = SubCategorySpecialAnnotation,
-                TextType = EventMarkerTextType.CustomEditableText,
+                TextType = EventMarkerTextType.Alphanumeric,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.DefaultDuration,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.Interval,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.Read,
-                InsertionType = EventMarkerInsertionType.Duration
+                InsertionType = EventMarkerInsertionType.ClickAndDrag
             };
 
             CategoryGeneral = new EventCategoryDefinition(new Guid(EventCategoryDefinitionGuids.General),
@@ -307,24 +307,24 @@ namespace Zendeza.Infrastructure.EegCommon.Events
                 EventMarkerDefinitionNoteDescription)
             {
                 SubCategoryDefinition = SubCategoryAnnotation,
-                TextType = EventMarkerTextType.CustomEditableText,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.Instant,
+                TextType = EventMarkerTextType.Alphanumeric,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.ZeroDuration,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.Note,
-                InsertionType = EventMarkerInsertionType.Single
+                InsertionType = EventMarkerInsertionType.OneClick
             };
 
             DefinitionAnnotation = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.Annotation), EventMarkerDefinitionAnnotationName,
                 EventMarkerDefinitionAnnotationDescription)
             {
                 SubCategoryDefinition = SubCategoryAnnotation,
-                TextType = EventMarkerTextType.DurationEditableText,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.Instant,
+                TextType = EventMarkerTextType.Memo,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.ZeroDuration,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.Annotation,
-                InsertionType = EventMarkerInsertionType.Single
+                InsertionType = EventMarkerInsertionType.OneClick
             };
 
             SubCategoryTrigger = new EventSubCategoryDefinition(new Guid(EventSubCategoryDefinitionGuids.Trigger),
@@ -339,12 +339,12 @@ namespace Zendeza.Infrastructure.EegCommon.Events
                 EventMarkerDefinitionDigitalTriggerName, EventMarkerDefinitionDigitalTriggerDescription)
             {
                 SubCategoryDefinition = SubCategoryTrigger,
-                TextType = EventMarkerTextType.CustomText,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.Instant,
+                TextType = EventMarkerTextType.Alphanumeric,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.ZeroDuration,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.DigitalTrigger,
-                InsertionType = EventMarkerInsertionType.Single
+                InsertionType = EventMarkerInsertionType.OneClick
             };
 
             SubCategorySelection = new EventSubCategoryDefinition(new Guid(EventSubCategoryDefinitionGuids.Selection),
@@ -359,25 +359,25 @@ namespace Zendeza.Infrastructure.EegCommon.Events
                 EventMarkerDefinitionRedFlagDescription)
             {
                 SubCategoryDefinition = SubCategorySelection,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.DefaultDuration,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.Interval,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.RedFlagPair,
-                InsertionType = EventMarkerInsertionType.Pair
+                InsertionType = EventMarkerInsertionType.TwoClicks
             };
             DefinitionCyanEventA = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.EventA), EventMarkerDefinitionEventAName,
                 EventMarkerDefinitionEventADescription)
             {
                 SubCategoryDefinition = SubCategorySelection,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.DefaultDuration,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.Interval,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.CyanEventA,
-                InsertionType = EventMarkerInsertionType.Pair
+                InsertionType = EventMarkerInsertionType.TwoClicks
             };
 
 
@@ -385,13 +385,13 @@ namespace Zendeza.Infrastructure.EegCommon.Events
                 EventMarkerDefinitionEventBDescription)
             {
                 SubCategoryDefinition = SubCategorySelection,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.DefaultDuration,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.Interval,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.GreenEventB,
-                InsertionType = EventMarkerInsertionType.Pair
+                InsertionType = EventMarkerInsertionType.TwoClicks
             };
 
 
@@ -399,26 +399,26 @@ namespace Zendeza.Infrastructure.EegCommon.Events
                 EventMarkerDefinitionMapFlagDescription)
             {
                 SubCategoryDefinition = SubCategorySelection,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.DefaultDuration,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.Interval,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.OrangeMapFlag,
-                InsertionType = EventMarkerInsertionType.Pair
+                InsertionType = EventMarkerInsertionType.TwoClicks
             };
 
             DefinitionMagentaPhoticFlag = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.PhoticFlag), EventMarkerDefinitionMagentaPhoticName,
                 EventMarkerDefinitionMagentaPhoticDescription)
             {
                 SubCategoryDefinition = SubCategorySelection,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.DefaultDuration,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.Interval,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.MagentaPhoticFlag,
-                InsertionType = EventMarkerInsertionType.Pair
+                InsertionType = EventMarkerInsertionType.TwoClicks
             };
 
             SubCategoryObservation = new EventSubCategoryDefinition(new Guid(EventSubCategoryDefinitionGuids.Observation),
@@ -433,143 +433,143 @@ namespace Zendeza.Infrastructure.EegCommon.Events
                 EventMarkerDefinitionEyesOpenDescription)
             {
                 SubCategoryDefinition = SubCategoryObservation,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.Instant,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.ZeroDuration,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.EyesOpen,
-                InsertionType = EventMarkerInsertionType.Single
+                InsertionType = EventMarkerInsertionType.OneClick
             };
 
             DefinitionEyesClosed = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.EyesClosed), EventMarkerDefinitionEyesClosedName,
                 EventMarkerDefinitionEyesClosedDescription)
             {
                 SubCategoryDefinition = SubCategoryObservation,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.Instant,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.ZeroDuration,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.EyesClosed,
-                InsertionType = EventMarkerInsertionType.Single
+                InsertionType = EventMarkerInsertionType.OneClick
             };
 
             DefinitionHyperventilation = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.Hyperventilation), EventMarkerDefinitionHyperventilationName,
                 EventMarkerDefinitionHyperventilationDescription)
             {
                 SubCategoryDefinition = SubCategoryObservation,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.Instant,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.ZeroDuration,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.Hyperventilation,
-                InsertionType = EventMarkerInsertionType.Single
+                InsertionType = EventMarkerInsertionType.OneClick
             };
 
             DefinitionMovement = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.Movement),
                 EventMarkerDefinitionMovementName, EventMarkerDefinitionMovementDescription)
             {
                 SubCategoryDefinition = SubCategoryObservation,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.Instant,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.ZeroDuration,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.Movement,
-                InsertionType = EventMarkerInsertionType.Single
+                InsertionType = EventMarkerInsertionType.OneClick
             };
 
             DefinitionArtefact = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.Artefact),
                 EventMarkerDefinitionArtefactName, EventMarkerDefinitionArtefactDescription)
             {
                 SubCategoryDefinition = SubCategoryObservation,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.Instant,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.ZeroDuration,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.Artefact,
-                InsertionType = EventMarkerInsertionType.Single
+                InsertionType = EventMarkerInsertionType.OneClick
             };
 
             DefinitionSeizure = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.Seizure),
                 EventMarkerDefinitionSeizureName, EventMarkerDefinitionSeizureDescription)
             {
                 SubCategoryDefinition = SubCategoryObservation,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.Instant,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.ZeroDuration,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.Seizure,
-                InsertionType = EventMarkerInsertionType.Single
+                InsertionType = EventMarkerInsertionType.OneClick
             };
 
             DefinitionSleep = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.Sleep),
                 EventMarkerDefinitionSleepName, EventMarkerDefinitionSleepDescription)
             {
                 SubCategoryDefinition = SubCategoryObservation,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.Instant,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.ZeroDuration,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.Sleep,
-                InsertionType = EventMarkerInsertionType.Single
+                InsertionType = EventMarkerInsertionType.OneClick
             };
 
             DefinitionSpeaking = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.Speaking),
                 EventMarkerDefinitionSpeakingName, EventMarkerDefinitionSpeakingDescription)
             {
                 SubCategoryDefinition = SubCategoryObservation,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.Instant,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.ZeroDuration,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.Speaking,
-                InsertionType = EventMarkerInsertionType.Single
+                InsertionType = EventMarkerInsertionType.OneClick
             };
 
             DefinitionPainStimulus = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.PainStimulus),
                 EventMarkerDefinitionPainStimulusName, EventMarkerDefinitionPainStimulusDescription)
             {
                 SubCategoryDefinition = SubCategoryObservation,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.Instant,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.ZeroDuration,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.PainStimulus,
-                InsertionType = EventMarkerInsertionType.Single
+                InsertionType = EventMarkerInsertionType.OneClick
             };
 
             DefinitionAcousticStimulus = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.AcousticStimulus),
                 EventMarkerDefinitionAcousticStimulusName, EventMarkerDefinitionAcousticStimulusDescription)
             {
                 SubCategoryDefinition = SubCategoryObservation,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.Instant,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.ZeroDuration,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.AcousticStimulus,
-                InsertionType = EventMarkerInsertionType.Single
+                InsertionType = EventMarkerInsertionType.OneClick
             };
 
             DefinitionAttention = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.Attention),
                 EventMarkerDefinitionAttentionName, EventMarkerDefinitionAttentionDescription)
             {
                 SubCategoryDefinition = SubCategoryObservation,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.Instant,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.ZeroDuration,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.Attention,
-                InsertionType = EventMarkerInsertionType.Single
+                InsertionType = EventMarkerInsertionType.OneClick
             };
 
             SubCategoryDetection = new EventSubCategoryDefinition(new Guid(EventSubCategoryDefinitionGuids.Detection),
@@ -585,11 +585,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
                 EventMarkerDefinitionSeizureDetectedDescription)
             {
                 SubCategoryDefinition = SubCategoryDetection,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Duration,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.ClickAndDrag,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.SeizureDetected
             };
@@ -599,11 +599,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
                 EventMarkerDefinitionResolvedSpikeDetectedDescription)
             {
                 SubCategoryDefinition = SubCategoryDetection,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Article,
-                DurationType = EventMarkerDurationType.Instant,
-                InsertionType = EventMarkerInsertionType.Single,
+                ReferenceType = EventMarkerReferenceType.SingleLine,
+                DurationType = EventMarkerDurationType.ZeroDuration,
+                InsertionType = EventMarkerInsertionType.OneClick,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.ResolvedSpikeDetected
             };
@@ -613,11 +613,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
                 EventMarkerDefinitionSpikeBurstDetectedDescription)
             {
                 SubCategoryDefinition = SubCategoryDetection,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Duration,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.ClickAndDrag,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.SpikeBurstDetected
             };
@@ -627,11 +627,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
                 EventMarkerDefinitionRhythmicBurstDetectedDescription)
             {
                 SubCategoryDefinition = SubCategoryDetection,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Duration,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.ClickAndDrag,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.RhythmicBurstDetected
             };
@@ -654,11 +654,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
                 EventMarkerDefinitionHfoGammaDescription)
             {
                 SubCategoryDefinition = SubCategoryHfo,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Article,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Duration,
+                ReferenceType = EventMarkerReferenceType.SingleLine,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.ClickAndDrag,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.HfoGamma
             };
@@ -667,11 +667,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
                 EventMarkerDefinitionHfoRippleDescription)
             {
                 SubCategoryDefinition = SubCategoryHfo,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Article,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Duration,
+                ReferenceType = EventMarkerReferenceType.SingleLine,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.ClickAndDrag,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.HfoRipple
             };
@@ -680,11 +680,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
                 EventMarkerDefinitionHfoFastRippleDescription)
             {
                 SubCategoryDefinition = SubCategoryHfo,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Article,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Duration,
+                ReferenceType = EventMarkerReferenceType.SingleLine,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.ClickAndDrag,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.HfoFastRipple
             };
@@ -693,11 +693,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
                 EventMarkerDefinitionHfoSpikeDescription)
             {
                 SubCategoryDefinition = SubCategoryHfo,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Article,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Duration,
+                ReferenceType = EventMarkerReferenceType.SingleLine,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.ClickAndDrag,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.HfoSpike
             };
@@ -716,11 +716,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionRespirationObstructiveApnea = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.RespirationObstructiveApnea), EventMarkerDefinitionObstructiveApneaName, EventMarkerDefinitionObstructiveApneaDescription)
             {
                 SubCategoryDefinition = SubCategoryRespiration,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Article,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Pair,
+                ReferenceType = EventMarkerReferenceType.SingleLine,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.TwoClicks,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.RespirationObstructiveApnea
             };
@@ -728,11 +728,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionRespirationCentralApnea = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.RespirationCentralApnea), EventMarkerDefinitionCentralApneaName, EventMarkerDefinitionCentralApneaDescription)
             {
                 SubCategoryDefinition = SubCategoryRespiration,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Article,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Pair,
+                ReferenceType = EventMarkerReferenceType.SingleLine,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.TwoClicks,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.RespirationCentralApnea
             };
@@ -740,11 +740,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionRespirationMixedApnea = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.RespirationMixedApnea), EventMarkerDefinitionMixedApneaName, EventMarkerDefinitionMixedApneaDescription)
             {
                 SubCategoryDefinition = SubCategoryRespiration,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Article,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Pair,
+                ReferenceType = EventMarkerReferenceType.SingleLine,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.TwoClicks,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.RespirationMixedApnea
             };
@@ -752,11 +752,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionRespirationNotClassifiedApnea = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.RespirationNotClassifiedApnea), EventMarkerDefinitionNotClassifiedApneaName, EventMarkerDefinitionNotClassifiedApneaDescription)
             {
                 SubCategoryDefinition = SubCategoryRespiration,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Article,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Pair,
+                ReferenceType = EventMarkerReferenceType.SingleLine,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.TwoClicks,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.RespirationNotClassifiedApnea
             };
@@ -764,11 +764,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionRespirationObstructiveHypopnea = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.RespirationObstructiveHypopnea), EventMarkerDefinitionObstructiveHypopneaName, EventMarkerDefinitionObstructiveHypopneaDescription)
             {
                 SubCategoryDefinition = SubCategoryRespiration,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Article,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Pair,
+                ReferenceType = EventMarkerReferenceType.SingleLine,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.TwoClicks,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.RespirationObstructiveHypopnea
             };
@@ -776,11 +776,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionRespirationCentralHypopnea = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.RespirationCentralHypopnea), EventMarkerDefinitionCentralHypopneaName, EventMarkerDefinitionCentralHypopneaDescription)
             {
                 SubCategoryDefinition = SubCategoryRespiration,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Article,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Pair,
+                ReferenceType = EventMarkerReferenceType.SingleLine,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.TwoClicks,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.RespirationCentralHypopnea
             };
@@ -788,11 +788,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionRespirationMixedHypopnea = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.RespirationMixedHypopnea), EventMarkerDefinitionMixedHypopneaName, EventMarkerDefinitionMixedHypopneaDescription)
             {
                 SubCategoryDefinition = SubCategoryRespiration,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Article,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Pair,
+                ReferenceType = EventMarkerReferenceType.SingleLine,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.TwoClicks,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.RespirationMixedHypopnea
             };
@@ -800,11 +800,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionRespirationNotClassifiedHypopnea = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.RespirationNotClassifiedHypopnea), EventMarkerDefinitionNotClassifiedHypopneaName, EventMarkerDefinitionNotClassifiedHypopneaDescription)
             {
                 SubCategoryDefinition = SubCategoryRespiration,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Article,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Pair,
+                ReferenceType = EventMarkerReferenceType.SingleLine,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.TwoClicks,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.RespirationNotClassifiedHypopnea
             };
@@ -812,11 +812,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionRespirationPeriodicalBreathing = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.RespirationPeriodicalBreathing), EventMarkerDefinitionPeriodicalBreathingName, EventMarkerDefinitionPeriodicalBreathingDescription)
             {
                 SubCategoryDefinition = SubCategoryRespiration,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Article,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Pair,
+                ReferenceType = EventMarkerReferenceType.SingleLine,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.TwoClicks,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.RespirationPeriodicalBreathing
             };
@@ -824,11 +824,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionRespirationFlowLimitation = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.RespirationFlowLimitation), EventMarkerDefinitionFlowLimitationName, EventMarkerDefinitionFlowLimitationDescription)
             {
                 SubCategoryDefinition = SubCategoryRespiration,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Article,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Pair,
+                ReferenceType = EventMarkerReferenceType.SingleLine,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.TwoClicks,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.RespirationFlowLimitation
             };
@@ -842,11 +842,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionScoringWake = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.ScoringWake), EventMarkerDefinitionWakeName, EventMarkerDefinitionWakeDescription)
             {
                 SubCategoryDefinition = SubCategoryScoring,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Pair,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.TwoClicks,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.ScoringWake
             };
@@ -854,11 +854,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionScoringRem = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.ScoringRem), EventMarkerDefinitionRemName, EventMarkerDefinitionRemDescription)
             {
                 SubCategoryDefinition = SubCategoryScoring,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Pair,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.TwoClicks,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.ScoringRem
             };
@@ -866,11 +866,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionScoringN1 = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.ScoringN1), EventMarkerDefinitionN1Name, EventMarkerDefinitionN1Description)
             {
                 SubCategoryDefinition = SubCategoryScoring,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Pair,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.TwoClicks,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.ScoringN1
             };
@@ -878,11 +878,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionScoringN2 = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.ScoringN2), EventMarkerDefinitionN2Name, EventMarkerDefinitionN2Description)
             {
                 SubCategoryDefinition = SubCategoryScoring,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Pair,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.TwoClicks,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.ScoringN2
             };
@@ -890,11 +890,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionScoringN3 = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.ScoringN3), EventMarkerDefinitionN3Name, EventMarkerDefinitionN3Description)
             {
                 SubCategoryDefinition = SubCategoryScoring,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Pair,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.TwoClicks,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.ScoringN3
             };
@@ -902,11 +902,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionScoringArousal = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.ScoringArousal), EventMarkerDefinitionArousalName, EventMarkerDefinitionArousalDescription)
             {
                 SubCategoryDefinition = SubCategoryScoring,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.DefaultDuration,
-                InsertionType = EventMarkerInsertionType.Pair,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.Interval,
+                InsertionType = EventMarkerInsertionType.TwoClicks,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.ScoringArousal
             };
@@ -914,11 +914,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionScoringLightsOut = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.ScoringLightsOut), EventMarkerDefinitionLightsOutName, EventMarkerDefinitionLightsOutDescription)
             {
                 SubCategoryDefinition = SubCategoryScoring,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.Instant,
-                InsertionType = EventMarkerInsertionType.Single,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.ZeroDuration,
+                InsertionType = EventMarkerInsertionType.OneClick,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.ScoringLightsOut
             };
@@ -926,11 +926,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
             DefinitionScoringLightsOn = new EventMarkerDefinition(new Guid(EventMarkerDefinitionGuids.ScoringLightsOn), EventMarkerDefinitionLightsOnName, EventMarkerDefinitionLightsOnDescription)
             {
                 SubCategoryDefinition = SubCategoryScoring,
-                TextType = EventMarkerTextType.CustomReadOnlyText,
+                TextType = EventMarkerTextType.FromDefinitionDescription,
                 CanUpdateText = false,
-                ReferenceType = EventMarkerReferenceType.Default,
-                DurationType = EventMarkerDurationType.Instant,
-                InsertionType = EventMarkerInsertionType.Single,
+                ReferenceType = EventMarkerReferenceType.AllLines,
+                DurationType = EventMarkerDurationType.ZeroDuration,
+                InsertionType = EventMarkerInsertionType.OneClick,
                 IsPredefined = true,
                 UserSetting = EventMarkerUserSettingPredefined.ScoringLightsOn
             };

@@ -257,11 +257,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionReadDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 192, 192, 192),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalUnderline, 0, 192, 0),
-				GraphicType = EventMarkerGraphicType.IntervalUnderline,
+				GraphicType = EventMarkerGraphicType.Underline,
 				TextPositionType = VerticalAlignmentType.Top,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.Revert | EventMarkerVisualizationType.VisibleTime
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			Note = new EventMarkerUserSetting
@@ -269,11 +269,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionNoteDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 0, 0, 255),
 				GraphicArgbColor = GetArgbColor(AlphaZeroDurationText, 0, 0, 255),
-				GraphicType = EventMarkerGraphicType.Note,
+				GraphicType = EventMarkerGraphicType.VerticalLine,
 				TextPositionType = VerticalAlignmentType.Top,
 				FontFamily = "Segoe UI",
 				FontSize = 24,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			Annotation = new EventMarkerUserSetting
@@ -281,11 +281,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionAnnotationDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 0, 0, 255),
 				GraphicArgbColor = GetArgbColor(AlphaMemoBackground, 255, 255, 208),
-				GraphicType = EventMarkerGraphicType.CommentEnclosedAllDuration,
+				GraphicType = EventMarkerGraphicType.Icon,
 				TextPositionType = VerticalAlignmentType.Top,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			DigitalTrigger = new EventMarkerUserSetting
@@ -293,11 +293,11 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionDigitalTriggerDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 0, 255, 0),
 				GraphicArgbColor = GetArgbColor(AlphaZeroDurationText, 0, 255, 0),
-				GraphicType = EventMarkerGraphicType.Note,
+				GraphicType = EventMarkerGraphicType.VerticalLine,
 				TextPositionType = VerticalAlignmentType.Bottom,
 				FontFamily = "Segoe UI",
 				FontSize = 18,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			RedFlagPair = new EventMarkerUserSetting
@@ -305,10 +305,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionRedFlagDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalUnderline, 255, 0, 0),
-				GraphicType = EventMarkerGraphicType.IntervalUnderline,
+				GraphicType = EventMarkerGraphicType.Underline,
 				FontFamily = "Segoe UI",
 				FontSize = 18,
-				VisualizationType = EventMarkerVisualizationType.Revert | EventMarkerVisualizationType.VisibleTime
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			CyanEventA = new EventMarkerUserSetting
@@ -316,10 +316,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionEventADescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 0, 255, 255),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalUnderline, 0, 255, 255),
-				GraphicType = EventMarkerGraphicType.IntervalUnderline,
+				GraphicType = EventMarkerGraphicType.Underline,
 				FontFamily = "Segoe UI",
 				FontSize = 18,
-				VisualizationType = EventMarkerVisualizationType.Revert | EventMarkerVisualizationType.VisibleTime
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			GreenEventB = new EventMarkerUserSetting
@@ -327,10 +327,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionEventBDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 0, 255, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalUnderline, 0, 255, 0),
-				GraphicType = EventMarkerGraphicType.IntervalUnderline,
+				GraphicType = EventMarkerGraphicType.Underline,
 				FontFamily = "Segoe UI",
 				FontSize = 18,
-				VisualizationType = EventMarkerVisualizationType.Revert | EventMarkerVisualizationType.VisibleTime
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			OrangeMapFlag = new EventMarkerUserSetting
@@ -338,10 +338,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionMapFlagDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 153, 000),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalUnderline, 255, 153, 000),
-				GraphicType = EventMarkerGraphicType.IntervalUnderline,
+				GraphicType = EventMarkerGraphicType.Underline,
 				FontFamily = "Segoe UI",
 				FontSize = 18,
-				VisualizationType = EventMarkerVisualizationType.Revert | EventMarkerVisualizationType.VisibleTime
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			MagentaPhoticFlag = new EventMarkerUserSetting
@@ -349,10 +349,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionMagentaPhoticDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 255),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalUnderline, 255, 0, 255),
-				GraphicType = EventMarkerGraphicType.IntervalUnderline,
+				GraphicType = EventMarkerGraphicType.Underline,
 				FontFamily = "Segoe UI",
 				FontSize = 18,
-				VisualizationType = EventMarkerVisualizationType.Revert | EventMarkerVisualizationType.VisibleTime
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			EyesOpen = new EventMarkerUserSetting
@@ -360,10 +360,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionEyesOpenDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
 				GraphicArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
-				GraphicType = EventMarkerGraphicType.Note,
+				GraphicType = EventMarkerGraphicType.VerticalLine,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			EyesClosed = new EventMarkerUserSetting
@@ -371,10 +371,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionEyesClosedDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
 				GraphicArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
-				GraphicType = EventMarkerGraphicType.Note,
+				GraphicType = EventMarkerGraphicType.VerticalLine,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			Hyperventilation = new EventMarkerUserSetting
@@ -382,10 +382,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionHyperventilationDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
 				GraphicArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
-				GraphicType = EventMarkerGraphicType.Note,
+				GraphicType = EventMarkerGraphicType.VerticalLine,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			Movement = new EventMarkerUserSetting
@@ -393,10 +393,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionMovementDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
 				GraphicArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
-				GraphicType = EventMarkerGraphicType.Note,
+				GraphicType = EventMarkerGraphicType.VerticalLine,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			Artefact = new EventMarkerUserSetting
@@ -404,10 +404,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionArtefactDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
 				GraphicArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
-				GraphicType = EventMarkerGraphicType.Note,
+				GraphicType = EventMarkerGraphicType.VerticalLine,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			Seizure = new EventMarkerUserSetting
@@ -415,10 +415,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionSeizureDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
 				GraphicArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
-				GraphicType = EventMarkerGraphicType.Note,
+				GraphicType = EventMarkerGraphicType.VerticalLine,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			Sleep = new EventMarkerUserSetting
@@ -426,10 +426,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionSleepDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
 				GraphicArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
-				GraphicType = EventMarkerGraphicType.Note,
+				GraphicType = EventMarkerGraphicType.VerticalLine,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			Speaking = new EventMarkerUserSetting
@@ -437,10 +437,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionSpeakingDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
 				GraphicArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
-				GraphicType = EventMarkerGraphicType.Note,
+				GraphicType = EventMarkerGraphicType.VerticalLine,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			PainStimulus = new EventMarkerUserSetting
@@ -448,10 +448,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionPainStimulusDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
 				GraphicArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
-				GraphicType = EventMarkerGraphicType.Note,
+				GraphicType = EventMarkerGraphicType.VerticalLine,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			AcousticStimulus = new EventMarkerUserSetting
@@ -459,10 +459,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionAcousticStimulusDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
 				GraphicArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
-				GraphicType = EventMarkerGraphicType.Note,
+				GraphicType = EventMarkerGraphicType.VerticalLine,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			Attention = new EventMarkerUserSetting
@@ -470,10 +470,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionAttentionDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
 				GraphicArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 192),
-				GraphicType = EventMarkerGraphicType.Note,
+				GraphicType = EventMarkerGraphicType.VerticalLine,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			SeizureDetected = new EventMarkerUserSetting
@@ -481,10 +481,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionSeizureDetectedDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 255, 255),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			ResolvedSpikeDetected = new EventMarkerUserSetting
@@ -492,10 +492,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionResolvedSpikeDetectedDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 255, 000, 000),
-				GraphicType = EventMarkerGraphicType.Note,
+				GraphicType = EventMarkerGraphicType.VerticalLine,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			SpikeBurstDetected = new EventMarkerUserSetting
@@ -503,10 +503,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionSpikeBurstDetectedDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 255, 000),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			RhythmicBurstDetected = new EventMarkerUserSetting
@@ -514,10 +514,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionRhythmicBurstDetectedDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 000, 255),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			HfoGamma = new EventMarkerUserSetting
@@ -525,10 +525,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionHfoGammaDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 255, 255),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			HfoRipple = new EventMarkerUserSetting
@@ -536,10 +536,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionHfoRippleDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 255, 000, 000),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			HfoFastRipple = new EventMarkerUserSetting
@@ -547,10 +547,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionHfoFastRippleDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 255, 000),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			HfoSpike = new EventMarkerUserSetting
@@ -558,10 +558,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionHfoSpikeDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 000, 255),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			RespirationObstructiveApnea = new EventMarkerUserSetting
@@ -569,10 +569,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionObstructiveApneaDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 255, 000),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			RespirationCentralApnea = new EventMarkerUserSetting
@@ -580,10 +580,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionCentralApneaDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 255, 000),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			RespirationMixedApnea = new EventMarkerUserSetting
@@ -591,10 +591,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionMixedApneaDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 255, 000),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			RespirationNotClassifiedApnea = new EventMarkerUserSetting
@@ -602,10 +602,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionNotClassifiedApneaDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 255, 000),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			RespirationObstructiveHypopnea = new EventMarkerUserSetting
@@ -613,10 +613,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionObstructiveHypopneaDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 255, 000),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			RespirationCentralHypopnea = new EventMarkerUserSetting
@@ -624,10 +624,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionCentralHypopneaDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 255, 000),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			RespirationMixedHypopnea = new EventMarkerUserSetting
@@ -635,10 +635,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionMixedHypopneaDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 255, 000),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			RespirationNotClassifiedHypopnea = new EventMarkerUserSetting
@@ -646,10 +646,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionNotClassifiedHypopneaDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 255, 000),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			RespirationPeriodicalBreathing = new EventMarkerUserSetting
@@ -657,10 +657,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionPeriodicalBreathingDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 255, 000),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			RespirationFlowLimitation = new EventMarkerUserSetting
@@ -668,10 +668,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionFlowLimitationDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 0, 0),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 255, 000),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 11,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			ScoringWake = new EventMarkerUserSetting
@@ -679,10 +679,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionWakeDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 255),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 000, 255),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 18,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			ScoringRem = new EventMarkerUserSetting
@@ -690,10 +690,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionRemDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 255),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 000, 255),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 18,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			ScoringN1 = new EventMarkerUserSetting
@@ -701,10 +701,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionN1Description,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 255),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 000, 255),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 18,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			ScoringN2 = new EventMarkerUserSetting
@@ -712,10 +712,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionN2Description,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 255),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 000, 255),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 18,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			ScoringN3 = new EventMarkerUserSetting
@@ -723,10 +723,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionN3Description,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 255),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 000, 255),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 18,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			ScoringArousal = new EventMarkerUserSetting
@@ -734,10 +734,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionArousalDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 000, 000, 255),
 				GraphicArgbColor = GetArgbColor(AlphaIntervalFillRectangle, 000, 000, 255),
-				GraphicType = EventMarkerGraphicType.IntervalFillRectangle,
+				GraphicType = EventMarkerGraphicType.FillRectangle,
 				FontFamily = "Segoe UI",
 				FontSize = 18,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			ScoringLightsOut = new EventMarkerUserSetting
@@ -745,10 +745,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionLightsOutDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 000, 255),
 				GraphicArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 000, 255),
-				GraphicType = EventMarkerGraphicType.Note,
+				GraphicType = EventMarkerGraphicType.VerticalLine,
 				FontFamily = "Segoe UI",
 				FontSize = 18,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 
 			ScoringLightsOn = new EventMarkerUserSetting
@@ -756,10 +756,10 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				Description = EventMarkerDefinitionPredefined.EventMarkerDefinitionLightsOnDescription,
 				TextArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 000, 255),
 				GraphicArgbColor = GetArgbColor(AlphaZeroDurationText, 255, 000, 255),
-				GraphicType = EventMarkerGraphicType.Note,
+				GraphicType = EventMarkerGraphicType.VerticalLine,
 				FontFamily = "Segoe UI",
 				FontSize = 18,
-				VisualizationType = EventMarkerVisualizationType.VisibleTime | EventMarkerVisualizationType.Memo
+				VisualizationType = EventMarkerVisualizationType.TextAndGraphic
 			};
 		}
 

@@ -215,7 +215,12 @@ namespace Zendeza.Infrastructure.EegCommon.General
 
         #region Eeg Colors
 
-        public static List<Color> EegColors { get; } = EegTraceColors.ColorsRows.Select(c => c.ToWpfColor()).ToList();
+        public static List<Color> EegColors => EegColorList.Value;
+
+        private static class EegColorList
+        {
+            internal static readonly List<Color> Value = EegTraceColors.ColorsRows.Select(c => c.ToWpfColor()).ToList();
+        }
 
 
         #endregion
@@ -225,13 +230,13 @@ namespace Zendeza.Infrastructure.EegCommon.General
         public static Dictionary<UnitOfMeasure, List<Gain>> Gains { get; } =
             new Dictionary<UnitOfMeasure, List<Gain>>
             {
-                {UnitOfMeasure.Unknown, AdimensionalGains.Select(g => new Gain(g, UnitOfMeasure.Unknown)).ToList()},
-                {UnitOfMeasure.MicroV, ElectricGains.Select(g => new Gain(g, UnitOfMeasure.MicroV)).ToList()},
+                {UnitOfMeasure.Adimensional, AdimensionalGains.Select(g => new Gain(g, UnitOfMeasure.Adimensional)).ToList()},
+                {UnitOfMeasure.MicroVolt, ElectricGains.Select(g => new Gain(g, UnitOfMeasure.MicroVolt)).ToList()},
                 {UnitOfMeasure.Percent, PercentGains.Select(g => new Gain(g, UnitOfMeasure.Percent)).ToList()},
-                {UnitOfMeasure.Bpm, BpmGains.Select(g => new Gain(g, UnitOfMeasure.Bpm)).ToList()},
+                {UnitOfMeasure.BeatPerMinute, BpmGains.Select(g => new Gain(g, UnitOfMeasure.BeatPerMinute)).ToList()},
                 {UnitOfMeasure.CmH2O, CmH2OGains.Select(g => new Gain(g, UnitOfMeasure.CmH2O)).ToList()},
                 {UnitOfMeasure.MmHg, MmHgGains.Select(g => new Gain(g, UnitOfMeasure.MmHg)).ToList()},
-                {UnitOfMeasure.Celsius, CelsiusDegreeGains.Select(g => new Gain(g, UnitOfMeasure.Celsius)).ToList()}                 
+                {UnitOfMeasure.CelsiusDegree, CelsiusDegreeGains.Select(g => new Gain(g, UnitOfMeasure.CelsiusDegree)).ToList()}                 
             };
 
         public static List<BaseTime> BaseTimes { get; } = new List<BaseTime>();

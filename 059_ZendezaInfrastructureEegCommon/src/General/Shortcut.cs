@@ -20,4 +20,13 @@ namespace Zendeza.Infrastructure.EegCommon.General
         [DefaultValue(true)]
         public bool IsActive { get; set; } = true;
     }
+
+    public enum ShortcutCategoryType
+    {
+        Navigation,
+        Visualization,
+        Montage,
+        MouseWheel,
+        Miscellaneous
+    }
 }

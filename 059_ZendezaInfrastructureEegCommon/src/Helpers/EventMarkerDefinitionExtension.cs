@@ -1,4 +1,3 @@
-using Zendeza.Domain.Entities.EegCommon.Events;
 using Zendeza.Infrastructure.EegCommon.Events;
 using System;
 using System.Collections.Generic;

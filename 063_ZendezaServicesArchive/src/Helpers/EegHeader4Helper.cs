@@ -23,7 +23,7 @@ namespace Zendeza.Services.Archive.Helpers
         }
         public static Patient GetEqualsPatient(this Data.Archive.ArchiveContext archiveContext, Patient patient)
         {
-            if (Globals.DbOptions.OptId1AsPrimaryKeyEnabled && patient.PatientCode1 != string.Empty)
+            if (Domain.Archive.Globals.DbOptions.OptId1AsPrimaryKeyEnabled && patient.PatientCode1 != string.Empty)
             {
                 List<Patient> eqPatient = archiveContext.Patients.Where(p => p.PatientCode1 == patient.PatientCode1).ToList();
                 if (eqPatient.Count == 0)

@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using Common.Logging;
 using Zendeza.Data.Archive;
 using Zendeza.Domain.Archive.Entities;
-using Zendeza.Domain.Archive.FileSystem;
 using Zendeza.Domain.Archive.SpecialCases;
 using Zendeza.Domain.Archive.Types;
 using Zendeza.Framework.Utility;
@@ -393,7 +392,7 @@ namespace Zendeza.Services.Archive.Managers
 			{
 				throw new ArgumentNullException("storageResource");
 			}
-			if (storageResource.ResourceType != ResourceDescriptionType.Storage)
+			if (storageResource.ResourceType != ResourceDescriptionType.STO)
 			{
 				throw new ArgumentException("storageResource is not a storage resource");
 			}

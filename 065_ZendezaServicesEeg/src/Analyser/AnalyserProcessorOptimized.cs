@@ -31,16 +31,16 @@ namespace Zendeza.Services.Eeg.Analyser
 
                     switch (trendDefinition.TrendType)
                     {
-                        case AnalyserTrendType.SpectralDensityLogarithm:
+                        case AnalyserTrendType.Psd:
                             analyserforMonoChannel.PsdEnabled = true;
                             break;
 
                         case AnalyserTrendType.AbsolutePower:
                         case AnalyserTrendType.RelativePower:
-                        case AnalyserTrendType.MedianFrequency:
-                        case AnalyserTrendType.MeanFrequency:
-                        case AnalyserTrendType.SpectralEdgeFrequency95:
-                        case AnalyserTrendType.SpectralEdgeFrequency50:
+                        case AnalyserTrendType.Mdf:
+                        case AnalyserTrendType.Mf:
+                        case AnalyserTrendType.Sef:
+                        case AnalyserTrendType.Pf:
                             analyserforMonoChannel.PsdEnabled = true;
                             analyserforMonoChannel.FrequencyParametersEnabled = true;
                             break;
@@ -57,16 +57,16 @@ namespace Zendeza.Services.Eeg.Analyser
                             analyserforMonoChannel.BsrEnabled = true;
                             break;
 
-                        case AnalyserTrendType.TachogramMean:
-                        case AnalyserTrendType.TachogramMax:
-                        case AnalyserTrendType.TachogramMin:
-                        case AnalyserTrendType.TachogramSlope:
-                        case AnalyserTrendType.TachogramRateMax:
-                        case AnalyserTrendType.TachogramRateMin:
+                        case AnalyserTrendType.TachogramMean_sec:
+                        case AnalyserTrendType.TachogramMax_sec:
+                        case AnalyserTrendType.TachogramMin_sec:
+                        case AnalyserTrendType.TachogramMean_bpm:
+                        case AnalyserTrendType.TachogramMax_bpm:
+                        case AnalyserTrendType.TachogramMin_bpm:
                             analyserforMonoChannel.TachogramEnabled = true;
                             break;
 
-                        case AnalyserTrendType.CentralFrequencyMeanNorm:
+                        case AnalyserTrendType.Cfm:
                             analyserforMonoChannel.CfmEnabled = true;
                             break;
                     }

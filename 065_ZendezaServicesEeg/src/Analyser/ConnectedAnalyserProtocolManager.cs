@@ -294,7 +294,7 @@ namespace Zendeza.Services.Eeg.Analyser
                 }
             }
 
-            foreach (var item in analyserSettingsUnitOfWork.AnalyserProtocolRepository.GetAll())
+            foreach (var item in analyserSettingsUnitOfWork.AnalyserProtocolRepository.GetAll().ToList())
             {
                 if (analyserProtocols.FirstOrDefault(m => m.ID == item.ID) == null)
                 {
@@ -317,7 +317,7 @@ namespace Zendeza.Services.Eeg.Analyser
                 }
             }
 
-            foreach (var item in analyserSettingsUnitOfWork.AnalyserTrendDefinitionRepository.GetAll())
+            foreach (var item in analyserSettingsUnitOfWork.AnalyserTrendDefinitionRepository.GetAll().ToList())
             {
                 if (trendDefinitions.FirstOrDefault(m => m.ID == item.ID) == null)
                 {
@@ -340,7 +340,7 @@ namespace Zendeza.Services.Eeg.Analyser
                 }
             }
 
-            foreach (var item in analyserSettingsUnitOfWork.AnalyserIndexDefinitionRepository.GetAll())
+            foreach (var item in analyserSettingsUnitOfWork.AnalyserIndexDefinitionRepository.GetAll().ToList())
             {
                 if (indexDefinitions.FirstOrDefault(m => m.ID == item.ID) == null)
                 {
@@ -363,7 +363,7 @@ namespace Zendeza.Services.Eeg.Analyser
                 }
             }
 
-            foreach (var item in analyserSettingsUnitOfWork.AnalyserChannelRepository.GetAll())
+            foreach (var item in analyserSettingsUnitOfWork.AnalyserChannelRepository.GetAll().ToList())
             {
                 if (channels.FirstOrDefault(m => m.ID == item.ID) == null)
                 {
@@ -386,7 +386,7 @@ namespace Zendeza.Services.Eeg.Analyser
                 }
             }
 
-            foreach (var item in analyserSettingsUnitOfWork.AnalyserFrequencyBandRepository.GetAll())
+            foreach (var item in analyserSettingsUnitOfWork.AnalyserFrequencyBandRepository.GetAll().ToList())
             {
                 if (frequencybands.FirstOrDefault(m => m.ID == item.ID) == null)
                 {
@@ -397,7 +397,7 @@ namespace Zendeza.Services.Eeg.Analyser
 
         public static void SetArchivedAnalyserProtocol(MultiExamEegUnitOfWork multiExamUnitOfWork, AnalyserProtocol analyserProtocol)
         {
-            foreach (var analyser in multiExamUnitOfWork.ArchivedAnalyserProtocolRepository.GetAll())
+            foreach (var analyser in multiExamUnitOfWork.ArchivedAnalyserProtocolRepository.GetAll().ToList())
             {
                 multiExamUnitOfWork.ArchivedAnalyserProtocolRepository.Remove(analyser);
             }

@@ -18,7 +18,7 @@ namespace Zendeza.Services.Eeg.ComplexType
             {
                 var ml = MontageLine;
                 if (ml == null) return false;
-                return ml.ClippingType == ClippingType.ClippingOn;
+                return ml.ClippingType == ClippingType.Auto;
             }
         }
 

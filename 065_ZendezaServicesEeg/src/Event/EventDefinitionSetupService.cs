@@ -86,7 +86,7 @@ namespace Zendeza.Services.Eeg.Event
 
             foreach (var eventPredefined in eventDefinitions)
             {
-                eventPredefined.EntityStatus = Domain.Core.Common.Types.EntityStatus.Changed;
+                eventPredefined.EntityStatus = Domain.Core.Common.Types.EntityStatus.Modified;
             }
 
             eventDefinitionSettingsContext.EventMarkerDefinitions = eventDefinitions;

@@ -19,7 +19,7 @@ namespace Zendeza.Services.Eeg.Reference
 
             foreach (Montage montage in montages)
             {
-                montage.MontageType = MontageType.None;
+                montage.MontageType = MontageType.AsRecorded;
                 montage.Connect(connect);
             }
             return montages;

@@ -25,17 +25,17 @@ namespace Zendeza.Services.Eeg.Reference
         #region Public methods
         private static Dictionary<ReferenceType, IReferenceCalculatorStrategy> referenceCalculatorStrategy = new Dictionary<ReferenceType, IReferenceCalculatorStrategy>()
         {
-            {ReferenceType.RefNone , new G2ReferenceCalculatorStrategy()},
-            {ReferenceType.RefAvg, new AvgReferenceCalculatorStrategy()},
-            {ReferenceType.RefA1A2, new A1A2ReferenceCalculatorStrategy()},
-            {ReferenceType.RefSource, new SrcReferenceCalculatorStrategy()}
+            {ReferenceType.G2 , new G2ReferenceCalculatorStrategy()},
+            {ReferenceType.AVG, new AvgReferenceCalculatorStrategy()},
+            {ReferenceType.A1A2, new A1A2ReferenceCalculatorStrategy()},
+            {ReferenceType.SRC, new SrcReferenceCalculatorStrategy()}
         };
 
         public static List<ElectrodeData> GetReferenceElectrodeData(ReferenceType referenceType, List<ElectrodeData> electrodeDataList, Guid matrixID)
         {
             SrcMatrix srcMatrix = null;
 
-            if (referenceType == ReferenceType.RefSource)
+            if (referenceType == ReferenceType.SRC)
                 srcMatrix = srcMatrixes.FirstOrDefault(m => m.ID == matrixID);
 
             return referenceCalculatorStrategy[referenceType].Process(electrodeDataList, srcMatrix);
@@ -45,15 +45,16 @@ namespace Zendeza.Services.Eeg.Reference
         {
             List<ElectrodeData> referenceElectrodeData = GetReferenceElectrodeData(referenceType, electrodeDataList, matrixID);
 
-            if (referenceType == ReferenceType.RefSource)
+            if (referenceType == ReferenceType.SRC)
                 return referenceElectrodeData;
 
+            var referencedElectrodeDataList = new List<ElectrodeData>(electrodeDataList.Count);
             foreach (var item in electrodeDataList)
             {
                 ElectrodeData refElectrodeData = referenceElectrodeData.Find(e => e.Electrode == item.Electrode);
-                item.Data = item.Data.Zip(refElectrodeData.Data, (a, b) => a - b).ToArray();
+                referencedElectrodeDataList.Add(new ElectrodeData(item.Electrode, item.Data.Zip(refElectrodeData.Data, (a, b) => a - b).ToArray()));
             }
-            return electrodeDataList;
+            return referencedElectrodeDataList;
         } 
         #endregion
     }

@@ -1,7 +1,6 @@
 using Zendeza.Domain.ComplexTypes;
 using Zendeza.Domain.Entities;
 using Zendeza.Domain.Types;
-using Zendeza.Domain.Types.Framework;
 using Zendeza.Framework.Calculations.Analysis;
 using Zendeza.Services.Eeg.ComplexType;
 using Zendeza.Services.Eeg.Reference;
@@ -47,7 +46,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
 
             foreach (var electrode in trendDefinition.Channel.Electrodes)
             {
-                var filter = new Zendeza.Domain.ComplexTypes.Filters(Zendeza.Framework.Filtering.Types.FilterType.NONE, trendDefinition.CalculationParameters.HighPassFilter, trendDefinition.CalculationParameters.LowPassFilter, Zendeza.Framework.Filtering.Types.NotchType.NONE);
+                var filter = new Zendeza.Domain.ComplexTypes.Filters(Zendeza.Framework.Filtering.Types.FilterType.None, trendDefinition.CalculationParameters.HighPassFilter, trendDefinition.CalculationParameters.LowPassFilter, Zendeza.Framework.Filtering.Types.NotchType.None);
                 filter.Initialize(trendDefinition.Channel.SamplingFrequency, notchFilterFrequency);
                 result.Add(filter);
             }
@@ -70,15 +69,15 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
         /// <returns></returns>
         public override AnalyserTrendData Process(List<ElectrodeData> electrodeDataList)
         {
-            if (!this.TrendDefinition.IsActive || TrendDefinition.CalculationParameters.ReferenceType == Zendeza.Domain.Types.ReferenceType.EEG && this.srcMatrix == null)
+            if (!this.TrendDefinition.IsActive || TrendDefinition.CalculationParameters.ReferenceType == Zendeza.Domain.Types.ReferenceType.SRC && this.srcMatrix == null)
             {
                 return new AnalyserTrendData(this.TrendDefinition, new double[Psd.PsdArrayLength(this.TrendDefinition.NumberOfSamplesInEpoch)]);
             }
 
             electrodeDataList = ReferenceCalculator.ProcessReference(TrendDefinition.CalculationParameters.ReferenceType, electrodeDataList, this.srcMatrix?.ID ?? Guid.Empty);
 
-            var numberOfEpochs = TrendDefinition.CalculationParameters.EpochsInPeriod(this.GrandEpochPeriod.Seconds);
-            var epochShiftSeconds = TrendDefinition.CalculationParameters.EpochShiftInSeconds(this.GrandEpochPeriod.Seconds);
+            var numberOfEpochs = TrendDefinition.CalculationParameters.EpochsInPeriod((int)this.GrandEpochPeriod.TotalSeconds);
+            var epochShiftSeconds = TrendDefinition.CalculationParameters.EpochShiftInSeconds((int)this.GrandEpochPeriod.TotalSeconds);
 
             var firstElectrodeData = electrodeDataList.FirstOrDefault(e => e.Electrode == this.TrendDefinition.Channel.Electrodes.ElementAt(0));
             var secondElectrodeData = electrodeDataList.FirstOrDefault(e => e.Electrode == this.TrendDefinition.Channel.Electrodes.ElementAt(1));
@@ -148,7 +147,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
             });
 
             var frequencyBand = TrendDefinition.CalculationParameters.FrequencyBand;
-            var calculatedValue = Coherence.Process(calculatedValuesX, calculatedValuesY, calculatedValuesXY, this.F, frequencyBand.Inf, frequencyBand.Sup);
+            var calculatedValue = Coherence.Process(calculatedValuesX, calculatedValuesY, calculatedValuesXY, this.F, (double)frequencyBand.Inf, (double)frequencyBand.Sup);
 
             return new[] { calculatedValue };
         }

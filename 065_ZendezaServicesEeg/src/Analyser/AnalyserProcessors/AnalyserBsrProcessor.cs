@@ -1,9 +1,7 @@
 using Zendeza.Domain.ComplexTypes;
 using Zendeza.Domain.Entities;
 using Zendeza.Domain.Types;
-using Zendeza.Domain.Types.Framework;
 using Zendeza.Framework.Calculations.Analysis;
-using Zendeza.Framework.Types;
 using Zendeza.Services.Eeg.Analyser.Types;
 using Zendeza.Services.Eeg.ComplexType;
 using Zendeza.Services.Eeg.Reference;
@@ -98,7 +96,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
 
             if (trendDefinition.Channel.ChannelType == AnalyserChannelType.Derivation)
             {
-                var filter = new Zendeza.Domain.ComplexTypes.Filters(Zendeza.Framework.Filtering.Types.FilterType.NONE, trendDefinition.CalculationParameters.HighPassFilter, trendDefinition.CalculationParameters.LowPassFilter, Zendeza.Framework.Filtering.Types.NotchType.NONE);
+                var filter = new Zendeza.Domain.ComplexTypes.Filters(Zendeza.Framework.Filtering.Types.FilterType.None, trendDefinition.CalculationParameters.HighPassFilter, trendDefinition.CalculationParameters.LowPassFilter, Zendeza.Framework.Filtering.Types.NotchType.None);
                 filter.Initialize(trendDefinition.Channel.SamplingFrequency, notchFilterFrequency);
                 result.Add(filter);
             }
@@ -106,7 +104,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
             {
                 foreach (var electrode in trendDefinition.Channel.Electrodes)
                 {
-                    var filter = new Zendeza.Domain.ComplexTypes.Filters(Zendeza.Framework.Filtering.Types.FilterType.NONE, trendDefinition.CalculationParameters.HighPassFilter, trendDefinition.CalculationParameters.LowPassFilter, Zendeza.Framework.Filtering.Types.NotchType.NONE);
+                    var filter = new Zendeza.Domain.ComplexTypes.Filters(Zendeza.Framework.Filtering.Types.FilterType.None, trendDefinition.CalculationParameters.HighPassFilter, trendDefinition.CalculationParameters.LowPassFilter, Zendeza.Framework.Filtering.Types.NotchType.None);
                     filter.Initialize(trendDefinition.Channel.SamplingFrequency, notchFilterFrequency);
                     result.Add(filter);
                 }
@@ -117,7 +115,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
 
         public AnalyserTrendData Process(List<ElectrodeData> electrodeDataList)
         {
-            if (!this.trendDefinition.IsActive || trendDefinition.CalculationParameters.ReferenceType == Zendeza.Domain.Types.ReferenceType.EEG && this.srcMatrix == null)
+            if (!this.trendDefinition.IsActive || trendDefinition.CalculationParameters.ReferenceType == Zendeza.Domain.Types.ReferenceType.SRC && this.srcMatrix == null)
             {
                 return new AnalyserTrendData(this.trendDefinition, new Double[1]);
             }
@@ -140,7 +138,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
         {
             electrodeDataList = ReferenceCalculator.ProcessReference(trendDefinition.CalculationParameters.ReferenceType, electrodeDataList, this.srcMatrix?.ID ?? Guid.Empty);
 
-            int numberOfEpochs = trendDefinition.CalculationParameters.EpochsInPeriod(this.grandEpochPeriod.Seconds);
+            int numberOfEpochs = trendDefinition.CalculationParameters.EpochsInPeriod((int)this.grandEpochPeriod.TotalSeconds);
             int channelCount = trendDefinition.Channel.Electrodes.Count();
 
             double[] bsrMax = Enumerable.Repeat(double.MinValue, channelCount).ToArray();
@@ -180,14 +178,14 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
 
             switch (this.trendDefinition.Channel.ChannelType)
             {
-                case AnalyserChannelType.Channel1PseudoMonopolar:
+                case AnalyserChannelType.Monopolar:
                     switch (this.trendDefinition.TrendType)
                     {
-                        case AnalyserTrendType.Max:
+                        case AnalyserTrendType.BsrMax:
                             return bsrMax[0];
-                        case AnalyserTrendType.Min:
+                        case AnalyserTrendType.BsrMin:
                             return bsrMin[0];
-                        case AnalyserTrendType.Mean:
+                        case AnalyserTrendType.BsrMean:
                             return bsrSum[0] / r;
                         default:
                             return 0;
@@ -195,12 +193,12 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
                 case AnalyserChannelType.Group:
                     switch (this.trendDefinition.TrendType)
                     {
-                        case AnalyserTrendType.Max:
+                        case AnalyserTrendType.BsrMax:
                             return bsrMax.Max();
-                        case AnalyserTrendType.Min:
+                        case AnalyserTrendType.BsrMin:
                             return bsrMin.Min();
-                        case AnalyserTrendType.Mean:
-                            return bsrSum.Average() / r;
+                        case AnalyserTrendType.BsrMean:
+                            return bsrSum.Sum() / r;
                         default:
                             return 0;
                     }
@@ -213,7 +211,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
         {
             electrodeDataList = ReferenceCalculator.ProcessReference(trendDefinition.CalculationParameters.ReferenceType, electrodeDataList, this.srcMatrix?.ID ?? Guid.Empty);
 
-            int numberOfEpochs = trendDefinition.CalculationParameters.EpochsInPeriod(this.grandEpochPeriod.Seconds);
+            int numberOfEpochs = trendDefinition.CalculationParameters.EpochsInPeriod((int)this.grandEpochPeriod.TotalSeconds);
 
             double bsrMax = double.MinValue;
             double bsrMin = double.MaxValue;
@@ -250,13 +248,13 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
             double result;
             switch (this.trendDefinition.TrendType)
             {
-                case AnalyserTrendType.Max:
+                case AnalyserTrendType.BsrMax:
                     result = bsrMax;
                     break;
-                case AnalyserTrendType.Min:
+                case AnalyserTrendType.BsrMin:
                     result = bsrMin;
                     break;
-                case AnalyserTrendType.Mean:
+                case AnalyserTrendType.BsrMean:
                     result = bsrMean / r;
                     break;
                 default:

@@ -1,7 +1,6 @@
 using Zendeza.Domain.ComplexTypes;
 using Zendeza.Domain.Entities;
 using Zendeza.Domain.Types;
-using Zendeza.Domain.Types.Framework;
 using Zendeza.Framework.Calculations.Analysis;
 using Zendeza.Services.Eeg.ComplexType;
 using Zendeza.Services.Eeg.Reference;
@@ -75,7 +74,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
 
         public AnalyserTrendData Process(List<ElectrodeData> electrodeDataList)
         {
-            if (!this.trendDefinition.IsActive || trendDefinition.CalculationParameters.ReferenceType == Zendeza.Domain.Types.ReferenceType.EEG && this.srcMatrix == null)
+            if (!this.trendDefinition.IsActive || trendDefinition.CalculationParameters.ReferenceType == Zendeza.Domain.Types.ReferenceType.SRC && this.srcMatrix == null)
             {
                 return new AnalyserTrendData(this.trendDefinition, new Double[2]);
             }
@@ -122,7 +121,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
 
             switch (this.trendDefinition.Channel.ChannelType)
             {
-                case AnalyserChannelType.Channel1PseudoMonopolar:
+                case AnalyserChannelType.Monopolar:
                     return new Tuple<double, double>(cfmMin[0], cfmMax[0]);
                 case AnalyserChannelType.Group:
                     return new Tuple<double, double>(cfmMin.Min(), cfmMax.Max());

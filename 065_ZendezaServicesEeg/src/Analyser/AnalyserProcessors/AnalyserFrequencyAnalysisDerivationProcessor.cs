@@ -50,7 +50,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
         /// <returns></returns>
         private Filters InitializeFilters(AnalyserTrendDefinition trendDefinition, double notchFilterFrequency)
         {
-            Filters filters = new Filters(FilterType.NONE, trendDefinition.CalculationParameters.HighPassFilter, trendDefinition.CalculationParameters.LowPassFilter, NotchType.NONE);
+            Filters filters = new Filters(FilterType.None, trendDefinition.CalculationParameters.HighPassFilter, trendDefinition.CalculationParameters.LowPassFilter, NotchType.None);
             filters.Initialize(trendDefinition.Channel.SamplingFrequency, notchFilterFrequency);
             return filters;
         }
@@ -76,15 +76,15 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
         public override AnalyserTrendData Process(List<ElectrodeData> electrodeDataList)
         {
             if (!TrendDefinition.IsActive ||
-                (TrendDefinition.CalculationParameters.ReferenceType == ReferenceType.SourceMatrix && srcMatrix == null))
+                (TrendDefinition.CalculationParameters.ReferenceType == ReferenceType.SRC && srcMatrix == null))
             {
                 return new AnalyserTrendData(TrendDefinition, new double[Psd.PsdArrayLength(TrendDefinition.NumberOfSamplesInEpoch)]);
             }
 
             electrodeDataList = ReferenceCalculator.ProcessReference(TrendDefinition.CalculationParameters.ReferenceType, electrodeDataList, srcMatrix?.ID ?? Guid.Empty);
 
-            int fftEpochsInPeriod = TrendDefinition.CalculationParameters.FftEpochsInPeriod(GrandEpochPeriod.Seconds);
-            int epochShiftInSeconds = TrendDefinition.CalculationParameters.EpochShiftInSeconds(GrandEpochPeriod.Seconds);
+            int fftEpochsInPeriod = TrendDefinition.CalculationParameters.FftEpochsInPeriod((int)GrandEpochPeriod.TotalSeconds);
+            int epochShiftInSeconds = TrendDefinition.CalculationParameters.EpochShiftInSeconds((int)GrandEpochPeriod.TotalSeconds);
 
             int validEpochs = 0;
             foreach (Electrode electrode in TrendDefinition.Channel.Electrodes)
@@ -144,36 +144,36 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
                 psdValues[i] /= numberOfEpochs;
             });
 
-            if (CalculationType == AnalyserCalculationType.POWER)
+            if (CalculationType == AnalyserCalculationType.Psd)
             {
                 return psdValues;
             }
 
             FrequencyBand frequencyBandRange = TrendDefinition.CalculationParameters.FrequencyBand;
-            Tuple<double, double, double, double, double, double> frequencyParameters = FrequencyParameters.Process(psdValues, psdValues.Length, F, frequencyBandRange.Inf, frequencyBandRange.Sup);
+            Tuple<double, double, double, double, double, double> frequencyParameters = FrequencyParameters.Process(psdValues, psdValues.Length, F, (double)frequencyBandRange.Inf, (double)frequencyBandRange.Sup);
             switch (TrendDefinition.TrendType)
             {
-                case AnalyserTrendType.TOTAL_POWER:
+                case AnalyserTrendType.AbsolutePower:
                     {
                         return new double[] { frequencyParameters.Item1 };
                     }
-                case AnalyserTrendType.MAXIMUM_FREQUENCY:
+                case AnalyserTrendType.Pf:
                     {
                         return new double[] { frequencyParameters.Item2 };
                     }
-                case AnalyserTrendType.AVERAGE_FREQUENCY:
+                case AnalyserTrendType.Mf:
                     {
                         return new double[] { frequencyParameters.Item3 };
                     }
-                case AnalyserTrendType.EDGE_FREQUENCY:
+                case AnalyserTrendType.Sef:
                     {
                         return new double[] { frequencyParameters.Item4 };
                     }
-                case AnalyserTrendType.FM:
+                case AnalyserTrendType.Mdf:
                     {
                         return new double[] { frequencyParameters.Item5 };
                     }
-                case AnalyserTrendType.PERCENTAGE:
+                case AnalyserTrendType.RelativePower:
                     {
                         return new double[] { frequencyParameters.Item6 };
                     }

@@ -39,7 +39,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
             GrandEpochPeriod = grandEpochPeriod;
 
             N = trendDefinition.NumberOfSamplesInEpoch;
-            Tp = trendDefinition.CalculationParameters.EpochFft.Seconds;
+            Tp = trendDefinition.CalculationParameters.EpochFft.TotalSeconds;
             T = Tp / (float)N;
             F = 1 / Tp;
             Fp = 1 / T;
@@ -158,8 +158,8 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
             double[] calculatedValues = null;
             switch (TrendDefinition.TrendType)
             {
-                case AnalyserTrendType.POWER_SPECTRUM:
-                case AnalyserTrendType.COHERENCE:
+                case AnalyserTrendType.Psd:
+                case AnalyserTrendType.AverageCoherence:
                     {
                         int length = Psd.PsdArrayLength(TrendDefinition.NumberOfSamplesInEpoch);
                         calculatedValues = new double[length];
@@ -169,12 +169,12 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
                         }
                         break;
                     }
-                case AnalyserTrendType.TOTAL_POWER:
-                case AnalyserTrendType.MAXIMUM_FREQUENCY:
-                case AnalyserTrendType.AVERAGE_FREQUENCY:
-                case AnalyserTrendType.EDGE_FREQUENCY:
-                case AnalyserTrendType.FM:
-                case AnalyserTrendType.PERCENTAGE:
+                case AnalyserTrendType.AbsolutePower:
+                case AnalyserTrendType.Pf:
+                case AnalyserTrendType.Mf:
+                case AnalyserTrendType.Sef:
+                case AnalyserTrendType.Mdf:
+                case AnalyserTrendType.RelativePower:
                     {
                         calculatedValues = new double[1];
                         calculatedValues[0] = currVal;

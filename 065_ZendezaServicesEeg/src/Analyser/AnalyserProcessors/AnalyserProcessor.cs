@@ -60,15 +60,15 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
 
             switch (item.TrendType)
             {
-                case AnalyserTrendType.POWER_SPECTRUM:
-                case AnalyserTrendType.TOTAL_POWER:
-                case AnalyserTrendType.MAXIMUM_FREQUENCY:
-                case AnalyserTrendType.AVERAGE_FREQUENCY:
-                case AnalyserTrendType.EDGE_FREQUENCY:
-                case AnalyserTrendType.FM:
-                case AnalyserTrendType.PERCENTAGE:
+                case AnalyserTrendType.Psd:
+                case AnalyserTrendType.AbsolutePower:
+                case AnalyserTrendType.Pf:
+                case AnalyserTrendType.Mf:
+                case AnalyserTrendType.Sef:
+                case AnalyserTrendType.Mdf:
+                case AnalyserTrendType.RelativePower:
                     {
-                        if(item.Channel.ChannelType == AnalyserChannelType.DERIVATION)
+                        if(item.Channel.ChannelType == AnalyserChannelType.Derivation)
                         {
                             analyserTrendProcessor = new AnalyserFrequencyAnalysisDerivationProcessor(item, grandEpoch, srcMatrix, notchFilterFrequency);
                         }
@@ -78,41 +78,41 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
                         }
                         break;
                     }
-                case AnalyserTrendType.COHERENCE:
+                case AnalyserTrendType.AverageCoherence:
                     {
                         analyserTrendProcessor = new AnalyserAverageCoherenceProcessor(item, grandEpoch, srcMatrix, notchFilterFrequency);
                         break;
                     }
-                case AnalyserTrendType.WT:
-                case AnalyserTrendType.LOG_WT:
-                case AnalyserTrendType.NORM_WT:
+                case AnalyserTrendType.BsrMax:
+                case AnalyserTrendType.BsrMin:
+                case AnalyserTrendType.BsrMean:
                     {
                         analyserTrendProcessor = new AnalyserBsrProcessor(item, grandEpoch, srcMatrix, notchFilterFrequency);
                         break;
                     }
-                case AnalyserTrendType.AVERAGE_SIGNAL:
-                case AnalyserTrendType.ENVELOPE_SIGNAL:
-                case AnalyserTrendType.APR:
+                case AnalyserTrendType.SignalValueMax:
+                case AnalyserTrendType.SignalValueMin:
+                case AnalyserTrendType.SignalValueMean:
                     {
                         analyserTrendProcessor = new AnalyserSignalProcessor(item, grandEpoch, srcMatrix, notchFilterFrequency);
                         break;
                     }
-                case AnalyserTrendType.HR:
-                case AnalyserTrendType.P2P_HR:
-                case AnalyserTrendType.T_T:
-                case AnalyserTrendType.HF:
-                case AnalyserTrendType.LF:
-                case AnalyserTrendType.LF_HF:
+                case AnalyserTrendType.TachogramMax_bpm:
+                case AnalyserTrendType.TachogramMin_bpm:
+                case AnalyserTrendType.TachogramMean_bpm:
+                case AnalyserTrendType.TachogramMax_sec:
+                case AnalyserTrendType.TachogramMin_sec:
+                case AnalyserTrendType.TachogramMean_sec:
                     {
                         analyserTrendProcessor = new AnalyserTachogramProcessor(item, grandEpoch, notchFilterFrequency);
                         break;
                     }
-                case AnalyserTrendType.CFM:
+                case AnalyserTrendType.Cfm:
                     {
                         analyserTrendProcessor = new AnalyserCfmProcessor(item, grandEpoch, srcMatrix);
                         break;
                     }
-                case AnalyserTrendType.NUMERICAL_VALUE:
+                case AnalyserTrendType.NumericalValue:
                     {
                         analyserTrendProcessor = new AnalyserNumericalValueProcessor(item, grandEpoch);
                         break;

@@ -37,7 +37,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
 
             if (trendDefinition.Channel.ChannelType == AnalyserChannelType.Derivation)
             {
-                Zendeza.Domain.ComplexTypes.Filters f = new Filters(FilterType.HighPass, trendDefinition.CalculationParameters.HighPassFilter, trendDefinition.CalculationParameters.LowPassFilter);
+                Zendeza.Domain.ComplexTypes.Filters f = new Filters(FilterType.Iir, trendDefinition.CalculationParameters.HighPassFilter, trendDefinition.CalculationParameters.LowPassFilter, NotchType.None);
                 f.Initialize(trendDefinition.Channel.SamplingFrequency, notchFilterFrequency);
                 filterList.Add(f);
             }
@@ -45,7 +45,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
             {
                 foreach (var e in trendDefinition.Channel.Electrodes)
                 {
-                    Zendeza.Domain.ComplexTypes.Filters f = new Filters(FilterType.HighPass, trendDefinition.CalculationParameters.HighPassFilter, trendDefinition.CalculationParameters.LowPassFilter);
+                    Zendeza.Domain.ComplexTypes.Filters f = new Filters(FilterType.Iir, trendDefinition.CalculationParameters.HighPassFilter, trendDefinition.CalculationParameters.LowPassFilter, NotchType.None);
                     f.Initialize(trendDefinition.Channel.SamplingFrequency, notchFilterFrequency);
                     filterList.Add(f);
                 }
@@ -56,7 +56,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
 
         public AnalyserTrendData Process(List<ElectrodeData> electrodeDataList)
         {
-            if (!trendDefinition.IsActive || (trendDefinition.CalculationParameters.ReferenceType == ReferenceType.Srm && srcMatrix == null))
+            if (!trendDefinition.IsActive || (trendDefinition.CalculationParameters.ReferenceType == ReferenceType.SRC && srcMatrix == null))
             {
                 return new AnalyserTrendData(trendDefinition, new double[] { 0 });
             }
@@ -108,13 +108,13 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
 
             switch (trendDefinition.TrendType)
             {
-                case AnalyserTrendType.Max:
+                case AnalyserTrendType.SignalValueMax:
                     value = max;
                     break;
-                case AnalyserTrendType.Min:
+                case AnalyserTrendType.SignalValueMin:
                     value = min;
                     break;
-                case AnalyserTrendType.Avg:
+                case AnalyserTrendType.SignalValueMean:
                     value = avg / trendDefinition.Channel.Electrodes.Count();
                     break;
                 default:
@@ -162,13 +162,13 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
 
             switch (trendDefinition.TrendType)
             {
-                case AnalyserTrendType.Max:
+                case AnalyserTrendType.SignalValueMax:
                     value = max;
                     break;
-                case AnalyserTrendType.Min:
+                case AnalyserTrendType.SignalValueMin:
                     value = min;
                     break;
-                case AnalyserTrendType.Avg:
+                case AnalyserTrendType.SignalValueMean:
                     value = avg / trendDefinition.Channel.Electrodes.Count();
                     break;
                 default:

@@ -3,6 +3,7 @@ using Zendeza.Domain.Entities;
 using Zendeza.Domain.Types;
 using Zendeza.Framework.Calculations;
 using Zendeza.Framework.Calculations.Analysis;
+using Zendeza.Framework.Filtering.Types;
 using Zendeza.Services.Eeg.Analyser.Types;
 using Zendeza.Services.Eeg.ComplexType;
 using System;
@@ -52,7 +53,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
 
         private Zendeza.Domain.ComplexTypes.Filters InitializeFilters(AnalyserTrendDefinition trendDefinition, double notchFilterFrequency)
         {
-            Zendeza.Domain.ComplexTypes.Filters f = new Filters(FilterType.BandPass, fHighPass, fLowPass);
+            Zendeza.Domain.ComplexTypes.Filters f = new Filters(FilterType.KaiserFir, fHighPass, fLowPass, NotchType.None);
             f.Initialize(trendDefinition.Channel.SamplingFrequency, notchFilterFrequency);
 
             return f;
@@ -83,7 +84,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
 
             if (electrodeData == null)
             {
-                return null;
+                return new AnalyserTrendData(trendDefinition, new double[] { 0 });
             }
 
             double max = 0;
@@ -145,26 +146,26 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
 
             switch (trendDefinition.TrendType)
             {
-                case AnalyserTrendType.HRMax:
+                case AnalyserTrendType.TachogramMax_bpm:
                     value = min != 0 ? 60.0D / min : 0;
                     break;
-                case AnalyserTrendType.HRMin:
+                case AnalyserTrendType.TachogramMin_bpm:
                     value = max != 0 ? 60.0D / max : 0;
                     break;
-                case AnalyserTrendType.HRAvg:
+                case AnalyserTrendType.TachogramMean_bpm:
                     value = avg != 0 ? 60.0D / avg : 0;
                     break;
-                case AnalyserTrendType.RRMax:
+                case AnalyserTrendType.TachogramMax_sec:
                     value = max;
                     break;
-                case AnalyserTrendType.RRMin:
+                case AnalyserTrendType.TachogramMin_sec:
                     value = min;
                     break;
-                case AnalyserTrendType.RRAvg:
+                case AnalyserTrendType.TachogramMean_sec:
                     value = avg;
                     break;
                 default:
-                    return null;
+                    return new AnalyserTrendData(trendDefinition, new double[] { 0 });
             }
 
             return new AnalyserTrendData(trendDefinition, new double[] { value });

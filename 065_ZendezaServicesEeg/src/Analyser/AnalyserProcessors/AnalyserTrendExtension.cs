@@ -10,33 +10,33 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
         {
             switch (trendDefinition.TrendType)
             {
-                case AnalyserTrendType.SpectrogramArea:
+                case AnalyserTrendType.Psd:
                     return AnalyserCalculationType.Psd;
-                case AnalyserTrendType.PeakFrequency:
-                case AnalyserTrendType.BandPower:
-                case AnalyserTrendType.RelativeBandPower:
-                case AnalyserTrendType.SpectralEdgeFrequency:
-                case AnalyserTrendType.Theta1:
-                case AnalyserTrendType.Theta2:
+                case AnalyserTrendType.Pf:
+                case AnalyserTrendType.AbsolutePower:
+                case AnalyserTrendType.RelativePower:
+                case AnalyserTrendType.Sef:
+                case AnalyserTrendType.Mdf:
+                case AnalyserTrendType.Mf:
                     return AnalyserCalculationType.FrequencyParameters;
-                case AnalyserTrendType.Coherence:
+                case AnalyserTrendType.AverageCoherence:
                     return AnalyserCalculationType.AverageCoherence;
-                case AnalyserTrendType.Max:
-                case AnalyserTrendType.Min:
-                case AnalyserTrendType.Avg:
+                case AnalyserTrendType.SignalValueMax:
+                case AnalyserTrendType.SignalValueMin:
+                case AnalyserTrendType.SignalValueMean:
                     return AnalyserCalculationType.Signal;
-                case AnalyserTrendType.Burst:
-                case AnalyserTrendType.Suppression:
-                case AnalyserTrendType.Suppression2:
+                case AnalyserTrendType.BsrMax:
+                case AnalyserTrendType.BsrMin:
+                case AnalyserTrendType.BsrMean:
                     return AnalyserCalculationType.Bsr;
-                case AnalyserTrendType.HRMax:
-                case AnalyserTrendType.HRMin:
-                case AnalyserTrendType.HRAvg:
-                case AnalyserTrendType.RRMax:
-                case AnalyserTrendType.RRMin:
-                case AnalyserTrendType.RRAvg:
+                case AnalyserTrendType.TachogramMax_bpm:
+                case AnalyserTrendType.TachogramMin_bpm:
+                case AnalyserTrendType.TachogramMean_bpm:
+                case AnalyserTrendType.TachogramMax_sec:
+                case AnalyserTrendType.TachogramMin_sec:
+                case AnalyserTrendType.TachogramMean_sec:
                     return AnalyserCalculationType.Tachogram;
-                case AnalyserTrendType.MedianFrequency:
+                case AnalyserTrendType.Cfm:
                     return AnalyserCalculationType.Cfm;
                 case AnalyserTrendType.NumericalValue:
                     return AnalyserCalculationType.NumericalValue;

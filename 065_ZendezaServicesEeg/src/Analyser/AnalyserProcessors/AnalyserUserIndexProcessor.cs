@@ -50,13 +50,13 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
         {
             switch (operatorType)
             {
-                case AnalyserIndexOperatorType.Multiply:
+                case AnalyserIndexOperatorType.Multiplication:
                     return x * y;
-                case AnalyserIndexOperatorType.Sum:
+                case AnalyserIndexOperatorType.Addition:
                     return x + y;
-                case AnalyserIndexOperatorType.Difference:
+                case AnalyserIndexOperatorType.Subtraction:
                     return x - y;
-                case AnalyserIndexOperatorType.AbsoluteDifference:
+                case AnalyserIndexOperatorType.AbsoluteValueSubtraction:
                     return Math.Abs(x - y);
                 default:
                     return 1;

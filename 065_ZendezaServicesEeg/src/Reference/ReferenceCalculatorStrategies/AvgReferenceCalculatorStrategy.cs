@@ -42,7 +42,7 @@ namespace Zendeza.Services.Eeg.Reference.ReferenceCalculatorStrategies
 
             foreach (var electrodeData in electrodeDatasCopy)
             {
-                if (electrodeData.Electrode.Type != ElectrodeType.Reference) continue;
+                if (electrodeData.Electrode.Type != ElectrodeType.Monopolar) continue;
 
                 Array.Copy(valueddata, 0, electrodeData.Data, 0, electrodeData.Data.Length);
             }

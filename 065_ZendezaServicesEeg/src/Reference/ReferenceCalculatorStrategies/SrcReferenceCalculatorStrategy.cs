@@ -47,17 +47,17 @@ namespace Zendeza.Services.Eeg.Reference.ReferenceCalculatorStrategies
                     }
                 }
 
-                var overFlowElectrodes = FindIndexesBigger(valueddata, electrodeData.Electrode.PhysicMax);
-                var underFlowElectrodes = FindIndexesSmaller(valueddata, electrodeData.Electrode.PhysicMin);
+                var overFlowElectrodes = FindIndexesBigger(valueddata, (double)electrodeData.Electrode.PhysicMax);
+                var underFlowElectrodes = FindIndexesSmaller(valueddata, (double)electrodeData.Electrode.PhysicMin);
 
                 foreach (var overFlowElectrode in overFlowElectrodes)
                 {
-                    valueddata[overFlowElectrode] = electrodeData.Electrode.PhysicMax;
+                    valueddata[overFlowElectrode] = (double)electrodeData.Electrode.PhysicMax;
                 }
 
                 foreach (var underFlowElectrode in underFlowElectrodes)
                 {
-                    valueddata[underFlowElectrode] = electrodeData.Electrode.PhysicMin;
+                    valueddata[underFlowElectrode] = (double)electrodeData.Electrode.PhysicMin;
                 }
 
                 Array.Copy(valueddata, electrodeDatasCopy[eegElectrodeData].Data, valueddata.Length);

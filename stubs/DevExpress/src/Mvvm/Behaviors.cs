@@ -145,3 +145,74 @@ namespace DevExpress.Mvvm.UI
         }
     }
 }
+
+namespace DevExpress.Mvvm.UI
+{
+    /// <summary>Visual-tree walks, as DevExpress.Xpf.Core.Native.LayoutTreeHelper.</summary>
+    public static class LayoutTreeHelper
+    {
+        public static System.Collections.Generic.IEnumerable<DependencyObject> GetVisualParents(DependencyObject child, DependencyObject stopAt = null)
+        {
+            return DevExpress.Xpf.Core.Native.LayoutTreeHelper.GetVisualParents(child, stopAt);
+        }
+    }
+}
+
+namespace DevExpress.Mvvm.UI
+{
+    using System.Reflection;
+    using System.Windows.Input;
+    using DevExpress.Mvvm.UI.Interactivity;
+
+    /// <summary>Runs a command when the element raises the named event, optionally passing the event arguments.</summary>
+    public class EventToCommand : Behavior
+    {
+        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register(
+            "Command", typeof(ICommand), typeof(EventToCommand), new PropertyMetadata(null));
+        public static readonly DependencyProperty CommandParameterProperty = DependencyProperty.Register(
+            "CommandParameter", typeof(object), typeof(EventToCommand), new PropertyMetadata(null));
+
+        private Delegate handler;
+        private EventInfo eventInfo;
+
+        public string EventName { get; set; }
+
+        public bool PassEventArgsToCommand { get; set; }
+
+        public ICommand Command
+        {
+            get { return (ICommand)GetValue(CommandProperty); }
+            set { SetValue(CommandProperty, value); }
+        }
+
+        public object CommandParameter
+        {
+            get { return GetValue(CommandParameterProperty); }
+            set { SetValue(CommandParameterProperty, value); }
+        }
+
+        protected override void OnAttached()
+        {
+            eventInfo = AssociatedObject.GetType().GetEvent(EventName);
+            if (eventInfo == null)
+                return;
+            var invoke = GetType().GetMethod(nameof(OnEvent), BindingFlags.NonPublic | BindingFlags.Instance);
+            handler = Delegate.CreateDelegate(eventInfo.EventHandlerType, this, invoke);
+            eventInfo.AddEventHandler(AssociatedObject, handler);
+        }
+
+        protected override void OnDetaching()
+        {
+            if (eventInfo != null && handler != null)
+                eventInfo.RemoveEventHandler(AssociatedObject, handler);
+            handler = null;
+        }
+
+        private void OnEvent(object sender, EventArgs e)
+        {
+            object parameter = PassEventArgsToCommand ? e : CommandParameter;
+            if (Command != null && Command.CanExecute(parameter))
+                Command.Execute(parameter);
+        }
+    }
+}

@@ -293,6 +293,9 @@ namespace DevExpress.Xpf.Grid
 
         public GridColumnCollection Columns { get { return columns; } }
 
+        /// <summary>The rows selected in the view.</summary>
+        public IList SelectedItems { get; } = new ObservableCollection<object>();
+
         public AutoGenerateColumnsMode AutoGenerateColumns { get; set; } = AutoGenerateColumnsMode.AddNew;
 
         public int GroupCount { get; set; }

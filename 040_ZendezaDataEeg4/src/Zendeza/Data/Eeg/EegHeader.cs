@@ -38,7 +38,7 @@ namespace Zendeza.Data.Eeg
                     throw new InvalidDataException("Trace header corrupted or not a Zendeza EEG file");
                 }
 
-                if (header4.FileVersion != ( (int)EegFileType.Eeg3 ) && header4.FileVersion != ( (int)EegFileType.Eeg4 ))
+                if (header4.FileVersion != ( (int)EegFileType.Header3 ) && header4.FileVersion != ( (int)EegFileType.Header4 ))
                 {
                     log.ErrorFormat("File type not managed: header type {0}", header4.FileVersion);
                     throw new InvalidDataException(string.Format("File type not managed: header type {0}", header4.FileVersion));

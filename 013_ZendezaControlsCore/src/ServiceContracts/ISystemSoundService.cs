@@ -1,0 +1,10 @@
+namespace Zendeza.Controls.Core.ServiceContracts
+{
+    /// <summary>
+    /// View service that plays system sounds.
+    /// </summary>
+    public interface ISystemSoundService
+    {
+        void PlayBeep();
+    }
+}

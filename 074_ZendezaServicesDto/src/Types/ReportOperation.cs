@@ -1,0 +1,13 @@
+namespace Zendeza.Services.Dto.Types
+{
+    /// <summary>
+    /// What the report editor is opened for.
+    /// </summary>
+    public enum ReportOperation
+    {
+        DEPLOYMENT,
+        MANAGEMENT,
+        COMPOSITION,
+        SaveAs
+    }
+}
