@@ -27,7 +27,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
     {
         private static readonly ILog log = LogManager.GetLogger ("filelogger");
         private readonly ResourceManager resMgr = ResourceHelper.GetResourceManagerFromAssembly (Assembly.GetExecutingAssembly ());
-        private DXWindow parentWindow;
+        private Window parentWindow;
 
         #region Properties
 
@@ -200,7 +200,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
         private void userControl_Loaded (object sender, RoutedEventArgs e)
         {
             log.Debug ("AnalyserSetup user control loading");
-            parentWindow = Window.GetWindow (this) as DXWindow;
+            parentWindow = Window.GetWindow (this);
             parentWindow.Closing += new System.ComponentModel.CancelEventHandler(parentWindow_Closing);
             log.Debug ("AnalyserSetup user control loaded");
         }

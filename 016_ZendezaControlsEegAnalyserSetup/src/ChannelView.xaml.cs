@@ -9,7 +9,6 @@ using System.Windows.Controls.Primitives;
 using Common.Logging;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Validation;
 using DevExpress.Xpf.Grid;
 using Zendeza.Controls.EegAnalyserSetup.Object;
 using Zendeza.Domain.Core.Entities;

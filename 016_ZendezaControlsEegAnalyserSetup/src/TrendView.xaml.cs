@@ -12,7 +12,6 @@ using DevExpress.Mvvm.UI;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Validation;
 using DevExpress.Xpf.Grid;
 using Zendeza.Domain.ComplexTypes;
 using Zendeza.Domain.Entities;

@@ -4,7 +4,6 @@ using DevExpress.Mvvm.UI;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Validation;
 using DevExpress.Xpf.Grid;
 using Zendeza.Domain.Entities;
 using Zendeza.Domain.Types;

@@ -43,6 +43,7 @@ namespace Zendeza.Controls.Lanrelor
         private bool _isStartingAnalysis;
         private bool _tokenValid;
         private bool _checkToken = true;
+        private AxMMBedside _activeX;
 
         #endregion Variables
 
@@ -721,7 +722,7 @@ namespace Zendeza.Controls.Lanrelor
         private void ReloadEEGInfos()
         {
             DateTime fileStart;
-            using (EegFileContext4 ctx = new EegFileContext4(EegSectionInfos[0].Source.LocalPath, new List<string>(), FileOpenMode.Read))
+            using (EegFileContext4 ctx = new EegFileContext4(EegSectionInfos[0].Source.LocalPath, new List<string>(), FileOpenMode.ReadOnly))
             {
                 fileStart = DateTime.MinValue;
                 EegSectionInfos = ctx.Sections.ConvertAll<EegSectionInfo>(i =>

@@ -78,7 +78,7 @@ namespace Zendeza.Controls.Reduction.ViewModels
                 Action execute = () =>
                 {
                     if (DataType == IntervalDataTypes.EEG)
-                        DataType = IntervalDataTypes.POLY;
+                        DataType = IntervalDataTypes.VideoEEG;
 
                     else /* IntervalDataTypes.POLY */
                          DataType = IntervalDataTypes.EEG;

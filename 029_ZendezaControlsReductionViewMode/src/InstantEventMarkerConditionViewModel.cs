@@ -17,7 +17,7 @@ namespace Zendeza.Controls.Reduction.ViewModels
         {
             this.Definitions = definitions;
             if (Definition == null)
-                Definition = Definitions.Find(e => e.DurationType == Domain.Types.EventMarkerDurationType.Instant);
+                Definition = Definitions.Find(e => e.DurationType == Domain.Types.EventMarkerDurationType.ZeroDuration);
 
         }
 

@@ -121,7 +121,7 @@ namespace Zendeza.Controls.Reduction.ViewModels
 				return;
 			}
 
-			if (MatchMode == TextMatchModes.RegularExpression)
+			if (MatchMode == TextMatchModes.Advanced)
 			{
 				try
 				{

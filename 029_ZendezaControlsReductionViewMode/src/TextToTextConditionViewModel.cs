@@ -132,7 +132,7 @@ namespace Zendeza.Controls.Reduction.ViewModels
 			{
 				AddError(resMgr.GetString("StrErrorStartTextNotSet"), "StartText");
 			}
-			else if (MatchMode == TextMatchModes.RegularExpression)
+			else if (MatchMode == TextMatchModes.Advanced)
 			{
 				try
 				{
@@ -155,7 +155,7 @@ namespace Zendeza.Controls.Reduction.ViewModels
 				return;
 			}
 
-			if (MatchMode == TextMatchModes.RegularExpression)
+			if (MatchMode == TextMatchModes.Advanced)
 			{
 				try
 				{

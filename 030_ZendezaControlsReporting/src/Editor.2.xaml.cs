@@ -25,7 +25,6 @@ using System.Windows.Input;
 using System.Resources;
 using DevExpress.Xpf.Ribbon;
 using DevExpress.XtraRichEdit;
-using DevExpress.XtraRichEdit.Import;
 
 namespace Zendeza.Controls.Reporting
 {

@@ -12,16 +12,13 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Common.Logging;
 using DevExpress.Mvvm;
-using DevExpress.Xpf.Core.HandleDecorator;
 using DevExpress.Xpf.RichEdit;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.Commands;
 using DevExpress.XtraRichEdit.Services;
 using Zendeza.Controls.Reporting.Messages;
-using Zendeza.Controls.Reporting.Model;
 using Zendeza.Controls.Reporting.Objects;
-using Zendeza.Controls.Reporting.Resource.Resourcers.Ita_CtrReporting;
 using Zendeza.Controls.Reporting.Services;
 using Zendeza.Controls.Reporting.Types;
 using Zendeza.Controls.Reporting.ViewModel;
@@ -144,7 +141,9 @@ namespace Zendeza.Controls.Reporting
                                                                "Modify Report");
                             break;
                         case RepOperation.OpenModel:
-
+                            Control.Document.SaveDocument(((RichEditControl)Control).Options.DocumentSaveOptions.CurrentFileName,
+                                                          DocumentFormat.OpenXml);
+                            ((RichEditControl)Control).Modified = false;
                             eventUri = "Modify Report Model  " +
                                        ((RichEditControl)Control).Options.DocumentSaveOptions.CurrentFileName;
                             var arg2 = new AuditLogInfoEventArgs((int)AuditLogEventId.ReportModelModify, eventUri,

@@ -96,6 +96,10 @@ namespace Zendeza.Data.Eeg4
                 {
                     LockingCpuName = header4.CpuName;
                 }
+                else
+                {
+                    this.SetLockingStatus(header4, true);
+                }
 
                 //Connect
                 this.connectSerializer = new ConnectSerializer(Stream, header4.DescOrder, header4.DescElectrode,

@@ -17,6 +17,9 @@ using System.Xml.Serialization;
 using CommunityToolkit.Mvvm.DependencyInjection;
 using DevExpress.Mvvm;
 using Microsoft.Extensions.DependencyInjection;
+using Zendeza.Controls.Reporting;
+using Zendeza.Controls.Reporting.Objects;
+using Zendeza.Controls.Reporting.Types;
 using Zendeza.Controls.Settings.Options;
 using Zendeza.Controls.Settings.ViewModel;
 using Zendeza.Domain.ComplexTypes;
@@ -89,6 +92,8 @@ namespace Zendeza.EegReviewX
             Messenger.Default.Register<MessageOpenCreateReport>(this, OnOpenCreateReport);
             Messenger.Default.Register<MessageCopyToReport>(this, OnCopyToReport);
             Messenger.Default.Register<MessageReportModelSelected>(this, OnReportModelSelected);
+            Messenger.Default.Register<Zendeza.Controls.Reporting.Messages.MessageCreateNewReport>(this, m => NotifyNewFileCreated(m.ID));
+            Messenger.Default.Register<Zendeza.Controls.Reporting.Messages.MessageCreateNewAnamnesis>(this, m => NotifyNewFileCreated(m.ID));
         }
 
         /// <summary>
@@ -354,7 +359,7 @@ namespace Zendeza.EegReviewX
             var reportService = new ReportService(ReportOperation.COMPOSITION);
             if (!reportService.OpenReport(openMode, EegReviewer.DefaultSettingsPath, fileType, visitContext))
                 return false;
-            ShowReportWindow(reportService);
+            ShowReportWindow(reportService, RepOperation.OpenReport);
             return true;
         }
 
@@ -363,7 +368,7 @@ namespace Zendeza.EegReviewX
             var reportService = new ReportService(ReportOperation.DEPLOYMENT);
             if (!reportService.CreateNewReport(EegReviewer.DefaultSettingsPath, destinationPath, visitContext))
                 return false;
-            ShowReportWindow(reportService);
+            ShowReportWindow(reportService, RepOperation.CreateReport);
             return true;
         }
 
@@ -372,16 +377,21 @@ namespace Zendeza.EegReviewX
             var reportService = new ReportService(ReportOperation.DEPLOYMENT);
             if (!reportService.CreateNewAnamnesis(EegReviewer.DefaultSettingsPath, destinationPath, visitContext))
                 return false;
-            ShowReportWindow(reportService);
+            ShowReportWindow(reportService, RepOperation.CreateReport);
             return true;
         }
 
         /// <summary>
-        /// Lists the report models of the folder so one can be picked.
+        /// Opens the report editor on the report models and blocks of the folder, to open, duplicate,
+        /// rename, delete and create them.
         /// </summary>
         public bool OpenManageModels(string pathModels)
         {
-            return OpenModelsWindow(pathModels, ReportOperation.MANAGEMENT, null);
+            var reportService = new ReportService(ReportOperation.MANAGEMENT);
+            if (!reportService.OpenModels(pathModels))
+                return false;
+            ShowReportWindow(reportService, RepOperation.ManageModels);
+            return true;
         }
 
         private bool OpenModelsWindow(string pathModels, ReportOperation operation, VisitContext visitContext)
@@ -400,7 +410,7 @@ namespace Zendeza.EegReviewX
             return true;
         }
 
-        private void ShowReportWindow(ReportService reportService)
+        private WindowReport ShowReportWindow(ReportService reportService, RepOperation operation)
         {
             int id = ++lastWindowId;
             reportService.CreatedNewReport += (s, e) => NewFileCreated?.Invoke(this, e);
@@ -409,7 +419,69 @@ namespace Zendeza.EegReviewX
             window.Closed += (s, e) => Messenger.Default.Send(new MessageCloseWindow { MessageType = MessageCloseWindowType.WindowReport, WindowId = id });
             reportServices[id] = reportService;
             reportWindows[id] = window;
+            SetUpEditor(window.Editor, id, reportService, operation);
             window.Show();
+            return window;
+        }
+
+        /// <summary>
+        /// Hands the report service's documents, models, blocks and merge fields to the editor, mode first
+        /// (the lists and the selected report are read in that mode).
+        /// </summary>
+        private static void SetUpEditor(Editor editor, int id, ReportService reportService, RepOperation operation)
+        {
+            editor.ID = id;
+            editor.Operation = operation;
+            editor.ResourceConnectionString = reportService.GetResourceConnectionString();
+            var visit = reportService.VisitContext;
+            if (visit != null)
+            {
+                editor.ResourceID = visit.ResourceId;
+                editor.PatientID = visit.PatientId;
+                editor.Fields = ToRepFields(reportService.GetFields());
+            }
+            if (reportService.GetReportModels() != null)
+                editor.ReportModelList = reportService.GetReportModels().Select(m => new RepModelElement
+                {
+                    FilePath = m.FilePath,
+                    RepModelType = m.ModelType == ReportModelType.User ? RepModelType.User : RepModelType.WholeUsers
+                }).ToList();
+            if (reportService.GetReportBlocks() != null)
+                editor.ReportBlockList = reportService.GetReportBlocks().Select(b => new RepBlockElement
+                {
+                    FilePath = b.FilePath,
+                    RepBlockType = b.BlockType == ReportBlockType.User ? RepBlockType.User : RepBlockType.WholeUsers
+                }).ToList();
+            if (operation == RepOperation.ManageModels)
+                return;
+            editor.ReportList = reportService.GetReports().Select(ToRepElement).ToList();
+            editor.SelectedReport = ToRepElement(reportService.GetSelectedReport());
+        }
+
+        private static RepElement ToRepElement(ReportElement report)
+        {
+            RepExamFileCanModify modifiable;
+            if (!Enum.TryParse(report.Modifiable.ToString(), out modifiable))
+                modifiable = report.Modifiable == ExamFileCanModifyDto.No ? RepExamFileCanModify.ReadOnlyFileSystem : RepExamFileCanModify.Yes;
+            RepType type = report.ReportType == ReportType.Anamnesis ? RepType.Anamnesis
+                : report.ReportType == ReportType.None ? RepType.Unknown : RepType.Report;
+            return new RepElement(report.FilePath, null, type, modifiable);
+        }
+
+        private static RepFields ToRepFields(ReportFields f)
+        {
+            return new RepFields
+            {
+                FirstName = f.FirstName, LastName = f.LastName, BirthDate = f.BirthDate, Info = f.Info, Maiden = f.Maiden,
+                Street = f.Street, City = f.City, Province = f.Province, Country = f.Country, Zip = f.Zip,
+                TelephoneHome = f.TelephoneHome, TelephoneWork = f.TelephoneWork,
+                Sex = f.Sex ? Resources.EegReviewXResource.StrMale : Resources.EegReviewXResource.StrFemale,
+                Height = f.Height, Weight = f.Weight, InsuranceNumber = f.InsuranceNumber, InsuranceCompany = f.InsuranceCompany,
+                Doctor = f.Doctor, Hospital = f.Hospital, Marker = f.Marker, ID1 = f.ID1, ID2 = f.ID2,
+                ExamCode = f.ExamCode, ExamDoctor = f.ExamDoctor, ExamTechnician = f.ExamTechnician, ExamRequiring = f.ExamRequiring,
+                ExamHospital = f.ExamHospital, ExamComment = f.ExamComment, ExamRecordingDate = f.ExamRecordingDate,
+                PatientComment = f.PatientComment, ExamMarker = f.ExamMarker
+            };
         }
 
         private void OnOpenCreateReport(MessageOpenCreateReport message)
@@ -422,6 +494,13 @@ namespace Zendeza.EegReviewX
                 OpenReportWindow((int)FileOpenMode.Edit, Editor, ExamFileTypeIdDto.Odt, eegService.VisitContext);
             else
                 OpenModelsWindow(EegReviewer.DefaultSettingsPath, ReportOperation.DEPLOYMENT, eegService.VisitContext);
+        }
+
+        /// <summary>The editor of that window saved its new report or anamnesis for the first time.</summary>
+        private void NotifyNewFileCreated(int windowId)
+        {
+            if (reportServices.TryGetValue(windowId, out ReportService reportService))
+                reportService.NotifyNewFileCreated();
         }
 
         private void OnCopyToReport(MessageCopyToReport message)
@@ -441,9 +520,11 @@ namespace Zendeza.EegReviewX
             reportModelVisits.Remove(message.Id);
             var eegPath = visitContext.ExamFiles[0].PathFileEeg;
             var destination = Path.Combine(Path.GetDirectoryName(eegPath), Path.GetFileNameWithoutExtension(eegPath) + Path.GetExtension(message.Item.FullPath));
-            if (!File.Exists(destination))
-                File.Copy(message.Item.FullPath, destination);
-            CreateNewReportWindow(Editor, destination, visitContext);
+            var reportService = new ReportService(ReportOperation.DEPLOYMENT);
+            if (!reportService.CreateNewReport(EegReviewer.DefaultSettingsPath, destination, visitContext))
+                return;
+            // The editor fills the chosen model with the visit's fields and writes it to the destination on save.
+            ShowReportWindow(reportService, RepOperation.CreateReport).Editor.ViewModel.OpenDocument(message.Item);
         }
 
         /// <summary>

@@ -65,6 +65,18 @@ namespace Zendeza.EegReviewX.Services
 
         public VisitContext VisitContext { get; private set; }
 
+        /// <summary>
+        /// Tells the host that the editor wrote the new report or anamnesis to its temporary path.
+        /// </summary>
+        public void NotifyNewFileCreated()
+        {
+            var exam = VisitContext.ExamFiles.FirstOrDefault();
+            if (reportType == ReportType.Anamnesis)
+                CreatedNewAnamnesis?.Invoke(this, new NewExamCreatedEventArgs(VisitContext.ResourceId, VisitContext.PatientId, (int)ReportTypeId, tempFullPath, string.Empty));
+            else
+                CreatedNewReport?.Invoke(this, new NewFileCreatedEventArgs(VisitContext.ResourceId, VisitContext.PatientId, exam == null ? 0 : exam.ExamId, (int)ReportTypeId, tempFullPath));
+        }
+
         public void UpdateReportFilePath(string tempPath, string finalPath)
         {
             if (reportContext != null)

@@ -14,11 +14,11 @@ namespace Zendeza.Infrastructure.Reduction
     {
         /// <summary>
         /// The regular expression of a simple pattern where "*" stands for any text and "?" for one character,
-        /// matched against the whole text.
+        /// matched against the whole text, ignoring case as the exact match does.
         /// </summary>
         public static string WildCardRegexRule(string pattern)
         {
-            return "^" + Regex.Escape(pattern).Replace("\\*", ".*").Replace("\\?", ".") + "$";
+            return "(?i)^" + Regex.Escape(pattern).Replace("\\*", ".*").Replace("\\?", ".") + "$";
         }
 
         /// <summary>

@@ -224,9 +224,9 @@ namespace Zendeza.Services.Print
         /// </summary>
         public Size PageSizeInCm
         {
-            set => PageSize = new Size(value.Width / PPI, value.Height / PPI);
+            set => PageSize = new Size(value.Width / CM_PER_INCH * PPI, value.Height / CM_PER_INCH * PPI);
 
-            get => new Size(_pageSize.Width * PX_CM_RATIO, _pageSize.Height * PX_CM_RATIO);
+            get => new Size(_pageSize.Width * PX_CM_RATIO * CM_PER_INCH, _pageSize.Height * PX_CM_RATIO * CM_PER_INCH);
         }
 
         /// <summary>
@@ -234,7 +234,7 @@ namespace Zendeza.Services.Print
         /// </summary>
         public Size PageSizeInInch
         {
-            set => PageSize = new Size(value.Width / PPI, value.Height / PPI);
+            set => PageSize = new Size(value.Width * PPI, value.Height * PPI);
 
             get => new Size(_pageSize.Width * PX_INCH_RATIO, _pageSize.Height * PX_INCH_RATIO);
         }
@@ -472,11 +472,11 @@ namespace Zendeza.Services.Print
                 }
             }
 
-            if (_printSettings.PageSpeed == 0)
+            if (_printSettings.PageSpeed <= 0)
             {
                 if (montage.BaseTime.IsPageSpeed)
                 {
-                    _pageSpeedCm = montage.BaseTime.PageSpeedCmSec;
+                    _pageSpeedCm = (double)montage.BaseTime.PageSpeedCmSec;
                 }
                 else
                 {
@@ -858,12 +858,12 @@ namespace Zendeza.Services.Print
                             case PrintGridType.Thin:
                                 backgroundDrawer2.DrawGrid(bitmapInterval, Colors.Black, pageInterval.Start,
                                                            pageInterval.Duration,
-                                                           showRuler: false, showGrid: true);
+                                                           showSubGrid: false, showGridSeconds: true);
                                 break;
                             case PrintGridType.Thick:
                                 backgroundDrawer2.DrawGrid(bitmapInterval, Colors.Black, pageInterval.Start,
                                                            pageInterval.Duration,
-                                                           showRuler: true, showGrid: true);
+                                                           showSubGrid: true, showGridSeconds: true);
                                 break;
                             case PrintGridType.None:
                                 break;
@@ -885,7 +885,7 @@ namespace Zendeza.Services.Print
 
                         List<Controls.Core.Objects.Marker> mks = MarkerConverter.Convert(markers, montageLines);
                         markersDrawer2.Draw(ctx, source, mks, montageLines.Count, pageInterval.Start,
-                                            pageInterval.Duration);
+                                            pageInterval.Duration, false);
 
 
                         // Image to Page

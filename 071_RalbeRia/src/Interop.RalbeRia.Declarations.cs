@@ -69,6 +69,40 @@ namespace RalbeRia
         [DispId(18)] object Patient { [return: MarshalAs(UnmanagedType.IDispatch)] get; }
     }
 
+    // Properties of the processor, settings and licence objects that 026 reads (their dispatch ids are not
+    // known here: the next free ids of each interface are used).
+    public partial interface _DProcessor
+    {
+        [DispId(7)] double ProcessDuration { get; }
+        [DispId(8)] string ResultsFile { [return: MarshalAs(UnmanagedType.BStr)] get; }
+    }
+
+    public partial class ProcessorClass
+    {
+        [DispId(7)] public virtual extern double ProcessDuration { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; }
+        [DispId(8)] public virtual extern string ResultsFile { [return: MarshalAs(UnmanagedType.BStr)] [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; }
+    }
+
+    public partial interface _DSettings
+    {
+        [DispId(4)] bool UserControl { get; set; }
+    }
+
+    public partial class DSettingsClass
+    {
+        [DispId(4)] public virtual extern bool UserControl { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] set; }
+    }
+
+    public partial interface _DLicense
+    {
+        [DispId(4)] bool ReviewOnly { get; }
+    }
+
+    public partial class DLicenseClass
+    {
+        [DispId(4)] public virtual extern bool ReviewOnly { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; }
+    }
+
     public partial class MMBedsideClass
     {
         [DispId(1)] public virtual extern string ControlVersion { [return: MarshalAs(UnmanagedType.BStr)] [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] get; }

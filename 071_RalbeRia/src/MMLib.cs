@@ -50,7 +50,7 @@ namespace RalbeRia
     }
 
     [Guid("8392FA89-376B-4379-AE27-8CE9C1F0C43D"), ClassInterface(ClassInterfaceType.None), TypeLibType(TypeLibTypeFlags.FCanCreate), ComImport]
-    public class DLicenseClass : _DLicense, DLicense
+    public partial class DLicenseClass : _DLicense, DLicense
     {
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(3)]
         public virtual extern bool ShowDialog();
@@ -64,7 +64,7 @@ namespace RalbeRia
     }
 
     [ClassInterface(ClassInterfaceType.None), Guid("EC843462-6297-43D1-813A-14C2C60E16A4"), ComImport, TypeLibType(TypeLibTypeFlags.FCanCreate)]
-    public class DSettingsClass : _DSettings, DSettings
+    public partial class DSettingsClass : _DSettings, DSettings
     {
         [DispId(3), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         public virtual extern void SetOEMClient([MarshalAs(UnmanagedType.BStr)] string sName, [MarshalAs(UnmanagedType.BStr)] string sVersion);
@@ -184,7 +184,8 @@ namespace RalbeRia
         NotificationConditionsChanged = 0x79,
         EmailAlarm = 140,
         EmailSnapshot = 0x8d,
-        EmailConfirmation = 0x8e
+        EmailConfirmation = 0x8e,
+        NotificationDetection = 0x67
     }
 
     [Guid("2DAF27D2-AA9A-4DD6-BE17-92D0FD72C196")]
@@ -218,7 +219,7 @@ namespace RalbeRia
     }
 
     [ClassInterface(ClassInterfaceType.None), Guid("88130306-8D6F-42C0-8C10-2D26F20B3F22"), ComImport, TypeLibType(TypeLibTypeFlags.FCanCreate)]
-    public class ProcessorClass : _DProcessor, Processor
+    public partial class ProcessorClass : _DProcessor, Processor
     {
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(1)]
         public virtual extern void Run();
@@ -296,7 +297,7 @@ namespace RalbeRia
     }
 
     [Guid("B6C80171-2990-4BC8-BB15-4A8A317BC1DA"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch), TypeLibType(TypeLibTypeFlags.FDispatchable), ComImport]
-    public interface _DLicense
+    public partial interface _DLicense
     {
         [DispId(3), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         bool ShowDialog();

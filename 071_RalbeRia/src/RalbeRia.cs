@@ -16,7 +16,7 @@ namespace RalbeRia
     [System.Runtime.InteropServices.GuidAttribute("FC169DE5-A42B-496B-B579-756DA45E9688")]
     [System.Runtime.InteropServices.InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FDispatchable)]
-    public interface _DProcessor
+    public partial interface _DProcessor
     {
         
         [System.Runtime.InteropServices.DispIdAttribute(1)]
@@ -48,7 +48,7 @@ namespace RalbeRia
     [System.Runtime.InteropServices.GuidAttribute("43254353-330D-4361-A6A1-CDAFADAEC637")]
     [System.Runtime.InteropServices.InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FDispatchable)]
-    public interface _DSettings
+    public partial interface _DSettings
     {
         
         [System.Runtime.InteropServices.DispIdAttribute(3)]

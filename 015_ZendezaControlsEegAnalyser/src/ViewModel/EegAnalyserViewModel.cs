@@ -498,7 +498,7 @@ namespace Zendeza.Controls.EegAnalyser.ViewModel
 
                 this.InitializeAllAnalyserProtocol();
 
-                this.AnalyserPageLengths = Globals.PageLengthList;
+                this.AnalyserPageLengths = Zendeza.Infrastructure.EegCommon.Analyser.Globals.PageLengthList;
 
                 Messenger.Default.Register<NavigationMessage>(this, this.windowId, OnNavigationMessage);
                 Messenger.Default.Register<MarkingMessageType>(this, this.serviceId, OnMarkingMessage);

@@ -45,7 +45,7 @@ namespace Zendeza.Controls.EegAnalyserSetup.InternalControls
             set => SetValue(OrientationProperty, value);
         }
 
-        public static readonly DependencyProperty ColorScaleTypeProperty = DependencyProperty.Register(nameof(ColorScaleType), typeof(ColorScaleType), typeof(ColorScale), new PropertyMetadata(ColorScaleType.HeatColorScale, (d, e) => (d as ColorScale).UpdateColors()));
+        public static readonly DependencyProperty ColorScaleTypeProperty = DependencyProperty.Register(nameof(ColorScaleType), typeof(ColorScaleType), typeof(ColorScale), new PropertyMetadata(ColorScaleType.KBGRW, (d, e) => (d as ColorScale).UpdateColors()));
         /// <summary>
         /// Values below 2 are coerced up to 2 before the change callback runs, so a request for 0
         /// colors rebuilds the table with 2 bands.

@@ -99,7 +99,7 @@ namespace Zendeza.Controls.ErpManager.ViewModel
         }
 
         // Event-Marker lines for the visualization
-        public PageData<MarkerInfo> Markers
+        public PageData<Marker> Markers
         {
             get { return GetProperty(() => Markers); }
             private set { SetProperty(() => Markers, value); }
@@ -1359,9 +1359,9 @@ namespace Zendeza.Controls.ErpManager.ViewModel
                 InvNotInvElectrodeIDs = new Tuple<long, long>(-1, -1)
             };
 
-            Markers = new PageData<MarkerInfo>
+            Markers = new PageData<Marker>
             {
-                DataObjects = new List<MarkerInfo>() { GetMarkerInfoFromEventMarkerDto(eventMarker) },
+                DataObjects = new List<Marker>() { GetMarkerInfoFromEventMarkerDto(eventMarker) },
                 Groups = lineGroups
             };
 
@@ -1370,12 +1370,12 @@ namespace Zendeza.Controls.ErpManager.ViewModel
         }
 
         /// <summary>
-        /// Copies the marker and its definition's display settings into a MarkerInfo. LineIndex
+        /// Copies the marker and its definition's display settings into a Marker. LineIndex
         /// defaults to -1, and the only caller here keeps that default.
         /// </summary>
-        private MarkerInfo GetMarkerInfoFromEventMarkerDto(EventMarker eventMarker, int lineIndex = -1)
+        private Marker GetMarkerInfoFromEventMarkerDto(EventMarker eventMarker, int lineIndex = -1)
         {
-            return new MarkerInfo()
+            return new Marker()
             {
                 ID = eventMarker.ID,
                 Begin = eventMarker.Begin,

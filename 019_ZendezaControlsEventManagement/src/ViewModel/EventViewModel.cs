@@ -256,7 +256,7 @@ namespace Zendeza.Controls.EventManagement.ViewModel
                 {
                     this.commandMarkerUpdate = new DelegateCommand(() =>
                     {
-                        if (this.CommandMarkerParameter is MarkerInfo toUpdate)
+                        if (this.CommandMarkerParameter is Marker toUpdate)
                         {
                             EventMarker toUpdateMarker =
                             this.visitService.EventService.GetAllEvents().Find(evt => evt.ID == toUpdate.ID);

@@ -8,7 +8,6 @@ using DevExpress.Mvvm;
 
 using Zendeza.Controls.Export.Messages;
 using Zendeza.Domain.Entities;
-using Zendeza.Domain.Entities.Channel;
 using Zendeza.Services.Dto.Types;
 using Zendeza.Services.Export;
 using Zendeza.Controls.Core.Messages;

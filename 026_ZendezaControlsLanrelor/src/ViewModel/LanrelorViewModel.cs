@@ -3,7 +3,6 @@ using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Mvvm.POCO;
 using DevExpress.Xpf.Docking;
-using DevExpress.Xpf.Docking.Customization;
 using Zendeza.Controls.Core.Messages;
 using Zendeza.Controls.Core.ViewModelContracts;
 using Zendeza.Domain.Entities;

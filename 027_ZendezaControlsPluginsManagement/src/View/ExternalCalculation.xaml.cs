@@ -8,6 +8,7 @@
  */
 using System.Collections.Generic;
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -195,6 +196,11 @@ namespace Zendeza.Controls.PluginsManagement.View
             // Loads the associated markup, which must happen before any element named in it is
             // used.
             InitializeComponent();
+        }
+
+        private void listLines_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            SelectedLines = listLines.SelectedItems.Cast<Tuple<long, string>>().ToList();
         }
     }
 }

@@ -225,7 +225,7 @@ namespace Zendeza.Controls.PluginsManagement.ViewModel {
         private List<Tuple<Guid, string>> LoadAllLineIntervalMarkerDefinitions() {
             return this.visitService.EventService.GetAllEvents().FindAll(e =>
                 e.EventDefinition.DurationType == EventMarkerDurationType.Interval
-                && e.EventDefinition.ReferenceType == EventMarkerReferenceType.TraceLine)
+                && e.EventDefinition.ReferenceType == EventMarkerReferenceType.AllLines)
                 .GroupBy(e => e.EventDefinition.ID)
                 .Select(g => g.First().EventDefinition)
                 .ToList()

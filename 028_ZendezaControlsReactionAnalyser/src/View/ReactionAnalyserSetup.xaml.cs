@@ -1,5 +1,3 @@
-using DevExpress.Xpf.Editors.Validation;
-using Zendeza.Controls.Core.Presentation;
 using Zendeza.Controls.ReactionAnalyser.Resources;
 using Zendeza.Framework.Utility;
 using Zendeza.Services.Settings.Objects;

@@ -33,7 +33,6 @@ using Zendeza.Controls.Reporting.Messages;
 using Zendeza.Controls.Reporting.Objects;
 using Zendeza.Controls.Reporting.Types;
 using DevExpress.Xpf.Ribbon;
-using Zendeza.Controls.Reporting.View;
 using Application = System.Windows.Application;
 using Zendeza.Framework.Utility;
 using Zendeza.Services.Settings;
@@ -439,7 +438,7 @@ namespace Zendeza.Controls.Reporting.ViewModel {
 							{
 								// If the document already has a file on disk, it is overwritten in
 								// OpenXml format whatever its extension. An audit event follows
-								// only in CreateReport (code 35) or OpenModel (code 37); other
+								// only in OpenReport (code 35) or OpenModel (code 37); other
 								// modes save silently.
 								string currentPath = richEditControl1.Options.DocumentSaveOptions.CurrentFileName;
 								if (File.Exists(currentPath))
@@ -447,7 +446,7 @@ namespace Zendeza.Controls.Reporting.ViewModel {
 									richEditControl1.SaveDocument(richEditControl1.Options.DocumentSaveOptions.CurrentFileName, DocumentFormat.OpenXml);
 									// Clearing Modified stops a later close from asking again.
 									richEditControl1.Modified = false;
-									if (tipoOperazione == RepOperation.CreateReport)
+									if (tipoOperazione == RepOperation.OpenReport)
 									{
 										string text = "Modify Report " + richEditControl1.Options.DocumentSaveOptions.CurrentFileName;
 										AuditLogService.Instance.SendEvent(35, text, "Modify Report");
@@ -863,8 +862,8 @@ namespace Zendeza.Controls.Reporting.ViewModel {
 							sourceModels = new ObservableCollection<CardWinExplorerFileSource>(sourceModels);
 							string p = Path.GetFullPath(getNextFileName(Path.GetFullPath(Path.GetDirectoryName(CurrentItem.FullPath) + "\\..\\Whole\\" + Path.GetFileNameWithoutExtension(CurrentItem.FullPath) + ".doc")));
 							try {
-								sourceModels.Add(new CardWinExplorerFileSource(p, CurrentItem.Type, RepModelType.WholeUsers, CardWinExplorerIconManager.SizeIcon.Medium, CurrentItem.Size));
 								File.Copy(CurrentItem.FullPath, p);
+								sourceModels.Add(new CardWinExplorerFileSource(p, CurrentItem.Type, RepModelType.WholeUsers, CardWinExplorerIconManager.SizeIcon.Medium, CurrentItem.Size));
 								log.InfoFormat("duplicated model {0}", p);
 							}catch(Exception ex) {
 								log.ErrorFormat("error in duplicating model {0}", ex.ToString());
@@ -881,8 +880,8 @@ namespace Zendeza.Controls.Reporting.ViewModel {
 							sourceBlocks = new ObservableCollection<CardWinExplorerFileSource>(sourceBlocks);
 							string p = Path.GetFullPath(getNextFileName(Path.GetFullPath(Path.GetDirectoryName(CurrentItem.FullPath) + "\\..\\Whole\\" + Path.GetFileNameWithoutExtension(CurrentItem.FullPath) + ".doc")));
 							try {
-								sourceBlocks.Add(new CardWinExplorerFileSource(p, CurrentItem.Type, RepBlockType.WholeUsers, CardWinExplorerIconManager.SizeIcon.Medium, CurrentItem.Size));
 								File.Copy(CurrentItem.FullPath, p);
+								sourceBlocks.Add(new CardWinExplorerFileSource(p, CurrentItem.Type, RepBlockType.WholeUsers, CardWinExplorerIconManager.SizeIcon.Medium, CurrentItem.Size));
 								log.InfoFormat("duplicated block {0}", p);
 							}catch(Exception ex) {
 								log.ErrorFormat("error in duplicating block {0}", ex.ToString());
@@ -1154,12 +1153,12 @@ namespace Zendeza.Controls.Reporting.ViewModel {
 							string newwholename = Path.GetFullPath(Path.GetDirectoryName(newwholepath) + "\\..\\Whole\\" + this.resMgr.GetString("StrNewBlock"));
 							CardWinExplorerFileSource newWhole = new CardWinExplorerFileSource(newwholename, CardWinExplorerFileSource.TypeElement.File, RepBlockType.WholeUsers,
 								CardWinExplorerIconManager.SizeIcon.Medium, 65);
-							if (!this.sourceBlocks.Any(p =>p.FullPath==newwholename))
+							if (this.sourceBlocks.Any(p =>p.FullPath==newwholename))
 								this.sourceBlocks.Remove(newWhole);
 							string newusername = Path.GetFullPath(Path.GetDirectoryName(newwholepath) + "\\..\\Users\\" + this.resMgr.GetString("StrNewBlock"));
 							CardWinExplorerFileSource newUser = new CardWinExplorerFileSource(newusername, CardWinExplorerFileSource.TypeElement.File, RepBlockType.User,
 								CardWinExplorerIconManager.SizeIcon.Medium, 65);
-							if (!this.sourceBlocks.Any(p => p.FullPath == newusername))
+							if (this.sourceBlocks.Any(p => p.FullPath == newusername))
 								this.sourceBlocks.Remove(newUser);
 							this.ListaBlocchi = sourceBlocks;
 							this.SourceList = this.ListaBlocchi;

@@ -1,8 +1,6 @@
 using System.Windows.Controls;
-using Zendeza.Controls.Core.Capture;
 using System.Windows;
 using Zendeza.Controls.Settings.ViewModel;
-using Zendeza.Services.Settings.Entities;
 
 namespace Zendeza.Controls.Settings.View
 {

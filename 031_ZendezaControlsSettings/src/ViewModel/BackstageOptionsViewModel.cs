@@ -34,6 +34,7 @@ namespace Zendeza.Controls.Settings.ViewModel
 			{
 				optionsCalibrationViewModel,
 				optionsPreferencesViewModel,
+				optionsEegPreferencesViewModel,
 				optionsScreenCaptureViewModel,
 				optionsSystemPreferencesViewModel
 			};

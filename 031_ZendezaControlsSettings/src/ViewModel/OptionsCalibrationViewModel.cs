@@ -8,6 +8,7 @@ using Zendeza.Framework.Settings.Abstractions;
 using Zendeza.Framework.Utility;
 using Zendeza.Services.Settings;
 using Zendeza.Services.Settings.Eeg;
+using Zendeza.Services.Settings.Objects;
 
 namespace Zendeza.Controls.Settings.ViewModel
 {

@@ -62,7 +62,7 @@ public class OptionsEegPreferencesViewModel : ViewModelBase, ISettingsCategory
         Gains = new()
         {
             Name = Resources.GetString("StrOptionsEegPreferencesReferenceGain"),
-            Values = Globals.Gains[UnitOfMeasure.Micro]
+            Values = Globals.Gains[UnitOfMeasure.MicroVolt]
                 .Select(x => new GainSetting(x))
                 .Cast<ValueSetting>()
                 .ToList()

@@ -4,7 +4,6 @@ using Zendeza.Controls.Shortcuts.Messages;
 using Zendeza.Controls.Core.ViewModelContracts;
 using Zendeza.Framework.Utility;
 using Zendeza.Infrastructure.EegCommon.General;
-using Zendeza.Infrastructure.EegCommon.MVVM;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -205,7 +204,7 @@ namespace Zendeza.Controls.Shortcuts.ViewModel
                     Key = "Up",
                     KeyDescription = resMgr.GetString("StrShortcutKeyDescriptionToggleScrollForward"),
                     ShortDescription = resMgr.GetString("StrShortcutShortDescriptionToggleScrollForward"),
-                    LongDescription = resMgr.GetString("StrShortcutLongDescriptionToggleScrollBack"),
+                    LongDescription = resMgr.GetString("StrShortcutLongDescriptionToggleScrollForward"),
                     Command = new DelegateCommand(() => Messenger.Default.Send<ShortcutMessageType>(ShortcutMessageType.ToggleAutoScrollForward, windowId))
                 },
                 new Shortcut

@@ -132,7 +132,7 @@ namespace Zendeza.Controls.SrcSetup.ViewModel
             Connect connect = m_multiExamService.ConnectService.GetConnect();
             // Only electrodes that are both Active and of type Eeg are kept, taken once here and
             // never refreshed.
-            this.ActiveElectrodes = connect.Electrodes.Where(currentElec => currentElec.Active && currentElec.Type == ElectrodeType.Eeg).ToList();
+            this.ActiveElectrodes = connect.Electrodes.Where(currentElec => currentElec.Active && currentElec.Type == ElectrodeType.Monopolar).ToList();
         }
     }
 }

@@ -341,7 +341,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                 var electrodeType = ElectrodeType.Other;
                 if (i == 0)
                 {
-                    electrodeType = ElectrodeType.G2;
+                    electrodeType = ElectrodeType.NotPresent;
                 }
                 else if (i == 174 && electrode.NotInvertingInputLabel.ToUpper().Contains("MKR"))
                 {
@@ -736,7 +736,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                     Property = NoneType
                 };
                 if (i == 0) //Battery
-                    add.Type = ElectrodeType.G2;
+                    add.Type = ElectrodeType.NotPresent;
                 else if (i < 160) //Eeg (standard connect)
                     add.Type = ElectrodeType.Monopolar;
                 else if (i == 174) //markers

@@ -1,3 +1,4 @@
+using Zendeza.Controls.Reporting.DataContext;
 using Zendeza.EegReviewX.DataContext;
 using Zendeza.EegReviewX.Services;
 

@@ -12,16 +12,4 @@ namespace Zendeza.EegReviewX.Types
         /// <summary>The host refused or failed to start it.</summary>
         Failed
     }
-
-    /// <summary>
-    /// What the report model window is used for.
-    /// </summary>
-    public enum RepOperation
-    {
-        OpenModel,
-        ChooseModels,
-        ManageModels,
-        OpenBlocks,
-        SaveBlocks
-    }
 }

@@ -2,6 +2,7 @@ using DevExpress.Mvvm;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Ribbon;
+using Zendeza.Controls.Reporting.DataContext;
 using Zendeza.EegReviewX.DataContext;
 using Zendeza.EegReviewX.Messages;
 using Zendeza.EegReviewX.Services;
@@ -59,7 +60,7 @@ namespace Zendeza.EegReviewX.View
 
         #region Public Properties
 
-        public Zendeza.EegReviewX.Types.RepOperation tipoOperazione { get; set; }
+        public Zendeza.Controls.Reporting.Types.RepOperation tipoOperazione { get; set; }
         public ObservableCollection<CardWinExplorerFileSource> SourceList { get; set; }
         public CardWinExplorerFileSource CurrentItem { get; set; }
         public bool IsClosedFromMainProgram { set; get; }
@@ -106,16 +107,16 @@ namespace Zendeza.EegReviewX.View
                     sourceModels.Add(new CardWinExplorerFileSource(newWholeFile, 
                         CardWinExplorerFileSource.TypeElement.File,
                         ReportModelType.Whole,
-                        Zendeza.EegReviewX.DataContext.CardWinExplorerIconManager.SizeIcon.Medium, 65));
+                        Zendeza.Controls.Reporting.DataContext.CardWinExplorerIconManager.SizeIcon.Medium, 65));
 
                     string newUserFile = Path.GetFullPath(Path.GetDirectoryName(firstFileName) + @"\..\Users\" + resMgr.GetString("StrNewModel"));
                     sourceModels.Add(new CardWinExplorerFileSource(newUserFile, CardWinExplorerFileSource.TypeElement.File,
                         ReportModelType.User,
-                        Zendeza.EegReviewX.DataContext.CardWinExplorerIconManager.SizeIcon.Medium, 65));
+                        Zendeza.Controls.Reporting.DataContext.CardWinExplorerIconManager.SizeIcon.Medium, 65));
                 }
 
                 foreach (var elem in vc.ReportModelElements)
-                    sourceModels.Add(new CardWinExplorerFileSource(elem.FilePath, CardWinExplorerFileSource.TypeElement.File, elem.ModelType, Zendeza.EegReviewX.DataContext.CardWinExplorerIconManager.SizeIcon.Medium, 65));
+                    sourceModels.Add(new CardWinExplorerFileSource(elem.FilePath, CardWinExplorerFileSource.TypeElement.File, elem.ModelType, Zendeza.Controls.Reporting.DataContext.CardWinExplorerIconManager.SizeIcon.Medium, 65));
             }
         }
 

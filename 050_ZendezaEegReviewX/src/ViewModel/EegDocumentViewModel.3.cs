@@ -660,7 +660,7 @@ namespace Zendeza.EegReviewX.ViewModel
                 SetProperty(() => UseWpfRenderEngine, value, () =>
                 {
                     SaveUserPreferences();
-                    Messenger.Default.Send(value ? VideoRenderEngineType.WPF : VideoRenderEngineType.Native, windowId);
+                    Messenger.Default.Send(value ? VideoRenderEngineType.WpfMediaElement : VideoRenderEngineType.DvPlayControl, windowId);
                 });
             }
         }

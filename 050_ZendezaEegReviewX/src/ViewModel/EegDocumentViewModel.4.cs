@@ -77,6 +77,27 @@ namespace Zendeza.EegReviewX.ViewModel
         }
 
         /// <summary>
+        /// Opens the SRC matrix setup (the window's "SRC setup" bar button); when matrices were saved, the
+        /// current matrix is chosen again from the stored ones.
+        /// </summary>
+        public DelegateCommand CommandSrcSetup
+        {
+            get { return commandSrcSetup ?? (commandSrcSetup = new DelegateCommand(ExecuteCommandSrcSetup)); }
+        }
+
+        private DelegateCommand commandSrcSetup;
+
+        private void ExecuteCommandSrcSetup()
+        {
+            var viewModel = new Zendeza.Controls.SrcSetup.ViewModel.SourceSetupViewModel(serviceId, SelectedSrcMatrix?.ID ?? Guid.Empty);
+            dialogService.ShowDialog(new List<UICommand>(), resMgr.GetString("WindowSrcSetupCaption"), viewModel);
+            if (viewModel.HasChanged)
+            {
+                SetCurrentSrcMatrix(viewModel.SelectedMatrixID);
+            }
+        }
+
+        /// <summary>
         /// Check if the reaction monitor setup command can be executed
         /// </summary>
         /// <returns></returns>

@@ -144,10 +144,10 @@ namespace Zendeza.EegReviewX.ViewModel {
 
         private void OnVideoRenderEngineTypeMessage(VideoRenderEngineType message) {
             switch (message) {
-                case VideoRenderEngineType.Wpf:
+                case VideoRenderEngineType.WpfMediaElement:
                     UseWpfRenderEngine = true;
                     break;
-                case VideoRenderEngineType.VideoRenderer:
+                case VideoRenderEngineType.DvPlayControl:
                     UseWpfRenderEngine = false;
                     break;
                 default:
@@ -173,38 +173,38 @@ namespace Zendeza.EegReviewX.ViewModel {
         private void OnShortcutMessage(ShortcutMessageType message) {
             ShortcutMessageType messageType = message;
             switch (messageType) {
-                case ShortcutMessageType.IncrementGainScale:
+                case ShortcutMessageType.IncreaseGain:
                     ExecuteCommandIncrementGain();
                     break;
-                case ShortcutMessageType.DecrementGainScale:
+                case ShortcutMessageType.DecreaseGain:
                     ExecuteCommandDecrementGain();
                     break;
-                case ShortcutMessageType.IncrementPageSpeed:
+                case ShortcutMessageType.WheelUp:
                     ExecuteCommandWheelUp(ModifierKeys.None);
                     break;
-                case ShortcutMessageType.DecrementPageSpeed:
+                case ShortcutMessageType.WheelDown:
                     ExecuteCommandWheelDown(ModifierKeys.None);
                     break;
 
-                case ShortcutMessageType.IncrementTimeScale:
+                case ShortcutMessageType.ShiftWheelUp:
                     ExecuteCommandWheelUp(ModifierKeys.Shift);
                     break;
-                case ShortcutMessageType.DecrementTimeScale:
+                case ShortcutMessageType.ShiftWheelDown:
                     ExecuteCommandWheelDown(ModifierKeys.Shift);
                     break;
 
-                case ShortcutMessageType.NextPage:
+                case ShortcutMessageType.CtrlWheelDown:
                     ExecuteCommandWheelDown(ModifierKeys.None);
                     break;
-                case ShortcutMessageType.PreviousPage:
+                case ShortcutMessageType.CtrlWheelUp:
                     ExecuteCommandWheelUp(ModifierKeys.None);
                     break;
 
                 default:
-                    if (messageType >= ShortcutMessageType.SelectMontage0 && messageType <= ShortcutMessageType.SelectMontage9) {
-                        SelectMontageByKeyboard(message - ShortcutMessageType.SelectMontage0, false);
-                    } else if (messageType >= ShortcutMessageType.SelectMontageClassic0 && messageType <= ShortcutMessageType.SelectMontageClassic9) {
-                        SelectMontageByKeyboard(message - ShortcutMessageType.SelectMontageClassic0, false);
+                    if (messageType >= ShortcutMessageType.SelectSystemMontage1 && messageType <= ShortcutMessageType.SelectSystemMontage10) {
+                        SelectMontageByKeyboard(message - ShortcutMessageType.SelectSystemMontage1, false);
+                    } else if (messageType >= ShortcutMessageType.SelectArchivedMontage1 && messageType <= ShortcutMessageType.SelectArchivedMontage10) {
+                        SelectMontageByKeyboard(message - ShortcutMessageType.SelectArchivedMontage1, true);
                     }
                     break;
             }

@@ -88,18 +88,18 @@ internal sealed partial class EegDocumentViewModel : ViewModelBase, IMVVMDocking
             pageNonHfoEvents.RemoveAll(ev => ev.EventDefinition.ID == item);
         }
 
-        List<MarkerInfo> markerAll = new List<MarkerInfo>(pageNonHfoEvents.Count);
+        List<Marker> markerAll = new List<Marker>(pageNonHfoEvents.Count);
         foreach(EventMarker eventMarker in pageNonHfoEvents)
         {
             MontageLine montageLine = montageLines.Find(l => eventMarker.IsOnTheSameLine(l));
             if(eventMarker.EventDefinition.ReferenceType == EventMarkerReferenceType.SingleDerivation ||
               (eventMarker.EventDefinition.ReferenceType == EventMarkerReferenceType.Global && montageLine != null))
             {
-                MarkerInfo markerInfo = GetMarkerInfoFromEventMarkerDto(eventMarker, montageLine != null ? montageLines.IndexOf(montageLine) : -1);
+                Marker markerInfo = GetMarkerInfoFromEventMarkerDto(eventMarker, montageLine != null ? montageLines.IndexOf(montageLine) : -1);
                 markerAll.Add(markerInfo);
             }
         }
-        PageMarkers = new PageData<MarkerInfo>
+        PageMarkers = new PageData<Marker>
         {
             DataObjects = markerAll,
             Groups = lineGroups
@@ -245,7 +245,7 @@ internal sealed partial class EegDocumentViewModel : ViewModelBase, IMVVMDocking
 
     #region Methods
 
-    private MarkerInfo GetMarkerFromDefinition(string eventDefinitionGuid, string text = "")
+    private Marker GetMarkerFromDefinition(string eventDefinitionGuid, string text = "")
     {
         EventMarkerDefinition eventMarkerDefinition = eegService.EventService.GetEventDefinition(eventDefinitionGuid);
         if(eventMarkerDefinition == null)
@@ -258,9 +258,9 @@ internal sealed partial class EegDocumentViewModel : ViewModelBase, IMVVMDocking
         return GetMarkerInfoFromEventMarkerDto(eventMarker);
     }
 
-    private MarkerInfo GetMarkerInfoFromEventMarkerDto(EventMarker eventMarker, int lineIndex = -1)
+    private Marker GetMarkerInfoFromEventMarkerDto(EventMarker eventMarker, int lineIndex = -1)
     {
-        return new MarkerInfo
+        return new Marker
         {
             ID = eventMarker.ID,
             Begin = eventMarker.Begin,

@@ -570,7 +570,7 @@ namespace Zendeza.EegReviewX.ViewModel
             set => SetProperty(() => IsHfoRibbonEnabled, value);
         }
     
-        public MarkerInfo InsertionMarker
+        public Marker InsertionMarker
         {
             get => GetProperty(() => InsertionMarker);
             set => SetProperty(() => InsertionMarker, value, () =>
@@ -595,7 +595,7 @@ namespace Zendeza.EegReviewX.ViewModel
             }
         }
 
-        public PageData<MarkerInfo> PageMarkers
+        public PageData<Marker> PageMarkers
         {
             get => GetProperty(() => PageMarkers);
             private set => SetProperty(() => PageMarkers, value);

@@ -834,21 +834,21 @@ namespace Zendeza.EegReviewX.ViewModel
                     }
 
                     break;
-                case ShortcutMessageType.GotoPreviousPage:
+                case ShortcutMessageType.BackOnePage:
                     if (CanExecuteGotoPreviousPage())
                     {
                         ExecuteGotoPreviousPage();
                     }
 
                     break;
-                case ShortcutMessageType.GotoNextPage:
+                case ShortcutMessageType.ForwardOnePage:
                     if (CanExecuteGotoNextPage())
                     {
                         ExecuteGotoNextPage();
                     }
 
                     break;
-                case ShortcutMessageType.BackwardHalfPage:
+                case ShortcutMessageType.BackHalfPage:
                     if (CanExecuteBackwardHalfPage())
                     {
                         ExecuteBackwardHalfPage();
@@ -862,7 +862,7 @@ namespace Zendeza.EegReviewX.ViewModel
                     }
 
                     break;
-                case ShortcutMessageType.BackwardOneSecond:
+                case ShortcutMessageType.BackOneSecond:
                     if (CanExecuteBackwardOneSecond())
                     {
                         ExecuteBackwardOneSecond();
@@ -908,10 +908,10 @@ namespace Zendeza.EegReviewX.ViewModel
                     // Mode 1 is passed to the dialog for the keyboard shortcut.
                     ExecuteCommandGotoTime(1);
                     break;
-                case ShortcutMessageType.AutoScrollBackward:
+                case ShortcutMessageType.ToggleAutoScrollBackward:
                     IsInAutoScrollBackward = !IsInAutoScrollBackward;
                     break;
-                case ShortcutMessageType.AutoScrollForward:
+                case ShortcutMessageType.ToggleAutoScrollForward:
                     IsInAutoScrollForward = !IsInAutoScrollForward;
                     break;
                 case ShortcutMessageType.IncreaseAutoScrollSpeed:

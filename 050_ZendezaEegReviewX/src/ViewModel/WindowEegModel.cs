@@ -1210,7 +1210,7 @@ namespace Zendeza.EegReviewX.ViewModel
         {
             switch (message)
             {
-                case ShortcutMessageType.VideoPlayPause:
+                case ShortcutMessageType.TogglePlayVideo:
                     // Play/pause from a shortcut is ignored while the video panel is closed.
                     if (IsActiveVideo)
                     {

@@ -35,6 +35,11 @@ namespace Zendeza.Infrastructure.Reduction.Conditions
             while (current <= eeg.GetMultiExamInfoTrace().RecordingEnd)
             {
                 var section = eeg.SectionService.GetAllSections().Find(s => current >= s.StartTime && current <= s.EndTime);
+                if (section == null)
+                {
+                    current += Interval;
+                    continue;
+                }
                 Range<DateTime> sectionRange = new Range<DateTime>(section.StartTime, section.EndTime);
                 Range<DateTime> range = new Range<DateTime>(current, current + Duration);
                 range = range.Clamp(sectionRange);

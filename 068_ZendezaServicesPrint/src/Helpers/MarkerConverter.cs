@@ -16,8 +16,8 @@ namespace Zendeza.Services.Print.Helpers
             foreach (var eventMarker in pageEvents)
             {
                 var montageLine = montageLines.Find(l => eventMarker.IsOnTheSameLine(l));
-                if (eventMarker.EventDefinition.ReferenceType == EventMarkerReferenceType.EntireRecording ||
-                    (eventMarker.EventDefinition.ReferenceType == EventMarkerReferenceType.Channel && montageLine != null))
+                if (eventMarker.EventDefinition.ReferenceType == EventMarkerReferenceType.AllLines ||
+                    (eventMarker.EventDefinition.ReferenceType == EventMarkerReferenceType.SingleLine && montageLine != null))
                 {
                     var marker = GetMarkerFromEventMarkerDto(eventMarker, montageLine != null ? montageLines.IndexOf(montageLine) : -1);
                     ret.Add(marker);

@@ -8,5 +8,7 @@ namespace Zendeza.Framework.FileOperations.FileLock
         string LockFilePath { get; set; }
 
         bool TryAcquireLock();
+
+        void ReleaseLock();
     }
 }

@@ -1,16 +1,17 @@
 using System;
 using System.IO;
+using System.Linq;
 
 namespace Zendeza.Framework.FileOperations.FileLock
 {
     /// <summary>
-    /// Lock file holding the owner (machine and process) and the time it was taken. A lock of
+    /// Lock file holding the owner (machine, process and lock instance) and the time it was taken. A lock of
     /// another owner holds until it is older than the timeout.
     /// </summary>
     public class SimpleFileLock : IFileLock
     {
         private readonly TimeSpan timeout;
-        private readonly string owner = Environment.MachineName + ":" + System.Diagnostics.Process.GetCurrentProcess().Id;
+        private readonly string owner = Environment.MachineName + ":" + System.Diagnostics.Process.GetCurrentProcess().Id + ":" + Guid.NewGuid();
 
         private SimpleFileLock(string lockFilePath, TimeSpan timeout)
         {
@@ -50,6 +51,22 @@ namespace Zendeza.Framework.FileOperations.FileLock
             catch (UnauthorizedAccessException)
             {
                 return false;
+            }
+        }
+
+        /// <summary>Deletes the lock file if this lock holds it.</summary>
+        public void ReleaseLock()
+        {
+            try
+            {
+                if (File.Exists(LockFilePath) && File.ReadAllLines(LockFilePath).FirstOrDefault() == owner)
+                    File.Delete(LockFilePath);
+            }
+            catch (IOException)
+            {
+            }
+            catch (UnauthorizedAccessException)
+            {
             }
         }
     }

@@ -29,7 +29,7 @@ namespace Zendeza.Controls.EegAnalyser.InternalControls.Dsa
         /// </summary>
         public static readonly DependencyProperty ColorScaleTypeProperty =
             DependencyProperty.Register("ColorScaleType", typeof(ColorScaleType), typeof(ColorScale),
-                new PropertyMetadata(ColorScaleType.Asc, new PropertyChangedCallback((d, e) =>
+                new PropertyMetadata(ColorScaleType.KBGRW, new PropertyChangedCallback((d, e) =>
                 {
                     (d as ColorScale).UpdateColors();
                 })));

@@ -208,7 +208,8 @@ namespace DevExpress.Mvvm.UI
             handler = null;
         }
 
-        private void OnEvent(object sender, EventArgs e)
+        // The arguments are taken as object, so that events whose arguments are not EventArgs (EventHandler<string>) bind too.
+        private void OnEvent(object sender, object e)
         {
             object parameter = PassEventArgsToCommand ? e : CommandParameter;
             if (Command != null && Command.CanExecute(parameter))

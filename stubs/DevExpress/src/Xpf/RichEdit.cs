@@ -274,15 +274,22 @@ namespace DevExpress.XtraRichEdit.Services.Implementation
     /// <summary>Receives the keys of a rich edit control.</summary>
     public class RichEditKeyboardHandlerService
     {
+        private readonly InnerRichEditControl control;
+
         public RichEditKeyboardHandlerService(InnerRichEditControl control)
         {
+            this.control = control;
             Handler = new CommandBasedKeyboardHandler<RichEditCommandId>();
         }
 
         public object Handler { get; private set; }
 
+        /// <summary>Ctrl+S runs the control's FileSave command; other keys are left to the text box.</summary>
         public virtual void OnKeyDown(PortableKeyEventArgs e)
         {
+            var owner = control == null ? null : control.Owner as DevExpress.Xpf.RichEdit.RichEditControl;
+            if (owner != null && e.Modifiers == PortableKeys.Control && e.KeyCode == PortableKeys.S)
+                owner.GetService<DevExpress.XtraRichEdit.Services.IRichEditCommandFactoryService>().CreateCommand(RichEditCommandId.FileSave).Execute();
         }
 
         public virtual void OnKeyUp(PortableKeyEventArgs e)
@@ -317,6 +324,14 @@ namespace DevExpress.Xpf.RichEdit
     public class MailMergeOptions
     {
         public bool ViewMergedData { get; set; }
+
+        /// <summary>The records merged into the document's fields (kept; the stand-in draws no fields).</summary>
+        public object DataSource { get; set; }
+    }
+
+    public class FieldOptions
+    {
+        public DevExpress.XtraRichEdit.FieldsHighlightMode HighlightMode { get; set; }
     }
 
     public class RichEditControlOptions
@@ -324,6 +339,7 @@ namespace DevExpress.Xpf.RichEdit
         public DocumentSaveOptions DocumentSaveOptions { get; } = new DocumentSaveOptions();
         public ImportOptions Import { get; } = new ImportOptions();
         public MailMergeOptions MailMerge { get; } = new MailMergeOptions();
+        public FieldOptions Fields { get; } = new FieldOptions();
     }
 
     public class PopupMenuShowingEventArgs : RoutedEventArgs
@@ -340,9 +356,15 @@ namespace DevExpress.Xpf.RichEdit
         private bool modified;
         private bool loading;
 
+        private readonly System.Collections.Generic.Dictionary<Type, object> services = new System.Collections.Generic.Dictionary<Type, object>();
+
         public RichEditControl()
         {
             store = new DocumentStore(base.Document);
+            InnerControl = new DevExpress.XtraRichEdit.Internal.InnerRichEditControl(this);
+            services[typeof(DevExpress.XtraRichEdit.Services.IRichEditCommandFactoryService)] = new CommandFactoryService(this);
+            services[typeof(DevExpress.XtraRichEdit.Services.Implementation.RichEditKeyboardHandlerService)] =
+                new DevExpress.XtraRichEdit.Services.Implementation.RichEditKeyboardHandlerService(InnerControl);
             TextChanged += (s, e) =>
             {
                 if (loading)
@@ -353,6 +375,49 @@ namespace DevExpress.Xpf.RichEdit
         }
 
         public RichEditControlOptions Options { get; } = new RichEditControlOptions();
+
+        public DevExpress.XtraRichEdit.Internal.InnerRichEditControl InnerControl { get; private set; }
+
+        /// <summary>The command factory or keyboard handler the control uses.</summary>
+        public T GetService<T>() where T : class
+        {
+            object service;
+            return services.TryGetValue(typeof(T), out service) ? (T)service : null;
+        }
+
+        public void ReplaceService<T>(T service) where T : class
+        {
+            services[typeof(T)] = service;
+        }
+
+        /// <summary>Ctrl+digit and Ctrl+S go to the keyboard handler.</summary>
+        protected override void OnPreviewKeyDown(System.Windows.Input.KeyEventArgs e)
+        {
+            bool digit = e.Key >= System.Windows.Input.Key.D0 && e.Key <= System.Windows.Input.Key.D9;
+            if (System.Windows.Input.Keyboard.Modifiers == System.Windows.Input.ModifierKeys.Control && (digit || e.Key == System.Windows.Input.Key.S))
+            {
+                var key = digit ? DevExpress.Portable.Input.PortableKeys.D0 + (e.Key - System.Windows.Input.Key.D0) : DevExpress.Portable.Input.PortableKeys.S;
+                GetService<DevExpress.XtraRichEdit.Services.Implementation.RichEditKeyboardHandlerService>()
+                    .OnKeyDown(new DevExpress.Portable.Input.PortableKeyEventArgs(key | DevExpress.Portable.Input.PortableKeys.Control));
+                e.Handled = true;
+                return;
+            }
+            base.OnPreviewKeyDown(e);
+        }
+
+        /// <summary>Puts the content of a plain-text or RTF document at the caret.</summary>
+        public void InsertDocument(Stream stream, DocumentFormat format)
+        {
+            if (!DocumentStore.IsShown(format))
+                throw new NotSupportedException("Inserting " + format + " needs a document engine.");
+            var range = new TextRange(CaretPosition, CaretPosition);
+            range.Load(stream, format == DocumentFormat.Rtf ? DataFormats.Rtf : DataFormats.Text);
+        }
+
+        public void ExportToPdf(string fileName)
+        {
+            throw new NotSupportedException("Exporting to PDF needs a document engine.");
+        }
 
         DevExpress.XtraRichEdit.API.Native.Document IRichEditControl.Document { get { return new DevExpress.XtraRichEdit.API.Native.Document(store); } }
 
@@ -410,6 +475,29 @@ namespace DevExpress.Xpf.RichEdit
             {
                 loading = false;
             }
+        }
+    }
+}
+
+namespace DevExpress.Xpf.RichEdit
+{
+    using DevExpress.XtraRichEdit.Commands;
+
+    /// <summary>The commands a rich edit control runs unless a replaced factory gives others.</summary>
+    internal class CommandFactoryService : DevExpress.XtraRichEdit.Services.IRichEditCommandFactoryService
+    {
+        private readonly RichEditControl control;
+
+        public CommandFactoryService(RichEditControl control)
+        {
+            this.control = control;
+        }
+
+        public RichEditCommand CreateCommand(RichEditCommandId id)
+        {
+            if (id == RichEditCommandId.FileSave)
+                return new SaveDocumentCommand(control);
+            return new ToggleViewMergedDataCommand(control);
         }
     }
 }

@@ -45,7 +45,7 @@ namespace DevExpress.Portable.Input
     public enum PortableKeys
     {
         None = 0,
-        D0 = 48, D1 = 49, D2 = 50, D3 = 51, D4 = 52, D5 = 53, D6 = 54, D7 = 55, D8 = 56, D9 = 57,
+        D0 = 48, D1 = 49, D2 = 50, D3 = 51, D4 = 52, D5 = 53, D6 = 54, D7 = 55, D8 = 56, D9 = 57, S = 83,
         Control = 0x20000
     }
 

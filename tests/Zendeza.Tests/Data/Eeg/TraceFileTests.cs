@@ -234,6 +234,22 @@ namespace Zendeza.Tests.Data.Eeg
         }
 
         [Fact]
+        public void TraceOpenForEditingIsLockedWithTheMachineName()
+        {
+            var path = TraceFixture.Create(TraceFixture.NewDir());
+            var machine = new string(Environment.MachineName.Take(15).ToArray());
+            using (var editor = new EegFileContext4(path, null, FileOpenMode.Edit))
+            using (var reader = new EegFileContext4(path))
+            {
+                Assert.False(editor.IsReadOnly);
+                Assert.True(reader.IsReadOnly);
+                Assert.Equal(machine, reader.LockingCpuName);
+            }
+            using (var reader = new EegFileContext4(path))
+                Assert.Equal(string.Empty, reader.LockingCpuName);
+        }
+
+        [Fact]
         public void VideoNumberTableIsReadAndRewritten()
         {
             var path = TraceFixture.Create(TraceFixture.NewDir());

@@ -1,0 +1,11 @@
+namespace Zendeza.Services.Dto.Types
+{
+    /// <summary>
+    /// Format of an exported event or analyser data file.
+    /// </summary>
+    public enum ExportFileTypes
+    {
+        TxtFile,
+        ExcelFile
+    }
+}

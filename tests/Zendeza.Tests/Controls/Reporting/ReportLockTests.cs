@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+using System.Threading;
+using Xunit;
+using Zendeza.Framework.FileOperations.FileLock;
+
+namespace Zendeza.Tests.Controls.Reporting
+{
+    /// <summary>
+    /// The lock the report editor takes beside an opened report: &lt;name&gt;.lock, held for two minutes.
+    /// </summary>
+    public class ReportLockTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "ReportLockTests_" + Guid.NewGuid().ToString("N"));
+
+        public ReportLockTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void SecondEditorIsRefusedWhileTheFirstHoldsTheReport()
+        {
+            string lockPath = Path.Combine(folder, "report.lock");
+            IFileLock first = SimpleFileLock.Create(lockPath, TimeSpan.FromMinutes(2));
+            IFileLock second = SimpleFileLock.Create(lockPath, TimeSpan.FromMinutes(2));
+
+            Assert.True(first.TryAcquireLock());
+            Assert.True(first.TryAcquireLock());
+            Assert.False(second.TryAcquireLock());
+
+            second.ReleaseLock();
+            Assert.True(File.Exists(lockPath));
+
+            first.ReleaseLock();
+            Assert.False(File.Exists(lockPath));
+            Assert.True(second.TryAcquireLock());
+        }
+
+        [Fact]
+        public void ExpiredLockIsTakenOver()
+        {
+            string lockPath = Path.Combine(folder, "report.lock");
+            Assert.True(SimpleFileLock.Create(lockPath, TimeSpan.FromMinutes(2)).TryAcquireLock());
+            Thread.Sleep(50);
+
+            Assert.True(SimpleFileLock.Create(lockPath, TimeSpan.FromMilliseconds(10)).TryAcquireLock());
+        }
+    }
+}
