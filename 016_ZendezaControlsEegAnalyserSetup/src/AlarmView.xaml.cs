@@ -113,7 +113,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
         {
             if (DesignerProperties.GetIsInDesignMode(new DependencyObject()))
                 return false;
-            List<AnalyserAlarmDefinition> archivedAlarms = AlarmList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.ACTIVE);
+            List<AnalyserAlarmDefinition> archivedAlarms = AlarmList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.External);
             return archivedAlarms.Count >= 10 ? false : true;
         }
 
@@ -128,8 +128,8 @@ namespace Zendeza.Controls.EegAnalyserSetup
                 ID = Guid.NewGuid(),
                 Name = (string)resMgr.GetString("StrNewAlarm"),
                 Description = (string)resMgr.GetString("StrNewAlarm"),
-                AlarmType = AnalyserAlarmType.ACOUSTIC,
-                ArchivedStatusType = ArchivedStatusType.ACTIVE
+                AlarmType = AnalyserAlarmType.Acoustic,
+                ArchivedStatusType = ArchivedStatusType.External
             };
             AlarmList.Add(newDefinition); // add at last position
 
@@ -201,7 +201,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
             AnalyserAlarmDefinition currentAlarm = this.gridAlarms.SelectedItem as AnalyserAlarmDefinition;
             if (currentAlarm == null)
                 return false;
-            if (currentAlarm.ArchivedStatusType == ArchivedStatusType.ARCHIVED)
+            if (currentAlarm.ArchivedStatusType == ArchivedStatusType.Archived)
                 return false;
 
             List<Guid> useAlarmIdList = new List<Guid>();
@@ -215,7 +215,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
                     }
                 }
             }
-            bool canExecuteRemoveAlarm = currentAlarm.ArchivedStatusType != ArchivedStatusType.ARCHIVED && useAlarmIdList.FindAll(t => t == currentAlarm.ID).Count == 0;
+            bool canExecuteRemoveAlarm = currentAlarm.ArchivedStatusType != ArchivedStatusType.Archived && useAlarmIdList.FindAll(t => t == currentAlarm.ID).Count == 0;
             return canExecuteRemoveAlarm;
         }
 
@@ -267,16 +267,16 @@ namespace Zendeza.Controls.EegAnalyserSetup
             {
                 switch(AlarmList[e.ListSourceRowIndex].AlarmType)
                 {
-                    case AnalyserAlarmType.ACOUSTIC:
+                    case AnalyserAlarmType.Acoustic:
                         e.Value = (string)resMgr.GetString("StrAnalyserAlarmTypeAcoustic");
                         break;
-                    case AnalyserAlarmType.VISIBLE:
+                    case AnalyserAlarmType.Visible:
                         e.Value = (string)resMgr.GetString("StrAnalyserAlarmTypeVisible");
                         break;
-                    case AnalyserAlarmType.MAIL:
+                    case AnalyserAlarmType.Mail:
                         e.Value = (string)resMgr.GetString("StrAnalyserAlarmTypeMail");
                         break;
-                    case AnalyserAlarmType.TCP:
+                    case AnalyserAlarmType.Tcp:
                         e.Value = (string)resMgr.GetString("StrAnalyserAlarmTypeTcp");
                         break;
                 }
@@ -294,7 +294,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
         {
             if (this.gridAlarms.SelectedItem as AnalyserAlarmDefinition == null)
                 e.Cancel = true;
-            else if ((this.gridAlarms.SelectedItem as AnalyserAlarmDefinition).ArchivedStatusType == ArchivedStatusType.ARCHIVED)
+            else if ((this.gridAlarms.SelectedItem as AnalyserAlarmDefinition).ArchivedStatusType == ArchivedStatusType.Archived)
                 e.Cancel = true;
         }
 

@@ -119,8 +119,8 @@ namespace Zendeza.Controls.EegAnalyserSetup
         {
             ChannelView thissender = d as ChannelView;
 
-            (d as ChannelView).BipolarChannel = (d as ChannelView).ChannelList.FindAll(c => c.ChannelType == AnalyserChannelType.Bipolar).ToList();
-            thissender.GroupChannel = thissender.ChannelList.FindAll(c => c.ChannelType == AnalyserChannelType.GroupDefinition).ToList();
+            (d as ChannelView).BipolarChannel = (d as ChannelView).ChannelList.FindAll(c => c.ChannelType == AnalyserChannelType.Derivation).ToList();
+            thissender.GroupChannel = thissender.ChannelList.FindAll(c => c.ChannelType == AnalyserChannelType.Group).ToList();
         }
 
 
@@ -203,7 +203,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
 
         public List<string> ChannelTypeList
         {
-            get { return new List<string> { AnalyserChannelType.Bipolar.ToString(), AnalyserChannelType.GroupDefinition.ToString() }; }
+            get { return new List<string> { AnalyserChannelType.Derivation.ToString(), AnalyserChannelType.Group.ToString() }; }
             set { }
         }
 
@@ -235,8 +235,8 @@ namespace Zendeza.Controls.EegAnalyserSetup
                 return false;
             }
 
-            if (BipolarChannel.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.Embedded).Count +
-                GroupChannel.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.Embedded).Count < Analyser.MaxElementDefinitions.MAX_CHANNELS)
+            if (BipolarChannel.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.External).Count +
+                GroupChannel.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.External).Count < MaxElementDefinitions.MAX_CHANNELS)
             {
                 return true;
             }
@@ -252,7 +252,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
             List<Electrode> listfantasma = ElectrodeList.FindAll(e => e.Active == false);
 
             AnalyserChannel bipolarChannel = new AnalyserChannel();
-            bipolarChannel.ChannelType = AnalyserChannelType.Bipolar;
+            bipolarChannel.ChannelType = AnalyserChannelType.Derivation;
             bipolarChannel.IsPresent = true;
             bipolarChannel.IDs = new List<long>();
             bipolarChannel.Electrodes = new List<Electrode>();
@@ -272,7 +272,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
             }
             bipolarChannel.ID = Guid.NewGuid();
             bipolarChannel.Alias = resMgr.GetString("StrNewBipolarChannel");
-            bipolarChannel.ArchivedStatusType = ArchivedStatusType.Embedded;
+            bipolarChannel.ArchivedStatusType = ArchivedStatusType.External;
             BipolarChannel.Add(bipolarChannel);
             ChannelList.Add(bipolarChannel);
 
@@ -302,8 +302,8 @@ namespace Zendeza.Controls.EegAnalyserSetup
                 return false;
             }
 
-            if (BipolarChannel.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.Embedded).Count +
-                GroupChannel.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.Embedded).Count < Analyser.MaxElementDefinitions.MAX_CHANNELS)
+            if (BipolarChannel.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.External).Count +
+                GroupChannel.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.External).Count < MaxElementDefinitions.MAX_CHANNELS)
             {
                 return true;
             }
@@ -320,7 +320,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
             List<Electrode> listfantasma = ElectrodeList.FindAll(e => e.Active == false);
 
             AnalyserChannel groupChannel = new AnalyserChannel();
-            groupChannel.ChannelType = AnalyserChannelType.GroupDefinition;
+            groupChannel.ChannelType = AnalyserChannelType.Group;
             groupChannel.IsPresent = true;
             groupChannel.IDs = new List<long>();
             groupChannel.Electrodes = new List<Electrode>();
@@ -344,7 +344,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
             }
             groupChannel.ID = Guid.NewGuid();
             groupChannel.Alias = resMgr.GetString("StrNewChannelGroup");
-            groupChannel.ArchivedStatusType = ArchivedStatusType.Embedded;
+            groupChannel.ArchivedStatusType = ArchivedStatusType.External;
             GroupChannel.Add(groupChannel);
             ChannelList.Add(groupChannel);
 
@@ -385,7 +385,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
                 return false;
             }
 
-            if (BipolarChannel.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.Embedded).Count > 1 &&
+            if (BipolarChannel.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.External).Count > 1 &&
                 TrendList.FindAll(t => t.Channel.ID == currentBipolarChannel.ID).Count == 0)
             {
                 return true;
@@ -450,7 +450,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
                 return false;
             }
 
-            if (GroupChannel.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.Embedded).Count > 1 &&
+            if (GroupChannel.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.External).Count > 1 &&
                 TrendList.FindAll(t => t.Channel.ID == currentGroupChannel.ID).Count == 0)
             {
                 return true;
@@ -591,7 +591,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
                 currentChannel.IDs.Add(electr.ID);
             }
             
-            foreach (var trendToUpdate in TrendList.FindAll(t => t.Channel.ID == currentChannel.ID && t.ArchivedStatusType == ArchivedStatusType.Embedded).ToList())
+            foreach (var trendToUpdate in TrendList.FindAll(t => t.Channel.ID == currentChannel.ID && t.ArchivedStatusType == ArchivedStatusType.External).ToList())
             {
                 trendToUpdate.Channel.Electrodes = currentChannel.Electrodes;
                 trendToUpdate.Channel.IDs = currentChannel.IDs;
@@ -614,7 +614,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
             currentChannel.Electrodes[1] = electr;
             currentChannel.IDs[1] = electr.ID;
 
-            foreach (var trendToUpdate in TrendList.FindAll(t => t.Channel.ID == currentChannel.ID && t.ArchivedStatusType == ArchivedStatusType.Embedded).ToList())
+            foreach (var trendToUpdate in TrendList.FindAll(t => t.Channel.ID == currentChannel.ID && t.ArchivedStatusType == ArchivedStatusType.External).ToList())
             {
                 trendToUpdate.Channel.Electrodes[1] = electr;
                 trendToUpdate.Channel.IDs[1] = electr.ID;
@@ -637,7 +637,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
             currentChannel.Electrodes[0] = electr;
             currentChannel.IDs[0] = electr.ID;
 
-            foreach (var trendToUpdate in TrendList.FindAll(t => t.Channel.ID == currentChannel.ID && t.ArchivedStatusType == ArchivedStatusType.Embedded).ToList())
+            foreach (var trendToUpdate in TrendList.FindAll(t => t.Channel.ID == currentChannel.ID && t.ArchivedStatusType == ArchivedStatusType.External).ToList())
             {
                 trendToUpdate.Channel.Electrodes[0] = electr;
                 trendToUpdate.Channel.IDs[0] = electr.ID;
@@ -653,7 +653,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
             if (e.Column.FieldName == resMgr.GetString("StrAlias") && e.Value != null)
             {
                 ChannelList.Find(p => p.ID == ((gridChannels.SelectedItem as AnalyserChannel)).ID).Alias = e.Value.ToString();
-                foreach (var item in TrendList.FindAll(t => t.Channel.ID == (gridChannels.SelectedItem as AnalyserChannel).ID && t.ArchivedStatusType == ArchivedStatusType.Embedded).ToList())
+                foreach (var item in TrendList.FindAll(t => t.Channel.ID == (gridChannels.SelectedItem as AnalyserChannel).ID && t.ArchivedStatusType == ArchivedStatusType.External).ToList())
                 {
                     item.Channel.Alias = e.Value.ToString();
                 }
@@ -667,7 +667,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
             if (e.Column.FieldName == resMgr.GetString("StrAlias") && e.Value != null)
             {
                 ChannelList.Find(p => p.ID == ((gridGroupChannels.SelectedItem as AnalyserChannel)).ID).Alias = e.Value.ToString();
-                foreach (var item in TrendList.FindAll(t => t.Channel.ID == (gridGroupChannels.SelectedItem as AnalyserChannel).ID  && t.ArchivedStatusType == ArchivedStatusType.Embedded).ToList())
+                foreach (var item in TrendList.FindAll(t => t.Channel.ID == (gridGroupChannels.SelectedItem as AnalyserChannel).ID  && t.ArchivedStatusType == ArchivedStatusType.External).ToList())
                 {
                     item.Channel.Alias = e.Value.ToString();
                 }

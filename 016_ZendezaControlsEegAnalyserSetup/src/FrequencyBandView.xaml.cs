@@ -138,7 +138,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
 			if (DesignerProperties.GetIsInDesignMode(new DependencyObject()))
 				return false;
 
-			return FrequencyBands.FindAll(f => f.ArchivedStatusType == ArchivedStatusType.NotArchived).Count < 20;
+			return FrequencyBands.FindAll(f => f.ArchivedStatusType == ArchivedStatusType.External).Count < 20;
 		}
 
 		private void ExecuteCreateNewFrequencyBand()
@@ -154,7 +154,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
 				Inf = 3.5M,
 				Sup = 7.5M,
 				IsPredefined = false,
-				ArchivedStatusType = ArchivedStatusType.NotArchived
+				ArchivedStatusType = ArchivedStatusType.External
 			};
 
 			//aggiunta alla lista delle bande di frequenza.
@@ -188,8 +188,8 @@ namespace Zendeza.Controls.EegAnalyserSetup
 			bool  canExecute = false;
 			var selectedBand = this.gridFrequencyBands.SelectedItem as FrequencyBand;
 			if (selectedBand != null)
-				canExecute = selectedBand.IsPredefined == false && FrequencyBands.FindAll( f => f.ArchivedStatusType == ArchivedStatusType.NotArchived).Count > 1 && TrendList.FindAll(t => t.CalculationParameters.FrequencyBand.ID == ((this.gridFrequencyBands.SelectedItem as FrequencyBand).ID) &&
-																															  t.ArchivedStatusType == ArchivedStatusType.NotArchived).Count == 0;
+				canExecute = selectedBand.IsPredefined == false && FrequencyBands.FindAll( f => f.ArchivedStatusType == ArchivedStatusType.External).Count > 1 && TrendList.FindAll(t => t.CalculationParameters.FrequencyBand.ID == ((this.gridFrequencyBands.SelectedItem as FrequencyBand).ID) &&
+																															  t.ArchivedStatusType == ArchivedStatusType.External).Count == 0;
 			return canExecute;
 		}
 
@@ -240,7 +240,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
 					FrequencyBands.Find(p => p.ID == ((this.gridFrequencyBands.SelectedItem) as FrequencyBand).ID).Name = e.Value.ToString();
 					
 					foreach (var trend in TrendList.FindAll(t => t.CalculationParameters.FrequencyBand.ID == ((this.gridFrequencyBands.SelectedItem) as FrequencyBand).ID &&
-								t.ArchivedStatusType == ArchivedStatusType.NotArchived).ToList())
+								t.ArchivedStatusType == ArchivedStatusType.External).ToList())
 					{
 						trend.CalculationParameters.FrequencyBand.Name = e.Value.ToString();
 					}
@@ -331,7 +331,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
 			currentBand.Inf = ((decimal)comboFrequencyInf.SelectedItem);
 			infValue = currentBand.Inf;
 			foreach (var trend in TrendList.FindAll(t => t.CalculationParameters.FrequencyBand.ID == currentBand.ID &&
-					t.ArchivedStatusType == ArchivedStatusType.NotArchived).ToList())
+					t.ArchivedStatusType == ArchivedStatusType.External).ToList())
 			{
 				trend.CalculationParameters.FrequencyBand.Inf = ((decimal)comboFrequencyInf.SelectedItem);
 			}
@@ -352,7 +352,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
 			currentBand.Inf = Convert.ToDecimal(comboFrequencyInf.EditValue);
 			infValue = currentBand.Inf;
 			foreach (var trend in TrendList.FindAll(t => t.CalculationParameters.FrequencyBand.ID == currentBand.ID &&
-					t.ArchivedStatusType == ArchivedStatusType.NotArchived).ToList())
+					t.ArchivedStatusType == ArchivedStatusType.External).ToList())
 			{
 				trend.CalculationParameters.FrequencyBand.Inf = Convert.ToDecimal(comboFrequencyInf.EditValue);
 			}
@@ -430,7 +430,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
 			currentBand.Sup = (decimal)comboFrequencySup.SelectedItem;
 			supValue = currentBand.Sup;
 			foreach (var trend in TrendList.FindAll(t => t.CalculationParameters.FrequencyBand.ID == currentBand.ID &&
-					t.ArchivedStatusType == ArchivedStatusType.NotArchived).ToList())
+					t.ArchivedStatusType == ArchivedStatusType.External).ToList())
 			{
 				trend.CalculationParameters.FrequencyBand.Sup = (decimal)comboFrequencySup.SelectedItem;
 			}
@@ -463,7 +463,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
 			currentBand.Sup = Convert.ToDecimal(comboFrequencySup.EditValue);
 			supValue = currentBand.Sup;
 			foreach (var trend in TrendList.FindAll(t => t.CalculationParameters.FrequencyBand.ID == currentBand.ID &&
-					t.ArchivedStatusType == ArchivedStatusType.NotArchived).ToList())
+					t.ArchivedStatusType == ArchivedStatusType.External).ToList())
 			{
 				trend.CalculationParameters.FrequencyBand.Sup = Convert.ToDecimal(comboFrequencySup.EditValue);
 			}

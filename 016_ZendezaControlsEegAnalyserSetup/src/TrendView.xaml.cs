@@ -226,7 +226,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
         
 		public ReferenceType ReferenceTypeValue
         {
-            get => gridTrends.SelectedItem is AnalyserTrendDefinition trend ? trend.CalculationParameters.ReferenceType : ReferenceType.Average;
+            get => gridTrends.SelectedItem is AnalyserTrendDefinition trend ? trend.CalculationParameters.ReferenceType : ReferenceType.AVG;
             set
             {
 				referenceTypeValue = value;
@@ -294,7 +294,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
             comboBsrThreshold.EditValue = trend.CalculationParameters.BsrThreshold;
             comboCfmThreshold.EditValue = trend.CalculationParameters.CfmThreshold;
 
-            comboFrequencyBands.EditValue = FrequencyBands.Find(i => i.ID == (trend.CalculationParameters.FrequencyBand).ID && i.ArchivedStatusType == ArchivedStatusType.Unarchived);
+            comboFrequencyBands.EditValue = FrequencyBands.Find(i => i.ID == (trend.CalculationParameters.FrequencyBand).ID && i.ArchivedStatusType == ArchivedStatusType.External);
 
             if (e.TargetElement is RowIndicator)
             {
@@ -335,7 +335,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
             {
                 switch (TrendList[e.ListSourceRowIndex].TrendType)
                 {
-                    case AnalyserTrendType.PowerSpectralDensity:
+                    case AnalyserTrendType.Psd:
                         e.Value = resMgr.GetString("StrAnalyserTrendTypePsd");
                         break;
                     case AnalyserTrendType.AbsolutePower:
@@ -346,17 +346,17 @@ namespace Zendeza.Controls.EegAnalyserSetup
                         e.Value = resMgr.GetString("StrAnalyserTrendTypeRelativePower");
                         break;
 
-                    case AnalyserTrendType.SpectralEdgeFrequency:
+                    case AnalyserTrendType.Sef:
                         e.Value = resMgr.GetString("StrAnalyserTrendTypeSef");
                         break;
-                    case AnalyserTrendType.PeakFrequency:
+                    case AnalyserTrendType.Pf:
 
                         e.Value = resMgr.GetString("StrAnalyserTrendTypePf");
                         break;
-                    case AnalyserTrendType.MedianFrequency:
+                    case AnalyserTrendType.Mdf:
                         e.Value = resMgr.GetString("StrAnalyserTrendTypeMdf");
                         break;
-                    case AnalyserTrendType.MeanFrequency:
+                    case AnalyserTrendType.Mf:
                         e.Value = resMgr.GetString("StrAnalyserTrendTypeMf");
                         break;
                     case AnalyserTrendType.BsrMax:
@@ -368,31 +368,31 @@ namespace Zendeza.Controls.EegAnalyserSetup
                     case AnalyserTrendType.BsrMean:
                         e.Value = resMgr.GetString("StrAnalyserTrendTypeBsrMean");
                         break;
-                    case AnalyserTrendType.SignalMax:
+                    case AnalyserTrendType.SignalValueMax:
                         e.Value = resMgr.GetString("StrAnalyserTrendTypeSignalValueMax");
                         break;
-                    case AnalyserTrendType.SignalMin:
+                    case AnalyserTrendType.SignalValueMin:
                         e.Value = resMgr.GetString("StrAnalyserTrendTypeSignalValueMin");
                         break;
-                    case AnalyserTrendType.SignalMean:
+                    case AnalyserTrendType.SignalValueMean:
                         e.Value = resMgr.GetString("StrAnalyserTrendTypeSignalValueMean");
                         break;
-                    case AnalyserTrendType.TachogramMaxBpm:
+                    case AnalyserTrendType.TachogramMax_bpm:
                         e.Value = resMgr.GetString("StrAnalyserTrendTypeTachogramMax_bpm");
                         break;
-                    case AnalyserTrendType.TachogramMinBpm:
+                    case AnalyserTrendType.TachogramMin_bpm:
                         e.Value = resMgr.GetString("StrAnalyserTrendTypeTachogramMin_bpm");
                         break;
-                    case AnalyserTrendType.TachogramMeanBpm:
+                    case AnalyserTrendType.TachogramMean_bpm:
                         e.Value = resMgr.GetString("StrAnalyserTrendTypeTachogramMean_bpm");
                         break;
-                    case AnalyserTrendType.TachogramMaxSec:
+                    case AnalyserTrendType.TachogramMax_sec:
                         e.Value = resMgr.GetString("StrAnalyserTrendTypeTachogramMax_sec");
                         break;
-                    case AnalyserTrendType.TachogramMinSec:
+                    case AnalyserTrendType.TachogramMin_sec:
                         e.Value = resMgr.GetString("StrAnalyserTrendTypeTachogramMin_sec");
                         break;
-                    case AnalyserTrendType.TachogramMeanSec:
+                    case AnalyserTrendType.TachogramMean_sec:
                         e.Value = resMgr.GetString("StrAnalyserTrendTypeTachogramMean_sec");
                         break;
                     case AnalyserTrendType.Cfm:
@@ -417,18 +417,18 @@ namespace Zendeza.Controls.EegAnalyserSetup
             ComboBoxEdit combo = sender as ComboBoxEdit;
             AnalyserTrendDefinition currentTrend = gridTrends.CurrentItem as AnalyserTrendDefinition;
             AnalyserTrendType trendType = currentTrend.TrendType;
-            if (trendType == AnalyserTrendType.TachogramMaxBpm || trendType == AnalyserTrendType.TachogramMinBpm || trendType == AnalyserTrendType.TachogramMeanBpm || trendType == AnalyserTrendType.TachogramMaxSec || trendType == AnalyserTrendType.TachogramMinSec || trendType == AnalyserTrendType.TachogramMeanSec)
+            if (trendType == AnalyserTrendType.TachogramMax_bpm || trendType == AnalyserTrendType.TachogramMin_bpm || trendType == AnalyserTrendType.TachogramMean_bpm || trendType == AnalyserTrendType.TachogramMax_sec || trendType == AnalyserTrendType.TachogramMin_sec || trendType == AnalyserTrendType.TachogramMean_sec)
             {
-                combo.ItemsSource = ChannelList.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.Unarchived && c.ChannelType != AnalyserChannelType.Bipolar).OrderByDescending(c => c.ChannelType);
+                combo.ItemsSource = ChannelList.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.External && c.ChannelType != AnalyserChannelType.Derivation).OrderByDescending(c => c.ChannelType);
                 disableSelectedIndexChangedEvent = true;
-                combo.SelectedItem = ChannelList.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.Unarchived && c.ChannelType != AnalyserChannelType.Bipolar).OrderByDescending(c => c.ChannelType).FirstOrDefault(i => i.ID == currentTrend.Channel?.ID);
+                combo.SelectedItem = ChannelList.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.External && c.ChannelType != AnalyserChannelType.Derivation).OrderByDescending(c => c.ChannelType).FirstOrDefault(i => i.ID == currentTrend.Channel?.ID);
                 disableSelectedIndexChangedEvent = false;
             }
             else
             {
-                combo.ItemsSource = ChannelList.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.Unarchived).OrderByDescending(c => c.ChannelType);
+                combo.ItemsSource = ChannelList.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.External).OrderByDescending(c => c.ChannelType);
                 disableSelectedIndexChangedEvent = true;
-                combo.SelectedItem = ChannelList.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.Unarchived).OrderByDescending(c => c.ChannelType).FirstOrDefault(i => i.ID == currentTrend.Channel?.ID);
+                combo.SelectedItem = ChannelList.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.External).OrderByDescending(c => c.ChannelType).FirstOrDefault(i => i.ID == currentTrend.Channel?.ID);
                 disableSelectedIndexChangedEvent = false;
             }
 			log.Debug("combochannel editor activated ended");
@@ -486,7 +486,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
                 return false;
 
             AnalyserTrendType trendType = trend.TrendType;
-            if (trendType == AnalyserTrendType.TachogramMaxBpm || trendType == AnalyserTrendType.TachogramMinBpm || trendType == AnalyserTrendType.TachogramMeanBpm || trendType == AnalyserTrendType.TachogramMaxSec || trendType == AnalyserTrendType.TachogramMinSec || trendType == AnalyserTrendType.TachogramMeanSec || trendType == AnalyserTrendType.NumericalValue)
+            if (trendType == AnalyserTrendType.TachogramMax_bpm || trendType == AnalyserTrendType.TachogramMin_bpm || trendType == AnalyserTrendType.TachogramMean_bpm || trendType == AnalyserTrendType.TachogramMax_sec || trendType == AnalyserTrendType.TachogramMin_sec || trendType == AnalyserTrendType.TachogramMean_sec || trendType == AnalyserTrendType.NumericalValue)
                 return false;
 
             return true;
@@ -524,9 +524,9 @@ namespace Zendeza.Controls.EegAnalyserSetup
                 LowPassFilter = 70.0m,
                 NotchFilter = true,
                 Overlapping = false,
-                ReferenceType = ReferenceType.Unipolar,
+                ReferenceType = ReferenceType.Monopolar,
                 Tapering = false,
-                FrequencyBand =  FrequencyBands.FindAll(f=> f.ArchivedStatusType == ArchivedStatusType.Unarchived).First(),
+                FrequencyBand =  FrequencyBands.FindAll(f=> f.ArchivedStatusType == ArchivedStatusType.External).First(),
                 BsrDuration = TimeSpan.FromMilliseconds(500),
                 BsrThreshold = 5,
                 CfmThreshold = 110,
@@ -538,12 +538,12 @@ namespace Zendeza.Controls.EegAnalyserSetup
                 ID = Guid.NewGuid(),
 				Name = resMgr.GetString("StrNewTrend"),
 				Description = resMgr.GetString("StrNewTrend"),
-				TrendType = AnalyserTrendType.PowerSpectralDensity,
-                Channel = ChannelList.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.Unarchived)[0],
+				TrendType = AnalyserTrendType.Psd,
+                Channel = ChannelList.FindAll(c => c.ArchivedStatusType == ArchivedStatusType.External)[0],
 				CalculationParameters = analyserCalculationParameters,
                 IsExternal = false,
                 UnitOfMeasure = "µV²/Hz",
-                ArchivedStatusType = ArchivedStatusType.Unarchived
+                ArchivedStatusType = ArchivedStatusType.External
             };
 
 			TrendList.Add(newTrendDefinition);
@@ -563,7 +563,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
                 return false;
             }
 
-            return TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.Unarchived).Count < 1024;
+            return TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.External).Count < 1024;
         }
 
         public DelegateCommand CommandRemoveTrendDefinition
@@ -632,7 +632,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
                 }
             }
 
-            return (TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.Unarchived).Count > 1 && trendsInUse.FindAll(t => t == currentTrend.ID).Count == 0);
+            return (TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.External).Count > 1 && trendsInUse.FindAll(t => t == currentTrend.ID).Count == 0);
         }
 
 
@@ -684,7 +684,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
         private void SetExternalFrequencyBand()
         {
             externalFrequencyBands = new List<FrequencyBand>();
-            foreach (FrequencyBand freq in FrequencyBands.FindAll(f => f.ArchivedStatusType == ArchivedStatusType.Unarchived).ToList())
+            foreach (FrequencyBand freq in FrequencyBands.FindAll(f => f.ArchivedStatusType == ArchivedStatusType.External).ToList())
             {
                 externalFrequencyBands.Add(freq);
             }

@@ -68,8 +68,8 @@ namespace Zendeza.Controls.EegAnalyserSetup
                         return TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.Archived
                             && t.TrendType != AnalyserTrendType.Default
                             && t.TrendType != AnalyserTrendType.External);
-                    case ArchivedStatusType.UnArchived:
-                        return TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.UnArchived
+                    case ArchivedStatusType.External:
+                        return TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.External
                             && t.TrendType != AnalyserTrendType.Default
                             && t.TrendType != AnalyserTrendType.External);
                     default:
@@ -109,8 +109,8 @@ namespace Zendeza.Controls.EegAnalyserSetup
         private bool CanExecuteCreateNewIndexDefinition()
         {
             if (DesignerProperties.GetIsInDesignMode(new DependencyObject())) return false;
-            if (UserIndexList.FindAll(i => i.ArchivedStatusType == ArchivedStatusType.UnArchived).Count >= 20) return false;
-            if (TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.UnArchived
+            if (UserIndexList.FindAll(i => i.ArchivedStatusType == ArchivedStatusType.External).Count >= 20) return false;
+            if (TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.External
                                           && t.TrendType != AnalyserTrendType.Default
                                           && t.TrendType != AnalyserTrendType.External).Count < 1) return false;
             return true;
@@ -125,20 +125,20 @@ namespace Zendeza.Controls.EegAnalyserSetup
                 ID = Guid.NewGuid(),
                 Name = resMgr.GetString("StrNewIndex"),
                 Description = resMgr.GetString("StrNewIndex"),
-                ArchivedStatusType = ArchivedStatusType.UnArchived,
+                ArchivedStatusType = ArchivedStatusType.External,
                 K = 0.5m,
                 OperatorNum = AnalyserIndexOperatorType.Addition,
                 OperatorDenum = AnalyserIndexOperatorType.Subtraction,
-                TrendAId = TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.UnArchived
+                TrendAId = TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.External
                                                   && t.TrendType != AnalyserTrendType.Default
                                                   && t.TrendType != AnalyserTrendType.External).ElementAt(0).ID,
-                TrendBId = TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.UnArchived
+                TrendBId = TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.External
                                                   && t.TrendType != AnalyserTrendType.Default
                                                   && t.TrendType != AnalyserTrendType.External).ElementAt(0).ID,
-                TrendCId = TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.UnArchived
+                TrendCId = TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.External
                                                   && t.TrendType != AnalyserTrendType.Default
                                                   && t.TrendType != AnalyserTrendType.External).ElementAt(0).ID,
-                TrendDId = TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.UnArchived
+                TrendDId = TrendList.FindAll(t => t.ArchivedStatusType == ArchivedStatusType.External
                                                   && t.TrendType != AnalyserTrendType.Default
                                                   && t.TrendType != AnalyserTrendType.External).ElementAt(0).ID
             };
@@ -291,7 +291,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
 
                     switch (UserIndexList[e.ListSourceRowIndex].OperatorNum)
                     {
-                        case AnalyserIndexOperatorType.Product:
+                        case AnalyserIndexOperatorType.Multiplication:
                             e.Value = resMgr.GetString("StrAnalyserIndexOperatorTypeProduct");
                             break;
                         case AnalyserIndexOperatorType.Addition:
@@ -312,7 +312,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
 
                     switch (UserIndexList[e.ListSourceRowIndex].OperatorDenum)
                     {
-                        case AnalyserIndexOperatorType.Product:
+                        case AnalyserIndexOperatorType.Multiplication:
                             e.Value = resMgr.GetString("StrAnalyserIndexOperatorTypeProduct");
                             break;
                         case AnalyserIndexOperatorType.Addition:

@@ -15,6 +15,10 @@ namespace Zendeza.Controls.Core.Objects
         public string Name { get; set; }
         public string Description { get; set; }
         public string Text { get; set; }
+        public long Value { get; set; }
+        public double ExtraValue { get; set; }
+        public string ExtraText { get; set; }
+        public bool IsExternal { get; set; }
         public DateTime Begin { get; set; }
         public DateTime End { get; set; }
         public int LineIndex { get; set; } = -1;

@@ -801,8 +801,8 @@ namespace Zendeza.Controls.ErpManager.ViewModel
 
             HighPassFilterList = Globals.HighPassFrequencies.ToList();
             LowPassFilterList = Globals.LowPassFrequencies.ToList();
-            Gains = Globals.Gains[UnitOfMeasure.Microvolts];
-            var firstEegChannel = connect.ActiveElectrodes.FirstOrDefault(d => d.Type == ElectrodeType.Eeg);
+            Gains = Globals.Gains[UnitOfMeasure.MicroVolt];
+            var firstEegChannel = connect.ActiveElectrodes.FirstOrDefault(d => d.Type == ElectrodeType.Monopolar);
             if (firstEegChannel != null)
             {
                 var maxValue = firstEegChannel.PhysicMax;
@@ -961,7 +961,7 @@ namespace Zendeza.Controls.ErpManager.ViewModel
                 ApplyRejection = true;
                 RejectionThreshold = 100;
                 ApplyOffsetCorrection = false;
-                SelectedGain = new Gain(10, UnitOfMeasure.Microvolts);
+                SelectedGain = new Gain(10, UnitOfMeasure.MicroVolt);
             }
         }
 
@@ -996,7 +996,7 @@ namespace Zendeza.Controls.ErpManager.ViewModel
                 // with its description. For example, a definition marked over 20 intervals appears
                 // only once.
                 var intervals = eegService.EventService.GetAllEvents()
-                    .FindAll(e => e.EventDefinition.DurationType == EventMarkerDurationType.Duration && e.EventDefinition.ReferenceType == EventMarkerReferenceType.General)
+                    .FindAll(e => e.EventDefinition.DurationType == EventMarkerDurationType.Interval && e.EventDefinition.ReferenceType == EventMarkerReferenceType.AllLines)
                     .GroupBy(e => e.EventDefinition.ID)
                     .Select(g => g.First().EventDefinition)
                     .Select(d => new Tuple<Guid, string>(d.ID, d.UserSetting.Description))

@@ -52,7 +52,7 @@ namespace Zendeza.Controls.EventManagement.ViewModel
             {
                 this.eventType = marker.EventDefinition.UserSetting.Description;
                 this.referenceType = marker.EventDefinition.ReferenceType;
-                this.text = marker.EventDefinition.TextType == EventMarkerTextType.NoText ? string.Empty : marker.Text;
+                this.text = marker.EventDefinition.TextType == EventMarkerTextType.FromDefinitionDescription ? string.Empty : marker.Text;
                 this.begin = marker.Begin.ToString();
                 this.end = marker.End.ToString();
                 this.duration = marker.End - marker.Begin;

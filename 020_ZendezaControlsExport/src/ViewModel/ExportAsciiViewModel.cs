@@ -590,15 +590,15 @@ namespace Zendeza.Controls.Export.ViewModel
         }
 
         /// <summary>
-        /// Collects definitions only from existing events, keeping those with Line duration and
-        /// Interval reference. Grouping by definition ID keeps one entry per definition, so a
+        /// Collects definitions only from existing events, keeping those with Interval duration and
+        /// AllLines reference. Grouping by definition ID keeps one entry per definition, so a
         /// definition used by five events appears once, and a definition with no events does not
         /// appear at all.
         /// </summary>
         private List<Tuple<Guid, string>> LoadAllLineIntervalMarkerDefinitions()
         {
-            return visitService.EventService.GetAllEvents().FindAll(e => e.EventDefinition.DurationType == EventMarkerDurationType.Line
-                                                                         && e.EventDefinition.ReferenceType == EventMarkerReferenceType.Interval)
+            return visitService.EventService.GetAllEvents().FindAll(e => e.EventDefinition.DurationType == EventMarkerDurationType.Interval
+                                                                         && e.EventDefinition.ReferenceType == EventMarkerReferenceType.AllLines)
                                                            .GroupBy(e => e.EventDefinition.ID)
                                                            .Select(g => g.First().EventDefinition)
                                                            .ToList()

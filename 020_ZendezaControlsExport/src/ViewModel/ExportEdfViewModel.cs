@@ -248,7 +248,7 @@ namespace Zendeza.Controls.Export.ViewModel
         public ExportEdfViewModel(int windowId, int serviceId, object parentViewModel) : base(windowId, serviceId, parentViewModel)
         {
             CustomRange = CustomRanges[0].Item2;
-            ConversionMode = ExportEdfConversionModes.Normal;
+            ConversionMode = ExportEdfConversionModes.EmpericalEegRange;
             DataMode = ExportDataModes.AllDerivation;
             string customRangeFormatString = resMgr.GetString("ExportPhysicalRangeCustomRangeFormatString");
             for (int i = 0; i < CustomRanges.Count; i++)
@@ -564,7 +564,7 @@ namespace Zendeza.Controls.Export.ViewModel
         private List<Tuple<Guid, string>> LoadAllLineIntervalMarkerDefinitions()
         {
             return visitService.EventService.GetAllEvents()
-                .FindAll(e => e.EventDefinition.DurationType == EventMarkerDurationType.Event && e.EventDefinition.ReferenceType == EventMarkerReferenceType.Line)
+                .FindAll(e => e.EventDefinition.DurationType == EventMarkerDurationType.Interval && e.EventDefinition.ReferenceType == EventMarkerReferenceType.AllLines)
                 .GroupBy(e => e.EventDefinition.ID)
                 .Select(g => g.First().EventDefinition)
                 .ToList().Select(d => new Tuple<Guid, string>(d.ID, d.UserSetting.Description))

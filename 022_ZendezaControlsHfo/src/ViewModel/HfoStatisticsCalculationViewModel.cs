@@ -186,7 +186,7 @@ namespace Zendeza.Controls.Hfo.ViewModel
 		private List<Tuple<Guid, string>> LoadAllLineIntervalMarkerDefinitions()
 		{
 			return visitService.EventService.GetAllEvents()
-				.FindAll(e => e.EventDefinition.DurationType == EventMarkerDurationType.Interval && e.EventDefinition.ReferenceType == EventMarkerReferenceType.EEG)
+				.FindAll(e => e.EventDefinition.DurationType == EventMarkerDurationType.Interval && e.EventDefinition.ReferenceType == EventMarkerReferenceType.AllLines)
 				.GroupBy(e => e.EventDefinition.ID).Select( g => g.First().EventDefinition).ToList().Select( d => new Tuple<Guid, string>(d.ID, d.UserSetting.Description) ).ToList();
 		}
 

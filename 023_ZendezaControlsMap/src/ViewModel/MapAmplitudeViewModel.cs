@@ -91,8 +91,8 @@ namespace Zendeza.Controls.Map.ViewModel
                     this.mapService.InitializeAmplitudeMapFilters(mapAmplitudeSettings);
 
                     // Create the lists of available highpass and lowpass filter frequencies
-                    this.HighPassFilterList = Globals.HighPassFrequencies.ToList();
-                    this.LowPassFilterList = Globals.LowPassFrequencies.ToList();
+                    this.HighPassFilterList = Infrastructure.EegCommon.General.Globals.HighPassFrequencies.ToList();
+                    this.LowPassFilterList = Infrastructure.EegCommon.General.Globals.LowPassFrequencies.ToList();
 
                     this.Electrodes = this.mapService.GetMapElectrodes();
 

@@ -67,8 +67,8 @@ namespace Zendeza.Controls.Map.ViewModel
                     mapService.InitializeFrequencyMapFilters(settings);
                     
                     CalculationProgress = 100;
-                    HighPassFilterList = Globals.HighPassFrequencies.ToList();
-                    LowPassFilterList = Globals.LowPassFrequencies.ToList();
+                    HighPassFilterList = Infrastructure.EegCommon.General.Globals.HighPassFrequencies.ToList();
+                    LowPassFilterList = Infrastructure.EegCommon.General.Globals.LowPassFrequencies.ToList();
                     IsIntervalWholeTrace = true;                                                            
                     AllLineIntervalMarkerDefinitions = LoadAllLineIntervalMarkerDefinitions();
                     Electrodes = mapService.GetMapElectrodes();
@@ -90,7 +90,7 @@ namespace Zendeza.Controls.Map.ViewModel
                                 if (messageBoxService != null)
                                     messageBoxService.ShowMessage(resMgr.GetString("StrNoCompatibleMatrix"), resMgr.GetString("StrMessageBoxTitleFrequencyMaps"), MessageButton.OK, MessageIcon.Warning);
                               
-                                settings.Reference = ReferenceType.CAR;
+                                settings.Reference = ReferenceType.AVG;
                                 settingsService.SetSetting(settings);
                             }
                         }
@@ -536,7 +536,7 @@ namespace Zendeza.Controls.Map.ViewModel
                     IMessageBoxService messageBoxService = this.GetService<IMessageBoxService>();
                     if (messageBoxService != null)
                         messageBoxService.ShowMessage(resMgr.GetString("StrNoCompatibleMatrix"), "Frequency maps", MessageButton.OK, MessageIcon.Warning);
-                    SelectedReference = ReferenceType.CAR;
+                    SelectedReference = ReferenceType.AVG;
                 }
                 else 
                     currentSrcMatrixId = currentSrcMatrix.ID;
@@ -674,7 +674,7 @@ namespace Zendeza.Controls.Map.ViewModel
         {
             try
             {
-                return eegService.EventService.GetAllEvents().FindAll(e => e.EventDefinition.DurationType == EventMarkerDurationType.IntervalMarker && e.EventDefinition.ReferenceType == EventMarkerReferenceType.LinePatternMarkerGraphic)
+                return eegService.EventService.GetAllEvents().FindAll(e => e.EventDefinition.DurationType == EventMarkerDurationType.Interval && e.EventDefinition.ReferenceType == EventMarkerReferenceType.AllLines)
                         .GroupBy(e => e.EventDefinition.ID)
                         .Select(g => g.First().EventDefinition).ToList()
                         .Select(d => new Tuple<Guid, string>(d.ID, d.UserSetting.Description)).ToList();

@@ -163,7 +163,7 @@ namespace Zendeza.Data.Eeg4.Serializers
             long totalSamplesInSection = section.Duration.ToSamples(samplingFrequency);
             long numberOfSamples = duration.ToSamples(samplingFrequency);
 
-            return DeserializeDataRaw(dataOffset, numberOfSamples, totalSamplesInSection);
+            return DeserializeDataRaw(dataOffset, numberOfSamples, totalSamplesInSection, section.StartTimeRelative.ToSamples(samplingFrequency));
         }
 
         /// <summary>
@@ -176,7 +176,7 @@ namespace Zendeza.Data.Eeg4.Serializers
         /// samples so sample buffer will be not filled in some area for this issue, last sample <b>values will be padded </b>
         ///  </param>
         /// <param name="numberOfTotalCandidateSamples">Total samples in stream</param>
-        private List<int[]> DeserializeDataRaw(long startSample, long numberOfSamples, long numberOfTotalCandidateSamples)
+        private List<int[]> DeserializeDataRaw(long startSample, long numberOfSamples, long numberOfTotalCandidateSamples, long sectionStartSample = 0)
         {
             long beginSampleFill, nSamples, samplesToRead;
             if (startSample < 0) //happens only if requested a sample before the beginning of section
@@ -206,7 +206,7 @@ namespace Zendeza.Data.Eeg4.Serializers
             if (buffer == null || buffer.Length != (samplesToRead * multiplexer))
                 buffer = new byte[samplesToRead * multiplexer];
 
-            stream.SafeRead(dataOffset + beginSampleFill * multiplexer, buffer, buffer.Length);
+            stream.SafeRead(dataOffset + (sectionStartSample + beginSampleFill) * multiplexer, buffer, buffer.Length);
 
             switch (sampleSizeBytes)
             {

@@ -23,6 +23,8 @@ namespace Zendeza.Domain.Types
         TachogramMin_sec,
         TachogramMean_sec,
         Cfm,
-        NumericalValue
+        NumericalValue,
+        Default,
+        External
     }
 }

@@ -16,5 +16,6 @@ namespace Zendeza.Domain.Types
         Spectrum,
         Manual,
         Other,
+        StimSignal,
     }
 }

@@ -6,5 +6,6 @@ namespace Zendeza.Domain.Types
         Numeric,
         Memo,
         FromDefinitionDescription,
+        FixedOrDefault,
     }
 }

@@ -7,5 +7,9 @@ namespace Zendeza.Domain.Types
         Central,
         Raw,
         AsRecorded,
+        PolygraphistAsRecorded,
+        Referenced,
+        Bipolar,
+        AverageApplied,
     }
 }

@@ -4,16 +4,6 @@ using System.Windows;
 namespace Zendeza.EegReviewX.ServiceContracts
 {
     /// <summary>
-    /// Saves and restores the dock layout of a window.
-    /// </summary>
-    public interface IDockLayoutService
-    {
-        void Load(MemoryStream layout);
-
-        MemoryStream Save();
-    }
-
-    /// <summary>
     /// Saves and restores the ribbon layout of a window.
     /// </summary>
     public interface IRibbonLayoutService

@@ -134,6 +134,29 @@ namespace Zendeza.EegReviewX.View
             stream.Position = 0;
             return stream;
         }
+
+        /// <summary>
+        /// Brings the floating panel of the named view model back from full screen.
+        /// </summary>
+        public void ExitFullScreen(string bindableName)
+        {
+            var panel = FindPanel(AssociatedElement, bindableName);
+            if (panel != null)
+                panel.FloatState = FloatState.Normal;
+        }
+
+        private static LayoutPanel FindPanel(DependencyObject element, string bindableName)
+        {
+            if (element is LayoutPanel panel && BindableName(panel.DataContext ?? new object()) == bindableName)
+                return panel;
+            foreach (var child in LogicalTreeHelper.GetChildren(element).OfType<DependencyObject>())
+            {
+                var found = FindPanel(child, bindableName);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
     }
 
     /// <summary>

@@ -9,7 +9,6 @@ using Zendeza.Controls.ErpManager.ViewModel;
 using Zendeza.Controls.Printing.ViewModel;
 using Zendeza.Controls.Shortcuts.Messages;
 using Zendeza.Controls.Video.Types;
-using Zendeza.Domain;
 using Zendeza.Domain.ComplexTypes;
 using Zendeza.Domain.Core.Entities;
 using Zendeza.Domain.Entities;

@@ -92,8 +92,8 @@ internal sealed partial class EegDocumentViewModel : ViewModelBase, IMVVMDocking
         foreach(EventMarker eventMarker in pageNonHfoEvents)
         {
             MontageLine montageLine = montageLines.Find(l => eventMarker.IsOnTheSameLine(l));
-            if(eventMarker.EventDefinition.ReferenceType == EventMarkerReferenceType.SingleDerivation ||
-              (eventMarker.EventDefinition.ReferenceType == EventMarkerReferenceType.Global && montageLine != null))
+            if(eventMarker.EventDefinition.ReferenceType == EventMarkerReferenceType.SingleLine ||
+              (eventMarker.EventDefinition.ReferenceType == EventMarkerReferenceType.AllLines && montageLine != null))
             {
                 Marker markerInfo = GetMarkerInfoFromEventMarkerDto(eventMarker, montageLine != null ? montageLines.IndexOf(montageLine) : -1);
                 markerAll.Add(markerInfo);
@@ -333,7 +333,7 @@ internal sealed partial class EegDocumentViewModel : ViewModelBase, IMVVMDocking
             var markerText = string.Empty;
             switch(eventMarkerDefinition.TextType)
             {
-                case EventMarkerTextType.Fixed:
+                case EventMarkerTextType.FromDefinitionDescription:
                     markerText = eventMarkerDefinition.UserSetting.Description;
                     break;
                 case EventMarkerTextType.Numeric:

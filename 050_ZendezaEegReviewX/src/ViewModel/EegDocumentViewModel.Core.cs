@@ -96,7 +96,6 @@ namespace Zendeza.EegReviewX.ViewModel
         private DelegateCommand commandMontageSaveAll;
         private DelegateCommand<Montage> commandMontageSetup;
         private DelegateCommand<int> commandMoveLines;
-        private DelegateCommand commandOpenElectrodePosition;
         private DelegateCommand commandPasteLines;
         private DelegateCommand commandReactionMonitorSetup;
         private DelegateCommand<int> commandScrollBarMouseWheel;

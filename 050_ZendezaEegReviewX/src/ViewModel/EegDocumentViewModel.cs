@@ -27,7 +27,6 @@ using Zendeza.Controls.Core.ViewModelContracts;
 using Zendeza.Controls.EventManagement.ViewModel;
 using Zendeza.Controls.Hfo.ViewModel;
 using Zendeza.Controls.Measure.Messages;
-using Zendeza.Controls.Reduction.Messages;
 using Zendeza.Controls.Reporting;
 using Zendeza.Controls.Shortcuts.Messages;
 using Zendeza.Domain.Entities;

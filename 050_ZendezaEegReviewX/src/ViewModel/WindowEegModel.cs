@@ -1840,7 +1840,7 @@ namespace Zendeza.EegReviewX.ViewModel
                 eegService.AnalyserService.StopAnalyseData();
             }
 
-            if (EegDocumentViewModel.SelectedMontage.MontageType != MontageType.InFile) // don't store it ! It's is recalculated
+            if (EegDocumentViewModel.SelectedMontage.MontageType != MontageType.AsRecorded) // don't store it ! It's is recalculated
             {
                 settingsService.SetCurrentMontageId(this.EegDocumentViewModel.SelectedMontage.ID);
             }

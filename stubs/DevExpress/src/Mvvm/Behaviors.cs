@@ -155,6 +155,11 @@ namespace DevExpress.Mvvm.UI
         {
             return DevExpress.Xpf.Core.Native.LayoutTreeHelper.GetVisualParents(child, stopAt);
         }
+
+        public static System.Collections.Generic.IEnumerable<DependencyObject> GetVisualChildren(DependencyObject parent)
+        {
+            return DevExpress.Xpf.Core.Native.LayoutTreeHelper.GetVisualChildren(parent);
+        }
     }
 }
 

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Xunit;
+using Zendeza.Data.Eeg4;
 using Zendeza.Data.Exam;
 using Zendeza.Domain.ComplexTypes;
 using Zendeza.Domain.Core.Common.Types;
@@ -20,6 +22,32 @@ namespace Zendeza.Tests.Data.Exam
             var unitOfWork = new MultiExamEegUnitOfWork(visit, mode);
             try { return job(unitOfWork); }
             finally { unitOfWork.Dispose(); }
+        }
+
+        [Fact]
+        public void ExamOfTwoTracesReadsOneWindowAcrossBoth()
+        {
+            var dir = TraceFixture.NewDir();
+            var first = TraceFixture.Create(dir);
+            var second = Path.Combine(dir, "eeg_0002.trc");
+            var join = TraceFixture.SecondSection.AddSeconds(2);
+            using (var source = new EegFileContext4(first))
+            using (var derived = source.CreateDuplicatedHeader(second))
+            {
+                derived.AppendSection(join);
+                derived.AppendDecodedData(TraceFixture.Data(1000, 512));
+                derived.SaveChanges();
+            }
+
+            Use(Visit(first, second), FileOpenMode.ReadOnly, unitOfWork =>
+            {
+                Assert.Equal(3, unitOfWork.SectionRepository.GetAll().Count);
+                var expected = TraceFixture.Data(768, 256).Zip(TraceFixture.Data(1000, 256), (a, b) => a.Concat(b).ToArray()).ToList();
+                Assert.Equal(expected, unitOfWork.RawDataRepository.GetDecodedByInterval(join.AddSeconds(-1), TimeSpan.FromSeconds(2)));
+                var raw = unitOfWork.RawDataRepository.GetByInterval(join.AddSeconds(-1), TimeSpan.FromSeconds(2));
+                Assert.Equal(expected.Select(c => c.Select(v => 32768 + (int)Math.Round(v / TraceFixture.Lsb)).ToArray()), raw);
+                return 0;
+            });
         }
 
         [Fact]
