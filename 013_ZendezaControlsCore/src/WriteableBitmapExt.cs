@@ -83,10 +83,10 @@ namespace Zendeza.Controls.Core
                 drawingContext.DrawImage(bitmap, new Rect(0, 0, bitmap.Width, bitmap.Height));
         }
 
-        public void PersistToDrawingContext(DrawingContext drawingContext, Size size)
+        public void PersistToDrawingContext(DrawingContext drawingContext, Rect area)
         {
             if (bitmap != null)
-                drawingContext.DrawImage(bitmap, new Rect(size));
+                drawingContext.DrawImage(bitmap, area);
         }
     }
 }

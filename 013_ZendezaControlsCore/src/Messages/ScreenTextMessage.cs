@@ -15,7 +15,7 @@ namespace Zendeza.Controls.Core.Messages
         public TimeSpan Duration { get; set; }
         public SystemSoundType SystemSoundType { get; set; }
 
-        public static void SendScreenText(int windowId, string text, Color color, TimeSpan duration, SystemSoundType systemSoundType)
+        public static void SendScreenText(int windowId, string text, Color color, TimeSpan duration, SystemSoundType systemSoundType = SystemSoundType.None)
         {
             Messenger.Default.Send(new ScreenTextMessage { Text = text, Color = color, Duration = duration, SystemSoundType = systemSoundType }, windowId);
         }

@@ -23,7 +23,7 @@ namespace Zendeza.Services.Settings.Objects
         public double MarginBottom { get; set; }
         public SelectionModeType SelectionMode { get; set; } = SelectionModeType.CurrentPage;
         public Guid EventDefinitionID { get; set; }
-        public int Seconds { get; set; } = 10;
+        public double Seconds { get; set; } = 10;
         public int SecondsBeforeInstantEvent { get; set; } = 5;
         public int SecondsAfterInstantEvent { get; set; } = 5;
     }
