@@ -41,7 +41,7 @@ namespace Zendeza.Domain.Archive.Entities
         public string UsedByResource { get; set; }
 
         // not mapped
-        public string FullPath { get; private set; }
+        public string FullPath { get; set; }
         public string TempFullPath { get; set; }
         public int TempID { get; set; }
         public bool IsConnected { get; private set; }
