@@ -57,6 +57,8 @@ namespace Zendeza.Data.Analyser.Serializers
 
             // the number of samples based on duration, adding one more reading last value.
             var samples = duration.ToSamples(this.samplingPeriod) + 1;
+            // the last value of the file has no following one to read
+            samples = Math.Min(samples, (this.stream.Length - this.dataOffset) / this.multiplexer - offset);
 
             var buffer = new byte[samples * this.multiplexer];
             this.stream.SafeRead(this.dataOffset + offset * this.multiplexer, buffer, buffer.Length);

@@ -58,7 +58,6 @@ namespace Zendeza.Tests.Services
 
                 var path = Path.Combine(f.Dir, "analyser.txt");
                 var start = TraceFixture.Start;
-                // the last epoch of the recording is left out: its reading asks the data file for one value past its end (see report)
                 var intervals = new List<Interval> { new Interval(start, start.AddSeconds(2)) };
                 var r = ExportService.CreateAnalyserFile(new AnalyzerExportArguments { FilePath = path, Service = f.Service, FileType = ExportFileTypes.TxtFile, Intervals = intervals });
                 Assert.True(r.Successful, r.Reasoning?.ToString());
@@ -72,6 +71,9 @@ namespace Zendeza.Tests.Services
                 Assert.Equal(new[] { "Alpha", "Delta" }, names);
                 Assert.Equal(new[] { start.ToString("HH:mm:ss") }.Concat(names.Select(n => data.Single(d => d.TrendDefinition.Name == n).Values[0][0].ToString("N2"))), lines[2]);
                 Assert.True(double.Parse(lines[2][1]) > 0);
+
+                var whole = ExportService.CreateAnalyserFile(new AnalyzerExportArguments { FilePath = Path.Combine(f.Dir, "whole.txt"), Service = f.Service, FileType = ExportFileTypes.TxtFile });
+                Assert.True(whole.Successful, whole.Reasoning?.ToString());
             }
         }
     }
