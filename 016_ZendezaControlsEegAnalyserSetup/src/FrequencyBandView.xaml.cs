@@ -302,7 +302,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
 				return;
 			}
 
-			if (((FrequencyBand)this.gridFrequencyBands.SelectedItem).ArchivedStatusType == ArchivedStatusType.External)
+			if (((FrequencyBand)this.gridFrequencyBands.SelectedItem).ArchivedStatusType == ArchivedStatusType.Archived)
 				e.Cancel = true;
 		}
 
@@ -519,8 +519,8 @@ namespace Zendeza.Controls.EegAnalyserSetup
 					{
 						e.IsValid = false;
 						e.ErrorType = ErrorType.Critical;
-						e.ErrorContent = String.Format(this.resMgr.GetString("StrFrequencyInfValidate"));
-						log.Warn("inf is higher than sup");
+						e.ErrorContent = String.Format(this.resMgr.GetString("StrFrequencySupValidate"));
+						log.Warn("sup is lower than inf");
 						return;
 					}
 				}

@@ -130,7 +130,11 @@ namespace Zendeza.Controls.Reporting
             ViewModel.Hl7ExportPDF += (s, e) => SendHl7Export(1);
             ViewModel.Hl7ExportTXT += (s, e) => SendHl7Export(2);
 
-            lockRefreshTimer.Elapsed += (s, e) => fileLock?.TryAcquireLock();
+            lockRefreshTimer.Elapsed += (s, e) =>
+            {
+                if (!ViewModel.NotExclusiveAccess)
+                    fileLock?.TryAcquireLock();
+            };
             lockRefreshTimer.Start();
         }
 
@@ -606,6 +610,19 @@ namespace Zendeza.Controls.Reporting
                         ViewModel.FileID, date, 0, ViewModel.ExamDoctorLastName, ViewModel.ExamDoctorFirstName, text, path, plugin));
                     break;
             }
+        }
+
+        /// <summary>
+        /// The host moved the new report from its temporary path to its final one: the lock file follows it, and
+        /// later saves go to the final path.
+        /// </summary>
+        public void MoveReportFile(ReportService reportService, string finalPath)
+        {
+            reportService.AdjustReportLock(fileLock, finalPath);
+            if (ViewModel.selectedReport != null)
+                ViewModel.selectedReport.FilePath = finalPath;
+            if (!string.IsNullOrEmpty(richEditControl1.Options.DocumentSaveOptions.CurrentFileName))
+                richEditControl1.Options.DocumentSaveOptions.CurrentFileName = finalPath;
         }
 
         #endregion

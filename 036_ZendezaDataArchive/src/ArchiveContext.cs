@@ -60,6 +60,14 @@ namespace Zendeza.Data.Archive
 				return cn;
 			}
 
+			var builder = new DbConnectionStringBuilder { ConnectionString = connectionString };
+			if (builder.TryGetValue("Provider", out object provider) && string.Equals(provider as string, "MySql", StringComparison.OrdinalIgnoreCase))
+			{
+				builder.Remove("Provider");
+				ArchiveDbConfiguration.MapMariaDbCharsets();
+				return new MySql.Data.MySqlClient.MySqlConnection(builder.ConnectionString);
+			}
+
 	        return new SqlConnection(connectionString);
 	    }
 

@@ -197,6 +197,7 @@ namespace Zendeza.Data.Archive
             if (!StorageDictionary.TryGetValue(storage.PathStorage, out st))
             {
                 StorageDictionary.Add(storage.PathStorage, storage);
+                Storages.Add(storage);
                 log.DebugFormat("Added Storage {0}", storage.PathStorage);
             }
 

@@ -365,7 +365,7 @@ namespace Zendeza.EegReviewX
 
         public bool CreateNewReportWindow(string editor, string destinationPath, VisitContext visitContext)
         {
-            var reportService = new ReportService(ReportOperation.DEPLOYMENT);
+            var reportService = new ReportService(ReportOperation.MANAGEMENT);
             if (!reportService.CreateNewReport(EegReviewer.DefaultSettingsPath, destinationPath, visitContext))
                 return false;
             ShowReportWindow(reportService, RepOperation.CreateReport);
@@ -374,7 +374,7 @@ namespace Zendeza.EegReviewX
 
         public bool CreateNewAnamnesiWindow(string editor, string destinationPath, VisitContext visitContext)
         {
-            var reportService = new ReportService(ReportOperation.DEPLOYMENT);
+            var reportService = new ReportService(ReportOperation.MANAGEMENT);
             if (!reportService.CreateNewAnamnesis(EegReviewer.DefaultSettingsPath, destinationPath, visitContext))
                 return false;
             ShowReportWindow(reportService, RepOperation.CreateReport);
@@ -491,7 +491,7 @@ namespace Zendeza.EegReviewX
                 return;
             var exam = eegService.VisitContext.ExamFiles.FirstOrDefault(e => !string.IsNullOrEmpty(e.PathFileReport));
             if (exam != null && File.Exists(exam.PathFileReport))
-                OpenReportWindow((int)FileOpenMode.Edit, Editor, ExamFileTypeIdDto.Odt, eegService.VisitContext);
+                OpenReportWindow((int)ExamFileCanModifyDto.Yes, Editor, ExamFileTypeIdDto.Odt, eegService.VisitContext);
             else
                 OpenModelsWindow(EegReviewer.DefaultSettingsPath, ReportOperation.DEPLOYMENT, eegService.VisitContext);
         }
@@ -532,14 +532,17 @@ namespace Zendeza.EegReviewX
         /// </summary>
         public void FinalizeTempFile(FileType fileType, Guid resourceId, int patientId, int examId, int examFileId, string finalPath)
         {
-            foreach (var reportService in reportServices.Values)
+            foreach (var entry in reportServices)
             {
+                var reportService = entry.Value;
                 var visit = reportService.VisitContext;
                 if (visit == null || visit.ResourceId != resourceId || visit.PatientId != patientId)
                     continue;
                 if (!visit.ExamFiles.Any(e => e.ExamId == examId && e.ExamFileId == examFileId))
                     continue;
                 reportService.UpdateReportFilePath(reportService.GetTempFullPath(), finalPath);
+                if (reportWindows.TryGetValue(entry.Key, out Window window) && window is WindowReport reportWindow)
+                    reportWindow.Editor.MoveReportFile(reportService, finalPath);
             }
         }
 

@@ -632,6 +632,7 @@ namespace Zendeza.Framework.Reduction
         [DataMember]
         public uint NumberOfFiles { get; set; }
 
+        [DataMember]
         public List<string> Files = new List<string>();
 
         public ReductionTask(string username)

@@ -1787,7 +1787,7 @@ namespace Zendeza.Services.Archive
         //Srv.-Path
         private string GetLocalFromFullPath(string tempFullPath)
         {
-            string[] parts = tempFullPath.Split('\\');
+            string[] parts = tempFullPath.Split('\\', '/');
             if (parts.Length < 3)
                 throw new ArgumentException("full path '" + tempFullPath + "' has no correct format (need to have at least two subfolders)");
             return Path.Combine(parts[parts.Length - 3], parts[parts.Length - 2], parts[parts.Length - 1]);

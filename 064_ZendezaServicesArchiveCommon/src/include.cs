@@ -140,13 +140,13 @@ namespace Zendeza.Services.Archive.Common
         public abstract AddExamResult AddExam(AddExamArguments arguments);
 
         /// <summary>
-        /// shortens a full EEG path (separated by backslashes) to its last two folders and the file name
+        /// shortens a full EEG path (separated by backslashes or slashes) to its last two folders and the file name
         /// </summary>
         /// <param name="tempFullPath">the full eeg path</param>
         /// <returns>the last three segments of the path, e.g. Exams\{Patient ID}\{Exam ID}.eeg</returns>
         public static string GetLocalFromFullPath(string tempFullPath)
         {
-            string[] pathArr = tempFullPath.Split('\\');
+            string[] pathArr = tempFullPath.Split('\\', '/');
             if (pathArr.Length < 3)
             {
                 throw new ArgumentException("full path '" + tempFullPath + "' has no correct format (need to have at least two subfolders)");

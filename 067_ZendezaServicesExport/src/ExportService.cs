@@ -194,12 +194,13 @@ namespace Zendeza.Services.Export
                 // Filter out unsupported ID.
                 SelectSpecificMontageLines(montage, args.DerivationIDs, ref montageLines);
 
-                // Physical calculation.
+                // Physical calculation on the recorded side (a referential line's non-inverting side is the reference).
+                Electrode electrode = montageLines[0].ElectrodeInv.Active ? montageLines[0].ElectrodeInv : montageLines[0].ElectrodeNotInv;
                 CalculateSignalParameters(ExportEdfConversionModes.EmpericalEegRange,
-                    (double)montageLines[0].ElectrodeNotInv.PhysicMax,
-                    (double)montageLines[0].ElectrodeNotInv.PhysicMin,
-                    montageLines[0].ElectrodeNotInv.LogicMax,
-                    montageLines[0].ElectrodeNotInv.LogicMin,
+                    (double)electrode.PhysicMax,
+                    (double)electrode.PhysicMin,
+                    electrode.LogicMax,
+                    electrode.LogicMin,
                     (uint)multiExamInfo.ResolutionBits,
                     0,
                     out double physicMax,
@@ -208,7 +209,7 @@ namespace Zendeza.Services.Export
                 result.PhysicalRangeMax = Convert.ToDecimal(physicMax * Math.Pow(10, -6));
                 result.PhysicalRangeMin = Convert.ToDecimal(physicMin * Math.Pow(10, -6));
                 result.NumberOfSignals = montageLines.Count;
-                result.DigitalRangeMax = Math.Abs(montageLines[0].ElectrodeNotInv.LogicMin) + montageLines[0].ElectrodeNotInv.LogicMax;
+                result.DigitalRangeMax = Math.Abs(electrode.LogicMin) + electrode.LogicMax;
                 result.DigitalRangeMin = 0;
                 result.PhysicalResolution = (Math.Abs(result.PhysicalRangeMax) + Math.Abs(result.PhysicalRangeMin)) / (Math.Abs(result.DigitalRangeMax) + Math.Abs(result.DigitalRangeMin));
                 result.DigitalResolution = multiExamInfo.ResolutionBits;
@@ -313,6 +314,7 @@ namespace Zendeza.Services.Export
                         {
                             foreach (var _mntlin in derivations)
                             {
+                                var recorded = _mntlin.ElectrodeInv.Active ? _mntlin.ElectrodeInv : _mntlin.ElectrodeNotInv;
                                 EDFSignal _signal = new EDFSignal();
 
                                 switch (_mntlin.ChannelType)
@@ -342,14 +344,14 @@ namespace Zendeza.Services.Export
                                 else
                                     _signal.Label += " " + _mntlin.ElectrodeInv.NotInvertingInputLabel + "-" + _mntlin.ElectrodeInv.InvertingInputLabel;
 
-                                _signal.Type = _mntlin.ElectrodeNotInv.Type.ToString();
+                                _signal.Type = recorded.Type.ToString();
 
                                 CalculateSignalParameters(
                                     args.ConversionMode,
-                                    (double)_mntlin.ElectrodeNotInv.PhysicMax,
-                                    (double)_mntlin.ElectrodeNotInv.PhysicMin,
-                                    _mntlin.ElectrodeNotInv.LogicMax,
-                                    _mntlin.ElectrodeNotInv.LogicMin,
+                                    (double)recorded.PhysicMax,
+                                    (double)recorded.PhysicMin,
+                                    recorded.LogicMax,
+                                    recorded.LogicMin,
                                     16,
                                     args.CustomRange,
                                     out double physicMax,
@@ -360,10 +362,10 @@ namespace Zendeza.Services.Export
 
                                 if (multiExamInfo.ResolutionBits == 16)
                                 {
-                                    _signal.DigitalMinimum = (_mntlin.ElectrodeNotInv.LogicMin -
-                                        _mntlin.ElectrodeNotInv.LogicGnd);
-                                    _signal.DigitalMaximum = (_mntlin.ElectrodeNotInv.LogicMax -
-                                        _mntlin.ElectrodeNotInv.LogicGnd);
+                                    _signal.DigitalMinimum = (recorded.LogicMin -
+                                        recorded.LogicGnd);
+                                    _signal.DigitalMaximum = (recorded.LogicMax -
+                                        recorded.LogicGnd);
                                 }
                                 else if (multiExamInfo.ResolutionBits == 24)
                                 {
@@ -575,14 +577,15 @@ namespace Zendeza.Services.Export
                 {
                     foreach (var _mntlin in derivations)
                     {
+                        var recorded = _mntlin.ElectrodeInv.Active ? _mntlin.ElectrodeInv : _mntlin.ElectrodeNotInv;
                         EDFSignal _signal = new EDFSignal();
 
                         CalculateSignalParameters(
                             args.ConversionMode,
-                            (double)_mntlin.ElectrodeNotInv.PhysicMax,
-                            (double)_mntlin.ElectrodeNotInv.PhysicMin,
-                            _mntlin.ElectrodeNotInv.LogicMax,
-                            _mntlin.ElectrodeNotInv.LogicMin,
+                            (double)recorded.PhysicMax,
+                            (double)recorded.PhysicMin,
+                            recorded.LogicMax,
+                            recorded.LogicMin,
                             16,
                             args.CustomRange,
                             out double physicMax,
@@ -593,8 +596,8 @@ namespace Zendeza.Services.Export
 
                         if (multiExamInfo.ResolutionBits == 16)
                         {
-                            _signal.DigitalMinimum = (_mntlin.ElectrodeNotInv.LogicMin - _mntlin.ElectrodeNotInv.LogicGnd);
-                            _signal.DigitalMaximum = (_mntlin.ElectrodeNotInv.LogicMax - _mntlin.ElectrodeNotInv.LogicGnd);
+                            _signal.DigitalMinimum = (recorded.LogicMin - recorded.LogicGnd);
+                            _signal.DigitalMaximum = (recorded.LogicMax - recorded.LogicGnd);
                         }
                         else if (multiExamInfo.ResolutionBits == 24)
                         {
@@ -745,6 +748,7 @@ namespace Zendeza.Services.Export
                         {
                             foreach (var _mntlin in derivations)
                             {
+                                var recorded = _mntlin.ElectrodeInv.Active ? _mntlin.ElectrodeInv : _mntlin.ElectrodeNotInv;
                                 BDFSignal _signal = new BDFSignal();
 
                                 switch (_mntlin.ChannelType)
@@ -773,13 +777,13 @@ namespace Zendeza.Services.Export
                                     _signal.Label += " " + _mntlin.ElectrodeNotInv.InvertingInputLabel + "-" + _mntlin.ElectrodeNotInv.NotInvertingInputLabel;
                                 else
                                     _signal.Label += " " + _mntlin.ElectrodeInv.NotInvertingInputLabel + "-" + _mntlin.ElectrodeInv.InvertingInputLabel;
-                                _signal.Type = _mntlin.ElectrodeNotInv.Type.ToString();
+                                _signal.Type = recorded.Type.ToString();
 
                                 CalculateSignalParameters(args.ConversionMode,
-                                    (double)_mntlin.ElectrodeNotInv.PhysicMax,
-                                    (double)_mntlin.ElectrodeNotInv.PhysicMin,
-                                    _mntlin.ElectrodeNotInv.LogicMax,
-                                    _mntlin.ElectrodeNotInv.LogicMin,
+                                    (double)recorded.PhysicMax,
+                                    (double)recorded.PhysicMin,
+                                    recorded.LogicMax,
+                                    recorded.LogicMin,
                                     24,
                                     args.CustomRange,
                                     out double physicMax,
@@ -799,8 +803,8 @@ namespace Zendeza.Services.Export
                                 }
                                 else
                                 {
-                                    _signal.DigitalMinimum = (_mntlin.ElectrodeNotInv.LogicMin - _mntlin.ElectrodeNotInv.LogicGnd);
-                                    _signal.DigitalMaximum = (_mntlin.ElectrodeNotInv.LogicMax - _mntlin.ElectrodeNotInv.LogicGnd);
+                                    _signal.DigitalMinimum = (recorded.LogicMin - recorded.LogicGnd);
+                                    _signal.DigitalMaximum = (recorded.LogicMax - recorded.LogicGnd);
                                 }
 
                                 _signal.Prefilter = "HP:" + _mntlin.HighPassCutoffFrequency + "Hz" + " LP:" + _mntlin.LowPassCutoffFrequency + "Hz";
@@ -1010,13 +1014,14 @@ namespace Zendeza.Services.Export
                     {
                         foreach (var _mntlin in derivations)
                         {
+                            var recorded = _mntlin.ElectrodeInv.Active ? _mntlin.ElectrodeInv : _mntlin.ElectrodeNotInv;
                             BDFSignal _signal = new BDFSignal();
 
                             CalculateSignalParameters(args.ConversionMode,
-                                (double)_mntlin.ElectrodeNotInv.PhysicMax,
-                                (double)_mntlin.ElectrodeNotInv.PhysicMin,
-                                _mntlin.ElectrodeNotInv.LogicMax,
-                                _mntlin.ElectrodeNotInv.LogicMin,
+                                (double)recorded.PhysicMax,
+                                (double)recorded.PhysicMin,
+                                recorded.LogicMax,
+                                recorded.LogicMin,
                                 24,
                                 args.CustomRange,
                                 out double physicMax,

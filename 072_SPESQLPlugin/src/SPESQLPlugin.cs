@@ -27,7 +27,7 @@ namespace SPESQLPlugin
             LOG.Trace("Begin");
             try
             {
-                return arguments.Provider.ToUpper() == "SQL";
+                return arguments.Provider.ToUpper() == "SQL" || arguments.Provider.ToUpper() == "MYSQL";
             }
             finally
             {
@@ -45,7 +45,7 @@ namespace SPESQLPlugin
             LOG.Trace("Begin");
             try
             {
-                return arguments.Provider.ToUpper() == "SQL";
+                return arguments.Provider.ToUpper() == "SQL" || arguments.Provider.ToUpper() == "MYSQL";
             }
             finally
             {

@@ -7,7 +7,8 @@ using Zendeza.Services.Settings.Objects;
 namespace Zendeza.Services.Settings
 {
     /// <summary>
-    /// Report models and blocks: the files of the installation's "Models" and "Blocks" folders.
+    /// Report models and blocks: the files of the "Whole" (shared) and "Users" folders inside the installation's
+    /// "Models" and "Blocks" folders, the layout the report editor duplicates and renames in.
     /// </summary>
     public sealed class MockSettingsService
     {
@@ -22,12 +23,14 @@ namespace Zendeza.Services.Settings
         public List<ReportModelSetting> GetReportModels(string path)
         {
             lastModelsPath = path;
-            return GetFiles(path).Select(f => new ReportModelSetting { Filepath = f, ModelType = ReportModelType.Whole }).ToList();
+            return GetFiles(path, "Whole").Select(f => new ReportModelSetting { Filepath = f, ModelType = ReportModelType.Whole })
+                .Concat(GetFiles(path, "Users").Select(f => new ReportModelSetting { Filepath = f, ModelType = ReportModelType.User })).ToList();
         }
 
         public List<ReportBlockSetting> GetReportBlocks(string path)
         {
-            return GetFiles(path).Select(f => new ReportBlockSetting { Filepath = f, BlockType = ReportBlockType.WholeUsers }).ToList();
+            return GetFiles(path, "Whole").Select(f => new ReportBlockSetting { Filepath = f, BlockType = ReportBlockType.WholeUsers })
+                .Concat(GetFiles(path, "Users").Select(f => new ReportBlockSetting { Filepath = f, BlockType = ReportBlockType.User })).ToList();
         }
 
         /// <summary>
@@ -39,9 +42,9 @@ namespace Zendeza.Services.Settings
                 ?? new ReportModelSetting { ModelType = ReportModelType.Whole };
         }
 
-        private static IEnumerable<string> GetFiles(string path)
+        private static IEnumerable<string> GetFiles(string path, string folder)
         {
-            return !string.IsNullOrEmpty(path) && Directory.Exists(path)
+            return !string.IsNullOrEmpty(path) && Directory.Exists(path = Path.Combine(path, folder))
                 ? Directory.GetFiles(path).OrderBy(f => f)
                 : Enumerable.Empty<string>();
         }

@@ -63,7 +63,7 @@ namespace Zendeza.Controls.EegAnalyserSetup.ViewModel
 
         public DelegateCommand CommandSave => new DelegateCommand(() =>
         {
-            analyserService.SaveAllSettings(AnalyserProtocolList, AnalyserTrendDefinitionList, AnalyserChannelList, AnalyserFrequencyBands, AnalyserIndexDefinitionList);
+            analyserService.SaveAllSettings(AnalyserProtocolList, AnalyserTrendDefinitionList, AnalyserChannelList, AnalyserFrequencyBands, AnalyserIndexDefinitionList, AnalyserAlarmDefinitionList);
             HasChanged = true;
         });
     }

@@ -9,21 +9,21 @@ namespace Zendeza.Controls.Map.InternalControls
         public float[] NearestNeighboors(int matrixWidth, Tuple<float[], float[]> coordinates, float[] eegValues, int orderInterpolation_M, int nbOfNeighboor_K)
         {
             var values = new float[matrixWidth * matrixWidth];
-            Knn(values, coordinates.Item1, coordinates.Item2, coordinates.Item1.Count(), eegValues, matrixWidth, orderInterpolation_M, nbOfNeighboor_K);
+            Zendeza.Framework.InterpolationCpp.Knn(values, coordinates.Item1, coordinates.Item2, coordinates.Item1.Count(), eegValues, matrixWidth, orderInterpolation_M, nbOfNeighboor_K);
             return values;
         }
 
         public float[] PlanarSpline(int matrixWidth, Tuple<float[], float[]> coordinates, float[] eegValues, int orderInterpolation_M)
         {
             var values = new float[matrixWidth * matrixWidth];
-            PlanarSpline(values, coordinates.Item1, coordinates.Item2, coordinates.Item1.Count(), eegValues, matrixWidth, orderInterpolation_M);
+            Zendeza.Framework.InterpolationCpp.PlanarSpline(values, coordinates.Item1, coordinates.Item2, coordinates.Item1.Count(), eegValues, matrixWidth, orderInterpolation_M);
             return values;
         }
 
         public float[] SphericalSpline(int matrixWidth, Tuple<float[], float[], float[]> coordinates, float[] eegValues, int orderInterpolation_M)
         {
             var values = new float[matrixWidth * matrixWidth];
-            SphericalSpline(values, coordinates.Item1, coordinates.Item2, coordinates.Item3, coordinates.Item1.Count(), eegValues, matrixWidth, orderInterpolation_M);
+            Zendeza.Framework.InterpolationCpp.SphericalSpline(values, coordinates.Item1, coordinates.Item2, coordinates.Item3, coordinates.Item1.Count(), eegValues, matrixWidth, orderInterpolation_M);
             return values;
         }
 

@@ -123,6 +123,7 @@ namespace Zendeza.Controls.Map.ViewModel
         {
             Messenger.Default.Unregister<MarkingMessageType>(this, serviceId, OnMarkingMessage);
             Messenger.Default.Unregister<SrcMatrixMessage>(this, serviceId, OnSrcMatrixMessage);
+            Messenger.Default.Unregister<SrcMatrixMessage>(this, windowId, OnSrcMatrixMessage);
         }
 
         public bool MapAdvancedEnabled
@@ -612,7 +613,7 @@ namespace Zendeza.Controls.Map.ViewModel
                 {
                     if (settings.BandVisible[i])
                     {
-                        var bandStart = Math.Min(settings.BandStart[i], mainSamplingFrequency - settings.FrequencyResolution);
+                        var bandStart = Math.Min(settings.BandStart[i], (decimal)mainSamplingFrequency / 2 - settings.FrequencyResolution);
                         var bandStop = Math.Min(settings.BandStop[i], (decimal)mainSamplingFrequency / 2 - settings.FrequencyResolution);
                         bands.Add(new Tuple<decimal, decimal>(bandStart, bandStop));
                     }

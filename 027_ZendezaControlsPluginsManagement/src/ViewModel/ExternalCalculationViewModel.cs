@@ -285,7 +285,7 @@ namespace Zendeza.Controls.PluginsManagement.ViewModel {
         private void ExecuteCommandStop(CancelEventArgs e) {
             e.Cancel = true;
             if (PluginList != null) {
-                this.isRunning = true;
+                this.isRunning = false;
                 this.externalCalculationService.Stop(SelectedPlugin.Item1);
             }
         }

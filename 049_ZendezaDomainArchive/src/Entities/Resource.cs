@@ -52,7 +52,7 @@ namespace Zendeza.Domain.Archive.Entities
         public string Icon { set; get; }
 
         /// <summary>
-        /// SQL or JET (file-db)
+        /// SQL, MySql (MariaDB) or JET (file-db)
         /// </summary>
         public string Provider { get; set; }
 
@@ -97,6 +97,10 @@ namespace Zendeza.Domain.Archive.Entities
                         strConn = "Server=" + ServerName + ";Database=" + DatabaseName + ";User ID=" + User + ";Password=" + Password + ";";
                     else
                         strConn = @"Server=" + ServerName + ";Database=" + DatabaseName + ";Trusted_Connection=true;";
+                }
+                else if (string.Equals(this.Provider, "MySql", StringComparison.OrdinalIgnoreCase))
+                {
+                    strConn = "Provider=MySql;Server=" + ServerName + ";Database=" + DatabaseName + ";User ID=" + User + ";Password=" + Password + ";";
                 }
                 else
                 {

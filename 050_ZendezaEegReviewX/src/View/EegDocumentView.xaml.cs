@@ -94,11 +94,6 @@ namespace Zendeza.EegReviewX.View
 
 
         /// <summary>
-        /// Intercetta e modifica il valore in modo da avere solo interi
-        /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>
-        /// <summary>
         /// The trace view model loads the page only once it knows the width the page is drawn on.
         /// </summary>
         private void eegView_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -106,6 +101,11 @@ namespace Zendeza.EegReviewX.View
             (DataContext as ViewModel.EegDocumentViewModel)?.CommandChangeWidth.Execute(e.NewSize.Width);
         }
 
+        /// <summary>
+        /// Intercetta e modifica il valore in modo da avere solo interi
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
         private void scrollZoom_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             ((ScrollBar)sender).Value = (int)e.NewValue;

@@ -193,11 +193,11 @@ namespace Zendeza.EegReviewX.ViewModel {
                     ExecuteCommandWheelDown(ModifierKeys.Shift);
                     break;
 
-                case ShortcutMessageType.CtrlWheelDown:
-                    ExecuteCommandWheelDown(ModifierKeys.None);
-                    break;
                 case ShortcutMessageType.CtrlWheelUp:
-                    ExecuteCommandWheelUp(ModifierKeys.None);
+                    ExecuteCommandWheelUp(ModifierKeys.Control);
+                    break;
+                case ShortcutMessageType.CtrlWheelDown:
+                    ExecuteCommandWheelDown(ModifierKeys.Control);
                     break;
 
                 default:
@@ -289,7 +289,7 @@ namespace Zendeza.EegReviewX.ViewModel {
             Montage selectedMontage = Montages.FirstOrDefault(m => m.ID == currentMontageID);
             // try to get montage referenced or montage referenced mountable
             if (selectedMontage == null) {
-                selectedMontage = Montages.FirstOrDefault(m => m.MontageType == MontageType.Referenced);
+                selectedMontage = Montages.FirstOrDefault(m => m.MontageType == MontageType.Raw);
             }
             // the next criterium is the bipolar montage type
             if (selectedMontage == null) {

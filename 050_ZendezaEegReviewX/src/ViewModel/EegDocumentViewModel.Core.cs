@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Resources;
 using System.Threading;
+using System.Windows.Input;
 using DevExpress.Mvvm;
 using Zendeza.Controls.Core.Messages;
 using Zendeza.Controls.Core.Objects;
@@ -76,6 +77,7 @@ namespace Zendeza.EegReviewX.ViewModel
         private DelegateCommand commandCollapseAllGroups;
         private DelegateCommand commandCopyLines;
         private DelegateCommand commandCutLines;
+        private DelegateCommand commandDecrementGain;
         private DelegateCommand commandDeleteLines;
         private DelegateCommand commandDeselectAllLines;
         private DelegateCommand commandExpandAllGroups;
@@ -84,6 +86,7 @@ namespace Zendeza.EegReviewX.ViewModel
         private DelegateCommand commandHfoStatisticsProcess;
         private DelegateCommand commandHfoStatisticsSetup;
         private DelegateCommand<Guid> commandHfoVisibility;
+        private DelegateCommand commandIncrementGain;
         private DelegateCommand<List<int>> commandInvertLines;
         private DelegateCommand commandKeepLines;
         private DelegateCommand<Guid> commandMarkerDelete;
@@ -106,6 +109,8 @@ namespace Zendeza.EegReviewX.ViewModel
         private DelegateCommand<int> commandSliderMouseWheel;
         private DelegateCommand<string> commandTracePrinter;
         private DelegateCommand<DateTime[]> commandUpdateAmplitudeMapCursorPositions;
+        private DelegateCommand<ModifierKeys> commandWheelDown;
+        private DelegateCommand<ModifierKeys> commandWheelUp;
         #endregion
 
         /// <summary>
@@ -375,6 +380,23 @@ namespace Zendeza.EegReviewX.ViewModel
             Messenger.Default.Send(new MontageMessage { MessageType = MontageMessageType.ContentLoaded, MontageLines = montageLinesCache }, windowId);
             CommandMontageSave.RaiseCanExecuteChanged();
         }
+        #endregion
+
+        #region Wheel and gain
+        /// <summary>
+        /// The trace view's wheel: the page alone, with Shift the zoom, with Control the gain.
+        /// </summary>
+        public DelegateCommand<ModifierKeys> CommandWheelUp =>
+            commandWheelUp ?? (commandWheelUp = new DelegateCommand<ModifierKeys>(ExecuteCommandWheelUp));
+
+        public DelegateCommand<ModifierKeys> CommandWheelDown =>
+            commandWheelDown ?? (commandWheelDown = new DelegateCommand<ModifierKeys>(ExecuteCommandWheelDown));
+
+        public DelegateCommand CommandIncrementGain =>
+            commandIncrementGain ?? (commandIncrementGain = new DelegateCommand(ExecuteCommandIncrementGain));
+
+        public DelegateCommand CommandDecrementGain =>
+            commandDecrementGain ?? (commandDecrementGain = new DelegateCommand(ExecuteCommandDecrementGain));
         #endregion
 
         #region Life cycle

@@ -204,7 +204,7 @@ namespace Zendeza.EegReviewX.Services.Services
 
                 // Downsample
                 int downSampleFactor = (int)Math.Ceiling((decimal)numberOfValues / numberOfPixels);
-                TimeSpan aggregatedPageDuration = TimeSpan.FromSeconds(analyserProtocol.GrandEpochPeriod.Seconds * downSampleFactor);
+                TimeSpan aggregatedPageDuration = TimeSpan.FromTicks(analyserProtocol.GrandEpochPeriod.Ticks * downSampleFactor);
                 long reducedNumberOfValues = (long)Math.Ceiling((decimal)numberOfValues / downSampleFactor);
             
                 List<AnalyserTrendData> minimumPageData = multiExamUnitOfWork.AnalyserDataRepository.GetListByInterval(begin, analyserProtocol.GrandEpochPeriod);
@@ -428,7 +428,7 @@ namespace Zendeza.EegReviewX.Services.Services
             }
         }
 
-        public void SaveAllSettings(List<AnalyserProtocol> analyserProtocols, List<AnalyserTrendDefinition> analyserTrendDefinitions, List<AnalyserChannel> analyserChannels, List<FrequencyBand> analyserFrequencyBands, List<AnalyserIndexDefinition> analyserIndexDefinitions)
+        public void SaveAllSettings(List<AnalyserProtocol> analyserProtocols, List<AnalyserTrendDefinition> analyserTrendDefinitions, List<AnalyserChannel> analyserChannels, List<FrequencyBand> analyserFrequencyBands, List<AnalyserIndexDefinition> analyserIndexDefinitions, List<AnalyserAlarmDefinition> analyserAlarmDefinitions = null)
         {
             List<AnalyserProtocol> analyserProtocolList;
             List<AnalyserTrendDefinition> analyserTrendDefinitionList;
@@ -444,6 +444,8 @@ namespace Zendeza.EegReviewX.Services.Services
             ConnectedAnalyserProtocolManager.SetAllExternalChannels(analyserSettingsUnitOfWork, analyserChannelList.FindAll(c => c.ArchivedStatusType != ArchivedStatusType.Archived).ToList());
             ConnectedAnalyserProtocolManager.SetAllExternalFrequencyBands(analyserSettingsUnitOfWork, analyserFrequencyBandList.FindAll(f => f.ArchivedStatusType != ArchivedStatusType.Archived).ToList());
             ConnectedAnalyserProtocolManager.SetAllExternalUserIndexDefinitions(analyserSettingsUnitOfWork, analyserIndexDefinitionList.FindAll(i => i.ArchivedStatusType != ArchivedStatusType.Archived).ToList());
+            if (analyserAlarmDefinitions != null)
+                ConnectedAnalyserProtocolManager.SetAllExternalAlarms(analyserSettingsUnitOfWork, analyserAlarmDefinitions.FindAll(a => a.ArchivedStatusType != ArchivedStatusType.Archived));
             analyserSettingsUnitOfWork.Commit();
         }
 

@@ -93,7 +93,7 @@ namespace Zendeza.Services.Archive.Helpers
         /// <summary>
         /// Add exam & examFile from context to current context
         /// </summary>
-        public static Exam AddExam(this ArchiveContext context, List<ExamFile> examFileToAdd)
+        public static Exam AddExam(ArchiveContext context, List<ExamFile> examFileToAdd)
         {
             if (examFileToAdd.Count == 0)
             {

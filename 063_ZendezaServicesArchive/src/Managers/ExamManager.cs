@@ -21,6 +21,7 @@ namespace Zendeza.Services.Archive.Managers
                 g.Reconnect();
                 if (g.IsTempFile)
                 {
+                    FileOperation.CreateDirectoryFromFilePath(g.FullPath);
                     System.IO.File.Move(g.TempFullPath, g.FullPath);
                     g.TempFullPath = string.Empty;
                 }
@@ -44,6 +45,7 @@ namespace Zendeza.Services.Archive.Managers
             examFile.Reconnect();
             if (examFile.IsTempFile)
             {
+                FileOperation.CreateDirectoryFromFilePath(examFile.FullPath);
                 System.IO.File.Move(examFile.TempFullPath, examFile.FullPath);
                 examFile.TempFullPath = string.Empty;
             }

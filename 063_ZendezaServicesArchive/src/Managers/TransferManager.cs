@@ -573,7 +573,10 @@ namespace Zendeza.Services.Archive.Managers
 			}
 			try
 			{
-				FileOperation.DeleteDirectory(resourceFolder, false);
+				foreach (ExamFile file in examFiles)
+				{
+					FileOperation.DeleteDirectoryFromFilePath(file.GetUnconnectedFullPath(resourceFolder));
+				}
 			}
 			catch (Exception ex2)
 			{
@@ -894,7 +897,7 @@ namespace Zendeza.Services.Archive.Managers
 			try
 			{
 				log.TraceFormat("CopyExamDbDataToDest before adding exam", new object[0]);
-				examDest = destContext.AddExam(examFileToCopy);
+				examDest = TransferDifferentContextHelper.AddExam(destContext, examFileToCopy);
 				log.TraceFormat("CopyExamDbDataToDest after adding exam, return value = {0}", new object[]
 				{
 					(examDest != null) ? examDest.ToString() : "NULL"

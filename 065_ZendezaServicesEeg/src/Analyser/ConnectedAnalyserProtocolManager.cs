@@ -395,6 +395,31 @@ namespace Zendeza.Services.Eeg.Analyser
             }
         }
 
+        public static void SetAllExternalAlarms(IAnalyserSettingsUnitOfWork analyserSettingsUnitOfWork, List<AnalyserAlarmDefinition> alarms)
+        {
+            foreach (var item in alarms)
+            {
+                if (item.IsTransient() || analyserSettingsUnitOfWork.AnalyserAlarmRepository.GetByID(item.ID) == null)
+                {
+                    analyserSettingsUnitOfWork.AnalyserAlarmRepository.Add(item);
+                }
+                else
+                {
+                    var allAlarms = analyserSettingsUnitOfWork.AnalyserAlarmRepository.GetAll();
+                    allAlarms[allAlarms.IndexOf(analyserSettingsUnitOfWork.AnalyserAlarmRepository.GetByID(item.ID))] = item;
+                    analyserSettingsUnitOfWork.AnalyserAlarmRepository.Update(item);
+                }
+            }
+
+            foreach (var item in analyserSettingsUnitOfWork.AnalyserAlarmRepository.GetAll().ToList())
+            {
+                if (alarms.FirstOrDefault(m => m.ID == item.ID) == null)
+                {
+                    analyserSettingsUnitOfWork.AnalyserAlarmRepository.Remove(item);
+                }
+            }
+        }
+
         public static void SetArchivedAnalyserProtocol(MultiExamEegUnitOfWork multiExamUnitOfWork, AnalyserProtocol analyserProtocol)
         {
             foreach (var analyser in multiExamUnitOfWork.ArchivedAnalyserProtocolRepository.GetAll().ToList())

@@ -95,6 +95,18 @@ namespace Zendeza.Tests.Services
         }
 
         [Fact]
+        public void EdfOfAReferentialMontageTakesTheRangesOfTheRecordedElectrodes()
+        {
+            var path = Path.Combine(dir, "montage.edf");
+            var args = new EdfExportArguments { FilePath = path, Service = service, WindowID = 1, MontageID = MontageId, Intervals = Both };
+            Assert.True(ExportService.Create16EdfFile(args).Successful);
+            Assert.True(ExportService.Estimate16EdfFile(args).Successful);
+
+            var file = File.ReadAllBytes(path);
+            Assert.Equal(new[] { "-3200", "3200", "-32768", "32767" }, new[] { 104, 112, 120, 128 }.Select(field => Text(file, 256 + field * 3, 8)));
+        }
+
+        [Fact]
         public void BdfPlusStartsWithBiosemiAndHas24BitSamples()
         {
             var path = Path.Combine(dir, "exam.bdf");
@@ -148,6 +160,9 @@ namespace Zendeza.Tests.Services
             Assert.True(result.Successful);
             Assert.Equal(2, result.Files.Distinct().Count());
             Assert.All(result.Files, f => Assert.StartsWith("ZENDEZA_EXCHANGE_TRACE", Encoding.ASCII.GetString(File.ReadAllBytes(f), 0, 22)));
+            var estimate = ExportService.EstimateExchangeTraceFileList(new ExchangeExportArguments { FolderPath = dir, Service = service, WindowID = 1, MontageID = MontageId, Intervals = Both });
+            Assert.True(estimate.Successful);
+            Assert.Equal((ulong)result.Files.Sum(f => new FileInfo(f).Length), estimate.FileSize);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Zendeza.Controls.EegAnalyser.InternalControls.Cfm
              "CfmData", typeof(List<double[]>), typeof(CfmPlotter), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
 
         public static readonly DependencyProperty GraphColorProperty = DependencyProperty.Register(
-            "List<Color>", typeof(Color), typeof(CfmPlotter), new FrameworkPropertyMetadata(Colors.Blue, FrameworkPropertyMetadataOptions.AffectsRender));
+            nameof(GraphColor), typeof(Color), typeof(CfmPlotter), new FrameworkPropertyMetadata(Colors.Blue, FrameworkPropertyMetadataOptions.AffectsRender));
 
         public static readonly DependencyProperty VisualRangeValueMaxProperty = DependencyProperty.Register(
             "VisualRangeValueMax", typeof(double), typeof(CfmPlotter), new FrameworkPropertyMetadata(500d, FrameworkPropertyMetadataOptions.AffectsRender));

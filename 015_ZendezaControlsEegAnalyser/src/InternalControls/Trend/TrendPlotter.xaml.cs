@@ -36,7 +36,7 @@ namespace Zendeza.Controls.EegAnalyser.InternalControls.Trend
         }
 
         public static readonly DependencyProperty TrendColorsProperty =
-            DependencyProperty.Register("List<Color>", typeof(List<Color>), typeof(TrendPlotter),
+            DependencyProperty.Register(nameof(TrendColors), typeof(List<Color>), typeof(TrendPlotter),
                 new FrameworkPropertyMetadata(new List<Color>
                 {
                     Colors.Blue,

@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.Threading;
 using Xunit;
+using Zendeza.EegReviewX.Services;
 using Zendeza.Framework.FileOperations.FileLock;
+using Zendeza.Services.Dto.Types;
 
 namespace Zendeza.Tests.Controls.Reporting
 {
@@ -40,6 +42,22 @@ namespace Zendeza.Tests.Controls.Reporting
             first.ReleaseLock();
             Assert.False(File.Exists(lockPath));
             Assert.True(second.TryAcquireLock());
+        }
+
+        [Fact]
+        public void LockFollowsANewReportToItsFinalPath()
+        {
+            IFileLock first = SimpleFileLock.Create(Path.Combine(folder, "temp.lock"), TimeSpan.FromMinutes(2));
+            Assert.True(first.TryAcquireLock());
+
+            string finalPath = Path.Combine(folder, "final.docx");
+            new ReportService(ReportOperation.DEPLOYMENT).AdjustReportLock(first, finalPath);
+
+            string finalLock = Path.Combine(folder, "final.lock");
+            Assert.False(File.Exists(Path.Combine(folder, "temp.lock")));
+            Assert.False(SimpleFileLock.Create(finalLock, TimeSpan.FromMinutes(2)).TryAcquireLock());
+            first.ReleaseLock();
+            Assert.False(File.Exists(finalLock));
         }
 
         [Fact]

@@ -1,4 +1,3 @@
-// Scratch copy of /tmp/helperI-staging/061/src/LanrelorSettingChangedMessage.cs until 061 holds it (helper-I); delete then.
 namespace Zendeza.Lanrelor.Common
 {
     /// <summary>

@@ -1,4 +1,3 @@
-// Scratch copy of /tmp/helperI-staging/076/src/Values/ValueSettings.cs until 076 holds it (helper-I); delete then.
 using System;
 using System.Globalization;
 using Zendeza.Domain.ComplexTypes;

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Xunit;
+using Zendeza.Domain.ComplexTypes;
+using Zendeza.EegReviewX.Services;
+using Zendeza.Services.Dto;
+using Zendeza.Services.Dto.Types;
+
+namespace Zendeza.Tests.Controls.Reporting
+{
+    /// <summary>
+    /// What the report service hands the editor: for ManageModels the templates and blocks of the shared (Whole)
+    /// and own (Users) folders, each with the folder kind the editor duplicates, renames and groups by; for a new
+    /// anamnesis its target and the patient's merge fields.
+    /// </summary>
+    public class ReportServiceTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "ReportServiceTests_" + Guid.NewGuid().ToString("N"));
+
+        public ReportServiceTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        private string Touch(params string[] parts)
+        {
+            string path = Path.Combine(new[] { folder }.Concat(parts).ToArray());
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, "{\\rtf1 }");
+            return path;
+        }
+
+        [Fact]
+        public void ManageModelsListsSharedAndUserTemplatesAndBlocks()
+        {
+            string whole = Touch("Models", "Whole", "Standard.doc");
+            string user = Touch("Models", "Users", "Mine.doc");
+            string wholeBlock = Touch("Blocks", "Whole", "Normal_1.doc");
+            string userBlock = Touch("Blocks", "Users", "Artefacts_2.doc");
+
+            var service = new ReportService(ReportOperation.MANAGEMENT);
+            Assert.True(service.OpenModels(folder));
+
+            var models = service.GetReportModels().ToDictionary(m => m.FilePath, m => m.ModelType);
+            Assert.Equal(2, models.Count);
+            Assert.Equal(ReportModelType.Whole, models[whole]);
+            Assert.Equal(ReportModelType.User, models[user]);
+            var blocks = service.GetReportBlocks().ToDictionary(b => b.FilePath, b => b.BlockType);
+            Assert.Equal(2, blocks.Count);
+            Assert.Equal(ReportBlockType.WholeUsers, blocks[wholeBlock]);
+            Assert.Equal(ReportBlockType.User, blocks[userBlock]);
+            Assert.Equal(whole, service.GetSelectedModel().FilePath);
+        }
+
+        [Fact]
+        public void NewAnamnesisGetsItsTargetAndThePatientsFieldsWithoutAnExam()
+        {
+            string target = Path.Combine(folder, "anamnesis.docx");
+            var visit = new VisitContext { PatientLastName = "Rossi", PatientFirstName = "Mario", ExamFiles = new List<ExamContext>() };
+
+            var service = new ReportService(ReportOperation.MANAGEMENT);
+            Assert.True(service.CreateNewAnamnesis(folder, target, visit));
+
+            Assert.Equal(target, service.GetSelectedReport().FilePath);
+            Assert.Equal(ReportType.Anamnesis, service.GetSelectedReport().ReportType);
+            ReportFields fields = service.GetFields();
+            Assert.Equal("Rossi", fields.LastName);
+            Assert.Equal("Rossi, Mario", fields.Info);
+            Assert.Equal("", fields.ExamDoctor);
+        }
+    }
+}
