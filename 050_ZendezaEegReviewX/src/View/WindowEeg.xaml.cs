@@ -87,6 +87,15 @@ namespace Zendeza.EegReviewX.View
                 case Key.Tab:
                     e.Handled = true;
                     break;
+                default:
+                    // The shortcut list (032) names its keys as "CTRL+"/"SHIFT+" and the key's name, or its symbol.
+                    if (e.OriginalSource is TextBox || !(DataContext is WindowEegModel model))
+                        break;
+                    string key = e.Key == Key.Multiply ? "*" : e.Key == Key.Divide ? "/" : e.Key == Key.Add ? "+" : e.Key == Key.Subtract ? "-" : e.Key.ToString();
+                    if (Keyboard.Modifiers == ModifierKeys.Control) key = "CTRL+" + key;
+                    else if (Keyboard.Modifiers == ModifierKeys.Shift) key = "SHIFT+" + key;
+                    e.Handled = model.RunShortcut(key);
+                    break;
             }
         }
 

@@ -1170,6 +1170,14 @@ namespace Zendeza.EegReviewX.ViewModel
                 IsActiveHotKeys = false;
             }
 
+            /// <summary>Runs the active shortcut of the list whose key is <paramref name="key"/>; false when there is none.</summary>
+            public bool RunShortcut(string key)
+            {
+                var shortcut = hotKeyViewModel?.Shortcuts?.FirstOrDefault(s => s.Key == key && s.IsActive && s.Command != null);
+                shortcut?.Command.Execute(null);
+                return shortcut != null;
+            }
+
             #endregion
 
         #endregion View Model Initialisation
