@@ -54,8 +54,8 @@ namespace Zendeza.Tests.Links
             {
                 // not disposed: under Mono closing the duplex session waits a minute
                 var client = new ReductionClient(new ClientLogin("nurse"));
-                var completed = new TaskCompletionSource<ReductionTask>();
-                var errored = new TaskCompletionSource<ReductionTask>();
+                var completed = new TaskCompletionSource<ReductionTask>(TaskCreationOptions.RunContinuationsAsynchronously);
+                var errored = new TaskCompletionSource<ReductionTask>(TaskCreationOptions.RunContinuationsAsynchronously);
                 client.OnTaskCompleted += (s, t) => completed.TrySetResult(t);
                 client.OnTaskErrored += (s, t) => errored.TrySetResult(t);
                 Assert.True(client.Connect());

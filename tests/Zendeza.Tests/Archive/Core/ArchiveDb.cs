@@ -96,7 +96,8 @@ namespace Zendeza.Tests.Archive.Core
                 EntityStatus = EntityStatus.New,
                 Description = description,
                 PathResource = folder,
-                ServerName = cs.Port == 3306 ? cs.Server : cs.Server + ";Port=" + cs.Port,
+                // Not enlisted in ambient transactions: MySql.Data refuses a second connection inside one.
+                ServerName = (cs.Port == 3306 ? cs.Server : cs.Server + ";Port=" + cs.Port) + ";AutoEnlist=false",
                 DatabaseName = database,
                 User = cs.UserID,
                 Password = cs.Password,
