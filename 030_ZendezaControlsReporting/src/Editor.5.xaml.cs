@@ -19,6 +19,7 @@ using DevExpress.Xpf.Ribbon;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using DevExpress.XtraRichEdit;
+using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.Commands;
 using DevExpress.XtraRichEdit.Services;
 using DevExpress.XtraRichEdit.Services.Implementation;
@@ -99,7 +100,7 @@ namespace Zendeza.Controls.Reporting
         private readonly InsertFieldsWindowService insertFieldsWindowService = new InsertFieldsWindowService();
         private readonly System.Timers.Timer lockRefreshTimer = new System.Timers.Timer(TimeSpan.FromMinutes(1).TotalMilliseconds);
         private bool servicesRegistered;
-        private MemoryStream selectionToBlock;
+        private string selectionToBlock;
 
         public Editor()
         {
@@ -119,7 +120,7 @@ namespace Zendeza.Controls.Reporting
             ViewModel.richEditCustomizeMergeFields += richEditControl1_CustomizeMergeFields;
             ViewModel.ExportPDF += ViewModel_ExportPDF;
             ViewModel.RequestClose += (s, e) => Window.GetWindow(this)?.Close();
-            ViewModel.InsertDateTime += (s, e) => richEditControl1.CaretPosition.InsertTextInRun(DateTime.Now.ToString("g"));
+            ViewModel.InsertDateTime += (s, e) => richEditControl1.Document.InsertText(richEditControl1.Document.CaretPosition, DateTime.Now.ToString("g"));
             ViewModel.ShowFieldsVisible += ViewModel_ShowFieldsVisible;
             ViewModel.ShowFieldsCode += (s, e) => ShowFieldResults(false);
             ViewModel.ShowFieldsResult += (s, e) => ShowFieldResults(true);
@@ -371,7 +372,7 @@ namespace Zendeza.Controls.Reporting
                 biFieldsVisible.IsChecked == true ? FieldsHighlightMode.Always : FieldsHighlightMode.Never);
             biMailMergeInsertFieldPlaceholder.Content = resMgr.GetString("MenuInsertFieldsInsertFields");
             biMailMergeInsertFieldPlaceholder.ItemClick += (s, e) => ((IInsertFieldsWindowService)insertFieldsWindowService)
-                .ShowDialog(Window.GetWindow(this), field => richEditControl1.CaretPosition.InsertTextInRun(field.Content ?? field.Name));
+                .ShowDialog(Window.GetWindow(this), field => richEditControl1.Document.InsertText(richEditControl1.Document.CaretPosition, field.Content ?? field.Name));
 
             columnName.FieldName = "FileNameWithoutExtension";
             columnType.FieldName = "TypeModel";
@@ -484,7 +485,11 @@ namespace Zendeza.Controls.Reporting
         private void ViewModel_FormatFontBackColorEditValueChanged(object sender, EditValueChangedEventArgs e)
         {
             if (e.NewValue is Color color)
-                richEditControl1.Selection.ApplyPropertyValue(TextElement.BackgroundProperty, new SolidColorBrush(color));
+            {
+                CharacterProperties properties = richEditControl1.Document.BeginUpdateCharacters(richEditControl1.Document.Selection);
+                properties.BackColor = System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
+                richEditControl1.Document.EndUpdateCharacters(properties);
+            }
         }
 
         private void ViewModel_ShowFieldsVisible(object sender, FieldsHighlightMode mode)
@@ -529,13 +534,12 @@ namespace Zendeza.Controls.Reporting
         /// <summary>Keeps the selection and lets the user pick the block it is written to (SaveBlocks browse).</summary>
         private void ViewModel_CopyToBlock(object sender, EventArgs e)
         {
-            if (richEditControl1.Selection.IsEmpty)
+            if (richEditControl1.Document.Selection.Length == 0)
             {
                 DXMessageBox.Show(resMgr.GetString("MsgCopyToBlockSelectionEmpty"), applicationName, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
-            selectionToBlock = new MemoryStream();
-            richEditControl1.Selection.Save(selectionToBlock, DataFormats.Rtf);
+            selectionToBlock = richEditControl1.Document.GetRtfText(richEditControl1.Document.Selection);
             ViewModel.SourceList = ViewModel.ListaBlocchi;
             ViewModel.LastTipoOperazione = ViewModel.tipoOperazione;
             ViewModel.tipoOperazione = RepOperation.SaveBlocks;
@@ -547,7 +551,7 @@ namespace Zendeza.Controls.Reporting
                 return;
             try
             {
-                File.WriteAllBytes(e.path, selectionToBlock.ToArray());
+                File.WriteAllText(e.path, selectionToBlock);
                 selectionToBlock = null;
             }
             catch (Exception ex)
@@ -595,7 +599,7 @@ namespace Zendeza.Controls.Reporting
             string hl7 = reportInfo.GetHL7DatabaseConnectionString();
             string plugin = reportInfo.GetPluginName("HL7");
             DateTime? date = File.GetLastWriteTime(path);
-            string text = new TextRange(richEditControl1.Document.ContentStart, richEditControl1.Document.ContentEnd).Text;
+            string text = richEditControl1.Document.Text;
             switch (kind)
             {
                 case 0:

@@ -532,15 +532,22 @@ namespace Zendeza.EegReviewX
         /// </summary>
         public void FinalizeTempFile(FileType fileType, Guid resourceId, int patientId, int examId, int examFileId, string finalPath)
         {
+            if (fileType != FileType.ReportFile)
+                return;
             foreach (var entry in reportServices)
             {
                 var reportService = entry.Value;
                 var visit = reportService.VisitContext;
                 if (visit == null || visit.ResourceId != resourceId || visit.PatientId != patientId)
                     continue;
-                if (!visit.ExamFiles.Any(e => e.ExamId == examId && e.ExamFileId == examFileId))
+                // Only a new report or anamnesis still at its temporary path; a new report belongs to an exam of the
+                // visit (the file id is the new report's own), a new anamnesis is a new exam.
+                string tempPath = reportService.GetTempFullPath();
+                if (tempPath == null || !string.Equals(reportService.GetSelectedReport()?.FilePath, tempPath, StringComparison.OrdinalIgnoreCase))
                     continue;
-                reportService.UpdateReportFilePath(reportService.GetTempFullPath(), finalPath);
+                if (reportService.ReportTypeId != ExamFileTypeIdDto.Anamnesis && !visit.ExamFiles.Any(e => e.ExamId == examId))
+                    continue;
+                reportService.UpdateReportFilePath(tempPath, finalPath);
                 if (reportWindows.TryGetValue(entry.Key, out Window window) && window is WindowReport reportWindow)
                     reportWindow.Editor.MoveReportFile(reportService, finalPath);
             }

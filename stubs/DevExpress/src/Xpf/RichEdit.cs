@@ -1,5 +1,6 @@
 // Stand-in for DevExpress.Xpf.RichEdit, DevExpress.XtraRichEdit and DevExpress.Xpf.Office (not served): a WPF RichTextBox that loads
-// and saves documents, the command and service types the report editor names, and the ribbon items it creates; no document engine.
+// and saves documents, its document API (caret, selection, text, RTF of a range) over the text box, the command and service types the
+// report editor names, and the ribbon items it creates; no document engine.
 using System;
 using System.IO;
 using System.IO.Packaging;
@@ -169,14 +170,102 @@ namespace DevExpress.XtraRichEdit
 
 namespace DevExpress.XtraRichEdit.API.Native
 {
-    /// <summary>The document of a rich edit control.</summary>
+    /// <summary>A place in a document (a WPF text pointer).</summary>
+    public class DocumentPosition
+    {
+        internal DocumentPosition(TextPointer pointer)
+        {
+            Pointer = pointer;
+        }
+
+        internal TextPointer Pointer { get; private set; }
+    }
+
+    /// <summary>A stretch of a document (a WPF text range).</summary>
+    public class DocumentRange
+    {
+        internal DocumentRange(TextPointer start, TextPointer end)
+        {
+            TextRange = new TextRange(start, end);
+        }
+
+        internal TextRange TextRange { get; private set; }
+
+        public int Length
+        {
+            get { return TextRange.Text.Length; }
+        }
+    }
+
+    /// <summary>The character formatting of a range, applied by Document.EndUpdateCharacters.</summary>
+    public class CharacterProperties
+    {
+        internal CharacterProperties(DocumentRange range)
+        {
+            Range = range;
+        }
+
+        internal DocumentRange Range { get; private set; }
+
+        public System.Drawing.Color? BackColor { get; set; }
+    }
+
+    /// <summary>The document of a rich edit control: its text, caret and selection are those of the WPF text box.</summary>
     public class Document
     {
         private readonly DocumentStore store;
+        private readonly RichTextBox box;
 
-        internal Document(DocumentStore store)
+        internal Document(DocumentStore store, RichTextBox box)
         {
             this.store = store;
+            this.box = box;
+        }
+
+        public DocumentPosition CaretPosition
+        {
+            get { return new DocumentPosition(box.CaretPosition); }
+        }
+
+        public DocumentRange Selection
+        {
+            get { return new DocumentRange(box.Selection.Start, box.Selection.End); }
+        }
+
+        public string Text
+        {
+            get { return new TextRange(store.FlowDocument.ContentStart, store.FlowDocument.ContentEnd).Text; }
+        }
+
+        public DocumentRange InsertText(DocumentPosition pos, string text)
+        {
+            var range = new TextRange(pos.Pointer, pos.Pointer);
+            range.Text = text;
+            return new DocumentRange(range.Start, range.End);
+        }
+
+        public string GetRtfText(DocumentRange range)
+        {
+            using (var memory = new MemoryStream())
+            {
+                range.TextRange.Save(memory, DataFormats.Rtf);
+                return Encoding.Default.GetString(memory.ToArray());
+            }
+        }
+
+        public CharacterProperties BeginUpdateCharacters(DocumentRange range)
+        {
+            return new CharacterProperties(range);
+        }
+
+        public void EndUpdateCharacters(CharacterProperties properties)
+        {
+            if (properties.BackColor.HasValue)
+            {
+                System.Drawing.Color c = properties.BackColor.Value;
+                properties.Range.TextRange.ApplyPropertyValue(TextElement.BackgroundProperty,
+                    new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(c.A, c.R, c.G, c.B)));
+            }
         }
 
         public void SaveDocument(string fileName, DocumentFormat format)
@@ -361,6 +450,7 @@ namespace DevExpress.Xpf.RichEdit
         public RichEditControl()
         {
             store = new DocumentStore(base.Document);
+            Document = new DevExpress.XtraRichEdit.API.Native.Document(store, this);
             InnerControl = new DevExpress.XtraRichEdit.Internal.InnerRichEditControl(this);
             services[typeof(DevExpress.XtraRichEdit.Services.IRichEditCommandFactoryService)] = new CommandFactoryService(this);
             services[typeof(DevExpress.XtraRichEdit.Services.Implementation.RichEditKeyboardHandlerService)] =
@@ -419,7 +509,8 @@ namespace DevExpress.Xpf.RichEdit
             throw new NotSupportedException("Exporting to PDF needs a document engine.");
         }
 
-        DevExpress.XtraRichEdit.API.Native.Document IRichEditControl.Document { get { return new DevExpress.XtraRichEdit.API.Native.Document(store); } }
+        /// <summary>The document API over the text box's content (the text box's own FlowDocument stays base.Document).</summary>
+        public new DevExpress.XtraRichEdit.API.Native.Document Document { get; private set; }
 
         public bool Modified
         {
