@@ -5,7 +5,9 @@ using Xunit.Abstractions;
 
 // Tests share process-wide state (settings service, archive service, messenger): run them one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
-// The reduction service's WCF session under Mono leaves the process's later archive connections failing: its tests run last.
+// Mono's WCF: ServiceHost.Open() leaves an active transaction as Transaction.Current on the thread that opened the host;
+// later archive connections on that thread enlist in it and its writes are rolled back at its timeout. The reduction
+// service's tests therefore run last.
 [assembly: TestCollectionOrderer("Zendeza.Tests.LinksLastOrderer", "Zendeza.Tests")]
 
 namespace Zendeza.Tests
