@@ -27,6 +27,18 @@ namespace Zendeza.Data.EegMoberg
             reader = new CnsSignalReader(filePath);
             sections = new List<Section> { new Section(reader.StartTime, reader.EndTime, TimeSpan.Zero) };
             videos = new VideoSegmentList(Path.GetDirectoryName(filePath)).Videos;
+            EegInfo.Headbox = new Headbox { Name = "Moberg CNS", Description = "Moberg CNS monitor" };
+            Connect = new Connect(EegInfo.Headbox.Name, reader.Channels.Select((c, i) => new Electrode
+            {
+                ID = i,
+                Active = true,
+                Type = ElectrodeType.Monopolar,
+                NotInvertingInputLabel = c.Label,
+                InvertingInputLabel = string.Empty,
+                Description = c.Label,
+                SampleFrequency = c.SampleRate,
+                AcquirePosition = i
+            }).ToList());
         }
 
         public string FilePath { get; }

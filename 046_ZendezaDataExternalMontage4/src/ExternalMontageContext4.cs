@@ -56,6 +56,8 @@ namespace Zendeza.Data.ExternalMontage4
                         for (var i = 0; i < MAX_EXTERNAL_MONTAGES; i++)
                         {
                             var montage = readerSerializationHelper.SafeRead(Marshal.SizeOf(typeof(Montage4))*i).DecodeMontage4();
+                            if (montage == null)
+                                continue;
                             montage.ID = Guid.NewGuid();
                             montage.OrderNumber = externalMontageStartID + i;
                             montageResult.Add(montage);

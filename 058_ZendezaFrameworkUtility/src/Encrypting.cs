@@ -1,12 +1,15 @@
-// Stand-in: the product hides stored resource passwords with its own encryption, which is not reproduced here.
-// ToSecureString/ToInsecureString are real conversions; EncryptString/DecryptString refuse to work,
-// so only resources with an empty password can be used.
 using System;
 using System.Runtime.InteropServices;
 using System.Security;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace Zendeza.Framework.Utility
 {
+    /// <summary>
+    /// Stored resource passwords: protected with the machine's data-protection key (any user of this computer can read them back)
+    /// and kept as base64 text.
+    /// </summary>
     public static class Encrypting
     {
         public static SecureString ToSecureString(string input)
@@ -35,12 +38,14 @@ namespace Zendeza.Framework.Utility
 
         public static string EncryptString(SecureString input)
         {
-            throw new NotSupportedException("stored resource passwords are not readable here");
+            var data = Encoding.UTF8.GetBytes(ToInsecureString(input));
+            return Convert.ToBase64String(ProtectedData.Protect(data, null, DataProtectionScope.LocalMachine));
         }
 
         public static SecureString DecryptString(string encryptedData)
         {
-            throw new NotSupportedException("stored resource passwords are not readable here");
+            var data = ProtectedData.Unprotect(Convert.FromBase64String(encryptedData), null, DataProtectionScope.LocalMachine);
+            return ToSecureString(Encoding.UTF8.GetString(data));
         }
     }
 }

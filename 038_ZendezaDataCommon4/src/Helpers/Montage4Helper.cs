@@ -15,8 +15,11 @@ namespace Zendeza.Data.Common4.Helpers
     {
         private static readonly ILog log = LogManager.GetLogger("filelogger");
 
+        /// <summary>The montage of a record, or null for a blank record (no name, no lines) or one that cannot be read.</summary>
         public static Montage DecodeMontage4(this Montage4 montage4)
         {
+            if (string.IsNullOrWhiteSpace(montage4.Description) && montage4.Lines == 0)
+                return null;
             try
             {
                 var montage = new Montage

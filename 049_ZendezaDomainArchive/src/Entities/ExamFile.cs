@@ -91,7 +91,8 @@ namespace Zendeza.Domain.Archive.Entities
             if (!string.IsNullOrEmpty(PathLocal))
             {
                 FullPath = GetUnconnectedFullPath(resource);
-                CanOpen = (Exam != null && Exam.IsLocked) ? ExamFileCanOpen.LockedByBackGroundCopy : ExamFileCanOpen.Yes;
+                CanOpen = (Exam != null && Exam.IsLocked) ? ExamFileCanOpen.LockedByBackGroundCopy
+                    : File.Exists(FullPath) ? ExamFileCanOpen.Yes : ExamFileCanOpen.FileNotPresent;
                 return;
             }
             Storage storage = storages?.FirstOrDefault(s => s.ID == StorageID) ?? Storage;

@@ -29,6 +29,10 @@ namespace Zendeza.Domain.Archive.Types
         /// Erreur, voir le message de l'exception.
         /// </summary>
         Error,
+        /// <summary>
+        /// Fichier absent du disque.
+        /// </summary>
+        FileNotPresent,
     }
 
 }

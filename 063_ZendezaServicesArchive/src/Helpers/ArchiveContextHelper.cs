@@ -36,7 +36,8 @@ namespace Zendeza.Services.Archive.Helpers
             var query = ExamsWithIncludes(context);
             if (!string.IsNullOrEmpty(filter))
             {
-                query = query.Where(e => e.Code.Contains(filter));
+                // IndexOf, not Contains: MySql.Data.Entity 6.9 sends Contains(variable) as LIKE '%p__linq__0%'.
+                query = query.Where(e => e.Code.IndexOf(filter) >= 0);
             }
             return query.ToList();
         }

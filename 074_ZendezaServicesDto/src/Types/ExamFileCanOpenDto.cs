@@ -2,7 +2,7 @@ namespace Zendeza.Services.Dto.Types
 {
     /// <summary>
     /// Whether an exam file can be opened: the values of the archive's ExamFileCanOpen, in the same order,
-    /// plus the answers of the report look-up.
+    /// plus NoReport, the answer of the report look-up.
     /// </summary>
     public enum ExamFileCanOpenDto
     {

@@ -1,6 +1,7 @@
 // Stand-in for the Moberg CNS monitor vendor's signal reader (its recording format is not available here).
 // It opens the recording's patient.info file and reports a recording without channels and without samples.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace Moberg.CnsReader
@@ -18,7 +19,9 @@ namespace Moberg.CnsReader
 
         public DateTime EndTime => StartTime;
 
-        public int ChannelCount => 0;
+        public IReadOnlyList<CnsChannel> Channels { get; } = new CnsChannel[0];
+
+        public int ChannelCount => Channels.Count;
 
         public double[][] ReadSamples(DateTime begin, TimeSpan duration)
         {
@@ -28,5 +31,12 @@ namespace Moberg.CnsReader
         public void Dispose()
         {
         }
+    }
+
+    public sealed class CnsChannel
+    {
+        public string Label { get; set; }
+
+        public int SampleRate { get; set; }
     }
 }

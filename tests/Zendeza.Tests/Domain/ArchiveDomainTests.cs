@@ -71,7 +71,7 @@ namespace Zendeza.Tests.Domain
                 var file = new ExamFile { ID = 12, ExamFileTypeID = 1, PathLocal = "EEG_12.trc", Exam = new Exam() };
                 file.Connect(resource, new List<Resource> { resource }, new List<Storage>(), "arc");
                 Assert.Equal(Path.Combine(root, "EEG_12.trc"), file.FullPath);
-                Assert.Equal(ExamFileCanOpen.Yes, file.CanOpen);
+                Assert.Equal(ExamFileCanOpen.FileNotPresent, file.CanOpen);
                 Assert.False(file.CanPerformTransfer(resource));
 
                 var storage = new Storage { ID = 4, Name = "S4", PathStorage = Path.Combine(root, "store") };

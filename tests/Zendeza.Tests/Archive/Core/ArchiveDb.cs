@@ -13,8 +13,8 @@ namespace Zendeza.Tests.Archive.Core
     /// <summary>
     /// The archive on MariaDB for the tests: the server named by ZENDEZA_TEST_DB (.ci/run starts it), one database per
     /// resource made with the schema script, and ArchiveService initialised once from a systemResources.xml.
-    /// An unreachable server makes the tests fail. The user has no password: stored resource passwords cannot be
-    /// written or read here (the Encrypting stand-in refuses).
+    /// An unreachable server makes the tests fail. The resources keep the user's password in systemResources.xml, so the
+    /// tests reach the database through the stored password.
     /// </summary>
     public static class ArchiveDb
     {
@@ -22,7 +22,7 @@ namespace Zendeza.Tests.Archive.Core
         private static readonly string root = Path.Combine(Path.GetTempPath(), "zendeza-archive-tests-" + Guid.NewGuid().ToString("N"));
 
         public static string ConnectionString =>
-            Environment.GetEnvironmentVariable("ZENDEZA_TEST_DB") ?? "server=127.0.0.1;port=3306;database=zendeza_test;uid=zendeza;SslMode=None";
+            Environment.GetEnvironmentVariable("ZENDEZA_TEST_DB") ?? "server=127.0.0.1;port=3306;database=zendeza_test;uid=zendeza;pwd=zendeza-test;SslMode=None";
 
         public static string SystemResourcesPath => Path.Combine(root, "systemResources.xml");
 

@@ -41,5 +41,19 @@ namespace Zendeza.Tests.Archive.Core
             Assert.StartsWith(Path.Combine(resource.PathResource, patient.GetRelativePath(resource)), eeg.FullPath);
             Assert.True(File.Exists(read.ExamFiles.Single(f => f.ID == events.ID).FullPath));
         }
+
+        [Fact]
+        public void Exams_of_a_resource_are_found_by_part_of_their_code()
+        {
+            var service = ArchiveDb.Service;
+            var resource = ArchiveDb.Main;
+            var patient = service.AddPatientInResource(resource, ArchiveDb.NewPatient(resource, "Gialli"));
+            var code = Guid.NewGuid().ToString("N").Substring(0, 8);
+            int fileID = 0, examID = 0;
+            service.CreateAnamnesis(resource.ID, patient.ID, TempFile(resource, "ana.doc"), 17, 17, 17, 8, "", "A" + code + "Z",
+                3, false, false, false, false, false, false, false, false, ref fileID, ref examID);
+
+            Assert.Equal(examID, service.GetAllExamsInResource(resource.ID, code).Single().ID);
+        }
     }
 }

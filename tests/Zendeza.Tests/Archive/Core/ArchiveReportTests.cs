@@ -9,7 +9,7 @@ namespace Zendeza.Tests.Archive.Core
 {
     public class ArchiveReportTests
     {
-        private static string TempFile(Resource resource, string name)
+        internal static string TempFile(Resource resource, string name)
         {
             var path = Path.Combine(resource.GetTempResourceFolder("tests"), Guid.NewGuid().ToString("N"), name);
             Directory.CreateDirectory(Path.GetDirectoryName(path));

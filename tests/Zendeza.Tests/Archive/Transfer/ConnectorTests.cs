@@ -8,6 +8,7 @@ using Zendeza.Domain.Archive.Entities;
 using Zendeza.Domain.ComplexTypes;
 using Zendeza.Domain.Core.Common.Types;
 using Zendeza.Domain.Entities;
+using Zendeza.Services.Dto.Types;
 using Zendeza.Tests.Archive.Core;
 using Zendeza.Tests.Data.Eeg;
 using P = Zendeza.Infrastructure.EegCommon.Events.EventMarkerDefinitionPredefined;
@@ -60,6 +61,17 @@ namespace Zendeza.Tests.Archive.Transfer
             Assert.Equal(visit.ExamFiles[0].PathFileAnalysis, archived.AnalyserDataFile.FullPath);
             Assert.True(File.Exists(archived.EventFile.FullPath) && File.Exists(archived.AnalyserDataFile.FullPath));
             Assert.False(File.Exists(tempEvents) || File.Exists(tempFft));
+        }
+
+        [Fact]
+        public void Report_whose_file_was_deleted_is_reported_missing()
+        {
+            var resource = ArchiveDb.Main;
+            var exam = ArchivedTrace.Add(resource, "");
+            var reportID = 0;
+            File.Delete(ArchiveDb.Service.CreateReport(resource.ID, exam.ID, ArchiveReportTests.TempFile(resource, "rep.doc"), 17, 17, 17, 8, "", ref reportID));
+
+            Assert.Equal(ExamFileCanOpenDto.FileNotPresent, Connector.CanOpenReportExt(resource.ID, exam.PrimaryFile.ID, storage => true));
         }
     }
 }

@@ -1,21 +1,25 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
 using Zendeza.Data.Eeg;
+using Zendeza.Data.Exam;
+using Zendeza.Domain.ComplexTypes;
 using Zendeza.Domain.Core.Common.Types;
 
 namespace Zendeza.Tests.Data.Eeg
 {
     public class MobergPlaylistTests
     {
-        [Fact]
-        public void PlaylistIsReadIntoVideoSegments()
+        private const long t0 = 1700000000;
+
+        /// <summary>A patient.info with a playlist.mbg beside it: two video segments and one invalid record.</summary>
+        private static string Recording()
         {
             var dir = TraceFixture.NewDir();
             var patientInfo = Path.Combine(dir, "patient.info");
             File.WriteAllText(patientInfo, "patient");
-            long t0 = 1700000000;
             using (var writer = new BinaryWriter(File.Create(dir + "\\playlist.mbg")))
             {
                 writer.Write("MBGPL2".ToCharArray());
@@ -27,8 +31,13 @@ namespace Zendeza.Tests.Data.Eeg
                     writer.Write(r.Item3);
                 }
             }
+            return patientInfo;
+        }
 
-            using (var context = EegDataContextFactory.CreateEegDataContext(patientInfo, new string[0], FileOpenMode.ReadOnly))
+        [Fact]
+        public void PlaylistIsReadIntoVideoSegments()
+        {
+            using (var context = EegDataContextFactory.CreateEegDataContext(Recording(), new string[0], FileOpenMode.ReadOnly))
             {
                 var videos = context.Videos;
                 Assert.Equal(2, videos.Count);
@@ -37,6 +46,20 @@ namespace Zendeza.Tests.Data.Eeg
                 Assert.EndsWith("Segment00002.avi", videos[1].Source.ToString());
                 Assert.True(context.IsReadOnly);
             }
+        }
+
+        [Fact]
+        public void RecordingOpensAsAnExamWithItsVideos()
+        {
+            var visit = new VisitContext { ExamFiles = new List<ExamContext> { new ExamContext { PathFileEeg = Recording(), ListPathFileVideo = new List<string>() } } };
+            var unitOfWork = new MultiExamEegUnitOfWork(visit, FileOpenMode.ReadOnly);
+            try
+            {
+                Assert.Equal(2, unitOfWork.VideoRepository.GetAll().Count);
+                Assert.Equal("Moberg CNS", unitOfWork.ConnectRepository.Get().Description);
+                Assert.True(visit.IsReadOnly);
+            }
+            finally { unitOfWork.Dispose(); }
         }
     }
 }

@@ -55,7 +55,9 @@ namespace Zendeza.Tests.Services.EegReviewX
             {
                 dir = dir.Parent;
             }
-            return Path.Combine(dir?.FullName ?? "/work/main", "003_BrainQuickViewer", "Default Settings");
+            if (dir == null)
+                throw new DirectoryNotFoundException("003_BrainQuickViewer not found above " + AppDomain.CurrentDomain.BaseDirectory);
+            return Path.Combine(dir.FullName, "003_BrainQuickViewer", "Default Settings");
         }
 
         public void Reopen()
