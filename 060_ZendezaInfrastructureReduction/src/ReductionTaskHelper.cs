@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Zendeza.EegReviewX.Services;
@@ -48,7 +49,7 @@ namespace Zendeza.Infrastructure.Reduction
         }
 
         /// <summary>
-        /// A draft task with one interval group per protocol over the EEG files of the visit.
+        /// A draft task with one interval group per protocol over the EEG files of the visit and their event and video files.
         /// </summary>
         public static ReductionTask CreateReductionTask(string username, EegService eegService, List<ReductionProtocol> protocols)
         {
@@ -69,7 +70,14 @@ namespace Zendeza.Infrastructure.Reduction
                     Intervals = MakeSelections(eegService, p).ToArray()
                 }).ToArray()
             };
-            task.Files.AddRange(eegService.EegFilePaths);
+            // Each trace file is followed by its event file (once written) and its videos, which the service reduces with it.
+            foreach (var exam in eegService.VisitContext.ExamFiles)
+            {
+                task.Files.Add(exam.PathFileEeg);
+                if (File.Exists(exam.PathFileEvents))
+                    task.Files.Add(exam.PathFileEvents);
+                task.Files.AddRange(exam.ListPathFileVideo ?? new List<string>());
+            }
             return task;
         }
     }

@@ -74,7 +74,7 @@ namespace Zendeza.Services.Export
                 derivations.AddRange(montageLines
                     .Select(m => new ExchangeDerivation()
                     {
-                        Label = $"{m.ElectrodeInv.InvertingInputLabel} - {m.ElectrodeNotInv.InvertingInputLabel}".ToCharArray(),
+                        Label = $"{m.ElectrodeInv.NotInvertingInputLabel} - {m.ElectrodeNotInv.NotInvertingInputLabel}".ToCharArray(),
                         InvertingID = (ushort)m.ElectrodeInv.ID,
                         NonInvertingID = (ushort)m.ElectrodeNotInv.ID
                     }));
@@ -339,10 +339,7 @@ namespace Zendeza.Services.Export
                                         break;
                                 }
 
-                                if (!_mntlin.ElectrodeInv.Active)
-                                    _signal.Label += " " + _mntlin.ElectrodeNotInv.InvertingInputLabel + "-" + _mntlin.ElectrodeNotInv.NotInvertingInputLabel;
-                                else
-                                    _signal.Label += " " + _mntlin.ElectrodeInv.NotInvertingInputLabel + "-" + _mntlin.ElectrodeInv.InvertingInputLabel;
+                                _signal.Label += " " + _mntlin.ElectrodeInv.NotInvertingInputLabel + "-" + _mntlin.ElectrodeNotInv.NotInvertingInputLabel;
 
                                 _signal.Type = recorded.Type.ToString();
 
@@ -773,10 +770,7 @@ namespace Zendeza.Services.Export
                                         break;
                                 }
 
-                                if (!_mntlin.ElectrodeInv.Active)
-                                    _signal.Label += " " + _mntlin.ElectrodeNotInv.InvertingInputLabel + "-" + _mntlin.ElectrodeNotInv.NotInvertingInputLabel;
-                                else
-                                    _signal.Label += " " + _mntlin.ElectrodeInv.NotInvertingInputLabel + "-" + _mntlin.ElectrodeInv.InvertingInputLabel;
+                                _signal.Label += " " + _mntlin.ElectrodeInv.NotInvertingInputLabel + "-" + _mntlin.ElectrodeNotInv.NotInvertingInputLabel;
                                 _signal.Type = recorded.Type.ToString();
 
                                 CalculateSignalParameters(args.ConversionMode,
@@ -1226,13 +1220,13 @@ namespace Zendeza.Services.Export
                         file.Write("{0,-16}", "");
                         foreach (var line in montageLines)
                         {
-                            file.Write("  {0,10}", line.ElectrodeInv.InvertingInputLabel);
+                            file.Write("  {0,10}", line.ElectrodeInv.NotInvertingInputLabel);
                         }
                         file.WriteLine();
                         file.Write("{0,-16}", "");
                         foreach (var line in montageLines)
                         {
-                            file.Write("  {0,10}", line.ElectrodeNotInv.InvertingInputLabel);
+                            file.Write("  {0,10}", line.ElectrodeNotInv.NotInvertingInputLabel);
                         }
                         file.WriteLine();
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using System.Threading;
@@ -15,9 +16,9 @@ namespace ReductionService
     /// <summary>
     /// The reduction service: the tasks handed in through the service contract wait in one queue and are
     /// reduced one at a time with the EEG and video reducers. A group whose task names a source archive
-    /// takes its exam from it, otherwise each of the task's files is reduced; a group that names a
-    /// destination archive gets its reduced exam added there, otherwise the reduced files stay beside
-    /// their sources.
+    /// takes its exam from it, otherwise each trace file of the task's files is reduced with the event file
+    /// and videos listed after it; a group that names a destination archive gets its reduced exam added
+    /// there, otherwise the reduced files stay beside their sources.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
     public class ReductionQueueServer : ReductionServer
@@ -160,12 +161,12 @@ namespace ReductionService
 
         private async Task ReduceAsync(ReductionTask task, CancellationToken token)
         {
-            var sources = new List<Tuple<ReductionIntervalGroup, GetExamResult, string>>();
+            var sources = new List<Tuple<ReductionIntervalGroup, GetExamResult, string, string, string[]>>();
             foreach (var group in task.Groups)
             {
                 if (group.SourceArchiveParameters == null)
                 {
-                    sources.AddRange(task.Files.Select(f => Tuple.Create(group, (GetExamResult)null, f)));
+                    sources.AddRange(FileSources(task.Files).Select(f => Tuple.Create(group, (GetExamResult)null, f.Item1, f.Item2, f.Item3)));
                     continue;
                 }
                 var p = group.SourceArchiveParameters;
@@ -175,7 +176,7 @@ namespace ReductionService
                     UseSqlAuth = p.UseSqlAuth, ServerName = p.ServerName, Provider = p.Provider, PatientID = p.PatientID, ExamID = p.ExamID, FileID = p.FileID
                 };
                 var exam = ArchiveBase.FindPlugin(archives, arguments).GetExam(arguments);
-                sources.Add(Tuple.Create(group, exam, exam.EEGPath));
+                sources.Add(Tuple.Create(group, exam, exam.EEGPath, exam.EventPath, exam.VideoPaths));
             }
 
             for (int i = 0; i < sources.Count; i++)
@@ -187,13 +188,30 @@ namespace ReductionService
                     task.Progress = (n * 100 + p) / sources.Count;
                     NotifyTaskChanged(task);
                 });
-                var plan = EegReducer.FindPlugin(eegReducers, sources[i].Item3, exam?.EventPath)
-                    .MakeEegPlan(sources[i].Item3, exam?.EventPath, exam?.VideoPaths ?? new string[0], group.Intervals.ToList());
+                var plan = EegReducer.FindPlugin(eegReducers, sources[i].Item3, sources[i].Item4)
+                    .MakeEegPlan(sources[i].Item3, sources[i].Item4, sources[i].Item5 ?? new string[0], group.Intervals.ToList());
                 await EegReducer.DoVideoReductionAsync(plan, videoReducers, progress, token);
                 await EegReducer.DoEegReductionAsync(plan, eegReducers, progress, token);
                 if (group.DestinationArchiveParameters != null)
                     Archive(plan, group, exam);
             }
+        }
+
+        /// <summary>
+        /// The trace files of a file-based task, each with the event file and the videos listed after it.
+        /// </summary>
+        private List<Tuple<string, string, string[]>> FileSources(List<string> files)
+        {
+            var traces = new List<Tuple<string, List<string>>>();
+            foreach (var file in files)
+            {
+                if (traces.Count == 0 || eegReducers.Any(r => r.IsSupported(file, null)))
+                    traces.Add(Tuple.Create(file, new List<string>()));
+                else
+                    traces.Last().Item2.Add(file);
+            }
+            bool IsEvents(string file) => string.Equals(Path.GetExtension(file), ".evt", StringComparison.OrdinalIgnoreCase);
+            return traces.Select(t => Tuple.Create(t.Item1, t.Item2.FirstOrDefault(IsEvents), t.Item2.Where(f => !IsEvents(f)).ToArray())).ToList();
         }
 
         /// <summary>

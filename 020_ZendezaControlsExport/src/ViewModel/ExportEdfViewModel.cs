@@ -253,7 +253,7 @@ namespace Zendeza.Controls.Export.ViewModel
             string customRangeFormatString = resMgr.GetString("ExportPhysicalRangeCustomRangeFormatString");
             for (int i = 0; i < CustomRanges.Count; i++)
             {
-                CustomRanges[i] = new Tuple<string, decimal>(string.Format(customRangeFormatString, CustomRanges[i].Item2), CustomRanges[i].Item2);
+                CustomRanges[i] = new Tuple<string, decimal>(string.Format(customRangeFormatString, -CustomRanges[i].Item2, CustomRanges[i].Item2), CustomRanges[i].Item2);
             }
             try
             {

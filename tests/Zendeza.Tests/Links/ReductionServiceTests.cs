@@ -6,9 +6,13 @@ using System.Threading.Tasks;
 using ReductionService;
 using Xunit;
 using Zendeza.Data.Eeg4;
+using Zendeza.Data.Event;
+using Zendeza.Domain.Core.Common.Types;
+using Zendeza.Domain.Entities;
 using Zendeza.Framework.Reduction;
 using Zendeza.Framework.Reduction.WCF;
 using Zendeza.Framework.Utility;
+using Zendeza.Infrastructure.EegCommon.Events;
 using Zendeza.Tests.Archive.Core;
 using Zendeza.Tests.Archive.Transfer;
 using Zendeza.Tests.Data.Eeg;
@@ -33,6 +37,47 @@ namespace Zendeza.Tests.Links
             };
             task.Files.Add(eeg);
             return task;
+        }
+
+        /// <summary>The queue run directly: the task is added and reduced; it must complete.</summary>
+        private static async Task ReduceDirectly(ReductionTask task)
+        {
+            var server = new ReductionQueueServer();
+            var ended = new TaskCompletionSource<ReductionTask>();
+            server.TaskCompleted += (s, t) => ended.TrySetResult(t);
+            server.TaskError += (s, t) => ended.TrySetResult(t);
+            var stop = new CancellationTokenSource();
+            var queue = server.RunAsync(stop.Token);
+
+            Assert.True(server.TryAddTask(task));
+
+            Assert.Same(ended.Task, await Task.WhenAny(ended.Task, Task.Delay(30000)));
+            stop.Cancel();
+            Assert.Equal((ReductionStatus.Completed, 100.0, ""), (task.Status, task.Progress, task.ErrorMessage));
+        }
+
+        /// <summary>
+        /// A file-based task as the viewer makes it lists the trace's event file after the trace: the reduced
+        /// event file carries its events.
+        /// </summary>
+        [Fact]
+        public async Task FileTaskIsReducedWithTheEventFileListedAfterItsTrace()
+        {
+            var dir = TraceFixture.NewDir();
+            var eeg = TraceFixture.Create(dir);
+            var evt = Path.Combine(dir, "ext_remarks.evt");
+            using (var context = EventContextFactory.CreateNewEventContext(evt))
+            {
+                context.EventMarkers.Add(new EventMarker(EventMarkerDefinitionPredefined.DefinitionNote, TraceFixture.SecondSection.AddSeconds(1), "external") { EntityStatus = EntityStatus.New });
+                context.SaveChanges();
+            }
+            var task = NewTask(eeg);
+            task.Files.Add(evt);
+
+            await ReduceDirectly(task);
+
+            using (var events = EventContextFactory.GetEventFileContext4(Directory.GetFiles(dir, "ext_remarks.*.evt").Single()))
+                Assert.Equal(new[] { "external" }, events.EventMarkers.Select(e => e.Text));
         }
 
         /// <summary>
@@ -110,18 +155,9 @@ namespace Zendeza.Tests.Links
             task.Files.Clear();
             task.Groups[0].SourceArchiveParameters = Parameters();
             task.Groups[0].ExamDateTimeMode = ExamDateTimeModes.Real;
-            var server = new ReductionQueueServer();
-            var ended = new TaskCompletionSource<ReductionTask>();
-            server.TaskCompleted += (s, t) => ended.TrySetResult(t);
-            server.TaskError += (s, t) => ended.TrySetResult(t);
-            var stop = new CancellationTokenSource();
-            var queue = server.RunAsync(stop.Token);
 
-            Assert.True(server.TryAddTask(task));
+            await ReduceDirectly(task);
 
-            Assert.Same(ended.Task, await Task.WhenAny(ended.Task, Task.Delay(30000)));
-            stop.Cancel();
-            Assert.Equal((ReductionStatus.Completed, 100.0, ""), (task.Status, task.Progress, task.ErrorMessage));
             var exam = ArchiveDb.Service.GetAllExamsInPatient(resource.ID, source.PatientID).Single(e => e.ID != source.ID && e.GetEegExamFiles().Any());
             var reduced = ArchiveDb.Service.GetPrimaryFileByIdExam(resource, exam.ID);
             Assert.Equal(("p", TraceFixture.SecondSection), (reduced.Comment, reduced.Date));   // the database keeps whole seconds

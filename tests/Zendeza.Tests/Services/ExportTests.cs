@@ -129,6 +129,8 @@ namespace Zendeza.Tests.Services
             var lines = File.ReadAllLines(path);
             Assert.StartsWith("Rossi Mario", lines[0]);
             Assert.Contains("Sampling Rate 256Hz", lines[0]);
+            // the label rows: the lines' inverting electrodes, then their non-inverting ones (the raw lines' empty slot 0)
+            Assert.Equal(new[] { "Fp1 Fp2", "" }, lines.Skip(6).Take(2).Select(l => string.Join(" ", l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))));
             var first = lines[8].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             Assert.Equal(Start.ToString("HH:mm:ss"), first[0]);
             Assert.Equal(Math.Abs(TraceFixture.Value(0, 0)), Math.Abs(double.Parse(first[1])), 2);
@@ -160,6 +162,7 @@ namespace Zendeza.Tests.Services
             Assert.True(result.Successful);
             Assert.Equal(2, result.Files.Distinct().Count());
             Assert.All(result.Files, f => Assert.StartsWith("ZENDEZA_EXCHANGE_TRACE", Encoding.ASCII.GetString(File.ReadAllBytes(f), 0, 22)));
+            Assert.All(result.Files, f => Assert.Contains("Fp1 - ", Encoding.ASCII.GetString(File.ReadAllBytes(f))));
             var estimate = ExportService.EstimateExchangeTraceFileList(new ExchangeExportArguments { FolderPath = dir, Service = service, WindowID = 1, MontageID = MontageId, Intervals = Both });
             Assert.True(estimate.Successful);
             Assert.Equal((ulong)result.Files.Sum(f => new FileInfo(f).Length), estimate.FileSize);

@@ -96,6 +96,18 @@ namespace Zendeza.Tests.Controls.Panels1
         }
 
         [Fact]
+        public void EdfExportDialogIsCreatedAsTheWindowDoesWithSymmetricCustomRanges()
+        {
+            using (var f = Open())
+            {
+                var vm = new ExportEdfViewModel(1, 1, null) { BackstageOpen = false, EnableEstimation = true };
+                vm.UnregisterMessages();
+
+                Assert.EndsWith("[-3200, 3200]", vm.CustomRanges[0].Item1);
+            }
+        }
+
+        [Fact]
         public void DataAverageOfTwoTriggersIsExportedAsAnAveragedTrace()
         {
             using (var f = Open())

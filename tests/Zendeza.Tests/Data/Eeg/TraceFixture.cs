@@ -73,6 +73,8 @@ namespace Zendeza.Tests.Data.Eeg
                 stream.SetLength(offset);
                 new SerializationHelper<Header4>(stream).SafeWrite(header, 0);
                 var electrodes = new SerializationHelper<Electrode4>(stream);
+                // slot 0, the not-present electrode, carries the headbox's ranges as in a recording (the export dialogs read them)
+                electrodes.SafeWrite(new Electrode4 { LogicMin = 0, LogicGnd = 32768, LogicMax = 65535, PhysicMin = -3200, PhysicMax = 3200 }, d[1].Offset);
                 for (int i = 1; i <= 2; i++)
                 {
                     electrodes.SafeWrite(new Electrode4

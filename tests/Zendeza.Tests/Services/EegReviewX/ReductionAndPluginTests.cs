@@ -41,7 +41,8 @@ namespace Zendeza.Tests.Services.EegReviewX
                 Assert.Empty(ReductionTaskHelper.MakeSelections(f.Service, null));
                 var task = ReductionTaskHelper.CreateReductionTask("user1", f.Service, new List<ReductionProtocol> { protocol });
                 Assert.Equal(3, task.Groups.Single().Intervals.Length);
-                Assert.Equal(new[] { f.TracePath }, task.Files);
+                // the events added went into the visit's .evt, which follows its trace
+                Assert.Equal(new[] { f.TracePath, f.Visit.ExamFiles[0].PathFileEvents }, task.Files);
             }
         }
 
