@@ -216,7 +216,8 @@ namespace Zendeza.Data.Exam {
 
         private void analyserDataContext_FileCreated(object sender, string tempPath) {
             var exam = this.VisitContext.ExamFiles.Find(e => string.Equals(e.PathFileAnalysis, tempPath, StringComparison.CurrentCultureIgnoreCase));
-            if (exam != null) {
+            // a visit that no archive resource holds (the viewer's, opened from its files) keeps the file where it was written
+            if (exam != null && this.VisitContext.ResourceId != Guid.Empty) {
                 var finalPath = Connector.CreateFftFile(VisitContext.ResourceId, exam.ExamId, tempPath);
                 exam.PathFileAnalysis = finalPath;
                 this.multiAnalyserContext.UpdateFilePath(tempPath, finalPath);

@@ -138,7 +138,8 @@ namespace Zendeza.Data.Analyser.Data
             Data_Start_Offset = PROTOCOLS_OFFSET + MaxElementDefinitions.MAX_PROTOCOLS * sizeProtocol + 20 * sizeCell + 1024 * sizeTrend + MaxElementDefinitions.MAX_CHANNELS * sizeChannel + 20 * sizeFrequency + 20 * sizeIndex + 10 * sizeAlarm + MaxElementDefinitions.MAX_SECTION * sizeSection;
 
 
-            if (FileOpenMode.CreateNewTempFile == openMode)
+            // a file the exam names but that is not there yet is written at its name on the first save
+            if (FileOpenMode.CreateNewTempFile == openMode || (FileOpenMode.Edit == openMode && !File.Exists(filePath)))
             {
                 CreateHeaderAndDescriptors();
                 analyserProtocols = new List<AnalyserProtocol>();
@@ -336,7 +337,8 @@ namespace Zendeza.Data.Analyser.Data
                         return true;
                     }
 
-                    if (FileOpenMode.CreateNewTempFile == openMode)
+                    bool isNewFile = stream == null;
+                    if (isNewFile)
                     {
                         stream = new SafeStream(FilePath, FileMode.CreateNew, FileAccess.ReadWrite, FileShare.ReadWrite);
 
@@ -355,10 +357,11 @@ namespace Zendeza.Data.Analyser.Data
 
                     Serialize();
 
-                    // if in CreateNewTempFile, close, reopen
-                    if (FileOpenMode.CreateNewTempFile == openMode)
+                    // a new file: close, hand on a temporary one, reopen
+                    if (isNewFile)
                     {
                         stream.Dispose();
+                        bool isTempFile = FileOpenMode.CreateNewTempFile == openMode;
                         openMode = FileOpenMode.Edit;
                         stream = null;
                         headerSerializer.Dispose();
@@ -366,7 +369,10 @@ namespace Zendeza.Data.Analyser.Data
                         dataSerializer = null;
                         DisposeSerializers();
 
-                        FileCreated?.Invoke(this, FilePath);
+                        if (isTempFile)
+                        {
+                            FileCreated?.Invoke(this, FilePath);
+                        }
 
                         OpenFile();
                     }

@@ -4,11 +4,13 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using Xunit;
-using Zendeza.Data.Analyser.Data;
 using Zendeza.Domain.ComplexTypes;
 using Zendeza.Domain.Core.Common.Types;
 using Zendeza.Domain.Entities;
 using Zendeza.Domain.Types;
+using Zendeza.EegReviewX.Services;
+using Zendeza.EegReviewX.Services.Services;
+using Zendeza.Infrastructure.EegCommon;
 using Zendeza.Services.Common;
 using Zendeza.Services.Dto.Types;
 using Zendeza.Services.Export;
@@ -30,30 +32,51 @@ namespace Zendeza.Tests.Services
             }
         };
 
+        private static AnalyserProtocol SaveBandProtocol(AnalyserService analyser)
+        {
+            var channel = new AnalyserChannel(1) { ID = Guid.NewGuid(), Alias = "Fp1", ArchivedStatusType = ArchivedStatusType.External, EntityStatus = EntityStatus.New };
+            var trends = new List<AnalyserTrendDefinition> { BandPower(channel, "Alpha", 8, 12), BandPower(channel, "Delta", 1, 4) };
+            var cell = new AnalyserCellDefinition { ID = Guid.NewGuid(), TrendDefinitionIDs = trends.Select(t => t.ID).ToList(), IndexDefinitionIDs = new List<Guid>(), EntityStatus = EntityStatus.New };
+            var protocol = new AnalyserProtocol { ID = Guid.NewGuid(), Name = "Bands", GrandEpochPeriod = TimeSpan.FromSeconds(2), PageLength = TimeSpan.FromMinutes(10), CellDefinitions = new List<AnalyserCellDefinition> { cell }, ArchivedStatusType = ArchivedStatusType.External, EntityStatus = EntityStatus.New };
+            analyser.SaveAllSettings(new List<AnalyserProtocol> { protocol }, trends, new List<AnalyserChannel> { channel },
+                trends.Select(t => t.CalculationParameters.FrequencyBand).ToList(), new List<AnalyserIndexDefinition>());
+            return protocol;
+        }
+
+        // The analyser panel's process command on an exam without an analysis file: the visit leaves the path empty
+        // (the viewer) or names a file that is not there yet.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AnalyserRunOnANewExamPutsASinesPowerInItsBand(bool analysisFileNamed)
+        {
+            using (var f = new ExamFixture())
+            {
+                var trace = EegTrace.Create(Directory.CreateDirectory(Path.Combine(f.Dir, "sine")).FullName, EegTrace.Sine(10, 4 * EegTrace.Fs), EegTrace.Sine(10, 4 * EegTrace.Fs));
+                var exam = new ExamContext { PathFileEeg = trace, PathFileAnalysis = analysisFileNamed ? Path.ChangeExtension(trace, "fft") : null, ListPathFileVideo = new List<string>() };
+                using (var service = new EegService(1, new VisitContext { ExamFiles = new List<ExamContext> { exam } }, FileOpenMode.Edit, f.SettingsFolder, BrainQuickType.BrainQuickViewer))
+                {
+                    var analyser = service.AnalyserService;
+                    var archived = analyser.ArchiveProtocol(SaveBandProtocol(analyser).ID);
+                    analyser.StartAnalyseData(archived.ID, Guid.Empty);
+                    var deadline = DateTime.Now.AddSeconds(30);
+                    while ((analyser.Progress < 100 || analyser.IsRunning) && DateTime.Now < deadline)
+                        System.Threading.Thread.Sleep(50);
+
+                    var data = analyser.GetAnalyserData(archived.ID, EegTrace.Start.AddSeconds(2), TimeSpan.FromSeconds(2));
+                    double Power(string band) => data.Single(d => d.TrendDefinition.Name == band).Values[0][0];
+                    Assert.True(Power("Alpha") > 100 * Power("Delta"), $"alpha {Power("Alpha")}, delta {Power("Delta")}");
+                }
+            }
+        }
+
         [Fact]
         public void ArchivedProtocolDataIsExportedOneColumnPerTrendOneRowPerEpoch()
         {
             using (var f = new ExamFixture())
             {
                 var analyser = f.Service.AnalyserService;
-                var channel = new AnalyserChannel(1) { ID = Guid.NewGuid(), Alias = "Fp1", ArchivedStatusType = ArchivedStatusType.External, EntityStatus = EntityStatus.New };
-                var trends = new List<AnalyserTrendDefinition> { BandPower(channel, "Alpha", 8, 12), BandPower(channel, "Delta", 1, 4) };
-                var cell = new AnalyserCellDefinition { ID = Guid.NewGuid(), TrendDefinitionIDs = trends.Select(t => t.ID).ToList(), IndexDefinitionIDs = new List<Guid>(), EntityStatus = EntityStatus.New };
-                var protocol = new AnalyserProtocol { ID = Guid.NewGuid(), Name = "Bands", GrandEpochPeriod = TimeSpan.FromSeconds(2), PageLength = TimeSpan.FromMinutes(10), CellDefinitions = new List<AnalyserCellDefinition> { cell }, ArchivedStatusType = ArchivedStatusType.External, EntityStatus = EntityStatus.New };
-                analyser.SaveAllSettings(new List<AnalyserProtocol> { protocol }, trends, new List<AnalyserChannel> { channel },
-                    trends.Select(t => t.CalculationParameters.FrequencyBand).ToList(), new List<AnalyserIndexDefinition>());
-                var archived = analyser.ArchiveProtocol(protocol.ID);
-                // the archive connector that names a new analysis file is not here: the archived protocol goes into the exam's file with the data writer
-                var trace = f.Service.GetMultiExamInfoTrace();
-                using (var file = new AnalyserDataContext4(f.Visit.ExamFiles[0].PathFileAnalysis, FileOpenMode.CreateNewTempFile, trace.RecordingBegin, trace.RecordingEnd))
-                {
-                    archived.EntityStatus = EntityStatus.New;
-                    file.AnalyserProtocols = new List<AnalyserProtocol> { archived };
-                    Assert.True(file.SaveChanges());
-                }
-                f.Reopen();
-                analyser = f.Service.AnalyserService;
-                archived = analyser.GetAllAnalyserProtocols().Single(p => p.ArchivedStatusType == ArchivedStatusType.Archived);
+                var archived = analyser.ArchiveProtocol(SaveBandProtocol(analyser).ID);
                 analyser.AnalyserDoWork(null, new DoWorkEventArgs(new List<object> { archived.ID, Guid.Empty }));
 
                 var path = Path.Combine(f.Dir, "analyser.txt");
