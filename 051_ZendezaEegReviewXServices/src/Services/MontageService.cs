@@ -114,6 +114,8 @@ namespace Zendeza.EegReviewX.Services.Services
         {
             foreach (Montage montage in changedMontages)
             {
+                // the editor's copies keep the connected flag of their originals: their lines are bound anew
+                montage.Disconnect();
                 montage.Connect(this.connect);
             }
 

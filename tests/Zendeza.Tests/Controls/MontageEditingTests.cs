@@ -3,11 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 using Zendeza.Controls.Core.Helpers;
+using Zendeza.Controls.MontageManagement.Objects;
+using Zendeza.Controls.MontageManagement.ViewModel;
 using Zendeza.Domain.Entities;
 using Zendeza.Domain.Types;
+using Zendeza.Tests.Controls.Panels1;
+using Zendeza.Tests.Data.Eeg;
 
 namespace Zendeza.Tests.Controls
 {
+    [Collection("EegReviewX")]
     public class MontageEditingTests
     {
         // Lines are tagged through DerivationComment; "a1" is the first line of group "a".
@@ -84,6 +89,26 @@ namespace Zendeza.Tests.Controls
             Assert.Equal(new[] { "a", "c" }, m.GroupNames);
             Assert.Equal(new[] { 0, 1 }, m.MontageLines.Select(l => l.GroupIndex));
             Assert.Throws<InvalidOperationException>(() => m.MoveGroupDown(1));
+        }
+
+        [Fact]
+        public void ALineAddedInTheEditorShowsItsSignalOnTheNextPage()
+        {
+            using (var f = PanelJobsTests.Open())
+            {
+                var montages = f.Service.GetMontageService(1);
+                var archived = montages.ArchiveMontage(montages.GetAllMontages().First(m => m.MontageType == MontageType.Raw).ID);
+                var electrodes = f.Service.ConnectService.GetConnect().ActiveElectrodes;
+                var vm = new MontageSetupViewModel(1, 1, archived.ID);
+
+                vm.CommandSelectElectrode.Execute(new InputChannel { ID = electrodes[0].ID });
+                vm.CommandSelectElectrode.Execute(new InputChannel { ID = electrodes[1].ID });
+                vm.CommandSave.Execute(null);
+
+                var page = f.Service.GetTraceDataService(1).GetUnfilteredMountedData(archived.ID, Guid.Empty, TraceFixture.Start, TimeSpan.FromSeconds(1));
+                Assert.False(montages.GetMontage(archived.ID).MontageLines.Last().IsNotPresent);
+                Assert.All(page.Last(), v => Assert.Equal(TraceFixture.Value(1, 0) - TraceFixture.Value(0, 0), v, 6));
+            }
         }
 
         [Fact]

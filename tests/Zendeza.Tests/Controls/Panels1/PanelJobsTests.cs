@@ -34,7 +34,7 @@ namespace Zendeza.Tests.Controls.Panels1
     [Collection("EegReviewX")]
     public class PanelJobsTests
     {
-        private static ExamFixture Open()
+        internal static ExamFixture Open()
         {
             var f = new ExamFixture();
             f.Service.CreateMontageAndTraceDataService(1);
