@@ -10,7 +10,7 @@ namespace Zendeza.Controls.Reduction.ViewModels
 {
     public class InstantEventMarkerConditionViewModel : ConditionViewModel
     {
-        public readonly List<EventMarkerDefinition> Definitions;
+        public List<EventMarkerDefinition> Definitions { get; private set; }
 
         public InstantEventMarkerConditionViewModel(ReductionCondition model, List<EventMarkerDefinition> definitions)
             : base(model)

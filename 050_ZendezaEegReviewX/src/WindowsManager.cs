@@ -9,11 +9,11 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using System.Xml.Serialization;
 using CommunityToolkit.Mvvm.DependencyInjection;
 using DevExpress.Mvvm;
 using Microsoft.Extensions.DependencyInjection;
@@ -62,7 +62,7 @@ namespace Zendeza.EegReviewX
         private readonly Dictionary<int, Window> reportWindows = new Dictionary<int, Window>();
         private readonly Dictionary<int, ReportService> reportServices = new Dictionary<int, ReportService>();
         private readonly Dictionary<int, VisitContext> reportModelVisits = new Dictionary<int, VisitContext>();
-        private readonly List<ReductionProtocol> reductionProtocols;
+        private readonly ObservableCollection<ReductionProtocol> reductionProtocols;
         private int lastServiceId;
         private int lastWindowId;
         private int activeWindowId;
@@ -78,7 +78,7 @@ namespace Zendeza.EegReviewX
         public WindowsManager()
         {
             ConfigureIoc();
-            reductionProtocols = LoadReductionProtocols();
+            reductionProtocols = new ObservableCollection<ReductionProtocol>(LoadReductionProtocols());
 
             Messenger.Default.Register<MessageCloseWindow>(this, OnCloseWindow);
             Messenger.Default.Register<MessageCloseEegReview>(this, m => EegClosed?.Invoke(this, new ClosedEegEventArgs(m.VisitContext)));
@@ -89,6 +89,7 @@ namespace Zendeza.EegReviewX
             Messenger.Default.Register<MessageLockDown>(this, m => LockDownExecuted?.Invoke(this, EventArgs.Empty));
             Messenger.Default.Register<MessageSwitchUser>(this, m => SwitchUserExecuted?.Invoke(this, EventArgs.Empty));
             Messenger.Default.Register<MessageRunReduction>(this, OnRunReduction);
+            Messenger.Default.Register<MessageReductionProtocolsChanged>(this, m => SaveReductionProtocols(reductionProtocols));
             Messenger.Default.Register<MessageOpenCreateReport>(this, OnOpenCreateReport);
             Messenger.Default.Register<MessageCopyToReport>(this, OnCopyToReport);
             Messenger.Default.Register<MessageReportModelSelected>(this, OnReportModelSelected);
@@ -142,7 +143,8 @@ namespace Zendeza.EegReviewX
         private WindowEegModel OpenWindow(int serviceId, WindowState windowState)
         {
             int windowId = ++lastWindowId;
-            var model = new WindowEegModel(windowId, serviceId);
+            // The windows share the protocol list: a protocol edited in one is offered in all.
+            var model = new WindowEegModel(windowId, serviceId) { ReductionProtocols = reductionProtocols };
             var window = new WindowEeg { DataContext = model, Tag = windowState };
             eegWindows[windowId] = window;
             synchronizer.AddWindow(window);
@@ -335,19 +337,34 @@ namespace Zendeza.EegReviewX
         {
             try
             {
-                var settingsService = IocServiceContainer.GetService<ISettingsService>();
-                var path = Path.Combine(settingsService.CurrentUserPathUnitsComputerNameSettings, SettingsFiles.ReducionProtocols);
-                if (File.Exists(path))
-                {
-                    using (var stream = File.OpenRead(path))
-                        return (List<ReductionProtocol>)new XmlSerializer(typeof(List<ReductionProtocol>)).Deserialize(stream);
-                }
+                return ReductionProtocol.Load(ReductionProtocolsPath());
             }
             catch (Exception ex)
             {
                 log.ErrorFormat("WindowsManager.LoadReductionProtocols failed: {0}", ex.Message);
             }
             return new List<ReductionProtocol>();
+        }
+
+        /// <summary>
+        /// Stores the protocols, with their conditions, in the settings folder for the next start.
+        /// </summary>
+        private static void SaveReductionProtocols(IEnumerable<ReductionProtocol> protocols)
+        {
+            try
+            {
+                ReductionProtocol.Save(ReductionProtocolsPath(), protocols);
+            }
+            catch (Exception ex)
+            {
+                log.ErrorFormat("WindowsManager.SaveReductionProtocols failed: {0}", ex.Message);
+            }
+        }
+
+        private static string ReductionProtocolsPath()
+        {
+            var settingsService = IocServiceContainer.GetService<ISettingsService>();
+            return Path.Combine(settingsService.CurrentUserPathUnitsComputerNameSettings, SettingsFiles.ReducionProtocols);
         }
 
         #endregion

@@ -70,4 +70,11 @@ namespace Zendeza.EegReviewX.Messages
 
         public ReductionTask Task { get; private set; }
     }
+
+    /// <summary>
+    /// Sent when the protocol dialog ended with OK: the reduction protocols the windows share have changed.
+    /// </summary>
+    public sealed class MessageReductionProtocolsChanged
+    {
+    }
 }

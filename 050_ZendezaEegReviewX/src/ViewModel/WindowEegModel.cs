@@ -2121,9 +2121,10 @@ namespace Zendeza.EegReviewX.ViewModel
                     ReductionProtocols.Add(protocol);
                 }
 
-                // If no protocol has the chosen ID, FirstOrDefault gives null, and then the run
+                // If no protocol is chosen or none has its ID, FirstOrDefault gives null, and then the run
                 // command cannot execute.
-                SelectedReductionProtocol = ReductionProtocols.FirstOrDefault(p => p.ID == window.SelectedProtocol.ID);
+                SelectedReductionProtocol = ReductionProtocols.FirstOrDefault(p => p.ID == window.SelectedProtocol?.ID);
+                Messenger.Default.Send(new MessageReductionProtocolsChanged());
             }
         }
 

@@ -8,6 +8,7 @@ using Zendeza.Data.Event.Repositories;
 using Zendeza.Domain.Core.Common.Types;
 using Zendeza.Domain.Entities;
 using Zendeza.ExternalCalculation.MicHfoExternalCalculation;
+using Zendeza.Infrastructure.EegCommon;
 using Zendeza.Infrastructure.EegCommon.Events;
 using Zendeza.Infrastructure.Reduction;
 using Zendeza.Infrastructure.Reduction.Conditions;
@@ -43,6 +44,28 @@ namespace Zendeza.Tests.Services.EegReviewX
                 Assert.Equal(3, task.Groups.Single().Intervals.Length);
                 Assert.Equal(new[] { f.TracePath }, task.Files);
             }
+        }
+
+        /// <summary>
+        /// The protocol file WindowsManager writes when the protocol dialog ends with OK is read back at the next start,
+        /// conditions included; the shipped file still loads.
+        /// </summary>
+        [Fact]
+        public void ProtocolsWithAnIntervalEventConditionRoundTripThroughTheFile()
+        {
+            string dir = TraceFixture.NewDir();
+            string path = Path.Combine(dir, SettingsFiles.ReducionProtocols);
+            Assert.Empty(ReductionProtocol.Load(Path.Combine(ExamFixture.DefaultSettingsFolder(), SettingsFiles.ReducionProtocols)));
+
+            var definition = Guid.NewGuid();
+            var protocol = new ReductionProtocol { Name = "spikes", Conditions = { new IntervalEventMarkerCondition { DefinitionID = definition, Before = TimeSpan.FromSeconds(5), After = TimeSpan.FromSeconds(10) } } };
+            ReductionProtocol.Save(path, new[] { protocol });
+
+            var loaded = Assert.Single(ReductionProtocol.Load(path));
+            Assert.Equal((protocol.ID, "spikes"), (loaded.ID, loaded.Name));
+            var condition = Assert.IsType<IntervalEventMarkerCondition>(Assert.Single(loaded.Conditions));
+            Assert.Equal((definition, TimeSpan.FromSeconds(5), TimeSpan.FromSeconds(10)), (condition.DefinitionID, condition.Before, condition.After));
+            Directory.Delete(dir, true);
         }
 
         [Fact]
