@@ -7,6 +7,7 @@ using Zendeza.ArchiveHelper;
 using Zendeza.Domain.ComplexTypes;
 using Zendeza.Domain.Types;
 using Zendeza.EegReviewX;
+using Zendeza.EegReviewX.Services;
 using Zendeza.EegReviewX.Types;
 using Zendeza.Framework.BqCommunication;
 using Zendeza.Framework.BqCommunication.DataContract;
@@ -18,7 +19,7 @@ namespace Receiver
 {
     /// <summary>
     /// The receiver's end of the BQ connector: each command of the host goes to the one EegReviewer, on the
-    /// UI thread the service host was opened on, and the reviewer's events go back to the subscribed host.
+    /// UI thread the service host was opened on, and the reviewer's events and the audit events (AuditLogService) go back to the subscribed host.
     /// The reductions the reviewer asks for are handed to the reduction service.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Reentrant)]
@@ -43,6 +44,7 @@ namespace Receiver
             reviewer.LockDownExecuted += (s, e) => Notify(c => c.NotifyLockDownExecuted());
             reviewer.SwitchUserExecuted += (s, e) => Notify(c => c.NotifySwitchUserExecuted());
             reviewer.RunReduction += RunReduction;
+            AuditLogService.Instance.SendAuditLogInfo += (s, e) => Notify(c => c.NotifyAuditLogInformation(e.Activity, e.Parameters, e.Description));
         }
 
         private void Notify(Action<IBqConnectorCallback> notify)

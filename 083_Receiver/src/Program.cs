@@ -11,8 +11,8 @@ using Zendeza.Infrastructure.EegCommon;
 namespace Receiver
 {
     /// <summary>
-    /// The program the BQ host starts with ConnectorSender.Load: one EegReviewer behind the named pipe
-    /// ConnectorSender connects to, until the host sends Close.
+    /// The program run before the BQ host's ConnectorSender connects (ConnectorSender.Load starts it again when it
+    /// is not running): one EegReviewer behind the named pipe ConnectorSender connects to, until the host sends Close.
     /// </summary>
     public static class Program
     {
