@@ -511,7 +511,7 @@ namespace Zendeza.EegReviewX
 
         /// <summary>
         /// A new report of the visit the model window was opened for, made from the chosen model and
-        /// written next to the first EEG file.
+        /// written next to the first EEG file (as OpenXml, what the editor saves).
         /// </summary>
         private void OnReportModelSelected(MessageReportModelSelected message)
         {
@@ -519,7 +519,7 @@ namespace Zendeza.EegReviewX
                 return;
             reportModelVisits.Remove(message.Id);
             var eegPath = visitContext.ExamFiles[0].PathFileEeg;
-            var destination = Path.Combine(Path.GetDirectoryName(eegPath), Path.GetFileNameWithoutExtension(eegPath) + Path.GetExtension(message.Item.FullPath));
+            var destination = Path.Combine(Path.GetDirectoryName(eegPath), Path.GetFileNameWithoutExtension(eegPath) + ".docx");
             var reportService = new ReportService(ReportOperation.DEPLOYMENT);
             if (!reportService.CreateNewReport(EegReviewer.DefaultSettingsPath, destination, visitContext))
                 return;

@@ -1,16 +1,24 @@
 // Stand-in for DevExpress.Xpf.RichEdit, DevExpress.XtraRichEdit and DevExpress.Xpf.Office (not served): a WPF RichTextBox that loads
-// and saves documents, its document API (caret, selection, text, RTF of a range) over the text box, the command and service types the
-// report editor names, and the ribbon items it creates; no document engine.
+// and saves documents (RTF, plain text and OpenXml's text and paragraphs, through a document store without WPF types) and fills their
+// merge fields from its mail-merge data source, its document API (caret, selection, text, RTF of a range) over the text box, the
+// command and service types the report editor names, and the ribbon items it creates; no document engine.
+extern alias OpenXml;
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
-using System.IO.Packaging;
+using System.Linq;
+using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using DevExpress.Xpf.Bars;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
+using Ox = OpenXml::DocumentFormat.OpenXml;
+using W = OpenXml::DocumentFormat.OpenXml.Wordprocessing;
 
 namespace DevExpress.XtraRichEdit
 {
@@ -72,23 +80,33 @@ namespace DevExpress.XtraRichEdit
     }
 
     /// <summary>
-    /// Loads and saves one document without a document engine: plain text and RTF go through a WPF
-    /// FlowDocument; any other format is kept as the bytes read and written back unchanged. A new
-    /// document saved as OpenXml is an empty word-processing package.
+    /// Loads and saves one document without a document engine and without WPF types: it holds the document as RTF
+    /// (what a control shows and hands back before saving), reads and writes RTF, plain text and OpenXml (text,
+    /// tabs, line breaks and paragraphs, through DocumentFormat.OpenXml), and replaces merge fields by the values
+    /// of a data source. Any other format is kept as the bytes read and written back unchanged.
     /// </summary>
     public class DocumentStore
     {
+        internal static readonly Encoding RtfBytes = Encoding.GetEncoding(28591);
+        private static readonly Encoding Ansi = Encoding.GetEncoding(1252);
+        private const string RtfHeader = "{\\rtf1\\ansi\\deff0{\\fonttbl{\\f0 Times New Roman;}}\r\n";
+        private static readonly HashSet<string> Destinations = new HashSet<string> { "fonttbl", "colortbl", "stylesheet", "info",
+            "pict", "fldinst", "header", "footer", "headerl", "headerr", "headerf", "footerl", "footerr", "footerf", "listtable",
+            "listoverridetable", "rsidtbl", "xmlnstbl", "generator", "themedata", "colorschememapping", "latentstyles", "datastore", "nonshppict" };
+
         private byte[] rawContent;
         private DocumentFormat rawFormat;
 
-        public DocumentStore(FlowDocument flowDocument)
+        /// <summary>The document as RTF.</summary>
+        public string Rtf { get; set; } = "";
+
+        /// <summary>The text of each paragraph (tab and line break as \t and \n).</summary>
+        public List<string> Paragraphs
         {
-            FlowDocument = flowDocument;
+            get { return ReadParagraphs(Rtf); }
         }
 
-        public FlowDocument FlowDocument { get; set; }
-
-        internal static bool IsShown(DocumentFormat format)
+        internal static bool IsText(DocumentFormat format)
         {
             return format == DocumentFormat.PlainText || format == DocumentFormat.Rtf;
         }
@@ -97,13 +115,14 @@ namespace DevExpress.XtraRichEdit
         {
             var memory = new MemoryStream();
             stream.CopyTo(memory);
-            FlowDocument.Blocks.Clear();
-            rawContent = null;
-            if (IsShown(format))
-            {
-                memory.Position = 0;
-                new TextRange(FlowDocument.ContentStart, FlowDocument.ContentEnd).Load(memory, format == DocumentFormat.Rtf ? DataFormats.Rtf : DataFormats.Text);
-            }
+            memory.Position = 0;
+            CreateNew();
+            if (format == DocumentFormat.Rtf)
+                Rtf = RtfBytes.GetString(memory.ToArray());
+            else if (format == DocumentFormat.PlainText)
+                Rtf = WriteRtf(new StreamReader(memory, true).ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.None));
+            else if (format == DocumentFormat.OpenXml)
+                Rtf = ReadOpenXml(memory);
             else
             {
                 rawContent = memory.ToArray();
@@ -113,7 +132,7 @@ namespace DevExpress.XtraRichEdit
 
         public void CreateNew()
         {
-            FlowDocument.Blocks.Clear();
+            Rtf = "";
             rawContent = null;
         }
 
@@ -121,28 +140,243 @@ namespace DevExpress.XtraRichEdit
         {
             using (var file = File.Create(path))
             {
-                if (rawContent != null && (format == rawFormat || !IsShown(format)))
+                if (rawContent != null && (format == rawFormat || !IsText(format)))
                     file.Write(rawContent, 0, rawContent.Length);
-                else if (IsShown(format))
-                    new TextRange(FlowDocument.ContentStart, FlowDocument.ContentEnd).Save(file, format == DocumentFormat.Rtf ? DataFormats.Rtf : DataFormats.Text);
+                else if (format == DocumentFormat.Rtf)
+                    file.Write(RtfBytes.GetBytes(Rtf), 0, RtfBytes.GetByteCount(Rtf));
+                else if (format == DocumentFormat.PlainText)
+                    using (var writer = new StreamWriter(file))
+                        writer.Write(string.Join("\r\n", Paragraphs));
                 else if (format == DocumentFormat.OpenXml)
-                    WriteEmptyOpenXml(file);
+                    WriteOpenXml(file, Paragraphs);
                 else
                     throw new NotSupportedException("Saving as " + format + " needs a document engine.");
             }
         }
 
-        private static void WriteEmptyOpenXml(Stream stream)
+        /// <summary>
+        /// Replaces each MERGEFIELD of the document by the value of the property it names in the data source's first
+        /// record (a dictionary such as an ExpandoObject, or an object's properties); a field naming none stays.
+        /// </summary>
+        public void Merge(object dataSource)
         {
-            using (Package package = Package.Open(stream, FileMode.Create))
+            object record = dataSource is IEnumerable records && !(dataSource is string) ? records.Cast<object>().FirstOrDefault() : dataSource;
+            if (record == null)
+                return;
+            string rtf = Rtf;
+            for (int start = rtf.IndexOf("{\\field", StringComparison.Ordinal); start >= 0; start = rtf.IndexOf("{\\field", start + 1, StringComparison.Ordinal))
             {
-                var uri = new Uri("/word/document.xml", UriKind.Relative);
-                PackagePart part = package.CreatePart(uri, "application/vnd.openxmlformats-officedocument.wordprocessingml.document.main+xml");
-                byte[] xml = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>" +
-                    "<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body><w:p/></w:body></w:document>");
-                using (Stream partStream = part.GetStream())
-                    partStream.Write(xml, 0, xml.Length);
-                package.CreateRelationship(uri, TargetMode.Internal, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument");
+                string group = rtf.Substring(start, GroupEnd(rtf, start) + 1 - start);
+                int instruction = group.LastIndexOf('{', Math.Max(0, group.IndexOf("\\fldinst", StringComparison.Ordinal)));
+                string code = string.Concat(ReadParagraphs(group.Substring(instruction, GroupEnd(group, instruction) + 1 - instruction)
+                    .Replace("\\*\\fldinst", "").Replace("\\fldinst", "")));
+                Match field = Regex.Match(code, @"^\s*MERGEFIELD\s+(?:""([^""]*)""|(\S+))", RegexOptions.IgnoreCase);
+                object value;
+                if (field.Success && TryGetValue(record, field.Groups[1].Success ? field.Groups[1].Value : field.Groups[2].Value, out value))
+                    rtf = rtf.Remove(start, group.Length).Insert(start, "{" + Escape(Convert.ToString(value)) + "}");
+            }
+            Rtf = rtf;
+        }
+
+        private static bool TryGetValue(object record, string name, out object value)
+        {
+            var dictionary = record as IDictionary<string, object>;
+            string key = dictionary?.Keys.FirstOrDefault(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase));
+            PropertyInfo property = dictionary == null
+                ? record.GetType().GetProperties().FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase)) : null;
+            value = key != null ? dictionary[key] : property?.GetValue(record);
+            return key != null || property != null;
+        }
+
+        /// <summary>The index of the brace closing the group opened at start.</summary>
+        private static int GroupEnd(string rtf, int start)
+        {
+            int depth = 0;
+            for (int i = start; i < rtf.Length; i++)
+            {
+                if (rtf[i] == '\\')
+                    i++;
+                else if (rtf[i] == '{')
+                    depth++;
+                else if (rtf[i] == '}' && --depth == 0)
+                    return i;
+            }
+            return rtf.Length - 1;
+        }
+
+        private static string Escape(string text)
+        {
+            var rtf = new StringBuilder();
+            foreach (char c in text ?? "")
+                rtf.Append(c == '\\' || c == '{' || c == '}' ? "\\" + c : c == '\t' ? "\\tab " : c == '\n' ? "\\line "
+                    : c > 127 ? "\\u" + (short)c + "?" : c.ToString());
+            return rtf.ToString();
+        }
+
+        private static string WriteRtf(IEnumerable<string> paragraphs)
+        {
+            return RtfHeader + string.Concat(paragraphs.Select(p => Escape(p) + "\\par\r\n")) + "}";
+        }
+
+        /// <summary>The text of the paragraphs of an RTF document: destinations (fonts, colours, field codes...) are skipped.</summary>
+        private static List<string> ReadParagraphs(string rtf)
+        {
+            var paragraphs = new List<string>();
+            var text = new StringBuilder();
+            var skipped = new Stack<bool>();
+            bool skipping = false, groupStart = false;
+            int unicodeSkip = 1, toSkip = 0;
+            for (int i = 0; i < rtf.Length; i++)
+            {
+                char c = rtf[i];
+                bool first = groupStart;
+                groupStart = c == '{';
+                string emit = c.ToString();
+                if (c == '{')
+                {
+                    skipped.Push(skipping);
+                    continue;
+                }
+                if (c == '}')
+                {
+                    skipping = skipped.Count > 0 && skipped.Pop();
+                    continue;
+                }
+                if (c == '\r' || c == '\n')
+                    continue;
+                if (c == '\\' && i + 1 < rtf.Length)
+                {
+                    char next = rtf[++i];
+                    if (next == '\'' && i + 2 < rtf.Length)
+                    {
+                        emit = Ansi.GetString(new[] { Convert.ToByte(rtf.Substring(i + 1, 2), 16) });
+                        i += 2;
+                    }
+                    else if (next == '*')
+                    {
+                        skipping |= first;
+                        continue;
+                    }
+                    else if (!char.IsLetter(next))
+                        emit = next == '~' ? "\u00A0" : next == '_' ? "-" : next == '-' ? "" : next.ToString();
+                    else
+                    {
+                        int wordStart = i;
+                        while (i < rtf.Length && char.IsLetter(rtf[i]))
+                            i++;
+                        string word = rtf.Substring(wordStart, i - wordStart);
+                        int paramStart = i;
+                        while (i < rtf.Length && (char.IsDigit(rtf[i]) || (i == paramStart && rtf[i] == '-')))
+                            i++;
+                        int param;
+                        bool hasParam = int.TryParse(rtf.Substring(paramStart, i - paramStart), out param);
+                        if (i >= rtf.Length || rtf[i] != ' ')
+                            i--;
+                        if (first && Destinations.Contains(word))
+                            skipping = true;
+                        if (word == "uc")
+                            unicodeSkip = hasParam ? param : 1;
+                        if (skipping)
+                            continue;
+                        // A control word in the stand-in text of a \u character counts as one character.
+                        if (toSkip > 0)
+                        {
+                            toSkip--;
+                            continue;
+                        }
+                        if (word == "par" || word == "row")
+                        {
+                            paragraphs.Add(text.ToString());
+                            text.Clear();
+                        }
+                        else if (word == "u")
+                        {
+                            text.Append((char)(ushort)(short)param);
+                            toSkip = unicodeSkip;
+                        }
+                        if (word != "tab" && word != "cell" && word != "line")
+                            continue;
+                        emit = word == "line" ? "\n" : "\t";
+                    }
+                }
+                if (skipping)
+                    continue;
+                if (toSkip > 0)
+                    toSkip--;
+                else
+                    text.Append(emit);
+            }
+            if (text.Length > 0)
+                paragraphs.Add(text.ToString());
+            return paragraphs;
+        }
+
+        /// <summary>An OpenXml document as RTF: its paragraphs' text, tabs and line breaks, fields as RTF fields.</summary>
+        private static string ReadOpenXml(Stream stream)
+        {
+            var rtf = new StringBuilder(RtfHeader);
+            using (var document = Ox.Packaging.WordprocessingDocument.Open(stream, false))
+            {
+                foreach (var paragraph in document.MainDocumentPart.Document.Body.Descendants<W.Paragraph>())
+                {
+                    string instruction = null;
+                    bool result = false;
+                    var shown = new StringBuilder();
+                    foreach (var element in paragraph.Descendants())
+                    {
+                        var fieldChar = element as W.FieldChar;
+                        var type = fieldChar?.FieldCharType?.Value;
+                        if (type == W.FieldCharValues.Begin)
+                            instruction = "";
+                        else if (type == W.FieldCharValues.Separate)
+                            result = true;
+                        else if (type == W.FieldCharValues.End && instruction != null)
+                        {
+                            rtf.Append(Field(instruction, shown.ToString()));
+                            instruction = null;
+                            result = false;
+                            shown.Clear();
+                        }
+                        else if (element is W.FieldCode code && instruction != null && !result)
+                            instruction += code.Text;
+                        else if (element is W.SimpleField simple && instruction == null)
+                            rtf.Append(Field(simple.Instruction?.Value, simple.InnerText));
+                        else if (element.Ancestors<W.SimpleField>().Any() || (instruction != null && !result))
+                            continue;
+                        else if (element is W.Text || element is W.TabChar || element is W.Break)
+                        {
+                            string text = element is W.Text ? element.InnerText : element is W.TabChar ? "\t" : "\n";
+                            if (instruction != null)
+                                shown.Append(text);
+                            else
+                                rtf.Append(Escape(text));
+                        }
+                    }
+                    rtf.Append("\\par\r\n");
+                }
+            }
+            return rtf.Append("}").ToString();
+        }
+
+        private static string Field(string instruction, string shown)
+        {
+            return "{\\field{\\*\\fldinst " + Escape(instruction) + "}{\\fldrslt " + Escape(shown) + "}}";
+        }
+
+        private static void WriteOpenXml(Stream stream, List<string> paragraphs)
+        {
+            using (var document = Ox.Packaging.WordprocessingDocument.Create(stream, Ox.WordprocessingDocumentType.Document))
+            {
+                var body = new W.Body();
+                foreach (string paragraph in paragraphs.Count == 0 ? new List<string> { "" } : paragraphs)
+                {
+                    var run = new W.Run();
+                    foreach (string piece in Regex.Split(paragraph, "([\t\n])").Where(p => p.Length > 0))
+                        run.Append(piece == "\t" ? new W.TabChar() : piece == "\n" ? (Ox.OpenXmlElement)new W.Break()
+                            : new W.Text(piece) { Space = Ox.SpaceProcessingModeValues.Preserve });
+                    body.Append(new W.Paragraph(run));
+                }
+                document.AddMainDocumentPart().Document = new W.Document(body);
             }
         }
     }
@@ -150,7 +384,7 @@ namespace DevExpress.XtraRichEdit
     /// <summary>A document without a control, to create and save documents.</summary>
     public class RichEditDocumentServer : IDisposable
     {
-        private readonly DocumentStore store = new DocumentStore(new FlowDocument());
+        private readonly DocumentStore store = new DocumentStore();
 
         public void CreateNewDocument(bool raiseDocumentClosing)
         {
@@ -213,12 +447,10 @@ namespace DevExpress.XtraRichEdit.API.Native
     /// <summary>The document of a rich edit control: its text, caret and selection are those of the WPF text box.</summary>
     public class Document
     {
-        private readonly DocumentStore store;
-        private readonly RichTextBox box;
+        private readonly DevExpress.Xpf.RichEdit.RichEditControl box;
 
-        internal Document(DocumentStore store, RichTextBox box)
+        internal Document(DevExpress.Xpf.RichEdit.RichEditControl box)
         {
-            this.store = store;
             this.box = box;
         }
 
@@ -234,7 +466,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 
         public string Text
         {
-            get { return new TextRange(store.FlowDocument.ContentStart, store.FlowDocument.ContentEnd).Text; }
+            get { return new TextRange(((RichTextBox)box).Document.ContentStart, ((RichTextBox)box).Document.ContentEnd).Text; }
         }
 
         public DocumentRange InsertText(DocumentPosition pos, string text)
@@ -270,7 +502,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 
         public void SaveDocument(string fileName, DocumentFormat format)
         {
-            store.Save(fileName, format);
+            box.SaveDocument(fileName, format);
         }
     }
 }
@@ -412,9 +644,24 @@ namespace DevExpress.Xpf.RichEdit
 
     public class MailMergeOptions
     {
-        public bool ViewMergedData { get; set; }
+        private bool viewMergedData;
 
-        /// <summary>The records merged into the document's fields (kept; the stand-in draws no fields).</summary>
+        internal event EventHandler ViewMergedDataChanged;
+
+        /// <summary>On, the document's merge fields are replaced by the values of the first record of DataSource.</summary>
+        public bool ViewMergedData
+        {
+            get { return viewMergedData; }
+            set
+            {
+                if (viewMergedData == value)
+                    return;
+                viewMergedData = value;
+                ViewMergedDataChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>The records merged into the document's fields.</summary>
         public object DataSource { get; set; }
     }
 
@@ -436,8 +683,9 @@ namespace DevExpress.Xpf.RichEdit
     }
 
     /// <summary>
-    /// A WPF RichTextBox that loads and saves whole documents (see DocumentStore), marks itself Modified
-    /// when its content changes, and reports load failures through InvalidFormatException.
+    /// A WPF RichTextBox that loads and saves whole documents (see DocumentStore; it shows the store's RTF and hands
+    /// it back its own before saving), fills the merge fields of a document still as loaded while ViewMergedData is
+    /// on, marks itself Modified when its content changes, and reports load failures through InvalidFormatException.
     /// </summary>
     public class RichEditControl : RichTextBox, IRichEditControl
     {
@@ -449,8 +697,8 @@ namespace DevExpress.Xpf.RichEdit
 
         public RichEditControl()
         {
-            store = new DocumentStore(base.Document);
-            Document = new DevExpress.XtraRichEdit.API.Native.Document(store, this);
+            store = new DocumentStore();
+            Document = new DevExpress.XtraRichEdit.API.Native.Document(this);
             InnerControl = new DevExpress.XtraRichEdit.Internal.InnerRichEditControl(this);
             services[typeof(DevExpress.XtraRichEdit.Services.IRichEditCommandFactoryService)] = new CommandFactoryService(this);
             services[typeof(DevExpress.XtraRichEdit.Services.Implementation.RichEditKeyboardHandlerService)] =
@@ -461,6 +709,11 @@ namespace DevExpress.Xpf.RichEdit
                     return;
                 Modified = true;
                 ContentChanged?.Invoke(this, EventArgs.Empty);
+            };
+            Options.MailMerge.ViewMergedDataChanged += (s, e) =>
+            {
+                if (!Modified)
+                    Show();
             };
         }
 
@@ -495,13 +748,14 @@ namespace DevExpress.Xpf.RichEdit
             base.OnPreviewKeyDown(e);
         }
 
-        /// <summary>Puts the content of a plain-text or RTF document at the caret.</summary>
+        /// <summary>Puts the content of a plain-text, RTF or OpenXml document at the caret.</summary>
         public void InsertDocument(Stream stream, DocumentFormat format)
         {
-            if (!DocumentStore.IsShown(format))
+            if (!DocumentStore.IsText(format) && format != DocumentFormat.OpenXml)
                 throw new NotSupportedException("Inserting " + format + " needs a document engine.");
-            var range = new TextRange(CaretPosition, CaretPosition);
-            range.Load(stream, format == DocumentFormat.Rtf ? DataFormats.Rtf : DataFormats.Text);
+            var inserted = new DocumentStore();
+            inserted.Load(stream, format);
+            new TextRange(CaretPosition, CaretPosition).Load(new MemoryStream(DocumentStore.RtfBytes.GetBytes(inserted.Rtf)), DataFormats.Rtf);
         }
 
         public void ExportToPdf(string fileName)
@@ -545,7 +799,31 @@ namespace DevExpress.Xpf.RichEdit
 
         public void SaveDocument(string fileName, DocumentFormat format)
         {
+            using (var rtf = new MemoryStream())
+            {
+                new TextRange(base.Document.ContentStart, base.Document.ContentEnd).Save(rtf, DataFormats.Rtf);
+                store.Rtf = DocumentStore.RtfBytes.GetString(rtf.ToArray());
+            }
             store.Save(fileName, format);
+        }
+
+        /// <summary>Shows the store's document, its merge fields filled while ViewMergedData is on.</summary>
+        private void Show()
+        {
+            bool wasLoading = loading;
+            loading = true;
+            try
+            {
+                if (Options.MailMerge.ViewMergedData)
+                    store.Merge(Options.MailMerge.DataSource);
+                base.Document.Blocks.Clear();
+                if (store.Rtf.Length > 0)
+                    new TextRange(base.Document.ContentStart, base.Document.ContentEnd).Load(new MemoryStream(DocumentStore.RtfBytes.GetBytes(store.Rtf)), DataFormats.Rtf);
+            }
+            finally
+            {
+                loading = wasLoading;
+            }
         }
 
         private bool Load(Stream stream, DocumentFormat format)
@@ -554,10 +832,11 @@ namespace DevExpress.Xpf.RichEdit
             try
             {
                 store.Load(stream, format);
+                Show();
                 Modified = false;
                 return true;
             }
-            catch (Exception ex) when (ex is ArgumentException || ex is IOException || ex is NotSupportedException)
+            catch (Exception ex) when (ex is ArgumentException || ex is IOException || ex is FormatException || ex is NotSupportedException)
             {
                 InvalidFormatException?.Invoke(this, new RichEditInvalidFormatExceptionEventArgs(ex));
                 return false;
