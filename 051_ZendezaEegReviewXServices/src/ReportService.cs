@@ -327,42 +327,44 @@ namespace Zendeza.EegReviewX.Services
                             break;
                         case ReportType.TextReport:
                             // A visit without exam files gets the patient's fields.
-                            examContext = VisitContext.ExamFiles.FirstOrDefault();
+                            examContext = VisitContext.ExamFiles.FirstOrDefault(); 
                             primaryExamContext = examContext == null ? null : Connector.GetPrimaryExamContext(VisitContext.ResourceId, examContext.ExamId);
-                            f = new ReportFields
-                            {                                    
-                                FirstName = VisitContext.PatientFirstName,
-                                LastName = VisitContext.PatientLastName,
-                                BirthDate = VisitContext.PatientBirthDate.ToString("d"),
-                                Info = VisitContext.PatientLastName + ", " + VisitContext.PatientFirstName,
-                                Maiden = VisitContext.PatientMaidenName,
-                                Street = VisitContext.PatientAddress,
-                                City = VisitContext.PatientCity,
-                                Province = VisitContext.PatientProvince,
-                                Country = VisitContext.PatientCountry,
-                                Zip = VisitContext.PatientZipCode,
-                                TelephoneHome = VisitContext.PatientTelephoneHome,
-                                TelephoneWork = VisitContext.PatientTelephoneWork,
-                                Sex = VisitContext.PatientSexMale,
-                                Height = (int)VisitContext.PatientHeight,
-                                Weight = (int)VisitContext.PatientWeight,
-                                InsuranceNumber = VisitContext.PatientInsuranceNumber,
-                                InsuranceCompany = VisitContext.PatientInsuranceCompany,
-                                Doctor = VisitContext.PatientDoctorTechnician,
-                                Hospital = VisitContext.HospitalDepartment,
-                                Marker = VisitContext.PatientMarker,
-                                ID1 = VisitContext.PatientCode1,
-                                ID2 = VisitContext.PatientCode2,
-                                ExamCode = examContext?.ExamCode,
-                                ExamDoctor = primaryExamContext?.ExamDoctor,
-                                ExamTechnician = primaryExamContext?.ExamTechnician,
-                                ExamRequiring = primaryExamContext?.ExamRequiring,
-                                ExamComment = primaryExamContext?.ExamComment,
-                                ExamHospital = primaryExamContext?.ExamHospital,
-                                ExamRecordingDate = primaryExamContext?.ExamFileDate.ToString(),
-                                PatientComment = VisitContext.PatientComment,
-                                ExamMarker = examContext?.ExamMarker
-                            };
+                            {
+                                f = new ReportFields
+                                {                                    
+                                    FirstName = VisitContext.PatientFirstName,
+                                    LastName = VisitContext.PatientLastName,
+                                    BirthDate = VisitContext.PatientBirthDate.ToString("d"),
+                                    Info = VisitContext.PatientLastName + ", " + VisitContext.PatientFirstName,
+                                    Maiden = VisitContext.PatientMaidenName,
+                                    Street = VisitContext.PatientAddress,
+                                    City = VisitContext.PatientCity,
+                                    Province = VisitContext.PatientProvince,
+                                    Country = VisitContext.PatientCountry,
+                                    Zip = VisitContext.PatientZipCode,
+                                    TelephoneHome = VisitContext.PatientTelephoneHome,
+                                    TelephoneWork = VisitContext.PatientTelephoneWork,
+                                    Sex = VisitContext.PatientSexMale,
+                                    Height = (int)VisitContext.PatientHeight,
+                                    Weight = (int)VisitContext.PatientWeight,
+                                    InsuranceNumber = VisitContext.PatientInsuranceNumber,
+                                    InsuranceCompany = VisitContext.PatientInsuranceCompany,
+                                    Doctor = VisitContext.PatientDoctorTechnician,
+                                    Hospital = VisitContext.HospitalDepartment,
+                                    Marker = VisitContext.PatientMarker,
+                                    ID1 = VisitContext.PatientCode1,
+                                    ID2 = VisitContext.PatientCode2,
+                                    ExamCode = examContext?.ExamCode,
+                                    ExamDoctor = primaryExamContext?.ExamDoctor,
+                                    ExamTechnician = primaryExamContext?.ExamTechnician,
+                                    ExamRequiring = primaryExamContext?.ExamRequiring,
+                                    ExamComment = primaryExamContext?.ExamComment,
+                                    ExamHospital = primaryExamContext?.ExamHospital,
+                                    ExamRecordingDate = primaryExamContext?.ExamFileDate.ToString(),
+                                    PatientComment = VisitContext.PatientComment,
+                                    ExamMarker = examContext?.ExamMarker
+                                };
+                            }
                             break;                            
                     }
                     break;
