@@ -162,6 +162,10 @@ namespace Zendeza.EegReviewX
                 document.SelectedMontage = montage;
             document.PageBegin = message.PageBegin;
             document.VideoPosition = message.VideoPosition;
+            // The source window is auto-scrolling and the new one follows its pages, so the new one's
+            // own auto-scroll is locked until the source stops (the synchronizer then unlocks it).
+            if (message.AutoScroll)
+                model.TimeBarViewModel.SetAutoScrollDisabled(true);
         }
 
         private void OnCloseWindow(MessageCloseWindow message)

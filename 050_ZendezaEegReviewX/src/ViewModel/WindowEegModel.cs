@@ -2052,6 +2052,9 @@ namespace Zendeza.EegReviewX.ViewModel
             // recording. The result replaces ReductionPreviewRanges as a whole list.
             var list = ReductionTaskHelper.MakeSelections(eegService, SelectedReductionProtocol);
             ReductionPreviewRanges = list;
+            // The time bar draws the same preview along the whole exam.
+            TimeBarViewModel.ReductionPreviewRanges = list;
+            TimeBarViewModel.ShowReductionPreview = ShowReductionPreview;
         }
 
         public DelegateCommand CommandReductionProtocolSetup

@@ -24,6 +24,8 @@ namespace DevExpress.Xpf.Ribbon
 
         public event EventHandler BackstageOpened;
 
+        public event EventHandler BackstageClosed;
+
         public void CloseApplicationMenu()
         {
         }
@@ -39,11 +41,15 @@ namespace DevExpress.Xpf.Ribbon
 
     public class RibbonPage : ItemsControl
     {
-        /// <summary>Shows or hides the page.</summary>
+        /// <summary>Shows or hides the page; bindable.</summary>
+        public static readonly new DependencyProperty IsVisibleProperty = DependencyProperty.Register(
+            "IsVisible", typeof(bool), typeof(RibbonPage), new PropertyMetadata(true,
+                (d, e) => ((RibbonPage)d).Visibility = (bool)e.NewValue ? Visibility.Visible : Visibility.Collapsed));
+
         public new bool IsVisible
         {
-            get { return Visibility == Visibility.Visible; }
-            set { Visibility = value ? Visibility.Visible : Visibility.Collapsed; }
+            get { return (bool)GetValue(IsVisibleProperty); }
+            set { SetValue(IsVisibleProperty, value); }
         }
     }
 
