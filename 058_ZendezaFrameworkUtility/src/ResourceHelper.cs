@@ -46,11 +46,11 @@ namespace Zendeza.Framework.Utility
         }
 
         /// <summary>
-        /// Display text of an enum value, stored under "EnumTypeName_Value"; the value name when absent.
+        /// Display text of an enum value, stored under "Str" + EnumTypeName + Value; the value name when absent.
         /// </summary>
         public static string GetEnumString(this ResourceManager resourceManager, string enumTypeName, string value)
         {
-            return resourceManager?.GetString(enumTypeName + "_" + value) ?? value;
+            return resourceManager?.GetString("Str" + enumTypeName + value) ?? value;
         }
 
         /// <summary>
