@@ -181,7 +181,7 @@ namespace DVPLAYLib
     }
 
     [ComImport()]
-    [Guid("7379C018-9869-4F44-A6C9-97FCD94F9915")]
+    [Guid("20EB018B-6A15-4CC1-B5BB-21FFA9C9768B")]
     [CoClass(typeof(DvPlayClass))]
     public interface DvPlay : _DDvPlay
     {
