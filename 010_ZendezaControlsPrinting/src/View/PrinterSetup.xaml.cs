@@ -29,7 +29,11 @@ namespace Zendeza.Controls.Printing.View {
 
 		[DllImport( "kernel32.dll" )]
 		private static extern bool GlobalFree ( IntPtr hMem );
+
+		[DllImport( "kernel32.dll" )]
+		private static extern IntPtr GlobalSize ( IntPtr hMem );
 		private const int DM_OUT_BUFFER = 14;
+		private const int IDOK = 1;
 
 		[DllImport( "winspool.Drv", EntryPoint = "DocumentPropertiesW", SetLastError = true, ExactSpelling = true, CallingConvention = CallingConvention.StdCall )]
 
@@ -88,8 +92,8 @@ namespace Zendeza.Controls.Printing.View {
 		/// <summary>
 		/// The first DocumentProperties call, with no output buffer and mode 0, returns the buffer
 		/// size needed; the second fills that buffer with the dialog's result, starting from the
-		/// current DEVMODE. The buffer is loaded into both the printer and its default page
-		/// settings before both memory blocks are freed, so the returned PrinterSettings no longer
+		/// current DEVMODE. When the dialog is confirmed, the buffer is loaded into both the printer
+		/// and its default page settings before both memory blocks are freed, so the returned PrinterSettings no longer
 		/// depends on them.
 		/// </summary>
 		public PrinterSettings OpenPrinterPropertiesDialog ( PrinterSettings printerSettings, IntPtr pHandle ) {
@@ -100,11 +104,13 @@ namespace Zendeza.Controls.Printing.View {
 			IntPtr ptrToDevMode = Marshal.AllocHGlobal( DocumentProperties( pHandle, IntPtr.Zero, printerSettings.PrinterName, IntPtr.Zero, pDevMode, fMode ) );
 			fMode = DM_OUT_BUFFER;
 
-			DocumentProperties( pHandle, IntPtr.Zero, printerSettings.PrinterName, ptrToDevMode, pDevMode, fMode );
+			int result = DocumentProperties( pHandle, IntPtr.Zero, printerSettings.PrinterName, ptrToDevMode, pDevMode, fMode );
 			GlobalUnlock( hDevMode );
 
-			printerSettings.SetHdevmode( ptrToDevMode );
-			printerSettings.DefaultPageSettings.SetHdevmode( ptrToDevMode );
+			if ( result == IDOK ) {
+				printerSettings.SetHdevmode( ptrToDevMode );
+				printerSettings.DefaultPageSettings.SetHdevmode( ptrToDevMode );
+			}
 
 			GlobalFree( hDevMode );
 			Marshal.FreeHGlobal( ptrToDevMode );
@@ -150,7 +156,7 @@ namespace Zendeza.Controls.Printing.View {
 
 
 		/// <summary>
-		/// Overwrites a fresh DEVMODE byte by byte with the stored array, then loads it into the
+		/// Overwrites a fresh DEVMODE byte by byte with the stored array when it fits, then loads it into the
 		/// printer and its default page settings; the handle is freed only after both SetHdevmode
 		/// calls. Exceptions are caught and the handle is released.
 		/// </summary>
@@ -162,8 +168,9 @@ namespace Zendeza.Controls.Printing.View {
 				hDevMode = printerSettings.GetHdevmode( printerSettings.DefaultPageSettings );
 				pDevMode = GlobalLock( hDevMode );
 
-				for ( int i = 0; i < devModeArray.Length; i++ )
-					Marshal.WriteByte( pDevMode, i, devModeArray[i] );
+				if ( devModeArray.Length <= GlobalSize( hDevMode ).ToInt64() )
+					for ( int i = 0; i < devModeArray.Length; i++ )
+						Marshal.WriteByte( pDevMode, i, devModeArray[i] );
 
 				GlobalUnlock( hDevMode );
 
