@@ -58,8 +58,13 @@ namespace Zendeza.Controls.Printing.ViewModel {
 		/// Builds a new list of local and connected print queue names on each read.
 		/// </summary>
 		public List<string> PrinterNames {
-			get { return new List<string>( new LocalPrintServer().GetPrintQueues(
-				new EnumeratedPrintQueueTypes[] { EnumeratedPrintQueueTypes.Local, EnumeratedPrintQueueTypes.Connections } ).Select( v => v.Name ) ); }
+			get {
+				using ( var server = new LocalPrintServer() )
+				using ( var queues = server.GetPrintQueues(
+					new EnumeratedPrintQueueTypes[] { EnumeratedPrintQueueTypes.Local, EnumeratedPrintQueueTypes.Connections } ) ) {
+					return new List<string>( queues.Select( v => v.Name ) );
+				}
+			}
 		}
 
 		public string PrinterName {
