@@ -89,6 +89,10 @@ namespace Zendeza.ArchiveHelper
         private static int FindAssociatedReportId(Guid resourceID, int eegFileID)
         {
             var _Resource = ArchiveService.GetResourceById(resourceID);
+            if (_Resource == null)
+            {
+                throw new InvalidOperationException($"resource not found (resource id={resourceID}");
+            }
             
             var examFiles = ArchiveService.GetExamByIdFile(_Resource, eegFileID).GetReportExamFiles();
             if (examFiles.Count > 0)
