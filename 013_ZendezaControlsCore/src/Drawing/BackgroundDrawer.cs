@@ -82,7 +82,7 @@ namespace Zendeza.Controls.Core.Drawing
                     }
                     if (showGridSeconds)
                     {
-                        int seconds = pageNumber * (int)interval.TotalSeconds + i;
+                        int seconds = pageNumber * (int)interval.TotalSeconds + (int)Math.Round(i * interval.TotalSeconds / recordTotalSeconds);
                         wpfBitmap.GdiGraphics.DrawString(string.Format("{0}", seconds), f, solidBrush, new GDI.PointF(x + 2, wpfBitmap.Height - 15));
                     }
                 }
