@@ -371,7 +371,7 @@ namespace Zendeza.Controls.Core.Drawing
 
         private FormattedText GetFormattedGroup(LineGroup lineGroup, PageData<MontageLine> pageData, Typeface typeface, double fontSize, Brush brush)
         {
-            return new FormattedText(GetGroupLabel(lineGroup, pageData.DataObjects[lineGroup.LineProperties.First().Index], pageData.DataObjects[lineGroup.LineProperties.Last().Index]), CultureInfo.CurrentUICulture, FlowDirection.LeftToRight, typeface, fontSize * opacityLabelCollapsed, brush);
+            return new FormattedText(GetGroupLabel(lineGroup, pageData.DataObjects[lineGroup.LineProperties.First().Index], pageData.DataObjects[lineGroup.LineProperties.Last().Index]), CultureInfo.CurrentUICulture, FlowDirection.LeftToRight, typeface, fontSize, brush);
         }
 
         private FormattedText GetFormattedDerivation(MontageLine line, Typeface typefaceNormal, Typeface typefaceComment, double fontSize, Brush brush)
