@@ -292,7 +292,9 @@ namespace Zendeza.Controls.Core.Drawing
 						drawingContext.DrawText(formattedText, textRect.Location);
 						graphic.TextRect = textRect;
 					}
+					drawingContext.PushTransform(new TranslateTransform(leftMargin, 0));
 					DrawIntervalMarkerTimeMetrics(drawingContext, renderSize.Height, rectMarkerBegin, rectMarkerEnd, pageBegin, pageLength, renderSize, penBrushHolder, marker.FontFamily, marker.TextColor);
+					drawingContext.Pop();
 				}
 			}
 
@@ -523,7 +525,9 @@ namespace Zendeza.Controls.Core.Drawing
 					drawingContext.DrawText(formattedText, graphic.TextRect.Location);
 				}
 
+				drawingContext.PushTransform(new TranslateTransform(leftMargin, 0));
 				DrawIntervalMarkerTimeMetrics(drawingContext, offset + (markerHeight / 2), rectMarkerBegin, rectMarkerEnd, pageBegin, pageLength, renderSize, penBrushHolder, marker.FontFamily, marker.TextColor);
+				drawingContext.Pop();
 			}
 
 			return graphic;
@@ -550,7 +554,7 @@ namespace Zendeza.Controls.Core.Drawing
 
 			if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 			{
-				if (!string.IsNullOrEmpty(marker.Text))
+				if (!string.IsNullOrEmpty(marker.TextType == EventMarkerTextType.FromDefinitionDescription ? marker.Description : marker.Text))
 				{
 					var typeface = new Typeface(new FontFamily(marker.FontFamily), marker.FontItalic ? FontStyles.Italic : FontStyles.Normal, marker.FontBold ? FontWeights.Bold : FontWeights.Normal, FontStretches.Medium);
 					var text = string.Empty;

@@ -585,7 +585,7 @@ namespace Zendeza.Controls.Core.Drawing
 
 			if (marker.VisualizationType == EventMarkerVisualizationType.Text || marker.VisualizationType == EventMarkerVisualizationType.TextAndGraphic)
 			{
-				if (!string.IsNullOrEmpty(marker.Text))
+				if (!string.IsNullOrEmpty(marker.TextType == EventMarkerTextType.FromDefinitionDescription ? marker.Description : marker.Text))
 				{
 					var typeface = new Typeface(new FontFamily(marker.FontFamily), marker.FontItalic ? FontStyles.Italic : FontStyles.Normal,
 						marker.FontBold ? FontWeights.Bold : FontWeights.Normal, FontStretches.Medium);
