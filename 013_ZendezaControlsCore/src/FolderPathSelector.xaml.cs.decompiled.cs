@@ -53,12 +53,14 @@ namespace Zendeza.Controls.Core
 
 		private void buttonBrowse_Click(object sender, RoutedEventArgs e)
 		{
-			System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
-			folderBrowserDialog.SelectedPath = ((FolderPath != string.Empty) ? FolderPath : Environment.GetFolderPath(Environment.SpecialFolder.Personal));
-			folderBrowserDialog.ShowNewFolderButton = true;
-			if (folderBrowserDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+			using (System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog())
 			{
-				FolderPath = folderBrowserDialog.SelectedPath;
+				folderBrowserDialog.SelectedPath = ((FolderPath != string.Empty) ? FolderPath : Environment.GetFolderPath(Environment.SpecialFolder.Personal));
+				folderBrowserDialog.ShowNewFolderButton = true;
+				if (folderBrowserDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+				{
+					FolderPath = folderBrowserDialog.SelectedPath;
+				}
 			}
 		}
 
