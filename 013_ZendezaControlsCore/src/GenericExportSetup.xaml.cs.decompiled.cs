@@ -257,7 +257,7 @@ namespace Zendeza.Controls.Core
 
 		private void CheckIntervalOption()
 		{
-			if (AllLineIntervalMarkerDefinitions.Count == 0)
+			if (AllLineIntervalMarkerDefinitions == null || AllLineIntervalMarkerDefinitions.Count == 0)
 			{
 				optionSelectedInterval.IsEnabled = false;
 				IsOptionWholeTrace = true;
