@@ -24,7 +24,7 @@ namespace Zendeza.Controls.Core.Helpers
 
                 m = l + l - v;
                 sv = (v - m) / v;
-                h *= 6.0;
+                h = (h * 6.0) % 6.0;
                 sextant = (int)h;
                 fract = h - sextant;
                 vsf = v * sv * fract;
