@@ -280,7 +280,7 @@ namespace Zendeza.Controls.Core.Helpers
             double lastValue = -1;
             foreach (LineGroup group in groups)
             {
-                if (lastValue < 0)
+                if (lastValue < 0 && group.LineProperties.Count > 0)
                     lastValue = group.LineProperties.First().Offset;
 
                 foreach (var lprop in group.LineProperties)
