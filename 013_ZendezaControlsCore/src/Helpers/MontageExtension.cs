@@ -43,17 +43,24 @@ namespace Zendeza.Controls.Core.Helpers
                 throw new ArgumentOutOfRangeException("position");
             }
 
-            var currentPosition = montage.OrderNumber - 1;
+            var currentPosition = montage.OrderNumber;
 
             montages.Remove(montage);
 
-            if (position < currentPosition)
+            if (position <= currentPosition)
             {
                 montages.Insert(position, montage);
             }
             else
             {
                 montages.Insert(position - 1, montage);
+            }
+
+            var sameType = montages.FindAll(m => m.MontageType == montage.MontageType);
+
+            for (var typeIndex = 0; typeIndex < sameType.Count; typeIndex++)
+            {
+                sameType[typeIndex].OrderNumber = typeIndex;
             }
 
             montages.OrderMontages();
@@ -91,7 +98,9 @@ namespace Zendeza.Controls.Core.Helpers
 
         private static void OrderMontages(this List<Montage> montages)
         {
-            montages.OrderBy(m => m.MontageType).OrderBy(m => m.OrderNumber);
+            var ordered = montages.OrderBy(m => m.MontageType).ThenBy(m => m.OrderNumber).ToList();
+            montages.Clear();
+            montages.AddRange(ordered);
 
             var system = montages.FindAll(m => m.MontageType == MontageType.Archived);
 
@@ -403,7 +412,7 @@ namespace Zendeza.Controls.Core.Helpers
             }
 
             // insert the lines
-            var index = insertionIndex;
+            var index = Math.Min(insertionIndex, montage.MontageLines.Count);
 
             var g = groupIndex < 0 ? line.GroupIndex : groupIndex; 
 
@@ -488,6 +497,8 @@ namespace Zendeza.Controls.Core.Helpers
             {
                 line.GroupIndex--;
             }
+
+            ReassignMontageLineIDs(montage);
         }
 
         public static void MoveGroupUp(this Montage montage, int groupIndex)
