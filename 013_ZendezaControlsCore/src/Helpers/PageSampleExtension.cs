@@ -139,7 +139,7 @@ namespace Zendeza.Controls.Core.Helpers
             // Sample spacing, in pixels
             var sampleSpacing = pageWidth / (samplesInPage - 1);
             // Value in numbers of samples
-            return (int) (value * sampleSpacing + 0.5);
+            return value * sampleSpacing;
         }
 
         /// <summary>
