@@ -435,6 +435,8 @@ namespace Zendeza.Controls.Eeg
                 measureCursorLeftCursor = (measureCursorLeftCursor + distCursors / 2) * newWidth / oldWidth - distCursors / 2;
                 if (measureCursorLeftCursor < 0)
                     measureCursorLeftCursor = 0;
+                if (measureCursorLeftCursor + distCursors > newWidth)
+                    measureCursorLeftCursor = newWidth - distCursors;
                 measureCursorRightCursor = measureCursorLeftCursor + distCursors;
 
             }
