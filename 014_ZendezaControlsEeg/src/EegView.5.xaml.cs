@@ -363,7 +363,7 @@ namespace Zendeza.Controls.Eeg
                     else if (timeSpan < TimeSpan.FromHours(1))
                         text += string.Format(": {0}m {1}s", timeSpan.Minutes, timeSpan.Seconds);
                     else
-                        text += string.Format(": {0}h {1}m {2}s", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
+                        text += string.Format(": {0}h {1}m {2}s", (long)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
                     Typeface typeface = new Typeface(FontFamily, FontStyles.Normal, FontWeights.Normal, FontStretches.Normal);
                     FormattedText formattedText = new FormattedText(text, CultureInfo.CurrentUICulture, FlowDirection.LeftToRight, typeface, 24, brush);
                     rectTimeMeasurement = new Rect(0, 0.5, formattedText.Width + 10, formattedText.Height + 10);
