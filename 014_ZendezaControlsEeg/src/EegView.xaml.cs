@@ -240,6 +240,11 @@ protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
 						}
 						editingMarker = null;
 					}
+					else
+					{
+						editingMarker = null;
+						UpdateMarkerGraphics();
+					}
 					userInteractionStatus = UserInteractionStatus.Idle;
 					Mouse.Capture(null);
 					break;
