@@ -127,6 +127,13 @@ namespace Zendeza.Controls.EegAnalyser.InternalControls.Dsa
         private void UpdateColors()
         {
             ColorTable colorTable = new ColorTable(NumberOfColors, ColorScaleType);
+            if (brushTable != null)
+            {
+                foreach (var oldBrush in brushTable)
+                {
+                    oldBrush?.Dispose();
+                }
+            }
             brushTable = new System.Drawing.SolidBrush[NumberOfColors];
             for (int i = 0; i < NumberOfColors; i++)
             {
