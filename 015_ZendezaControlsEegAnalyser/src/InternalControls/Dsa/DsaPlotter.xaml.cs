@@ -186,7 +186,7 @@ namespace Zendeza.Controls.EegAnalyser.InternalControls.Dsa
             }
 
             var startIndexF = (int)(DsaData[0].Length * VisualFrequencyMin / (double)NyquistFrequency);
-            var stopIndexF = (int)(DsaData[0].Length * VisualFrequencyMax / (double)NyquistFrequency);
+            var stopIndexF = Math.Min((int)(DsaData[0].Length * VisualFrequencyMax / (double)NyquistFrequency), DsaData[0].Length);
 
             var pixelHeightLengthForVisualization = stopIndexF - startIndexF;
             if (pixelHeightLengthForVisualization == 0)
@@ -209,7 +209,7 @@ namespace Zendeza.Controls.EegAnalyser.InternalControls.Dsa
             else
             {
                 var linesForSlice = (int)Math.Ceiling(DsaData.Count / RenderSize.Width);
-                var bitmapWidth = (DsaData.Count / linesForSlice) + 1;
+                var bitmapWidth = (DsaData.Count + linesForSlice - 1) / linesForSlice;
                 m_bpm32 = new BitmapPixelMakerBgra32(bitmapWidth, pixelHeightLengthForVisualization);
 
                 for (int x = 0; x < bitmapWidth; x++)
