@@ -800,8 +800,10 @@ namespace Zendeza.Controls.EegAnalyser.ViewModel
             {
                 this.AnalyserDatas = this.analyserService.GetAnalyserDataDownSample(this.AnalyserProtocol.ID, this.AnalyserPageBegin, this.AnalyserPageLength, (int)this.controlWidth);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                log.ErrorFormat("EegAnalyserViewModel LoadPageData failed: {0}", e);
+                this.AnalyserDatas = null;
             }
             finally
             {
