@@ -246,7 +246,11 @@ namespace Zendeza.Controls.EegAnalyserSetup
         {
             log.Debug("Alarm details showing");
             var row_conStack = this.gridAlarms.View.GetRowElementByRowHandle(this.gridAlarms.View.FocusedRowHandle);
+            if (row_conStack == null)
+                return;
             var rowIndicator = LayoutTreeHelper.GetVisualChildren(row_conStack).OfType<RowIndicator>().FirstOrDefault();
+            if (rowIndicator == null)
+                return;
 
             ContextMenuManager.ShowElementContextMenu(rowIndicator, DevExpress.Xpf.Bars.ContextMenuOpenReason.OnClick);
             log.Debug("Alarm details shown");

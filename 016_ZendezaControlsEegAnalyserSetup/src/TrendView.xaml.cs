@@ -495,7 +495,13 @@ namespace Zendeza.Controls.EegAnalyserSetup
         private void ExecuteEditTrendDefinition()
         {
             log.Debug("Trend details showing");
-            ContextMenuManager.ShowElementContextMenu(LayoutTreeHelper.GetVisualChildren(gridTrends.View.GetRowElementByRowHandle(gridTrends.View.FocusedRowHandle)).OfType<RowIndicator>().FirstOrDefault());
+            var row_conStack = gridTrends.View.GetRowElementByRowHandle(gridTrends.View.FocusedRowHandle);
+            if (row_conStack == null)
+                return;
+            var rowIndicator = LayoutTreeHelper.GetVisualChildren(row_conStack).OfType<RowIndicator>().FirstOrDefault();
+            if (rowIndicator == null)
+                return;
+            ContextMenuManager.ShowElementContextMenu(rowIndicator);
             log.Debug("Trend details shown");
         }
 

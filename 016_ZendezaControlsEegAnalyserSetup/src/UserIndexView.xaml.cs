@@ -245,12 +245,13 @@ namespace Zendeza.Controls.EegAnalyserSetup
         {
             // show the context menu for the focused row to change the trends
             log.Debug("Index details showing");
-            ContextMenuManager.ShowElementContextMenu(
-                LayoutTreeHelper.GetVisualChildren(
-                    gridUserIndex.View
-                    .GetRowElementByRowHandle(gridUserIndex.View.FocusedRowHandle))
-                    .OfType<RowIndicator>().FirstOrDefault()
-                    );
+            var row_conStack = gridUserIndex.View.GetRowElementByRowHandle(gridUserIndex.View.FocusedRowHandle);
+            if (row_conStack == null)
+                return;
+            var rowIndicator = LayoutTreeHelper.GetVisualChildren(row_conStack).OfType<RowIndicator>().FirstOrDefault();
+            if (rowIndicator == null)
+                return;
+            ContextMenuManager.ShowElementContextMenu(rowIndicator);
             log.Debug("Trend details shown");
         }
         #endregion
