@@ -265,6 +265,8 @@ namespace Zendeza.Controls.EegAnalyserSetup
             }
             catch
             {
+                bipolarChannel.IDs.Clear();
+                bipolarChannel.Electrodes.Clear();
                 bipolarChannel.IDs.Add(listfantasma[0].ID);
                 bipolarChannel.IDs.Add(listfantasma[1].ID);
                 bipolarChannel.Electrodes.Add(listfantasma[0]);
@@ -335,6 +337,8 @@ namespace Zendeza.Controls.EegAnalyserSetup
             }
             catch
             {
+                groupChannel.IDs.Clear();
+                groupChannel.Electrodes.Clear();
                 groupChannel.IDs.Add(listfantasma[0].ID);
                 groupChannel.IDs.Add(listfantasma[1].ID);
                 groupChannel.IDs.Add(listfantasma[2].ID);
