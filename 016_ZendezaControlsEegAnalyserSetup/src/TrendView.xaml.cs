@@ -282,6 +282,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
 
             TrendType = trend.TrendType;
 
+            bool hasChanged = HasChangedTrendView;
             referenceType.EditValue = trend.CalculationParameters.ReferenceType;
             overlapping.IsChecked = trend.CalculationParameters.Overlapping;
             detrending.IsChecked = trend.CalculationParameters.Detrending;
@@ -295,6 +296,7 @@ namespace Zendeza.Controls.EegAnalyserSetup
             comboCfmThreshold.EditValue = trend.CalculationParameters.CfmThreshold;
 
             comboFrequencyBands.EditValue = FrequencyBands.Find(i => i.ID == (trend.CalculationParameters.FrequencyBand).ID && i.ArchivedStatusType == ArchivedStatusType.External);
+            HasChangedTrendView = hasChanged;
 
             if (e.TargetElement is RowIndicator)
             {

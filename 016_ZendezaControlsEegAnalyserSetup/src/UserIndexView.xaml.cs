@@ -415,10 +415,12 @@ namespace Zendeza.Controls.EegAnalyserSetup
                 trendD.IsEnabled = true;
             }
 
+            bool hasChanged = HasChangedUserIndexView;
             trendA.EditValue = TrendList.Find(t => t.ID == index.TrendAId); ;
             trendB.EditValue = TrendList.Find(t => t.ID == index.TrendBId);
             trendC.EditValue = TrendList.Find(t => t.ID == index.TrendCId);
             trendD.EditValue = TrendList.Find(t => t.ID == index.TrendDId);
+            HasChangedUserIndexView = hasChanged;
             if (e.TargetElement is RowIndicator)
             {
                 e.MenuInfo.Menu.Placement = PlacementMode.Right;
