@@ -111,6 +111,10 @@ namespace Zendeza.Controls.ElectrodePosition.Controls
                     // the group play no part in the angle.
                     this.rotateTransform = (RotateTransform)transformGroup.Children.FirstOrDefault(t => t is RotateTransform);
                 }
+                else
+                {
+                    this.rotateTransform = null;
+                }
 
                 if (this.rotateTransform != null)
                 {

@@ -86,6 +86,7 @@ namespace Zendeza.Controls.ElectrodePosition.Controls
                     // A RenderTransform that is not a TransformGroup is replaced, and the previous
                     // transform no longer applies to the item.
                     this.designerItem.RenderTransform = new TransformGroup();
+                    this.skew = null;
                 }
 
                 if (this.skew == null)
