@@ -42,7 +42,7 @@ namespace Zendeza.Controls.ElectrodePosition.View
                         Height = 40,
                         Width = 80,
                         Background = backgroundColor,
-                        BorderThickness = new System.Windows.Thickness(0, 0, c == cols - 1 ? 1 : 0, r == rows - 1 ? 1 : 0),
+                        BorderThickness = new System.Windows.Thickness(1, 1, c == cols - 1 ? 1 : 0, r == rows - 1 ? 1 : 0),
                         BorderBrush = borderColor,
                         Content = new TextBlock()
                         {
