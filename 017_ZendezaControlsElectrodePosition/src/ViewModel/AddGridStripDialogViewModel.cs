@@ -193,7 +193,7 @@ namespace Zendeza.Controls.ElectrodePosition.ViewModel
                 {
                     if (row != 0 || column != 0)
                     {
-                        matrix[row, column] = channels[electrodeIndex];
+                        matrix[row, column] = SelectedDisplacement == Displacement.Vertical ? channels[column * SelectedRows + row - 1] : channels[electrodeIndex];
                         electrodeIndex++;
                     }
                 }
