@@ -277,6 +277,7 @@ namespace Zendeza.Controls.ErpManager.ViewModel
                 SetProperty(() => PreTriggerInterval, value, () =>
                 {
                     Traces = null;
+                    averagedRawData = null;
                     Markers = null;
                     PageLength = PreTriggerInterval + PostTriggerInterval;
                 });
@@ -293,6 +294,7 @@ namespace Zendeza.Controls.ErpManager.ViewModel
                 SetProperty(() => PostTriggerInterval, value, () =>
                 {
                     Traces = null;
+                    averagedRawData = null;
                     Markers = null;
                     PageLength = PreTriggerInterval + PostTriggerInterval;
                 });
@@ -735,6 +737,9 @@ namespace Zendeza.Controls.ErpManager.ViewModel
         // Cancel calculating average
         private CancellationTokenSource cancellationTokenSource;
 
+        // Source of the most recently started averaging run
+        private CancellationTokenSource averageTokenSource;
+
         /// <summary>
         /// Label of the Guid.Empty entry that LoadProcessingIntervals puts first.
         /// </summary>
@@ -935,9 +940,9 @@ namespace Zendeza.Controls.ErpManager.ViewModel
                 ApplyRejection = settings.ApplyRejection;
                 RejectionThreshold = settings.RejectionThreshold;
                 ApplyOffsetCorrection = settings.ApplyOffsetCorrection;
-                // Matched by Value against Gains, so the selection is one of the list's own
-                // instances, which the wheel commands search with IndexOf.
-                SelectedGain = Gains.Find(d => d.Value == settings.MasterGain);
+                // Matched by Value against Gains, so the selection is normally one of the list's own
+                // instances, which the wheel commands search with IndexOf; otherwise the default is used.
+                SelectedGain = Gains.Find(d => d.Value == settings.MasterGain) ?? new Gain(10, UnitOfMeasure.MicroVolt);
                 AnalysisTitle = settings.AnalysisTitle;
 
                 this.SelectedWindow = settings.SelectedWindow;
@@ -1253,14 +1258,18 @@ namespace Zendeza.Controls.ErpManager.ViewModel
         private async void CalculateAverageAsync(DateTime[] triggers, int analogTriggerChannelindex)
         {
             Progress<int> progress = new Progress<int>(value => CalculationProgress = value);
-            cancellationTokenSource = new CancellationTokenSource();
+            var runTokenSource = new CancellationTokenSource();
+            cancellationTokenSource = averageTokenSource = runTokenSource;
 
             // Item1 holds the per-channel averaged samples, Item2 the trigger times that were
             // averaged, and Item3 the rejected ones.
-            var result = await dataAverageService.GetAveragedRawData(triggers, PreTriggerInterval, PostTriggerInterval, SuppressAnalogTriggerArtifact, HighPassFilter, LowPassFilter, ApplyNotch, ApplyRectify, ApplyRejection, (double)RejectionThreshold, SelectedRejectionChannels, analogTriggerChannelindex, progress, cancellationTokenSource.Token);
+            var result = await dataAverageService.GetAveragedRawData(triggers, PreTriggerInterval, PostTriggerInterval, SuppressAnalogTriggerArtifact, HighPassFilter, LowPassFilter, ApplyNotch, ApplyRectify, ApplyRejection, (double)RejectionThreshold, SelectedRejectionChannels, analogTriggerChannelindex, progress, runTokenSource.Token);
+            // A newer averaging run has started, so this result is no longer wanted.
+            if (runTokenSource != averageTokenSource)
+                return;
             // Checked after the await, so a cancelled run discards whatever result came back and
             // clears the stored average and trigger lists.
-            if (cancellationTokenSource.IsCancellationRequested)
+            if (runTokenSource.IsCancellationRequested)
             {
                 averagedRawData = null;
                 averagedTriggers.Clear();
