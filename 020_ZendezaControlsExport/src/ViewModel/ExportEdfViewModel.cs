@@ -412,7 +412,10 @@ namespace Zendeza.Controls.Export.ViewModel
                 result = ExportService.Create24EdfFile(args);
             }
             msg.OnCompleted();
-            visitService.RunningTasks.RemoveAll(e => Task.CurrentId == e.Id);
+            lock (visitService.RunningTasks)
+            {
+                visitService.RunningTasks.RemoveAll(e => Task.CurrentId == e.Id);
+            }
             if (result.Successful)
             {
                 Messenger.Default.Send(new ExportResultMessage
@@ -597,22 +600,25 @@ namespace Zendeza.Controls.Export.ViewModel
             dialog.InitialDirectory = fileInfo.DirectoryName;
             if (dialog.ShowDialog() == true)
             {
-                if (lastProcessTask == null)
+                lock (visitService.RunningTasks)
                 {
-                    lastProcessTask = Task.Run(() => ProcessTask(dialog.FileName));
-                }
-                else
-                {
-                    ExportStartMessage msg = new ExportStartMessage
+                    if (lastProcessTask == null)
                     {
-                        Icon = AlertMessageIcons.Loading,
-                        Title = resMgr.GetString("ExportStrEDF"),
-                        Message = resMgr.GetString("ExportMessageQueued"),
-                    };
-                    Messenger.Default.Send(msg);
-                    lastProcessTask = lastProcessTask.ContinueWith(t => ProcessTask(dialog.FileName, msg));
+                        lastProcessTask = Task.Run(() => ProcessTask(dialog.FileName));
+                    }
+                    else
+                    {
+                        ExportStartMessage msg = new ExportStartMessage
+                        {
+                            Icon = AlertMessageIcons.Loading,
+                            Title = resMgr.GetString("ExportStrEDF"),
+                            Message = resMgr.GetString("ExportMessageQueued"),
+                        };
+                        Messenger.Default.Send(msg);
+                        lastProcessTask = lastProcessTask.ContinueWith(t => ProcessTask(dialog.FileName, msg));
+                    }
+                    visitService.RunningTasks.Add(lastProcessTask);
                 }
-                visitService.RunningTasks.Add(lastProcessTask);
             }
         }
 
