@@ -142,7 +142,13 @@ namespace Zendeza.Controls.Export.ViewModel
                     break;
             }
 
-            ExportService.EstimateAnalyserFile(arguments);
+            try
+            {
+                ExportService.EstimateAnalyserFile(arguments);
+            }
+            catch
+            {
+            }
 
             if (lastEstimationTask.Id == Task.CurrentId)
             {

@@ -543,6 +543,8 @@ namespace Zendeza.Controls.Export.ViewModel
             }
             catch
             {
+                if (lastEstimationTask != null && lastEstimationTask.Id == Task.CurrentId)
+                    Estimating = false;
             }
         }
 

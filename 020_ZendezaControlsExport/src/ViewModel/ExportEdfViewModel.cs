@@ -534,7 +534,11 @@ namespace Zendeza.Controls.Export.ViewModel
                     Estimating = false;
                 }
             }
-            catch { }
+            catch
+            {
+                if (lastEstimationTask != null && lastEstimationTask.Id == Task.CurrentId)
+                    Estimating = false;
+            }
         }
 
         private void OnMarkingMessage(MarkingMessageType messageType)

@@ -131,7 +131,11 @@ namespace Zendeza.Controls.Export.ViewModel
                     Estimating = false;
                 }
             }
-            catch { }
+            catch
+            {
+                if (lastEstimationTask != null && lastEstimationTask.Id == Task.CurrentId)
+                    Estimating = false;
+            }
         }
 
         public override void ExecuteCommandProcess()
