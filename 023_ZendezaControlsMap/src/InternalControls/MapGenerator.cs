@@ -49,19 +49,20 @@ namespace Zendeza.Controls.Map.InternalControls
             // Every value's pixel must fall inside width by height, so the value array should hold
             // at most width times height entries; a longer array makes SetPixel throw for rows
             // past the bottom.
-            Bitmap image = new Bitmap(width, height, PixelFormat.Format32bppArgb);
-
-            for (int i = 0; i < matrixSize; i++)
+            using (Bitmap image = new Bitmap(width, height, PixelFormat.Format32bppArgb))
             {
-                Color color = colorMap[i];
-
-                for (int j = 0; j < colorX[i].Count; j++)
+                for (int i = 0; i < matrixSize; i++)
                 {
-                    image.SetPixel(colorX[i][j], colorY[i][j], color);
-                }
-            }
+                    Color color = colorMap[i];
 
-            return convertToBitmapImage(image);
+                    for (int j = 0; j < colorX[i].Count; j++)
+                    {
+                        image.SetPixel(colorX[i][j], colorY[i][j], color);
+                    }
+                }
+
+                return convertToBitmapImage(image);
+            }
         }
 
         /// <summary>
