@@ -196,9 +196,11 @@ namespace Zendeza.Controls.Measure.View
 						}
 						else
 						{
-							this.marker1.Value = Helpers.Helper.PositionToIndex(this.DirectData.LeftCursor, this.DirectData.RightCursor, measureTime, this.DirectData.Measures[0].Data.Length).ToString();
+							int index = Helpers.Helper.PositionToIndex(this.DirectData.LeftCursor, this.DirectData.RightCursor, measureTime, this.DirectData.Measures[0].Data.Length);
+							this.marker1.Value = index.ToString();
 							this.marker1.Tag = measureTime;
-							this.firstMarkerPoints.AddRange(this.secondMarkerPoints);
+							this.firstMarkerPoints.Clear();
+							this.firstMarkerPoints.AddRange(measureDirectData.Measures.Select(d => new SeriesPoint(index, d.Data[index])));
 							this.marker1.Visible = true;
 							this.marker2.Visible = false;
 							this.secondMarkerPoints.Clear();
