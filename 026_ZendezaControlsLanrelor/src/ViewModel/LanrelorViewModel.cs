@@ -235,6 +235,13 @@ namespace Zendeza.Controls.Lanrelor.ViewModel
                 var b = e.Start;
                 var d = b + e.Duration;
 
+                if (b < m.Begin && d >= m.End)
+                {
+                    theEvent = m;
+                    theEvent.Begin = b;
+                    theEvent.End = d;
+                }
+
                 if (b < m.Begin && b < m.End && d >= m.Begin && d < m.End)
                 {
                     theEvent = m;
@@ -319,6 +326,13 @@ namespace Zendeza.Controls.Lanrelor.ViewModel
             {
                 var b = e.Start;
                 var d = b + e.Duration;
+
+                if (b < m.Begin && d >= m.End)
+                {
+                    theEvent = m;
+                    theEvent.Begin = b;
+                    theEvent.End = d;
+                }
 
                 if (b < m.Begin && b < m.End && d >= m.Begin && d < m.End)
                 {
