@@ -103,10 +103,10 @@ namespace Zendeza.Controls.Lanrelor
             ((ViewModel.LanrelorViewModel)(d as LanrelorView).DataContext).AnalysisRunning = (bool)e.NewValue;
 
             AxRalbeRia.AxMMBedside _activeX = (d as LanrelorView)._activeX;
-            var processor = (Processor)_activeX.Processor;
+            var processor = (Processor)_activeX?.Processor;
             if ((bool)e.NewValue)
             {
-                processor.Run();
+                processor?.Run();
                 if ((d as LanrelorView).ReviewMode)
                 {
                     (d as LanrelorView)._timer.Start();
@@ -114,7 +114,7 @@ namespace Zendeza.Controls.Lanrelor
             }
             else
             {
-                processor.Stop();
+                processor?.Stop();
                 if ((d as LanrelorView).ReviewMode)
                 {
                     (d as LanrelorView)._timer.Stop();
@@ -446,6 +446,7 @@ namespace Zendeza.Controls.Lanrelor
                 {
                     _openActiveXControl();
                     _selectedEeg = EegSectionInfos.GetCurrentEEGFromDateTime(caret); //(Lanrelor) only works with the 1st file!
+                    if (_selectedEeg == null) { return; }
                     _openEEG(_selectedEeg.Source);
                     if (AnalysisRunning)
                     {
