@@ -241,7 +241,15 @@ namespace Zendeza.Controls.PluginsManagement.ViewModel {
                     TextMessage = "Start";
                     this.isRunning = true;
                     var selectedPlugin = plugins.Find(p => p.Guid == SelectedPlugin.Item1);
+                    if (selectedPlugin.NeedExchangeTraceFilePathList && IsOptionSelectedInterval && SelectedMarkerDefinition == null) {
+                        TextMessage = "No marker definition selected!";
+                        return;
+                    }
                     PluginParametersDto pluginParametersDto = this.CreatePluginParameters(selectedPlugin);
+                    if (pluginParametersDto == null) {
+                        TextMessage = "Error creating exchange trace files!";
+                        return;
+                    }
                     var result = this.externalCalculationService.Start(SelectedPlugin.Item1, pluginParametersDto);
                     if (result == -1) {
                         TextMessage = "No event found!";
@@ -270,6 +278,7 @@ namespace Zendeza.Controls.PluginsManagement.ViewModel {
                         "Perform External Calculation");
                 }
             } finally {
+                this.isRunning = false;
                 Mouse.OverrideCursor = currentMouseIcon;
             }
 
@@ -391,6 +400,7 @@ namespace Zendeza.Controls.PluginsManagement.ViewModel {
                     pluginParameters.ExchangeTraceFilePathList = exportResult.Files;
                 }catch (Exception e) {
                     log.ErrorFormat("ExternalCalculationViewModel->CreatePluginParameters failed: {0}", e.ToString());
+                    return null;
                 }
             }
 
