@@ -259,6 +259,8 @@ namespace Zendeza.Controls.Reporting
                     catch (Exception e)
                     {
                         log.ErrorFormat("SetModelFilePath failed: {0}", e.ToString());
+                        DevExpress.Xpf.Core.DXMessageBox.Show(e.Message, applicationName,
+                                            MessageBoxButton.OK, MessageBoxImage.Warning);
                     }
                     break;
             }
