@@ -26,7 +26,10 @@ namespace Zendeza.Controls.Reporting.ValueConverters
         {
             var retVal = Parameters.Normal;
 
-            retVal = (Parameters) Enum.Parse(typeof(Parameters), (string) parameter);
+            if (parameter != null)
+            {
+                retVal = (Parameters) Enum.Parse(typeof(Parameters), (string) parameter);
+            }
 
             if (value == null || !( value is Enum ))
             {
