@@ -38,6 +38,11 @@ namespace Zendeza.Controls.Reporting.ValueConverters
                 return false;
             }
 
+            if (!(values[1] is RepOperation) || values[0] == null)
+            {
+                return false;
+            }
+
             var stato = (RepOperation) values[1];
             var idx = values[0].ToString();
             if (idx != strNewModel && idx != strNewBlock)
