@@ -152,6 +152,11 @@ namespace Zendeza.Controls.SrcSetup.View
                         dictionaryMatrixInError[SelectedMatrixID] = !success;
                         // execute the save command
                         CommandSave.Execute(SrcMatrixes);                      
+                        if (HasErrors())
+                        {
+                            // keep parent window open, data could not be saved
+                            e.Cancel = true;
+                        }
                         break;
                     default:
                         break;
@@ -233,7 +238,7 @@ namespace Zendeza.Controls.SrcSetup.View
                 var table = gridView.ItemsSource as DataTable;
                 if (table != null)
                 {
-                    ValidateRow(table, tableView.FocusedRowHandle);
+                    ValidateRow(table, table.Rows.IndexOf(((DataRowView)gridView.CurrentItem).Row));
                     m_hasChanged = true;
                 }
             }
@@ -282,7 +287,7 @@ namespace Zendeza.Controls.SrcSetup.View
                 dictionaryMatrixInError[SelectedMatrixID] = !success;
                 // execute save command
                 ExecuteCommandSave();
-                m_hasChanged = false;
+                m_hasChanged = HasErrors();
             }
         }
 
@@ -293,6 +298,13 @@ namespace Zendeza.Controls.SrcSetup.View
         /// <param name="e"></param>
         private void ButtonNewMatrix_ItemClick(object sender, ItemClickEventArgs e)
         {
+            tableView.CommitEditing();
+            if (gridView.ItemsSource != null)
+            {
+                bool success = SaveCurrentMatrixFromDataTable(SelectedMatrixID, (DataTable)gridView.ItemsSource);
+                dictionaryMatrixInError[SelectedMatrixID] = !success;
+            }
+
             var newMatrix = CreateNewSrcMatrix();
             PromptForMatrixName(ref newMatrix);
             
@@ -312,6 +324,10 @@ namespace Zendeza.Controls.SrcSetup.View
         /// <param name="e"></param>
         private void ButtonDuplicate_ItemClick(object sender, ItemClickEventArgs e)
         {            
+            tableView.CommitEditing();
+            bool success = SaveCurrentMatrixFromDataTable(SelectedMatrixID, (DataTable)gridView.ItemsSource);
+            dictionaryMatrixInError[SelectedMatrixID] = !success;
+
             var selectedMatrix = SrcMatrixes.First(m => m.ID == SelectedMatrixID);
             var duplicateMatrix = (SrcMatrix)selectedMatrix.Clone();
             duplicateMatrix.Name = resMgr.GetString("StrDuplicated") + ": " + duplicateMatrix.Name;
@@ -355,6 +371,7 @@ namespace Zendeza.Controls.SrcSetup.View
             var next = items[2];
             
             SrcMatrixes.Remove(current);
+            dictionaryMatrixInError.Remove(current.ID);
                 m_hasChanged = true;
             Guid newCurrent = Guid.Empty;
             if (prev != null)
@@ -477,6 +494,11 @@ namespace Zendeza.Controls.SrcSetup.View
         private bool LoadCurrentMatrixToGridView(Guid matrixID)
         {
             var dataTable = LoadCurrentMatrixToDataTable(matrixID);
+            if (dataTable == null)
+            {
+                gridView.ItemsSource = null;
+                return true;
+            }
 
             var success = ValidateTable(dataTable);
 
@@ -611,7 +633,7 @@ namespace Zendeza.Controls.SrcSetup.View
         {
             if (tableToSave == null)
             {
-                return false;
+                return true;
             }
 
             if (SrcMatrixes == null)
