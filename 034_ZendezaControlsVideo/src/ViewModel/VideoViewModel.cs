@@ -81,13 +81,16 @@ namespace Zendeza.Controls.Video.ViewModel
 	    }
 	    
 	    /// <summary>
-	    /// Removes the two handlers that the constructor registered; until this runs, the Messenger
+	    /// Removes the handlers that the constructor registered; until this runs, the Messenger
 	    /// keeps delivering to this instance.
 	    /// </summary>
 	    public void UnregisterMessages()
 	    {
 		    Messenger.Default.Unregister<NavigationMessage>(this, this.windowId, OnNavigationMessage);
 		    Messenger.Default.Unregister<VideoRenderEngineType>(this, this.windowId, OnVideoRenderEngineTypeMessage);
+		    var service = IocServiceContainer.GetService<EegService>(this.serviceId);
+		    if (service != null)
+			    service.EegFileChanged -= VisitService_EegFileChanged;
 	    }
 
 	    private readonly int windowId;
