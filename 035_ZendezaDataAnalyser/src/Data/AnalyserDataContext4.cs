@@ -523,22 +523,22 @@ namespace Zendeza.Data.Analyser.Data
                                 analyserIndexes.Add(index);
                             }
 
-                            if (index.TrendA != null)
+                            if (index.TrendA != null && !analyserTrends.Exists(d => d.ID == index.TrendA.ID))
                             {
                                 analyserTrends.Add(index.TrendA);
                             }
 
-                            if (index.TrendB != null)
+                            if (index.TrendB != null && !analyserTrends.Exists(d => d.ID == index.TrendB.ID))
                             {
                                 analyserTrends.Add(index.TrendB);
                             }
 
-                            if (index.TrendC != null)
+                            if (index.TrendC != null && !analyserTrends.Exists(d => d.ID == index.TrendC.ID))
                             {
                                 analyserTrends.Add(index.TrendC);
                             }
 
-                            if (index.TrendD != null)
+                            if (index.TrendD != null && !analyserTrends.Exists(d => d.ID == index.TrendD.ID))
                             {
                                 analyserTrends.Add(index.TrendD);
                             }
@@ -562,7 +562,7 @@ namespace Zendeza.Data.Analyser.Data
                     }
 
 
-                    long records = (Math.Abs(stream.Length - this.Data_Start_Offset) / Multiplexer);
+                    long records = (Math.Max(0L, stream.Length - this.Data_Start_Offset) / Multiplexer);
 
                     analyserSections = new List<Section>();
                     analyserSections.Add(new Section(this.StartDate, this.StartDate, records.ToTimeSpan(analyserProtocols[0].GrandEpochPeriod)));
@@ -690,7 +690,7 @@ namespace Zendeza.Data.Analyser.Data
                 analyserProtocols = protocolSerializer.Deserialize(stream);
 
                  
-                long NoBytesWritten = Math.Abs(stream.Length - this.Data_Start_Offset) / Multiplexer;
+                long NoBytesWritten = Math.Max(0L, stream.Length - this.Data_Start_Offset) / Multiplexer;
 
                 sectionSerializer = new AnalyserSectionSerializer(DescSections, this.StartDate, analyserProtocols[0].GrandEpochPeriod, NoBytesWritten);
 
