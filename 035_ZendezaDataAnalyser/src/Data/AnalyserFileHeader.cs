@@ -28,7 +28,7 @@ namespace Zendeza.Data.Analyser.Data
 			{
 				analyserFileDescriptor = analyserFileDescriptor,
 				analyserFileGuid = Guid.NewGuid(),
-				creationDateUtc = DateTime.SpecifyKind(DateTime.Now, DateTimeKind.Utc),
+				creationDateUtc = DateTime.UtcNow,
 				version = currentVersion
 			};
 		}
