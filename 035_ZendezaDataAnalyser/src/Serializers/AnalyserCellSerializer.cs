@@ -149,7 +149,7 @@ namespace Zendeza.Data.Analyser.Serializers
                 {
                     log.Warn("DsaGain overflow: value>UInt32/1000: " + dec);
                 }
-                analyserCell4.DsaGain = (uint)Math.Min(dec, uint.MaxValue);
+                analyserCell4.DsaGain = (uint)Math.Max(0m, Math.Min(dec, uint.MaxValue));
                 dec = item.VisualRangeValueMin * 1000;
                 if (dec > Int64.MaxValue)
                 {
@@ -189,13 +189,13 @@ namespace Zendeza.Data.Analyser.Serializers
                 {
                     log.Warn("AlarmInfThreshold overflow: value>UInt32/1000: " + dec);
                 }
-                analyserCell4.AlarmThresholdInf = (uint)Math.Min(dec, uint.MaxValue);
+                analyserCell4.AlarmThresholdInf = (uint)Math.Max(0m, Math.Min(dec, uint.MaxValue));
                 dec = item.AlarmSupThreshold * 1000;
                 if (dec > uint.MaxValue)
                 {
                     log.Warn("AlarmSupThreshold overflow: value>UInt32/1000: " + dec);
                 }
-                analyserCell4.AlarmThresholdSup = (uint)Math.Min(dec, uint.MaxValue);
+                analyserCell4.AlarmThresholdSup = (uint)Math.Max(0m, Math.Min(dec, uint.MaxValue));
 
                 if (item.Alarm != null) analyserCell4.AlarmID = item.Alarm.ID.ToByteArray();
 
