@@ -55,14 +55,15 @@ namespace Zendeza.Data.Analyser.Serializers
             for (int i = 0; i < maxSectionsInFile; i++)
             {
                 this.analyserSection4 = new AnalyserSection4();
-                if (i >= sections.Count)
+                if (i >= sections.Count - 1)
                 {
+                    serializationHelper.SafeWrite(this.analyserSection4, (int)(this.Descriptor4.Offset + i * System.Runtime.InteropServices.Marshal.SizeOf(typeof(AnalyserSection4))));
                     break;
                 }
                 else
                 {
-                    this.analyserSection4.Sample = (uint)sections[i].StartTimeRelative.ToSamples(samplingPeriod);
-                    this.analyserSection4.Time = (uint)(sections[i].StartTime - recordingStartTime).ToSamples(samplingPeriod);
+                    this.analyserSection4.Sample = (uint)sections[i + 1].StartTimeRelative.ToSamples(samplingPeriod);
+                    this.analyserSection4.Time = (uint)(sections[i + 1].StartTime - recordingStartTime).ToSamples(samplingPeriod);
                     serializationHelper.SafeWrite(this.analyserSection4, (int)(this.Descriptor4.Offset + i * System.Runtime.InteropServices.Marshal.SizeOf(typeof(AnalyserSection4))));
                 }
             }
