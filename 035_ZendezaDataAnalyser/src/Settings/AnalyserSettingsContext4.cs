@@ -156,12 +156,12 @@ namespace Zendeza.Data.Analyser.Settings
                         indexSerializer = new AnalyserIndexSerializer(DescIndexes);
                         alarmSerializer = new AnalyserAlarmSerializer(DescAlarms);
 
-                        analyserProtocols = Deserialize();
                         analyserTrendDefinitions = DeserializeTrends();
                         analyserChannels = DeserializeChannels();
                         analyserFrequencyBands = DeserializeFrequencyBands();
                         analyserIndexes = DeserializeIndexes();
                         analyserAlarms = DeserializeAlarms();
+                        analyserProtocols = Deserialize();
                     }
 
 
@@ -404,6 +404,7 @@ namespace Zendeza.Data.Analyser.Settings
             {
                 log.ErrorFormat("error while saving analyser setup  \"{0}\"", e.ToString());
                 File.Copy(Path.ChangeExtension(analyserSettingsFullPath, "bak"), analyserSettingsFullPath, true);
+                throw;
             }
 
         }
