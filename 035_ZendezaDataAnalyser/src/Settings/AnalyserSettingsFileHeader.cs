@@ -39,7 +39,7 @@ namespace Zendeza.Data.Analyser.Settings
             {
                 analyserFileDescriptor = analyserFileDescriptor,
                 analyserFileGuid = Guid.NewGuid(),
-                creationDateUtc = DateTime.SpecifyKind(DateTime.Now, DateTimeKind.Utc),
+                creationDateUtc = DateTime.UtcNow,
                 version = currentVersion
             };
         }
