@@ -27,6 +27,9 @@ namespace Zendeza.Data.Archive
 			}
 			catch (DbUpdateConcurrencyException ex)
 			{
+				if (!refreshOnConcurrencyException)
+					throw;
+
 				foreach (var entry in ex.Entries)
 				{
 					if (refreshMode == RefreshMode.ClientWins) {
@@ -73,17 +76,18 @@ namespace Zendeza.Data.Archive
 
         public static bool TestConnection(string connectionString)
         {
-            using (var conn = new SqlConnection(connectionString))
+            try
             {
-                try
+                using (var conn = GetDbConnection(connectionString))
                 {
-                    conn.Open();
+                    if (conn.State != System.Data.ConnectionState.Open)
+                        conn.Open();
                     return true;
                 }
-                catch
-                {
-                    return false;
-                }
+            }
+            catch
+            {
+                return false;
             }
         }
 
