@@ -18,8 +18,9 @@ namespace Zendeza.Data.Archive.IntermediateEntities.OrderRequest.Adapters
                 throw new ArgumentNullException("OrderEntry.Patient");
             try
             {
-                if (request.HisRequestID.Length > 30)
-                    request.HisRequestID = request.HisRequestID.Substring(0, 30);
+                var hisRequestID = request.HisRequestID;
+                if (hisRequestID != null && hisRequestID.Length > 30)
+                    hisRequestID = hisRequestID.Substring(0, 30);
 
                 return new T_RequestExchange()
                 {
@@ -75,12 +76,12 @@ namespace Zendeza.Data.Archive.IntermediateEntities.OrderRequest.Adapters
                     LastFieldUpdated = null,
                     LastNameReqDoctor = null,
                     LastNameTech = request.Patient.DoctorTechnician != null && !request.Patient.DoctorTechnician.IsDoctor ? request.Patient.DoctorTechnician.LastName : null,
-                    PatDoc_Tech = request.Patient.DoctorTechnician == null || !request.Patient.DoctorTechnician.IsDoctor && request.Patient.DoctorTechnician.IsInternal,
+                    PatDoc_Tech = request.Patient.DoctorTechnician == null || request.Patient.DoctorTechnician.IsDoctor,
                     PatExtra = null,
                     PatFirstNameDoctor = request.Patient.DoctorTechnician != null && request.Patient.DoctorTechnician.IsDoctor ? request.Patient.DoctorTechnician.FirstName : null,
                     PatFree1 = null,
                     PatFree2 = null,
-                    PatInt_ExtDoctor = request.Patient.DoctorTechnician == null || !request.Patient.DoctorTechnician.IsDoctor && request.Patient.DoctorTechnician.IsInternal,
+                    PatInt_ExtDoctor = request.Patient.DoctorTechnician == null || request.Patient.DoctorTechnician.IsDoctor && request.Patient.DoctorTechnician.IsInternal,
                     PatLastNameDoctor = request.Patient.DoctorTechnician != null && request.Patient.DoctorTechnician.IsDoctor ? request.Patient.DoctorTechnician.LastName : null,
                     PatMarker = null,
                     PatPhoto = null,
@@ -119,7 +120,7 @@ namespace Zendeza.Data.Archive.IntermediateEntities.OrderRequest.Adapters
                     TitleReqDoctor = null,
                     TitleTech = request.Patient.DoctorTechnician != null && !request.Patient.DoctorTechnician.IsDoctor ? request.Patient.DoctorTechnician.Title : null,
 
-                    IDExam = request.HisRequestID,
+                    IDExam = hisRequestID,
                     BirthDate = request.Patient.BirthDate,
                     FirstName = request.Patient.FirstName,
                     LastName = request.Patient.LastName,
@@ -138,7 +139,7 @@ namespace Zendeza.Data.Archive.IntermediateEntities.OrderRequest.Adapters
                     LastNameDoctor = request.Patient.DoctorTechnician != null && request.Patient.DoctorTechnician.IsDoctor ? request.Patient.DoctorTechnician.LastName : null,
                     TitleDoctor = request.Patient.DoctorTechnician != null && request.Patient.DoctorTechnician.IsDoctor ? request.Patient.DoctorTechnician.Title : null,
                     Int_ExtDoctor = request.Patient.DoctorTechnician == null || request.Patient.DoctorTechnician.IsDoctor && request.Patient.DoctorTechnician.IsInternal,
-                    PatHospDepartment = (request.Patient.DoctorTechnician == null) ? null : request.Patient.HospitalDepartment.Name,
+                    PatHospDepartment = (request.Patient.HospitalDepartment == null) ? null : request.Patient.HospitalDepartment.Name,
                     ID_Patient_SPLUS = request.Patient.ID,
                     IDPatient = request.HisPatientID,
                     PatCode_1 = request.HisPatientID,
