@@ -40,7 +40,7 @@ namespace Zendeza.Data.Archive.IntermediateEntities.User
             {
                 /* Get instance of encryption  */
                 dynamic _systemEncryption = Activator.CreateInstance(Type.GetTypeFromProgID("ZendezaEncryption.CRijndael"));
-                return _systemEncryption.DecryptUserPassword(this.User_Name);
+                return _systemEncryption.DecryptUserPassword(this.User_Passwd);
             }
         }
 
