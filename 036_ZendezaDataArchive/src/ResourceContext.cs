@@ -86,14 +86,22 @@ namespace Zendeza.Data.Archive
                 var nNodelist = xmlDocument.DocumentElement.SelectNodes("/ResourcesFile/Resources/*");
                 foreach (XmlNode node in nNodelist)
                 {
-                    //Exit if cannot get
-                    if (!ResourceTryParse(node, out var acq)) break;
+                    //Skip if cannot get
+                    if (!ResourceTryParse(node, out var acq))
+                    {
+                        log.WarnFormat("TryGetResources skipped unreadable resource: {0}", node.OuterXml);
+                        continue;
+                    }
                     output.Add(acq);
                 }
 
                 return true;
             }
-            catch { return false; }
+            catch (Exception e)
+            {
+                log.ErrorFormat("TryGetResources failed: {0}", e.ToString());
+                return false;
+            }
         }
 
         private bool TryGetResource(Guid id, out Resource output)
@@ -284,6 +292,7 @@ namespace Zendeza.Data.Archive
         {
             log.Debug("RefreshResources");
             resources = GetAllResources();
+            connectionStringList = null;
         }
 
         /// <summary>
