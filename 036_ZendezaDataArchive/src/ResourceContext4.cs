@@ -94,12 +94,12 @@ namespace Zendeza.Data.Archive
                 resource.UseSqlAuthentication = true;
 
             //Convert Access Path to Relative Path
-            if (resource.PathResource.ToUpper().StartsWith("INSTALLDIR$"))
+            if (resource.PathResource != null && resource.PathResource.ToUpper().StartsWith("INSTALLDIR$"))
             {
                 try
                 {
                     var di = Directory.GetParent(Directory.GetParent(FullPath).FullName);
-                    resource.PathResource = resource.PathResource.Replace("INSTALLDIR$", di.FullName);
+                    resource.PathResource = di.FullName + resource.PathResource.Substring("INSTALLDIR$".Length);
                 }
                 catch (Exception)
                 {
