@@ -115,6 +115,7 @@ namespace Zendeza.Data.Eeg
         public MultiEegContext(IReadOnlyCollection<string> filePathList, IReadOnlyCollection<string> videoFilePathList, 
             FileOpenMode fileOpenMode,int id=0)
         {
+            try
             {
                 this.filePathList = filePathList;
 
@@ -148,13 +149,20 @@ namespace Zendeza.Data.Eeg
 
                 ActualDuration = TimeSpan.FromTicks(EegDataContexts.Sum(d => d.ActualDuration.Ticks));
             }
+            catch
+            {
+                Dispose();
+                throw;
+            }
 
             multiEegInfoManager = new MultiEegInfoManager(this);
 
             multiConnectManager = new MultiConnectManager(this);
             if (!multiConnectManager.Validate())
             {
-                throw new ConnectMismatchException(multiConnectManager.GetFirstDifferentConnect());
+                var mismatchException = new ConnectMismatchException(multiConnectManager.GetFirstDifferentConnect());
+                Dispose();
+                throw mismatchException;
             }
 
             multiSectionManager = new MultiSectionManager(this);
