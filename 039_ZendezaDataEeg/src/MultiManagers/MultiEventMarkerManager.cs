@@ -65,6 +65,7 @@ namespace Zendeza.Data.Eeg.MultiManagers
         private void AddEventMarker(EventMarker eventMarker, List<IEegDataContext> changedEegFileContexts)
         {
             var ctx = eegFileContextList.GetEegFileContextByDateTime(eventMarker.Begin);
+            if (ctx == null) return;
             ctx.EventMarkers.Add(eventMarker);
             if (!changedEegFileContexts.Contains(ctx))
             {
