@@ -26,7 +26,7 @@ namespace Zendeza.Data.Eeg.MultiManagers
                 sections.AddRange(eegFileContext.Sections);
             }
 
-            sections = sections.OrderBy(v => v.StartTime).ToList();
+            sections = sections.OrderBy(v => v.StartTime).Select(v => new Section(v)).ToList();
 
             for (int i = 0; i < (sections.Count - 1); i++)
             {
