@@ -221,51 +221,59 @@ namespace Zendeza.Data.Eeg4
             stream = FileOperation.OpenFile(FilePath, open4Readonly, out isReadOnly);
 
             // read the data in the file...
-            header3 = DeserializeHeader();
-            TotalSamplesInFile = (Math.Abs(stream.Length - header3.DataOffset)) / header3.Multiplexer;
-
-            connectSerializer = new ConnectSerializer3(stream, 
-                header3.DescOrder, header3.DescElectrode, header3.Channels, header3.SamplingFrequency, 
-                header3.SampleSizeByte);
-            connect = connectSerializer.Deserialize();
-
-            sectionsSerializer = new SectionsSerializer(stream, header3.SamplingFrequency, 
-                recordingDate, header3.DescReduction,  MAX_SEGMENTS);
-            sections = sectionsSerializer.Deserialize(TotalSamplesInFile);
-            
-            
-            rawDataSerializer = new RawDataSerializer(stream, header3.DataOffset, 
-                header3.SamplingFrequency, header3.SampleSizeByte, connect.ActiveElectrodes);
-            
-            notesSerializer = new NotesSerializer(stream, sections, header3.SamplingFrequency, 
-                header3.DescNote, TotalSamplesInFile, MAX_NOTES,  EventMarkerDefinitionPredefined.DefinitionNote);
-
-            beginImpedanceSerializer = new ImpedanceSerializer(stream, 
-                header3.DescImpedanceBegin, MAX_IMPEDANCES, connect.ActiveElectrodes);
-            endImpedanceSerializer = new ImpedanceSerializer(stream, 
-                header3.DescImpedanceEnd, MAX_IMPEDANCES, connect.ActiveElectrodes);
-            
-            redFlagPairsSerializer = new RedFlagPairsSerializer(stream, sections, header3.SamplingFrequency, 
-                header3.DescFlag, TotalSamplesInFile, MAX_FLAGS, EventMarkerDefinitionPredefined.DefinitionRedFlagPair);
-            
-            cyanEventASerializer = new EventABsSerializer(stream, sections, header3.SamplingFrequency, 
-                header3.DescEventA, TotalSamplesInFile, MAX_EVENTS, EventMarkerDefinitionPredefined.DefinitionCyanEventA);
-            greenEventBSerializer = new EventABsSerializer(stream, sections, header3.SamplingFrequency, 
-                header3.DescEventB, TotalSamplesInFile, MAX_EVENTS, EventMarkerDefinitionPredefined.DefinitionGreenEventB);
-            
-            asRecordedMontagesSerializer = new AsRecordedMontagesSerializer3(stream, sections, header3.SamplingFrequency, 
-                header3.DescAsRecordedMontages, TotalSamplesInFile, MAX_ARCHIVED_MONTAGES);
-
-            archivedMontagesSerializer = new ArchivedMontagesSerializer3(stream, header3.DescArchivedMontages, 
-                MAX_ARCHIVED_MONTAGES);
-
-            if (openMode == FileOpenMode.CreateNew)
+            try
             {
-                sectionsSerializer.SerializeEmptyValue();
-                notesSerializer.SerializeEmptyValue();
-                redFlagPairsSerializer.SerializeEmptyValue();
-                cyanEventASerializer.SerializeEmptyValue();
-                greenEventBSerializer.SerializeEmptyValue();
+                header3 = DeserializeHeader();
+                TotalSamplesInFile = (Math.Abs(stream.Length - header3.DataOffset)) / header3.Multiplexer;
+
+                connectSerializer = new ConnectSerializer3(stream, 
+                    header3.DescOrder, header3.DescElectrode, header3.Channels, header3.SamplingFrequency, 
+                    header3.SampleSizeByte);
+                connect = connectSerializer.Deserialize();
+
+                sectionsSerializer = new SectionsSerializer(stream, header3.SamplingFrequency, 
+                    recordingDate, header3.DescReduction,  MAX_SEGMENTS);
+                sections = sectionsSerializer.Deserialize(TotalSamplesInFile);
+            
+            
+                rawDataSerializer = new RawDataSerializer(stream, header3.DataOffset, 
+                    header3.SamplingFrequency, header3.SampleSizeByte, connect.ActiveElectrodes);
+            
+                notesSerializer = new NotesSerializer(stream, sections, header3.SamplingFrequency, 
+                    header3.DescNote, TotalSamplesInFile, MAX_NOTES,  EventMarkerDefinitionPredefined.DefinitionNote);
+
+                beginImpedanceSerializer = new ImpedanceSerializer(stream, 
+                    header3.DescImpedanceBegin, MAX_IMPEDANCES, connect.ActiveElectrodes);
+                endImpedanceSerializer = new ImpedanceSerializer(stream, 
+                    header3.DescImpedanceEnd, MAX_IMPEDANCES, connect.ActiveElectrodes);
+            
+                redFlagPairsSerializer = new RedFlagPairsSerializer(stream, sections, header3.SamplingFrequency, 
+                    header3.DescFlag, TotalSamplesInFile, MAX_FLAGS, EventMarkerDefinitionPredefined.DefinitionRedFlagPair);
+            
+                cyanEventASerializer = new EventABsSerializer(stream, sections, header3.SamplingFrequency, 
+                    header3.DescEventA, TotalSamplesInFile, MAX_EVENTS, EventMarkerDefinitionPredefined.DefinitionCyanEventA);
+                greenEventBSerializer = new EventABsSerializer(stream, sections, header3.SamplingFrequency, 
+                    header3.DescEventB, TotalSamplesInFile, MAX_EVENTS, EventMarkerDefinitionPredefined.DefinitionGreenEventB);
+            
+                asRecordedMontagesSerializer = new AsRecordedMontagesSerializer3(stream, sections, header3.SamplingFrequency, 
+                    header3.DescAsRecordedMontages, TotalSamplesInFile, MAX_ARCHIVED_MONTAGES);
+
+                archivedMontagesSerializer = new ArchivedMontagesSerializer3(stream, header3.DescArchivedMontages, 
+                    MAX_ARCHIVED_MONTAGES);
+
+                if (openMode == FileOpenMode.CreateNew)
+                {
+                    sectionsSerializer.SerializeEmptyValue();
+                    notesSerializer.SerializeEmptyValue();
+                    redFlagPairsSerializer.SerializeEmptyValue();
+                    cyanEventASerializer.SerializeEmptyValue();
+                    greenEventBSerializer.SerializeEmptyValue();
+                }
+            }
+            catch
+            {
+                stream.Dispose();
+                throw;
             }
         }
         public void Dispose()
