@@ -197,6 +197,10 @@ namespace Zendeza.Data.Eeg4
             }
             catch (Exception ex)
             {
+                this.watcherTimeout?.Dispose();
+                this.watcher?.Dispose();
+                this.watcherEwh?.Dispose();
+                this.Stream?.Dispose();
                 throw new InvalidDataException("Cannot open EEG file \"" + eegFilePath + "\" (" + ex.Message + ")", ex);
             }
         }
@@ -504,6 +508,8 @@ namespace Zendeza.Data.Eeg4
             catch (Exception ex)
             {
                 log.ErrorFormat("EegFileContext4.Dispose failed: {0}", ex.ToString());
+                Stream?.Dispose();
+                this.watcherEwh.Dispose();
             }
         }
 
@@ -554,7 +560,7 @@ namespace Zendeza.Data.Eeg4
         {
             List<Montage> newArchivedMontages = this.archivedMontagesSerializer.Deserialize();
 
-            var oldArchivedMontage = this.archivedMontages.Find(m => m.ID == montageID);
+            var oldArchivedMontage = this.ArchivedMontages.Find(m => m.ID == montageID);
             int index = this.archivedMontages.IndexOf(oldArchivedMontage);
 
             Montage newArchivedMontage = index >= 0 && index < newArchivedMontages.Count
@@ -612,10 +618,14 @@ namespace Zendeza.Data.Eeg4
         private void watcher_OnError(object sender, ErrorEventArgs e)
         {
             log.Error("EegFileContext4 FileSystemWatcher Error", e.GetException());
-            this.watcher = new FileSystemWatcher(this.watcher.Path, this.watcher.Filter);
+            var oldWatcher = this.watcher;
+            oldWatcher.Changed -= this.watcherEventHandler;
+            oldWatcher.Error -= this.watcherErrorHandler;
+            this.watcher = new FileSystemWatcher(oldWatcher.Path, oldWatcher.Filter);
             this.watcher.Changed += this.watcherEventHandler;
             this.watcher.Error += this.watcherErrorHandler;
             this.watcher.EnableRaisingEvents = true;
+            oldWatcher.Dispose();
         }
 
         private void watcher_OnChanged(object sender, FileSystemEventArgs e)
@@ -632,7 +642,14 @@ namespace Zendeza.Data.Eeg4
 
         private void watcherTimerCallback(object state)
         {
-            this.watcherEwh.Reset();
+            try
+            {
+                this.watcherEwh.Reset();
+            }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
             try
             {
                 this.watcherTimeout.Change(-1, -1);
@@ -663,6 +680,13 @@ namespace Zendeza.Data.Eeg4
             }
             catch (Exception)
             {
+                try
+                {
+                    this.watcherTimeout.Change(TimeSpan.FromSeconds(5), TimeSpan.FromSeconds(5));
+                }
+                catch (ObjectDisposedException)
+                {
+                }
             }
             finally
             {
