@@ -18,6 +18,11 @@ namespace Zendeza.Data.Eeg4.Helpers
 
         public static Montage DecodeMontage3(Montage3 montage3)
         {
+            if (string.IsNullOrWhiteSpace(montage3.Description) && montage3.Lines <= 0)
+            {
+                return null;
+            }
+
             try
             {
                 Montage montage = new Montage();
@@ -89,17 +94,17 @@ namespace Zendeza.Data.Eeg4.Helpers
             // Calcolo i master come i più frequenti.
             decimal masterGain = new decimal(100);
             var grp = montage.MontageLines.GroupBy(i => i.Gain).OrderByDescending(g => g.Count()).Take(1);
-            masterGain = grp.Select(c => c.Key).First();
+            if (grp.Any()) masterGain = grp.Select(c => c.Key).First();
 
             // Calcolo i master come i più frequenti.
             decimal masterHighPass = new decimal(0.16);
             grp = montage.MontageLines.GroupBy(i => i.HighPassCutoffFrequency).OrderByDescending(g => g.Count()).Take(1);
-            masterHighPass = grp.Select(c => c.Key).First();
+            if (grp.Any()) masterHighPass = grp.Select(c => c.Key).First();
 
             // Calcolo i master come i più frequenti.
             decimal masterLowPass = new decimal(70);
             grp = montage.MontageLines.GroupBy(i => i.LowPassCutoffFrequency).OrderByDescending(g => g.Count()).Take(1);
-            masterLowPass = grp.Select(c => c.Key).First();
+            if (grp.Any()) masterLowPass = grp.Select(c => c.Key).First();
 
             montage.MasterGain = masterGain;
             montage.MasterHighPass = masterHighPass;
