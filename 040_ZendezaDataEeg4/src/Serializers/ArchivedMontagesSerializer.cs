@@ -69,7 +69,7 @@ namespace Zendeza.Data.Eeg4.Serializers
 
                 this.SaveNumberOfArchivedMontages(montages.Count());
 
-                for (var index = 0; index < montages.Count; index++)
+                for (var index = 0; (index < montages.Count) && (index < maxDataRecords); index++)
                 {
                     this.serializationHelper.SafeWrite(Montage4Helper.EncodeMontage(montages[index]), this.descriptor4.Offset + (index * Marshal.SizeOf(typeof(Montage4))));
                 }
