@@ -36,6 +36,7 @@ namespace Zendeza.Data.Eeg4.Serializers
             try
             {
                 List<DateTime> startingTimes = new List<DateTime>();
+                List<int> recordIndices = new List<int>();
                 List<Montage> asRecordedMontages = new List<Montage>();
 
                 lock (stream)
@@ -59,6 +60,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                         if (sections.TryGetAbsoluteTimeFromSample(sample, samplingFrequency, out startTime))
                         {
                             startingTimes.Add(startTime);
+                            recordIndices.Add(i);
                         }
                         else
                         {
@@ -68,7 +70,7 @@ namespace Zendeza.Data.Eeg4.Serializers
 
                     for (int i = 0; i < startingTimes.Count; ++i)
                     {
-                        var montage = Montage4Helper.DecodeMontage4(serializationHelper.SafeRead(descriptor4.Offset + 512u + Marshal.SizeOf(typeof(Montage4)) * i));
+                        var montage = Montage4Helper.DecodeMontage4(serializationHelper.SafeRead(descriptor4.Offset + 512u + Marshal.SizeOf(typeof(Montage4)) * recordIndices[i]));
                         if (montage != null)
                         {
                             montage.ID = Guid.NewGuid();
