@@ -37,7 +37,7 @@ namespace Zendeza.Data.Eeg4.Serializers
         {
             try
             {
-                List<DateTime> startingTimes = new List<DateTime>();
+                List<DateTime?> startingTimes = new List<DateTime?>();
                 List<Montage> asRecordedMontages = new List<Montage>();
 
                 lock (stream)
@@ -65,18 +65,19 @@ namespace Zendeza.Data.Eeg4.Serializers
                         else
                         {
                             log.Error($"{className}->{MethodBase.GetCurrentMethod().Name} deserializing AsRecorded montage #{i}");
+                            startingTimes.Add(null);
                         }
                     }
 
                     for (int i = 0; i < startingTimes.Count; ++i)
                     {
                         var montage = Montage3Helper.DecodeMontage3(serializationHelper.SafeRead(descriptor4.Offset + 512u + Marshal.SizeOf(typeof(Montage3)) * i));
-                        if (montage != null)
+                        if (montage != null && startingTimes[i].HasValue)
                         {
                             montage.ID = Guid.NewGuid();
                             montage.MontageType = MontageType.AsRecorded;
                             montage.OrderNumber = i;
-                            montage.StartingTime = startingTimes[i];
+                            montage.StartingTime = startingTimes[i].Value;
                             asRecordedMontages.Add(montage);
                         }
                     }
