@@ -190,6 +190,7 @@ namespace Zendeza.Data.Eeg4.Serializers
 
                     var eventsFiltered = events.FindAll(e => e.EventDefinition.ID == this.definition.ID);
                     var eventAb = new EventAB4();
+                    var slot = 0;
                     for (int i = 0; i < maxEvents; i++)
                     {
                         if (i < eventsFiltered.Count)
@@ -204,17 +205,22 @@ namespace Zendeza.Data.Eeg4.Serializers
                                 eventAb.BeginSample = (uint)(startSample > 0 ? startSample : 1);
                                 eventAb.EndSample = (uint)(endSample < totalSamplesInFile ? endSample : totalSamplesInFile - 1);
 
-                                serializationHelper.SafeWrite(eventAb, descriptor4.Offset + LenEventABDescription + i * Marshal.SizeOf<EventAB4>());
+                                serializationHelper.SafeWrite(eventAb, descriptor4.Offset + LenEventABDescription + slot++ * Marshal.SizeOf<EventAB4>());
                             }
                             else
                             {
-                                log.Error($"{className}->{nameof(Serialize)} failed on item #{i}, begin sample {eventAb.BeginSample}, end sample {eventAb.EndSample}");
+                                log.Error($"{className}->{nameof(Serialize)} failed on item #{i}, begin sample {startSample}, end sample {endSample}");
                             }
                         }
                         else
                         {
                             serializationHelper.SafeWrite(emptyEventAB4, descriptor4.Offset + LenEventABDescription + i * Marshal.SizeOf<EventAB4>());
                         }
+                    }
+
+                    for (; slot < Math.Min(eventsFiltered.Count, maxEvents); slot++)
+                    {
+                        serializationHelper.SafeWrite(emptyEventAB4, descriptor4.Offset + LenEventABDescription + slot * Marshal.SizeOf<EventAB4>());
                     }
 
                     if (!keepEntityStatus)

@@ -120,7 +120,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                         }
                         else
                         {
-                            log.Error($"{className}->{nameof(Serialize)} failed on item #{i}, sample position {serializedNote.Sample}");
+                            log.Error($"{className}->{nameof(Serialize)} failed on item #{i}, time {noteEvents[i].Begin}");
                         }
                     }
                     else

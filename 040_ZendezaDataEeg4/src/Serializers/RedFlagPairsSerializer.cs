@@ -40,7 +40,7 @@ namespace Zendeza.Data.Eeg4.Serializers
             if (maxEventsInFile > maxEvents)
             {
                 log.Error(string.Format("{0}->{1} header corrupted: {2} > {3}", className, className,
-                    nameof(maxEventsInFile), maxEvents));
+                    maxEventsInFile, maxEvents));
             }
             this.maxEvents = Math.Min(maxEvents, maxEventsInFile);
         }
@@ -162,8 +162,9 @@ namespace Zendeza.Data.Eeg4.Serializers
                             }
                             else
                             {
-                                log.Error(string.Format("{0}->{1} failed on item #{2}, begin sample {3}, end sample {4}",
-                                    className, nameof(Serialize), i, flag4.BeginSample, flag4.EndSample));
+                                log.Error(string.Format("{0}->{1} failed on item #{2}, begin {3}, end {4}",
+                                    className, nameof(Serialize), i, markers[i].Begin, markers[i].End));
+                                markers.RemoveAt(i--);
                             }
                         }
                         else

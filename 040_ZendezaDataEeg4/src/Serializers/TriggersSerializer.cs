@@ -190,8 +190,8 @@ namespace Zendeza.Data.Eeg4.Serializers
                                 }
                                 else
                                 {
-                                    log.Error(string.Format("{0}->{1} failed on item #{2}, sample position {3}",
-                                        className, nameof(Serialize), i, digitalTrigger4.Sample));
+                                    log.Error(string.Format("{0}->{1} failed on item #{2}, time {3}",
+                                        className, nameof(Serialize), i, markers[i].Begin));
                                 }
                             }
 
