@@ -65,10 +65,15 @@ namespace Zendeza.Data.Eeg4.Serializers
                 {
                     if (eventMarker.IsTransient())
                     {
-                        var dataArray = eventMarker.EventDefinition.ID.ToByteArray();
-                        BitConverter.GetBytes(eventNumber).CopyTo(dataArray, 12);
-                        BitConverter.GetBytes(sections[0].StartTime.Ticks).CopyTo(dataArray, 4);
-                        eventMarker.ID = new Guid(dataArray); eventNumber++;
+                        Guid newId;
+                        do
+                        {
+                            var dataArray = eventMarker.EventDefinition.ID.ToByteArray();
+                            BitConverter.GetBytes(eventNumber).CopyTo(dataArray, 12);
+                            BitConverter.GetBytes(sections[0].StartTime.Ticks).CopyTo(dataArray, 4);
+                            newId = new Guid(dataArray); eventNumber++;
+                        } while (t.Exists(n => n.ID == newId));
+                        eventMarker.ID = newId;
                     }
                     eventMarker.EntityStatus = EntityStatus.Unchanged;
                 }
