@@ -37,7 +37,7 @@ namespace Zendeza.Data.Eeg4.Serializers
             this.descriptor4 = descriptor4;
             this.maxImpedances = maxImpedances <= MAX_IMPEDANCES ? maxImpedances : MAX_IMPEDANCES;
             this.activeElectrodes = activeElectrodes ?? throw new ArgumentNullException(nameof(activeElectrodes));
-            numberOfImpedances = Math.Min(activeElectrodes.Count, maxImpedances);
+            numberOfImpedances = Math.Min(activeElectrodes.Count, this.maxImpedances);
             isValidDescriptor = DescriptorHelper.Validate(descriptor4, "IMPED_B") || DescriptorHelper.Validate(descriptor4, "IMPED_E");
 
             if (isValidDescriptor)
@@ -113,7 +113,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                         serializationHelper.SafeWrite(structure, descriptor4.Offset + i * Marshal.SizeOf<Impedance4>());
                     }
 
-                    for (int i = impedances.Count; i < maxImpedances; i++)
+                    for (int i = numberOfImpedances; i < maxImpedances; i++)
                     {
                         serializationHelper.SafeWrite(emptyImpedance4, descriptor4.Offset + i * Marshal.SizeOf<Impedance4>());
                     }
