@@ -105,7 +105,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                 if (!this.PrepareEntitiesToSerialize(events) && !forceSaveChanges) return;
 
                 var noteEvents = events.FindAll(e => e.EventDefinition.ID == definition.ID);
-                int i;
+                int i, slot = 0;
                 var serializedNote = new Note4();
                 for (i = 0; i < maxEvents; ++i)
                 {
@@ -116,7 +116,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                             serializedNote.Text = noteEvents[i].Text;
                             if (sample == 0) sample = 1;
                             serializedNote.Sample = (uint)sample;
-                            serializationHelper.SafeWrite(serializedNote, descriptor4.Offset + i * Marshal.SizeOf<Note4>());
+                            serializationHelper.SafeWrite(serializedNote, descriptor4.Offset + slot++ * Marshal.SizeOf<Note4>());
                         }
                         else
                         {
@@ -128,6 +128,8 @@ namespace Zendeza.Data.Eeg4.Serializers
                         serializationHelper.SafeWrite(emptyNote4, descriptor4.Offset + i * Marshal.SizeOf<Note4>());
                     }
                 }
+                while (slot < maxEvents)
+                    serializationHelper.SafeWrite(emptyNote4, descriptor4.Offset + slot++ * Marshal.SizeOf<Note4>());
                 this.PrepareEntitiesAfterSerialization(events);
             }
             catch (Exception e)
