@@ -51,6 +51,11 @@ namespace Zendeza.Data.Eeg4.Serializers
                 }
             }
 
+            if (segments4.Count > 0 && (segments4[segments4.Count - 1].Time != 0 || segments4[segments4.Count - 1].Sample != 0))
+            {
+                segments4.Add(new Segment4());
+            }
+
             List<Section> sections = new List<Section>();
 
             if (segments4.Count == 1)
