@@ -154,6 +154,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                     List<EventMarker> markers = events.FindAll(e => e.EventDefinition.ID == definition.ID);
 
                     DigitalTrigger4 digitalTrigger4 = new DigitalTrigger4();
+                    int slot = 0;
 
                     for (int i = 0; i < maxEvents; ++i)
                     {
@@ -186,7 +187,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                                     }
 
                                     digitalTrigger4.Sample = (uint)sample;
-                                    serializationHelper.SafeWrite(digitalTrigger4, descriptor4.Offset + i * Marshal.SizeOf<DigitalTrigger4>());
+                                    serializationHelper.SafeWrite(digitalTrigger4, descriptor4.Offset + slot++ * Marshal.SizeOf<DigitalTrigger4>());
                                 }
                                 else
                                 {
@@ -198,8 +199,13 @@ namespace Zendeza.Data.Eeg4.Serializers
                         }
                         else
                         {
-                            serializationHelper.SafeWrite(emptyTrigger4, descriptor4.Offset + i * Marshal.SizeOf<DigitalTrigger4>());
+                            serializationHelper.SafeWrite(emptyTrigger4, descriptor4.Offset + slot++ * Marshal.SizeOf<DigitalTrigger4>());
                         }
+                    }
+
+                    for (; slot < maxEvents; ++slot)
+                    {
+                        serializationHelper.SafeWrite(emptyTrigger4, descriptor4.Offset + slot * Marshal.SizeOf<DigitalTrigger4>());
                     }
 
                     PrepareEntitiesAfterSerialization(events);
