@@ -41,7 +41,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                 }
                 if (maxEventsInFile > maxEvents)
                 {
-                    log.Error($"{className}->{className} header corrupted: {"maxEventsInFile"} > {maxEvents}");
+                    log.Error($"{className}->{className} header corrupted: {maxEventsInFile} > {maxEvents}");
                 }
 
                 this.maxEvents = Math.Min(maxEvents, maxEventsInFile);

@@ -37,7 +37,7 @@ namespace Zendeza.Data.Eeg4.Serializers
             }
             if (maxEventsInFile > maxEvents)
             {
-                log.Error($"{className}->{className} header corrupted: {nameof(maxEventsInFile)} > {maxEvents}");
+                log.Error($"{className}->{className} header corrupted: {maxEventsInFile} > {maxEvents}");
             }
 
             this.maxEvents = Math.Min(maxEvents, maxEventsInFile);

@@ -43,7 +43,7 @@ namespace Zendeza.Data.Eeg4.Serializers
             if (maxEventsInFile > maxEvents)
             {
                 log.Error(string.Format("{0}->{1} header corrupted: {2} > {3}", className, className,
-                    nameof(maxEventsInFile), maxEvents));
+                    maxEventsInFile, maxEvents));
             }
             this.maxEvents = Math.Min(maxEvents, maxEventsInFile);
         }

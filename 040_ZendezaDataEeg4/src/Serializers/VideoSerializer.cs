@@ -60,7 +60,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                 if (maxVideosInFile <= 0)
                     log.Error(className + "->" + className + " header corrupted: maxVideosInFile <= 0");
                 if (maxVideosInFile > maxVideos)
-                    log.Error(string.Format("{0}->{1} header corrupted: {2} > {3}", className, className, nameof(maxVideosInFile), maxVideos));
+                    log.Error(string.Format("{0}->{1} header corrupted: {2} > {3}", className, className, maxVideosInFile, maxVideos));
 
                 maxDataRecords = Math.Min(maxVideos, maxVideosInFile);
             }
@@ -160,6 +160,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                 Video4 dataFormat4 = new Video4();
 
                 int index = 0;
+                int slot = 0;
 
                 bool success = true;
 
@@ -171,6 +172,7 @@ namespace Zendeza.Data.Eeg4.Serializers
                     if (index < videos.Count)
                     {
 
+                        success = true;
                         dataFormat4.LengthMsec = (Int32)videos[index].Duration.TotalMilliseconds;
                         dataFormat4.VideoNumber = (int)videos[index].VideoNumber;
 
@@ -190,13 +192,18 @@ namespace Zendeza.Data.Eeg4.Serializers
 
                         if (success)
                         {
-                            serializationHelper.SafeWrite(dataFormat4, (UInt32)(descriptor4.Offset + index * Marshal.SizeOf<Video4>()));
+                            serializationHelper.SafeWrite(dataFormat4, (UInt32)(descriptor4.Offset + slot++ * Marshal.SizeOf<Video4>()));
                         }
                     }
                     else
                     {
                         serializationHelper.SafeWrite(emptyVideo4, (UInt32)(descriptor4.Offset + index * Marshal.SizeOf<Video4>()));
                     }
+                }
+
+                for (; slot < Math.Min(videos.Count, maxDataRecords); slot++)
+                {
+                    serializationHelper.SafeWrite(emptyVideo4, (UInt32)(descriptor4.Offset + slot * Marshal.SizeOf<Video4>()));
                 }
 
                 if (!keepEntityStatus)
@@ -271,7 +278,7 @@ namespace Zendeza.Data.Eeg4.Serializers
             {
                 Int64 key = GetKeyFromFilePath(videoFilePath);
 
-                if (key != -1)
+                if (key != -1 && !dictionaryVideoFullPath.ContainsKey(key))
                     dictionaryVideoFullPath.Add(key, new Uri(videoFilePath));
             }
             return dictionaryVideoFullPath;
