@@ -248,7 +248,7 @@ namespace Zendeza.Data.Eeg
         }
         public void CreateExportViewerFile(string exportfilePath, bool overwrite)
         {
-            if (overwrite)
+            if (overwrite || !File.Exists(exportfilePath))
             {
                 File.Copy(FilePath, exportfilePath, overwrite);
 
