@@ -113,6 +113,11 @@ namespace Zendeza.Data.EegMoberg
                 }
             }
 
+            if (playlistFile != null)
+            {
+                playlistFile.Dispose();
+            }
+
 
             return status;
         }
