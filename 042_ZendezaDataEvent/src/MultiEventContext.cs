@@ -34,7 +34,16 @@ namespace Zendeza.Data.Event
             {
                 FileOpenMode fileOpenMode = fileInformation.Item2 ? FileOpenMode.CreateNew : globalOpenMode;
 
-                var context = new Zendeza.Data.Event4.EventFileContext4(fileInformation.Item1, fileOpenMode, fileInformation.Item3, fileInformation.Item4);
+                Zendeza.Data.Event4.EventFileContext4 context;
+                try
+                {
+                    context = new Zendeza.Data.Event4.EventFileContext4(fileInformation.Item1, fileOpenMode, fileInformation.Item3, fileInformation.Item4);
+                }
+                catch
+                {
+                    Dispose();
+                    throw;
+                }
 
                 context.FileCreated += eventContext_FileCreated;
                 context.FileChanged += eventContext_FileChanged;

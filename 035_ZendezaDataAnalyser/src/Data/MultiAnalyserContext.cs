@@ -33,7 +33,16 @@ namespace Zendeza.Data.Analyser.Data
 				DateTime beginDate = fileInformationTuple.Item3;
 				DateTime endDate = fileInformationTuple.Item4;
 
-				AnalyserDataContext4 analyserDataContext = new AnalyserDataContext4(fileName, openMode, beginDate, endDate);
+				AnalyserDataContext4 analyserDataContext;
+				try
+				{
+					analyserDataContext = new AnalyserDataContext4(fileName, openMode, beginDate, endDate);
+				}
+				catch
+				{
+					Dispose();
+					throw;
+				}
 				analyserDataContext.FileCreated += analyserDataContext_FileCreated;
 				Contexts.Add(analyserDataContext);
 			}
