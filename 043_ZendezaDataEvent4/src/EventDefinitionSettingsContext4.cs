@@ -154,7 +154,7 @@ namespace Zendeza.Data.Event4
         #region Public Methods and Operators
 
         /// <summary>
-        /// After calling this method
+        /// After calling this method, unless keepEntityStatus is set,
         /// the entities are going to be in EntityStatus.Unchanged, because
         /// updates and new entities continue to be serialized to the current file
         /// </summary>
@@ -186,7 +186,10 @@ namespace Zendeza.Data.Event4
 
             this.doc.Save(this.filePath);
 
-            this.PrepareEntitiesAfterSerialization(this.eventMarkerDefinitions);
+            if (!keepEntityStatus)
+            {
+                this.PrepareEntitiesAfterSerialization(this.eventMarkerDefinitions);
+            }
 
             return true;
         }
