@@ -186,7 +186,11 @@ namespace Zendeza.Data.Event4
         {
             log.Error("EventFileContext4 FileSystemWatcher Error", e.GetException());
 
-            this.watcher = new FileSystemWatcher(this.watcher.Path, this.watcher.Filter);
+            FileSystemWatcher oldWatcher = this.watcher;
+            oldWatcher.Changed -= this.watcherEventHandler;
+            oldWatcher.Error -= this.watcherErrorHandler;
+            this.watcher = new FileSystemWatcher(oldWatcher.Path, oldWatcher.Filter);
+            oldWatcher.Dispose();
             this.watcher.Changed += this.watcherEventHandler;
             this.watcher.Error += this.watcherErrorHandler;
             this.watcher.EnableRaisingEvents = true;
@@ -194,7 +198,14 @@ namespace Zendeza.Data.Event4
 
         private void watcherTimerCallback(object state)
         {
-            this.watcherEwh.Reset();
+            try
+            {
+                this.watcherEwh.Reset();
+            }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
 
             try
             {
@@ -266,9 +277,18 @@ namespace Zendeza.Data.Event4
                 // aspetta 5 secondi e poi eseguo watcherTimerCallback
                 this.watcherTimeout.Change(TimeSpan.FromSeconds(5), TimeSpan.FromSeconds(5));
             }
-            catch (Exception)
+            catch (Exception exc)
             {
-                return;
+                log.Error("EventFileContext4 event file reload failed", exc);
+
+                // aspetta 5 secondi e poi eseguo watcherTimerCallback
+                try
+                {
+                    this.watcherTimeout.Change(TimeSpan.FromSeconds(5), TimeSpan.FromSeconds(5));
+                }
+                catch (ObjectDisposedException)
+                {
+                }
             }
             finally
             {
@@ -377,7 +397,7 @@ namespace Zendeza.Data.Event4
             bool keepEntityStatus = false,
             bool forceSaveChanges = false)
         {
-            if (!this.PrepareEntitiesToSerialize(this.eventMarkers))
+            if (!this.PrepareEntitiesToSerialize(this.eventMarkers) && (!forceSaveChanges || this.eventMarkers == null))
             {
                 return true;
             }
@@ -393,7 +413,6 @@ namespace Zendeza.Data.Event4
                 log.ErrorFormat(
                             "error while saving event definitions file  \"{0}\"",
                             ex.ToString());
-                File.Copy(Path.ChangeExtension(this.FilePath, "bak"), this.FilePath, true);
                 return false;
             }
 
@@ -409,7 +428,10 @@ namespace Zendeza.Data.Event4
                 }
             }
 
-            this.PrepareEntitiesAfterSerialization(this.eventMarkers);
+            if (!keepEntityStatus)
+            {
+                this.PrepareEntitiesAfterSerialization(this.eventMarkers);
+            }
 
             return true;
         }
