@@ -50,7 +50,7 @@ namespace Zendeza.Data.Event4
             return new EventFileHeader
             {
                 EventFileGuid = Guid.NewGuid(),
-                CreationDateUtc = DateTime.SpecifyKind(DateTime.Now, DateTimeKind.Utc),
+                CreationDateUtc = DateTime.UtcNow,
                 Version = currentVersion
             };
         }
