@@ -92,7 +92,7 @@ namespace Zendeza.Data.Exam {
                 this.multiEventContext.FileChanged += eventContext_FileChanged; ;
             }
             catch (Exception e) {
-
+                log.Error("Unable to open the event context", e);
             }
 
             try {
@@ -109,7 +109,7 @@ namespace Zendeza.Data.Exam {
                 this.multiAnalyserContext.FileCreated += analyserDataContext_FileCreated; ;
             }
             catch (Exception e) {
-
+                log.Error("Unable to open the analyser context", e);
             }
 
             try {
@@ -133,7 +133,10 @@ namespace Zendeza.Data.Exam {
                 this.MultiExamInfoTrace.TraceFileInfoList = this.multiEegContext.EegDataContexts.Select(q => new Tuple<string, string>(q.FilePath, q.LockingCpuName)).ToList();
             }
             catch (Exception e) {
-
+                log.Error("Unable to fill the exam trace info", e);
+                if (this.MultiExamInfoTrace != null && this.MultiExamInfoTrace.TraceFileInfoList == null) {
+                    this.MultiExamInfoTrace.TraceFileInfoList = this.multiEegContext.EegDataContexts.Select(q => new Tuple<string, string>(q.FilePath, q.LockingCpuName)).ToList();
+                }
             }
         }
 
@@ -154,6 +157,7 @@ namespace Zendeza.Data.Exam {
         private void MultiEegContext_FileChanged(object sender, EventArgs e)
         {
             this.MultiExamInfoTrace = new MultiExamInfoTrace();
+            this.MultiExamInfoTrace.TraceFileInfoList = this.multiEegContext.EegDataContexts.Select(q => new Tuple<string, string>(q.FilePath, q.LockingCpuName)).ToList();
             this.MultiExamInfoTrace.EegFileType = this.multiEegContext.EegFileType;
             this.MultiExamInfoTrace.RecordingDate = this.multiEegContext.RecordingDate;
             this.MultiExamInfoTrace.RecordingBegin = this.multiEegContext.Sections.First().StartTime;
@@ -170,7 +174,6 @@ namespace Zendeza.Data.Exam {
             this.MultiExamInfoTrace.ResolutionBits = firstActiveElectrode.GetResolutionBits();
             this.MultiExamInfoTrace.AcquisitionDevice = this.multiEegContext.EegInfo.Headbox.Description;
             this.MultiExamInfoTrace.ImpedanceChecks = this.multiEegContext.ImpedanceChecks;
-            this.MultiExamInfoTrace.TraceFileInfoList = this.multiEegContext.EegDataContexts.Select(q => new Tuple<string, string>(q.FilePath, q.LockingCpuName)).ToList();
             this.EegFileChanged?.Invoke(this, new EventArgs());
         }
 
