@@ -50,7 +50,7 @@ namespace Zendeza.Data.ExternalMontage4
             {
                 if (montagePath != null)
                 {
-                    using (var stream = new SafeStream(montagePath, FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
+                    using (var stream = new SafeStream(montagePath, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         var readerSerializationHelper = new SerializationHelper<Montage4>(stream);
                         for (var i = 0; i < MAX_EXTERNAL_MONTAGES; i++)
