@@ -109,6 +109,8 @@ namespace Zendeza.Data.ExternalMontage5
 			XmlSerializer.Deserialize(this.filePath, out copyHeader, out copyMontages);
 			var updatedMontage = copyMontages.Find(m => m.ID == montageID);
 			var localMontage = montages.Find(m => m.ID == montageID);
+			if (updatedMontage == null || localMontage == null)
+				return;
 			montages[montages.IndexOf(localMontage)] = updatedMontage;
 			updatedMontage.EntityStatus = EntityStatus.Unchanged;
 		}
