@@ -639,6 +639,7 @@ namespace Zendeza.Data.ExternalMontage5.Serializers
 			catch (Exception)
 			{
 				reader.Close();
+				throw;
 			}
 			externalMontageHeader = newExternalMontageHeader;
 			montages = newMontages;
