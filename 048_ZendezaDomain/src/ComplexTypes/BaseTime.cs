@@ -110,8 +110,8 @@ namespace Zendeza.Domain.ComplexTypes
         {
             var hashCode = 1059548652;
             hashCode = hashCode * -1521134295 + IsPageSpeed.GetHashCode();
-            hashCode = hashCode * -1521134295 + EqualityComparer<TimeSpan>.Default.GetHashCode(TimeInterval);
-            hashCode = hashCode * -1521134295 + PageSpeedCmSec.GetHashCode();
+            hashCode = hashCode * -1521134295 + (IsPageSpeed ? 0 : EqualityComparer<TimeSpan>.Default.GetHashCode(TimeInterval));
+            hashCode = hashCode * -1521134295 + (IsPageSpeed ? PageSpeedCmSec.GetHashCode() : 0);
             return hashCode;
         }
 
