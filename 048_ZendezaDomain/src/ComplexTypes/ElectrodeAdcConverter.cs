@@ -61,7 +61,7 @@ namespace Zendeza.Domain.ComplexTypes
             int[] result = new int[data.Length];
             for (int i = 0; i < data.Length; i++)
             {
-                result[i] = (int) (data[i]/kRawToDouble) + logicGnd;
+                result[i] = (int) Math.Round(data[i]/kRawToDouble) + logicGnd;
             }
             return result;
         }
