@@ -149,7 +149,7 @@ namespace Zendeza.Domain.Entities
 
         public override string ToString()
         {
-            var electrodes = string.Join(",", new string[] { Electrodes.ToString() });
+            var electrodes = string.Join(",", Electrodes);
             return this.ChannelType.ToString() + ": " + electrodes;
         }
 
