@@ -202,7 +202,7 @@ namespace Zendeza.Domain.Entities
                 foreach (AnalyserTrendDefinition td in this.AllTrendDefinitions)
                 {
                     if (td == null) continue;
-                    if (td.CalculationParameters != null)
+                    if (td.CalculationParameters != null && td.CalculationParameters.FrequencyBand != null)
                     {
                         allFrequencyBand.Add(td.CalculationParameters.FrequencyBand);
                     }
@@ -243,7 +243,7 @@ namespace Zendeza.Domain.Entities
                 foreach (AnalyserTrendDefinition td in this.AllTrendDefinitions)
                 {
                     if (td == null) continue;
-                    if (td.CalculationParameters != null)
+                    if (td.Channel != null)
                     {
                         allChannels.Add(td.Channel);
                     }
