@@ -114,7 +114,7 @@ namespace Zendeza.Domain.ComplexTypes
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(PatientLastName);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(PatientFirstName);
             hashCode = hashCode * -1521134295 + PatientBirthDate.GetHashCode();
-            hashCode = hashCode * -1521134295 + EqualityComparer<List<ExamContext>>.Default.GetHashCode(ExamFiles);
+            hashCode = hashCode * -1521134295 + (ExamFiles?.Count ?? 0);
             return hashCode;
         }
         public static bool operator ==(VisitContext x, VisitContext y)

@@ -74,8 +74,7 @@ namespace Zendeza.Domain.Entities
         {
             var hashCode = -30435531;
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Description);
-            hashCode = hashCode * -1521134295 + EqualityComparer<List<Electrode>>.Default.GetHashCode(Electrodes);
-            hashCode = hashCode * -1521134295 + EqualityComparer<List<Electrode>>.Default.GetHashCode(ActiveElectrodes);
+            hashCode = hashCode * -1521134295 + (Electrodes?.Count ?? 0);
             return hashCode;
         }
 
