@@ -26,7 +26,10 @@ namespace Zendeza.Domain.Entities
 
         public int CompareTo(Section other)
         {
-            if (this.EndTime > other.StartTime) {
+            if (ReferenceEquals(this, other)) {
+                return 0;
+            }
+            if (this.StartTime < other.EndTime && other.StartTime < this.EndTime) {
                 throw new InvalidOperationException("section overlapping");
             }
             return StartTime.CompareTo(other.StartTime);
