@@ -85,6 +85,20 @@ namespace Zendeza.Domain.Archive.ComplexType
             };
             examInformationFiles.Remove(current);
             examInformationFiles.Add(newFileInformation);
+
+            foreach (var entry in ExamRelatedFilesDictionary.ToList())
+            {
+                var related = entry.Value;
+                if (entry.Key != current && related.Item1 != current && related.Item2 != current && !related.Item3.Contains(current))
+                    continue;
+
+                ExamRelatedFilesDictionary.Remove(entry.Key);
+                ExamRelatedFilesDictionary.Add(entry.Key == current ? newFileInformation : entry.Key,
+                    new Tuple<ExamFileInformation, ExamFileInformation, List<ExamFileInformation>>(
+                        related.Item1 == current ? newFileInformation : related.Item1,
+                        related.Item2 == current ? newFileInformation : related.Item2,
+                        related.Item3.Select(v => v == current ? newFileInformation : v).ToList()));
+            }
         }
 
         public void UpdateGlobalOpenMode(FileOpenMode fileOpenMode)
