@@ -193,7 +193,7 @@ namespace Zendeza.Domain.Archive.Entities
 
         public override string ToString()
         {
-            return "ID=" + ID.ToString() + ", patient=" + (this.Patient != null ? this.Patient.ToString() : "<undefined>") + ", rec. date=" + this.Date.ToString(CultureInfo.InvariantCulture);
+            return "ID=" + ID.ToString() + ", patient=" + (this.Patient != null ? this.Patient.ToString() : "<undefined>") + ", rec. date=" + (this.ExamFiles != null && this.PrimaryFile != null ? this.Date.ToString(CultureInfo.InvariantCulture) : "<undefined>");
         }
 
         public List<ExamFile> GetFilesCanPerformTransfer(Resource resource)
@@ -309,7 +309,7 @@ namespace Zendeza.Domain.Archive.Entities
                 return false;
             if (this.Comment != other.Comment)
                 return false;
-            if (!this.Patient.Equals(other.Patient)) return false;
+            if (this.Patient is null ? !(other.Patient is null) : !this.Patient.Equals(other.Patient)) return false;
             if (this.ExamFiles.Count != other.ExamFiles.Count)
                 return false;
             foreach (ExamFile examFileThis in this.ExamFiles)
