@@ -60,7 +60,7 @@ namespace Zendeza.Domain.Archive.Entities.OrderRequest
             patient.ID = -1;
 
             string fakeHisRequestID = System.DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + OrderEntry.GetRandomAlphaNumeric();
-            if (patient.CurrentAccountNumber != null)
+            if (!string.IsNullOrEmpty(patient.CurrentAccountNumber))
             {
                 fakeHisRequestID = patient.CurrentAccountNumber + "_" + OrderEntry.GetRandomAlphaNumeric();
             }
