@@ -113,7 +113,7 @@ namespace Zendeza.Domain.Archive.Entities
         public string GetRandomFileName(Resource resource, Zendeza.Domain.Archive.Types.ExamFileTypeId type)
         {
             string strExtension = string.Empty;
-            string strType = string.Empty;
+            string strType = @"\";
 
             switch (type)
             {
@@ -335,6 +335,9 @@ namespace Zendeza.Domain.Archive.Entities
         public override int GetHashCode()
         {
             int hash = 17;
+            // with id1 as primary key, equality may rest on the code alone or on the names alone
+            if (hasId1AsPrimarykey)
+                return hash;
             if (this.FirstName != null)
                 hash = hash * 23 + this.FirstName.GetHashCode();
             if (this.LastName != null)
