@@ -516,7 +516,7 @@ namespace Zendeza.EegReviewX.Services
             if (_User.ToString() == "" && _PassWord.ToString() == "")
                 _connectStr = @"Provider=SQLOLEDB;Integrated Security=SSPI;Persist Security Info=False;Initial Catalog=" + _DBName.ToString() + @";Data Source=" + _ServName.ToString();
             else
-                _connectStr = @"Provider=SQLOLEDB;Initial Catalog=" + _DBName.ToString() + @";Data Source=" + _ServName.ToString() + @";User ID=" + _User.ToString() + @";Password=" + _PassWord.ToString();
+                _connectStr = @"Provider=SQLOLEDB;Initial Catalog=" + _DBName.ToString() + @";Data Source=" + _ServName.ToString() + @";User ID=""" + _User.ToString().Replace("\"", "\"\"") + @""";Password=""" + _PassWord.ToString().Replace("\"", "\"\"") + @"""";
 
             return _connectStr;
         }

@@ -94,13 +94,13 @@ namespace Zendeza.Domain.Archive.Entities
                 if (this.Provider == "SQL")
                 {
                     if (UseSqlAuthentication)
-                        strConn = "Server=" + ServerName + ";Database=" + DatabaseName + ";User ID=" + User + ";Password=" + Password + ";";
+                        strConn = "Server=" + ServerName + ";Database=" + DatabaseName + ";User ID=" + QuoteConnectionValue(User) + ";Password=" + QuoteConnectionValue(Password) + ";";
                     else
                         strConn = @"Server=" + ServerName + ";Database=" + DatabaseName + ";Trusted_Connection=true;";
                 }
                 else if (string.Equals(this.Provider, "MySql", StringComparison.OrdinalIgnoreCase))
                 {
-                    strConn = "Provider=MySql;Server=" + ServerName + ";Database=" + DatabaseName + ";User ID=" + User + ";Password=" + Password + ";";
+                    strConn = "Provider=MySql;Server=" + ServerName + ";Database=" + DatabaseName + ";User ID=" + QuoteConnectionValue(User) + ";Password=" + QuoteConnectionValue(Password) + ";";
                 }
                 else
                 {
@@ -108,6 +108,15 @@ namespace Zendeza.Domain.Archive.Entities
                 }
                 return strConn;
             }
+        }
+
+        private static string QuoteConnectionValue(string value)
+        {
+            if (string.IsNullOrEmpty(value) || (value.IndexOfAny(new[] { ';', '=', '\'', '"' }) < 0 && value.Trim() == value))
+            {
+                return value;
+            }
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
 
         public string GetTempResourceFolder(string tempFolderSuffix)
