@@ -44,7 +44,7 @@ namespace Zendeza.Domain.Archive.Entities
 
         public override int GetHashCode()
         {
-            return (((17 * 23) + this.ID.GetHashCode()) * 23 + this.Name.GetHashCode());
+            return (((17 * 23) + this.ID.GetHashCode()) * 23 + (this.Name == null ? 0 : this.Name.GetHashCode()));
         }
 
         public object Clone()
