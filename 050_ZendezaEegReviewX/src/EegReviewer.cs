@@ -377,7 +377,7 @@ namespace Zendeza.EegReviewX
 			}
 			finally
 			{
-				OnCommandExecuted("OpenNewReport");
+				OnCommandExecuted("OpenNewAnamnesis");
 			}
 		}
 
