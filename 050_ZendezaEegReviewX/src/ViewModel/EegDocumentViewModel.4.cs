@@ -157,6 +157,7 @@ namespace Zendeza.EegReviewX.ViewModel
             catch (Exception ex)
             {
                 log.ErrorFormat("EegDocumentViewModel->ExecuteReactionAnalysis failed: {0}", ex.ToString());
+                ReactionAnalysisData = null;
             }
 
             ExecuteCommandGetReactionMonitorGraphData(currentReactionMonitorGraphLineIndex);
