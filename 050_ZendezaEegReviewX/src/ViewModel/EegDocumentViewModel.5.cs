@@ -375,7 +375,9 @@ namespace Zendeza.EegReviewX.ViewModel {
                 // set the new montage and also the current src matrix
                 if (DataAverageViewModel != null) {
                     DataAverageViewModel.SetMontageData(selectedMontage.ID, montageLinesCache, lineGroupsCache);
-                    DataAverageViewModel.SetMatrix(SelectedSrcMatrix.ID);
+                    if (SelectedSrcMatrix != null) {
+                        DataAverageViewModel.SetMatrix(SelectedSrcMatrix.ID);
+                    }
 
                 }
             } finally {
@@ -427,7 +429,8 @@ namespace Zendeza.EegReviewX.ViewModel {
                 if (IsActiveReactionMonitor) {
                     ExecuteReactionAnalysis();
                 }
-            } catch (Exception) {
+            } catch (Exception ex) {
+                log.ErrorFormat("EegDocumentViewModel.LoadPageData failed: {0}", ex.ToString());
             }
         }
 
