@@ -190,7 +190,7 @@ namespace Zendeza.EegReviewX.Services.DirectServices
 
 			int numberOfMapLines = GetMapElectrodes().Count;
 			int epochFftInSeconds =
-				(int)(new decimal(0.1) / frequencyResolution);
+				(int)(new decimal(1) / frequencyResolution);
 
 			float[][] result = new float[numberOfMapLines][];
 
@@ -208,7 +208,7 @@ namespace Zendeza.EegReviewX.Services.DirectServices
 					begin.AddSeconds(chunk * this.durationOfSingleSegment.TotalSeconds);
 
 				TimeSpan currentDuration =
-					new TimeSpan(0, 1, 0);
+					durationOfSingleSegment < begin + duration - currentBegin ? durationOfSingleSegment : begin + duration - currentBegin;
 
 				var eegDataRaw =
 					traceDataService.GetMapRawDataReferenced(referenceType, sourceReferenceMatrixId, currentBegin, currentDuration)
@@ -253,7 +253,7 @@ namespace Zendeza.EegReviewX.Services.DirectServices
 			int numberOfMapLines = GetMapElectrodes().Count;
 
 			int epochFftSeconds =
-				(int)(new decimal(0.1) / frequencyResolution);
+				(int)(new decimal(1) / frequencyResolution);
 
 			float[][] result = new float[frequencyBands.Count][];
 
@@ -282,7 +282,7 @@ namespace Zendeza.EegReviewX.Services.DirectServices
 
 				for (int eqMapLineIdx = 0; eqMapLineIdx < numberOfMapLines; eqMapLineIdx++)
 				{
-					sumFftOutput.Add(new double[samplingFrequency]);
+					sumFftOutput.Add(new double[samplingFrequency * epochFftSeconds]);
 				}
 
 				foreach (var interval in intervals)
