@@ -16,10 +16,13 @@ namespace Zendeza.EegReviewX.Services.DirectServices
         public Montage ImportMontage(string path)
         {
 			bool isReadOnly;
-			SafeStream stream = new SafeStream(FileOperation.OpenFile(path, true, out isReadOnly));
-			SerializationHelper<Montage4> helper = new SerializationHelper<Montage4>(stream);
+			Montage destinationMontage;
+			using (SafeStream stream = new SafeStream(FileOperation.OpenFile(path, true, out isReadOnly)))
+			{
+				SerializationHelper<Montage4> helper = new SerializationHelper<Montage4>(stream);
 
-            Montage destinationMontage = Montage4Helper.DecodeMontage4(helper.SafeRead(0));
+				destinationMontage = Montage4Helper.DecodeMontage4(helper.SafeRead(0));
+			}
             if (destinationMontage != null)
             {
                 destinationMontage.ID = Guid.NewGuid();
@@ -32,9 +35,11 @@ namespace Zendeza.EegReviewX.Services.DirectServices
 
         public void ExportMontage(string path, Montage montage)
         {
-            SafeStream stream = new SafeStream(path, FileMode.CreateNew);
-            SerializationHelper<Montage4> helper = new SerializationHelper<Montage4>(stream);
-            helper.SafeWrite(Montage4Helper.EncodeMontage(montage), 0L);
+            using (SafeStream stream = new SafeStream(path, FileMode.CreateNew))
+            {
+                SerializationHelper<Montage4> helper = new SerializationHelper<Montage4>(stream);
+                helper.SafeWrite(Montage4Helper.EncodeMontage(montage), 0L);
+            }
         }
     }
 }
