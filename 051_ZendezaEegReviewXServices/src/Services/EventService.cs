@@ -41,7 +41,10 @@ namespace Zendeza.EegReviewX.Services.Services
         public EventMarker AddExternalEvent(EventMarker eventMarker)
         {
             EventMarker result = AddEvent(eventMarker, true);
-            log.InfoFormat("Added event {0} by user \"{1}\"", result.ToString(), result.CreatedBy != string.Empty ? result.CreatedBy : this.userManagerService.Username);
+            if (result != null)
+            {
+                log.InfoFormat("Added event {0} by user \"{1}\"", result.ToString(), result.CreatedBy != string.Empty ? result.CreatedBy : this.userManagerService.Username);
+            }
             return result;
         }
 
@@ -342,6 +345,7 @@ namespace Zendeza.EegReviewX.Services.Services
 
             Montage montage = ConnectedMontageManager.GetConnectedMontageByID(montageID, multiExamUnitOfWork, externalMontageUnitOfWork);
             var derivations = montage.MontageLines.Select(m => m.InvNotInvElectrodeIDs).ToList();
+            derivations.Add(Globals.DerivationAll);
             List<EventMarker> externalEvents = multiExamUnitOfWork.ExternalEventRepository.Find(
                 e => e.End >= begin && e.Begin <= (begin + duration) && derivations.Contains(e.InvNotInvElectrodeIDs)).ToList();
 
@@ -456,12 +460,14 @@ namespace Zendeza.EegReviewX.Services.Services
             }
             foreach (EventMarker eventMarkerDto in eventMarkerDtos)
             {
+                bool removed = false;
                 if (eventMarkerDto.EventDefinition.ID.IsInternalInEegHeader4())
                 {
                     EventMarker eventToRemove = multiExamUnitOfWork.InternalEventRepository.GetByID(eventMarkerDto.ID);
                     if (eventToRemove != null)
                     {
                         multiExamUnitOfWork.InternalEventRepository.Remove(eventToRemove);
+                        removed = true;
                     }
                 }
                 else
@@ -470,7 +476,13 @@ namespace Zendeza.EegReviewX.Services.Services
                     if (eventToRemove != null)
                     {
                         multiExamUnitOfWork.ExternalEventRepository.Remove(eventToRemove);
+                        removed = true;
                     }
+                }
+
+                if (!removed)
+                {
+                    continue;
                 }
 
                 log.InfoFormat("Deleted event {0} by user \"{1}\"", eventMarkerDto.ToString(), this.userManagerService.Username);
