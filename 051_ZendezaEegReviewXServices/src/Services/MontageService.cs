@@ -25,6 +25,7 @@ namespace Zendeza.EegReviewX.Services.Services
         private readonly MultiExamEegUnitOfWork multiExamUnitOfWork;
         private readonly IExternalMontageUnitOfWork externalMontageUnitOfWork;
         private List<Montage> montageCache;
+        private readonly HashSet<Guid> unloadedMontageIds = new HashSet<Guid>();
         private readonly Connect connect;
         private readonly string montagePath;
         
@@ -170,7 +171,7 @@ namespace Zendeza.EegReviewX.Services.Services
             // cleanup of unwanted montages
             foreach (Montage montage in this.externalMontageUnitOfWork.ExternalMontageRepository.GetAll())
             {
-                if (this.montageCache.FirstOrDefault(m => m.ID == montage.ID) == null)
+                if (!this.unloadedMontageIds.Contains((Guid)montage.ID) && this.montageCache.FirstOrDefault(m => m.ID == montage.ID) == null)
                 {
                     this.externalMontageUnitOfWork.ExternalMontageRepository.Remove(montage);
                 }
@@ -283,7 +284,8 @@ namespace Zendeza.EegReviewX.Services.Services
 
             Montage montageInCache = this.montageCache.Find(m => m.ID == montageId);
 
-            this.montageCache[this.montageCache.IndexOf(montageInCache)] = reloadedMontage;
+            if (reloadedMontage != null)
+                this.montageCache[this.montageCache.IndexOf(montageInCache)] = reloadedMontage;
 
             return reloadedMontage;
         }
@@ -796,7 +798,7 @@ namespace Zendeza.EegReviewX.Services.Services
             if (linesToPaste.Count == 0)
                 throw new InvalidOperationException("can't paste 0 montage lines");
 
-            linesToPaste.OrderBy(l => l.ID);
+            linesToPaste = linesToPaste.OrderBy(l => l.ID).ToList();
 
             Montage montage = this.montageCache.Find(m => m.ID == montageId);
             
@@ -992,6 +994,9 @@ namespace Zendeza.EegReviewX.Services.Services
                 catch (Exception exception)
                 {
                     log.WarnFormat("Error cloning Montage {0}, error {1}", montage.Name, exception.Message);
+
+                    if (montage.MontageType == MontageType.System && !montage.IsTransient())
+                        this.unloadedMontageIds.Add((Guid)montage.ID);
                 }
             }
 
