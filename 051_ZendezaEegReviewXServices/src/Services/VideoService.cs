@@ -48,7 +48,10 @@ namespace Zendeza.EegReviewX.Services.Services
             try
             {
                 ShellFile shellFile = ShellFile.FromFilePath(videoSource.LocalPath);
-                fps = shellFile.Properties.System.Video.FrameRate.Value;
+                using (shellFile as IDisposable)
+                {
+                    fps = shellFile.Properties.System.Video.FrameRate.Value;
+                }
             }
             catch (Exception ex)
             {
