@@ -25,7 +25,7 @@ namespace Zendeza.EegReviewX.Services.Session
                 foreach (var child in element.Elements())
                     switch (child.Name.LocalName)
                     {
-                        case "PagePosition": this.PagePosition = DateTime.Parse(child.Value); break;
+                        case "PagePosition": this.PagePosition = DateTime.Parse(child.Value, CultureInfo.CurrentCulture, DateTimeStyles.RoundtripKind); break;
                         case "PageLength": this.PageLength = TimeSpan.Parse(child.Value); break;
                         case "FirstName": this.FirstName = child.Value; break;
                         case "LastName": this.LastName = child.Value; break;
@@ -44,7 +44,7 @@ namespace Zendeza.EegReviewX.Services.Session
         {
             writer.WriteElementString("FirstName", this.FirstName);
             writer.WriteElementString("LastName", this.LastName);
-            writer.WriteElementString("PagePosition", this.PagePosition.ToString());
+            writer.WriteElementString("PagePosition", this.PagePosition.ToString("o", CultureInfo.InvariantCulture));
             writer.WriteElementString("PageLength", this.PageLength.ToString());
             writer.WriteElementString("UserColor", String.Format("{0:X2}{1:X2}{2:X2}{3:X2}", this.UserColor.A, this.UserColor.R, this.UserColor.G, this.UserColor.B));
             foreach (var kvp in this.unmapped)

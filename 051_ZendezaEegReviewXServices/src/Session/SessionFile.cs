@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Xml.Linq;
 using System.IO;
@@ -48,8 +49,8 @@ namespace Zendeza.EegReviewX.Services.Session
                             case "Hostname": output.Hostname = element.Value; break;
                             case "Username": output.Username = element.Value; break;
                             case "ServiceId": output.ServiceId = int.Parse(element.Value); break;
-                            case "Modified": output.Modified = DateTime.Parse(element.Value); break;
-                            case "Created": output.Created = DateTime.Parse(element.Value); break;
+                            case "Modified": output.Modified = DateTime.Parse(element.Value, CultureInfo.CurrentCulture, DateTimeStyles.RoundtripKind); break;
+                            case "Created": output.Created = DateTime.Parse(element.Value, CultureInfo.CurrentCulture, DateTimeStyles.RoundtripKind); break;
                             case "Content": output.Content = new SessionContent(element); break;
                             default: output.unmapped.Add(element.Name.LocalName, element.Value); break;
                         }
@@ -78,8 +79,8 @@ namespace Zendeza.EegReviewX.Services.Session
                         xWriter.WriteElementString("Hostname", this.Hostname);
                         xWriter.WriteElementString("Username", this.Username);
                         xWriter.WriteElementString("ServiceId", this.ServiceId.ToString());
-                        xWriter.WriteElementString("Modified", this.Modified.ToString());
-                        xWriter.WriteElementString("Created", this.Created.ToString());
+                        xWriter.WriteElementString("Modified", this.Modified.ToString("o", CultureInfo.InvariantCulture));
+                        xWriter.WriteElementString("Created", this.Created.ToString("o", CultureInfo.InvariantCulture));
                         foreach (var kvp in this.unmapped)
                             xWriter.WriteElementString(kvp.Key, kvp.Value);
                     }
