@@ -39,7 +39,7 @@ namespace Zendeza.EegReviewX.Services.Session
 
                 }
 
-                var document = XDocument.Parse(Encoding.ASCII.GetString(buffer));
+                var document = XDocument.Parse(Encoding.UTF8.GetString(buffer));
                 if (document.Root.Name == typeof(SessionFile).Name)
                 {
                     output = new SessionFile();
@@ -99,7 +99,7 @@ namespace Zendeza.EegReviewX.Services.Session
                 using (Stream fs = System.IO.Stream.Synchronized
                     (new System.IO.FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite)))
                 {
-                    var bytes = Encoding.ASCII.GetBytes(serialize());
+                    var bytes = Encoding.UTF8.GetBytes(serialize());
                     fs.Seek(0, SeekOrigin.Begin);
                     fs.Write(bytes, 0, bytes.Length);
                     fs.SetLength(bytes.Length);
