@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Net;
+using System.Runtime.CompilerServices;
 using System.Timers;
 
 namespace Zendeza.EegReviewX.Services.Session
@@ -61,9 +62,15 @@ namespace Zendeza.EegReviewX.Services.Session
 		private void DirectoryTimer_Elapsed(object sender, ElapsedEventArgs e)
 		{
 			directoryTimer.Stop();
-			getSessions();
-			if (monitoring)
-				directoryTimer.Start();
+			try
+			{
+				getSessions();
+			}
+			finally
+			{
+				if (monitoring)
+					directoryTimer.Start();
+			}
 		}
 		#endregion
 
@@ -215,6 +222,14 @@ namespace Zendeza.EegReviewX.Services.Session
 
 		private void getSessions()
 		{
+			var args = readSessions();
+			if (args.Added.Count > 0 || args.Changed.Count > 0 || args.Removed.Count > 0)
+				OnSessionsChanged?.Invoke(this, args);
+		}
+
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		private SessionsChangedEventArgs readSessions()
+		{
 			var args = new SessionsChangedEventArgs();
 			if (lastSessions == null)
 				lastSessions = new List<SessionFile>();
@@ -246,6 +261,11 @@ namespace Zendeza.EegReviewX.Services.Session
 							sessionInList.Hostname = tempFile.Hostname;
 							sessionInList.Created = tempFile.Created;
 							args.Changed.Add(sessionInList);
+						}
+						else if (tempFile.Modified <= DateTime.Now - ExpirationThreshold)
+						{
+							args.Removed.Add(sessionInList);
+							File.Delete(file.FullName);
 						}
 					}
 				}
@@ -279,10 +299,9 @@ namespace Zendeza.EegReviewX.Services.Session
 				lastSessions.RemoveAll(s => s.FilePath == currentSessionPath);
 			}
 
-			if (args.Added.Count > 0 || args.Changed.Count > 0 || args.Removed.Count > 0)
-				OnSessionsChanged?.Invoke(this, args);
 			foreach (var session in args.Removed)
 				lastSessions.Remove(session);
+			return args;
 		}
 		#endregion
 
