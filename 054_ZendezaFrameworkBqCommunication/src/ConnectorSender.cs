@@ -29,6 +29,11 @@ namespace Zendeza.Framework.BqCommunication
         /// </summary>
         private IBqConnector proxy;
 
+        /// <summary>
+        /// Channel factory of the current proxy
+        /// </summary>
+        private ICommunicationObject proxyFactory;
+
 
         private static readonly ILog log = LogManager.GetLogger("filelogger");
         public event EventHandler LockDownExecuted;
@@ -85,7 +90,7 @@ namespace Zendeza.Framework.BqCommunication
                 if (Reconnect())
                     return proxy.GetReductionProtocols();
                 else
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message, ex);
+                    log.Error("FileManagerConnectorSender: " + ex.Message, ex);
             }
             return new ReductionProtocolDto[0];
         }
@@ -101,7 +106,7 @@ namespace Zendeza.Framework.BqCommunication
                 if (Reconnect())
                     return await proxy.CreateReductionTaskAsync(visitContext, protocol);
                 else
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
             }
             return null;
         }
@@ -132,7 +137,7 @@ namespace Zendeza.Framework.BqCommunication
                 if (Reconnect())
                     proxy.Initialize(resourcesFullPath);
                 else
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
             }
         }
 
@@ -151,7 +156,7 @@ namespace Zendeza.Framework.BqCommunication
                 if (Reconnect())
                     proxy.OpenReportModels(filepath);
                 else
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
             }
         }
 
@@ -174,7 +179,7 @@ namespace Zendeza.Framework.BqCommunication
                 if (Reconnect())
                     proxy.OpenEeg(openMode, visitContext);
                 else
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
             }
         }
 
@@ -187,14 +192,14 @@ namespace Zendeza.Framework.BqCommunication
         /// <exception cref="System.NotImplementedException"></exception>
         public void OpenMonitoring(string host, bool monitor)
         {
+            if (string.IsNullOrEmpty(host))
+                throw new ArgumentNullException(nameof(host));
+
+            if (monitor)
+                throw new NotImplementedException();
+
             try
             {
-                if (string.IsNullOrEmpty(host))
-                    throw new ArgumentNullException(nameof(host));
-
-                if (monitor)
-                    throw new NotImplementedException();
-
                 proxy.OpenMonitoring(host, monitor);
             }
             catch (Exception ex)
@@ -202,7 +207,7 @@ namespace Zendeza.Framework.BqCommunication
                 if (Reconnect())
                     proxy.OpenMonitoring(host, monitor);
                 else
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
             }
         }
 
@@ -226,7 +231,7 @@ namespace Zendeza.Framework.BqCommunication
                 if (Reconnect())
                     proxy.FinalizeTempFile(fileType, resourceId, patientId, examId, examFileId, finalPath);
                 else
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
             }
 
         }
@@ -251,7 +256,7 @@ namespace Zendeza.Framework.BqCommunication
                 if (Reconnect())
                     proxy.OpenReport(openMode, editor, type, visitContext);
                 else
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
             }
         }
 
@@ -275,7 +280,7 @@ namespace Zendeza.Framework.BqCommunication
                 if (Reconnect())
                     proxy.CreateReport(editor, destinationPath, visitContext);
                 else
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
 
             }
         }
@@ -291,7 +296,7 @@ namespace Zendeza.Framework.BqCommunication
                 if (Reconnect())
                     proxy.CreateAnamnesis(editor, destinationPath, visitContext);
                 else
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
             }
         }
 
@@ -310,7 +315,7 @@ namespace Zendeza.Framework.BqCommunication
                 if (Reconnect())
                     proxy.SendKeyBits(keybits);
                 else
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
             }
         }
 
@@ -335,7 +340,7 @@ namespace Zendeza.Framework.BqCommunication
                 if (Reconnect())
                     proxy.SendUser(logonEnabled, username, lastname, firstname, intExt, docTech, rolesBits);
                 else
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
             }
         }
 
@@ -350,7 +355,7 @@ namespace Zendeza.Framework.BqCommunication
                 if (Reconnect())
                     proxy.SendUserExt(logonEnabled, username, lastname, firstname, intExt, docTech, rolesBits, passwdResource, passwdMontage, passwdReport);
                 else
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
             }
         }
 
@@ -364,9 +369,12 @@ namespace Zendeza.Framework.BqCommunication
             catch (Exception ex)
             {
                 if (Reconnect())
+                {
+                    proxy.UnsubscribeClient();
                     proxy.Close();
+                }
                 else
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
             }
 
         }
@@ -386,7 +394,7 @@ namespace Zendeza.Framework.BqCommunication
                 if (Reconnect())
                     proxy.SendLanguage(cultureCode);
                 else
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
             }
         }
 
@@ -450,7 +458,7 @@ namespace Zendeza.Framework.BqCommunication
                     return proxy.EegTraceMove(fileId, position);
                 else
                 {
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
                     return -1;
                 }
             }
@@ -468,7 +476,7 @@ namespace Zendeza.Framework.BqCommunication
                     return proxy.GetOpenTraces();
                 else
                 {
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
                     return -1;
                 }
             }
@@ -486,7 +494,7 @@ namespace Zendeza.Framework.BqCommunication
                     return proxy.GetIDsTraces();
                 else
                 {
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
                     return new int[] { -1 };
                 }
             }
@@ -504,7 +512,7 @@ namespace Zendeza.Framework.BqCommunication
                     return proxy.GetIDsActiveTrace();
                 else
                 {
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
                     return new int[] { -1 };
                 }
             }
@@ -522,7 +530,7 @@ namespace Zendeza.Framework.BqCommunication
                     return proxy.GetNumEvents(fileId, eventtype);
                 else
                 {
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
                     return -1;
                 }
             }
@@ -540,7 +548,7 @@ namespace Zendeza.Framework.BqCommunication
                     return proxy.GetEvents(fileId, eventtype);
                 else
                 {
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
                     double[] myDouble = new double[1];
                     myDouble[0] = -1;
                     return myDouble;
@@ -560,7 +568,7 @@ namespace Zendeza.Framework.BqCommunication
                     return proxy.GetLenTrc(fileId);
                 else
                 {
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
                     return 0;
                 }
             }
@@ -578,8 +586,8 @@ namespace Zendeza.Framework.BqCommunication
                     return proxy.GetDateTimeFromSeconds(fileId, sec);
                 else
                 {
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
-                    return DateTime.Parse("0");
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
+                    return DateTime.MinValue;
                 }
             }
         }
@@ -596,7 +604,7 @@ namespace Zendeza.Framework.BqCommunication
                     return proxy.GetSecondFromDateTime(fileId, d);
                 else
                 {
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
                     return 1;
                 }
             }
@@ -614,7 +622,7 @@ namespace Zendeza.Framework.BqCommunication
                     return proxy.CloseTrc(fileId);
                 else
                 {
-                    log.ErrorFormat("FileManagerConnectorSender: " + ex.Message);
+                    log.Error("FileManagerConnectorSender: " + ex.Message);
                     return -1;
                 }
             }
@@ -639,8 +647,18 @@ namespace Zendeza.Framework.BqCommunication
             var address = new EndpointAddress(@"net.pipe://localhost/Zendeza_" + Process.GetCurrentProcess().SessionId.ToString() + "/PipeFileManagerBqConnector");
             InstanceContext context = new InstanceContext(this);
             DuplexChannelFactory<IBqConnector> channelFactory = new DuplexChannelFactory<IBqConnector>(context, binding, address);
-            var proxy = channelFactory.CreateChannel();
-            proxy.SubscribeClient();
+            IBqConnector proxy;
+            try
+            {
+                proxy = channelFactory.CreateChannel();
+                proxy.SubscribeClient();
+            }
+            catch
+            {
+                channelFactory.Abort();
+                throw;
+            }
+            proxyFactory = channelFactory;
             return proxy;
         }
 
@@ -651,10 +669,18 @@ namespace Zendeza.Framework.BqCommunication
         private bool Reconnect()
         {
             ICommunicationObject current = (ICommunicationObject)proxy;
-            if (current.State == CommunicationState.Faulted)
+            try
+            {
+                if (current.State == CommunicationState.Faulted)
+                    current.Abort();
+                else
+                    current.Close();
+            }
+            catch (Exception)
+            {
                 current.Abort();
-            else
-                current.Close();
+            }
+            proxyFactory?.Abort();
 
             try
             {
