@@ -80,6 +80,10 @@ namespace Zendeza.Framework.Filtering
             }
             if ( filters.Count == 0 )
             {
+                preSamples = 0;
+                postSamples = 0;
+                filtersSettlingTime = TimeSpan.Zero;
+                filtersDelay = TimeSpan.Zero;
                 return;
             }
             notchFilter.Enabled = setting.IsNotchEnabled;
