@@ -112,6 +112,12 @@ namespace Zendeza.Framework.Filtering
                     output = new double[nSamples];
                 }
                 output[0] = x[0] + ( coeff_2_x_a * ( yn_1 - x[0] ) ) + ( coeff_a_x_a * ( x[0] - yn_2 ) );
+                if ( nSamples == 1 )
+                {
+                    yn_2 = yn_1;
+                    yn_1 = output[0];
+                    return output;
+                }
                 output[1] = x[1] + ( coeff_2_x_a * ( output[0] - x[1] ) ) + ( coeff_a_x_a * ( x[1] - yn_1 ) );
                 for ( int i = 2, j = 1, k = 0; i < nSamples; i++, j++, k++ )
                 {
