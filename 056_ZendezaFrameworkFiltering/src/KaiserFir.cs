@@ -90,7 +90,7 @@ namespace Zendeza.Framework.Filtering
             nyquistHighPassVerified = highPassCutoffFrequency <= fSampling / 2;
 
             isAllStopFilter = (!lowPassActive && !highPassActive) ||
-                (lowPassCutoffFrequency <= highPassCutoffFrequency - transitionBand) ||
+                (lowPassActive && lowPassCutoffFrequency <= highPassCutoffFrequency - transitionBand) ||
                 !nyquistHighPassVerified;
 
             isAllPassFilter = !highPassActive && (!lowPassActive || !nyquistLowPassVerified);
