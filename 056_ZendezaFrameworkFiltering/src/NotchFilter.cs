@@ -239,6 +239,12 @@ namespace Zendeza.Framework.Filtering
                     this.output = new double[L];
                 }
 
+                if (L == 1)
+                {
+                    this.output[0] = this.ProcessSample(x[0]);
+                    return this.output;
+                }
+
                 this.output[0] = (this.g * (x[0] + (this.b1 * this.xn_1) + this.xn_2)) - (this.a1 * this.yn_1) - (this.a2 * this.yn_2);
                 this.output[1] = (this.g * (x[1] + (this.b1 * x[0]) + this.xn_1)) - (this.a1 * this.output[0]) - (this.a2 * this.yn_1);
 
