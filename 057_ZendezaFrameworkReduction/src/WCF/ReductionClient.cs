@@ -144,6 +144,7 @@ namespace Zendeza.Framework.Reduction.WCF
             }
             catch
             {
+                _Client.Abort();
             }
         }
     }
