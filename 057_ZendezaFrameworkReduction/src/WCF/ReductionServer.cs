@@ -12,6 +12,8 @@ namespace Zendeza.Framework.Reduction.WCF
     {
         static Dictionary<ClientLogin, IReductionServiceDuplexCallback> sessions = new Dictionary<ClientLogin, IReductionServiceDuplexCallback>();
 
+        static readonly object sessionsLock = new object();
+
         public virtual event EventHandler ServerStarted;
 
         public virtual event EventHandler ServerStopped;
@@ -28,7 +30,7 @@ namespace Zendeza.Framework.Reduction.WCF
 
         public List<ClientLogin> Users
         {
-            get { return sessions.Keys.ToList(); }
+            get { lock (sessionsLock) { return sessions.Keys.ToList(); } }
         }
 
         public string EndpointAddress { get; private set; }
@@ -79,12 +81,15 @@ namespace Zendeza.Framework.Reduction.WCF
 
         public bool Connect(ClientLogin login)
         {
-            if (sessions.Any(k => k.Key.ID == login.ID))
-                return false;
+            lock (sessionsLock)
+            {
+                if (sessions.Any(k => k.Key.ID == login.ID))
+                    return false;
 
-            var session = OperationContext.Current.GetCallbackChannel<IReductionServiceDuplexCallback>();
+                var session = OperationContext.Current.GetCallbackChannel<IReductionServiceDuplexCallback>();
 
-            sessions.Add(login, session);
+                sessions.Add(login, session);
+            }
 
             OnLogin?.Invoke(this, login);
 
@@ -93,12 +98,17 @@ namespace Zendeza.Framework.Reduction.WCF
 
         public bool Disconnect(ClientLogin login)
         {
-            var item = sessions.Keys.FirstOrDefault(k => k.ID == login.ID);
+            ClientLogin item;
 
-            if (item == null)
-                return false;
+            lock (sessionsLock)
+            {
+                item = sessions.Keys.FirstOrDefault(k => k.ID == login.ID);
 
-            sessions.Remove(item);
+                if (item == null)
+                    return false;
+
+                sessions.Remove(item);
+            }
 
             OnLogout?.Invoke(this, item);
 
@@ -190,75 +200,84 @@ namespace Zendeza.Framework.Reduction.WCF
         {
             TaskChanged?.Invoke(this, task);
 
-            sessions
-                .Select(c => { return c.Key; })
-                .ToList()
-                .ForEach(k =>
-                {
-                    if ((sessions[k] as ICommunicationObject).State == CommunicationState.Opened)
+            lock (sessionsLock)
+            {
+                sessions
+                    .Select(c => { return c.Key; })
+                    .ToList()
+                    .ForEach(k =>
                     {
-                        try
+                        if ((sessions[k] as ICommunicationObject).State == CommunicationState.Opened)
                         {
-                            sessions[k].TaskChanged(task);
+                            try
+                            {
+                                sessions[k].TaskChanged(task);
+                            }
+                            catch
+                            {
+                                sessions.Remove(k);
+                            }
                         }
-                        catch
-                        {
-                            sessions.Remove(k);
-                        }
-                    }
 
-                    else { sessions.Remove(k); }
-                });
+                        else { sessions.Remove(k); }
+                    });
+            }
         }
 
         public void NotifyTaskErrored(ReductionTask task)
         {
             TaskError?.Invoke(this, task);
 
-            sessions
-                .Select(c => { return c.Key; })
-                .ToList()
-                .ForEach(k =>
-                {
-                    if ((sessions[k] as ICommunicationObject).State == CommunicationState.Opened)
+            lock (sessionsLock)
+            {
+                sessions
+                    .Select(c => { return c.Key; })
+                    .ToList()
+                    .ForEach(k =>
                     {
-                        try
+                        if ((sessions[k] as ICommunicationObject).State == CommunicationState.Opened)
                         {
-                            sessions[k].TaskErrored(task);
+                            try
+                            {
+                                sessions[k].TaskErrored(task);
+                            }
+                            catch
+                            {
+                                sessions.Remove(k);
+                            }
                         }
-                        catch
-                        {
-                            sessions.Remove(k);
-                        }
-                    }
 
-                    else { sessions.Remove(k); }
-                });
+                        else { sessions.Remove(k); }
+                    });
+            }
         }
 
         public void NotifyTaskCompleted(ReductionTask task)
         {
             TaskCompleted?.Invoke(this, task);
 
-            sessions
-                .Select(c => { return c.Key; })
-                .ToList()
-                .ForEach(k =>
-                {
-                    if ((sessions[k] as ICommunicationObject).State == CommunicationState.Opened)
+            lock (sessionsLock)
+            {
+                sessions
+                    .Select(c => { return c.Key; })
+                    .ToList()
+                    .ForEach(k =>
                     {
-                        try
+                        if ((sessions[k] as ICommunicationObject).State == CommunicationState.Opened)
                         {
-                            sessions[k].TaskCompleted(task);
+                            try
+                            {
+                                sessions[k].TaskCompleted(task);
+                            }
+                            catch
+                            {
+                                sessions.Remove(k);
+                            }
                         }
-                        catch
-                        {
-                            sessions.Remove(k);
-                        }
-                    }
 
-                    else { sessions.Remove(k); }
-                });
+                        else { sessions.Remove(k); }
+                    });
+            }
         }
 
         #endregion
