@@ -40,24 +40,26 @@ namespace Zendeza.Framework.Utility
         public static bool GetPdfSecurity()
         {
             string name = @"Software\VB and VBA Program Settings\Brain Quick - System 98\" + @"GEN_Settings\";
-            RegistryKey ccUserKey = Registry.CurrentUser.OpenSubKey(name);
-            if (ccUserKey == null)
+            using (RegistryKey ccUserKey = Registry.CurrentUser.OpenSubKey(name))
             {
-                return true;
-            }
-
-            if (ccUserKey.GetValue("PDFSecurity") != null)
-            {
-                String securityValue = ccUserKey.GetValue("PDFSecurity").ToString();
-                if (((securityValue == "1") || (securityValue.ToUpper() == "true".ToUpper())))
+                if (ccUserKey == null)
                 {
                     return true;
                 }
 
-                return false;
-            }
+                if (ccUserKey.GetValue("PDFSecurity") != null)
+                {
+                    String securityValue = ccUserKey.GetValue("PDFSecurity").ToString();
+                    if (((securityValue == "1") || (securityValue.ToUpper() == "true".ToUpper())))
+                    {
+                        return true;
+                    }
 
-            return true;
+                    return false;
+                }
+
+                return true;
+            }
         }
 
         public static bool IsPdfSecurity()
