@@ -119,7 +119,7 @@ namespace Zendeza.Framework.Utility.Services
         /// <summary>
         /// Support filed for thread locking that protect multithreading sensitive code at service status level
         /// </summary>
-        private object statusOperations = "";
+        private object statusOperations = new object();
 
         /// <summary>
         /// Per-instance logger, named in the constructor after the runtime subclass, for the
@@ -154,7 +154,7 @@ namespace Zendeza.Framework.Utility.Services
                     // InternalStart runs only when the service is not already started and its
                     // result becomes the state, so a second Start returns true without running it
                     // again, and a false result leaves the service stopped.
-                    Started = InternalStart();
+                    Started = Started || InternalStart();
                 }
             }
             return Started;
@@ -184,7 +184,7 @@ namespace Zendeza.Framework.Utility.Services
                 {
                     // A false from InternalStop keeps Started true, so Stop returns false and a
                     // later Stop tries again.
-                    Started = !InternalStop();
+                    Started = Started && !InternalStop();
                 }
             }
 
