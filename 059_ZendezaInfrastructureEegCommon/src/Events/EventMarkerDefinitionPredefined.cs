@@ -952,7 +952,8 @@ namespace Zendeza.Infrastructure.EegCommon.Events
 				SubCategoryDetection,
 				SubCategoryHfo,
 				SubCategoryRespiration,
-				SubCategoryScoring
+				SubCategoryScoring,
+				SubCategorySpecialAnnotation
 			};
 
 
@@ -1002,7 +1003,8 @@ namespace Zendeza.Infrastructure.EegCommon.Events
                 DefinitionScoringN3,
                 DefinitionScoringArousal,
                 DefinitionScoringLightsOut,
-                DefinitionScoringLightsOn
+                DefinitionScoringLightsOn,
+                DefinitionRead
 			};
        
             BuildNavigationProperty(
