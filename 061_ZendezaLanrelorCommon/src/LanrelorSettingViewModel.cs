@@ -282,8 +282,10 @@ namespace Zendeza.Lanrelor.Common
                 {
                     // Each entry is wrapped in braces to form the TypeLib subkey name; OpenSubKey
                     // returns null when that key is missing.
-                    var key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes\\TypeLib\\{" + g + "}");
-                    return key != null;
+                    using (var key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes\\TypeLib\\{" + g + "}"))
+                    {
+                        return key != null;
+                    }
                 });
             }
         }
