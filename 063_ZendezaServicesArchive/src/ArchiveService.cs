@@ -648,9 +648,10 @@ namespace Zendeza.Services.Archive
                     if (!resource.IsResourceJetProvider())
                     {
                         context.ExamFiles.Attach(examFile);
-                        FileOperation.DeleteIfExists(examFile.FullPath);
+                        string fullPath = examFile.FullPath;
                         context.ExamFiles.Remove(examFile);
                         context.SaveChanges();
+                        FileOperation.DeleteIfExists(fullPath);
                     }
                 }
             }
@@ -679,7 +680,7 @@ namespace Zendeza.Services.Archive
             }
             catch (Exception e)
             {
-                log.ErrorFormat("Archiveservice.GetAllPatientsInResource [res={0}]. error: {1}", resource.Description, e.ToString());
+                log.ErrorFormat("Archiveservice.GetAllPatientsInResource [res={0}]. error: {1}", resource?.Description, e.ToString());
                 return null;
             }
         }
@@ -705,7 +706,7 @@ namespace Zendeza.Services.Archive
             }
             catch (Exception e)
             {
-                log.ErrorFormat("ArchiveService.GetAllExams failed [res={0}]. Error: {1}", resource.Description, e.ToString());
+                log.ErrorFormat("ArchiveService.GetAllExams failed [res={0}]. Error: {1}", resource?.Description, e.ToString());
             }
             return examList;
         }
@@ -812,7 +813,7 @@ namespace Zendeza.Services.Archive
 
             if (patient.Marker.Name.ToUpper() == resourceManager.GetString("StrMarkerRead").ToUpper())
             {
-                patient.Marker.ID=3;
+                patient.MarkerID = 3;
             }           
         }
 
@@ -1132,7 +1133,14 @@ namespace Zendeza.Services.Archive
             exam.ExamFiles.Add(examFile);
             AddExamToResource(resource, exam, useTempPath);
             exam = GetExamById(resource, exam.ID);
+            var previousMarkerID = exam.Patient.MarkerID;
             RemovePatientStatusRead(exam.Patient);
+            if (exam.Patient.MarkerID != previousMarkerID)
+            {
+                Marker marker = new Marker();
+                marker.ID = 3;
+                SetPatientMarker(resource, exam.Patient, marker);
+            }
 
             return true;
         }
@@ -1291,7 +1299,7 @@ namespace Zendeza.Services.Archive
             int id = GetDoctorTechnicianId(resource, firstName, lastName, intExt, docTech);
             if (id == -1)
             {
-                DoctorTechnician doc = CreateDoctorTechnician(resource, firstName, lastName, "", intExt, docTech);
+                DoctorTechnician doc = CreateDoctorTechnician(resource, firstName, lastName, "", docTech, intExt);
                 if (doc != null)
                     return doc.ID;
                 return -1;
@@ -1662,6 +1670,8 @@ namespace Zendeza.Services.Archive
             }
 
             Exam exam = GetExamByIdFile(resource, examFile.ID);
+            if (exam == null)
+                return result;
             if (!exam.IsLocked)
                 result = ExamFileCanModify.Yes;
             else
@@ -1678,6 +1688,8 @@ namespace Zendeza.Services.Archive
             //only check of exam because another file can be locked
             //note: exam should always have a single file          
             Exam exam = GetExamByIdFile(resource, examFile.ID);
+            if (exam == null)
+                return result;
             if (!exam.IsLocked)
                 result = ExamFileCanModify.Yes;
             else
@@ -1814,6 +1826,8 @@ namespace Zendeza.Services.Archive
                     doctorTechnician.IsInternal = isInternal;
                     doctorTechnician.IsDoctor = isDoctor;
                     doctorTechnician.Title = title;                
+                    context.DoctorTechnicians.Add(doctorTechnician);
+                    context.SaveChanges();
                     return doctorTechnician;
                 }
             }
@@ -1847,7 +1861,7 @@ namespace Zendeza.Services.Archive
             }
             catch (Exception e)
             {
-                log.ErrorFormat("GetAllPatientsInDatabase [res={0}]. error: {1}", resource.Description, e.ToString());
+                log.ErrorFormat("GetAllPatientsInDatabase [res={0}]. error: {1}", resource?.Description, e.ToString());
                 return null;
             }
         }
@@ -1886,8 +1900,11 @@ namespace Zendeza.Services.Archive
                 }
 
             }
-            catch
-            { }
+            catch (Exception e)
+            {
+                log.ErrorFormat("ArchiveService.AddMarker failed: {0}", e.ToString());
+                m = null;
+            }
 
             return m;
         }
