@@ -34,14 +34,14 @@ namespace Zendeza.Services.Archive.Helpers
             }
 
             sourceFile.Comment = file.Comment;
-            sourceFile.Doctor = file.Doctor;
-            sourceFile.DoctorID = file.DoctorID;
-            sourceFile.ReqDoctor = file.ReqDoctor;
-            sourceFile.ReqDoctorID = file.ReqDoctorID;
-            sourceFile.Technician = file.Technician;
-            sourceFile.TechnicianID = file.TechnicianID;
-            sourceFile.HospitalDepartment = file.HospitalDepartment;
-            sourceFile.HospitalDepartmentID = file.HospitalDepartmentID;
+            sourceFile.Doctor = AddDocTech(sourceContext, file.Doctor);
+            sourceFile.DoctorID = sourceFile.Doctor.ID;
+            sourceFile.ReqDoctor = AddDocTech(sourceContext, file.ReqDoctor);
+            sourceFile.ReqDoctorID = sourceFile.ReqDoctor.ID;
+            sourceFile.Technician = AddDocTech(sourceContext, file.Technician);
+            sourceFile.TechnicianID = sourceFile.Technician.ID;
+            sourceFile.HospitalDepartment = AddHospDep(sourceContext, file.HospitalDepartment);
+            sourceFile.HospitalDepartmentID = sourceFile.HospitalDepartment.ID;
 
             sourceContext.SaveChanges();
 
@@ -281,7 +281,7 @@ namespace Zendeza.Services.Archive.Helpers
             patientSource.UsedByResource = patient.UsedByResource;
 
             patientSource.RecDate = patient.RecDate;
-            patientSource.Exams = patient.Exams;
+            patientSource.Exams = patient.Exams.Select(e => context.Exams.Find(e.ID)).Where(e => e != null).ToList();
 
             context.SaveChanges();
 
