@@ -71,6 +71,12 @@ namespace Zendeza.Services.Archive.Managers
                 }
             }
 
+            if (examDestFile.Count != examFileToModify.Count)
+            {
+                log.ErrorFormat("[ExamManager.ModifyExamFileSystem] Method failed. Some exam files have no matching file in destination exam");
+                return null;
+            }
+
             try
             {
                 // create path file system folders
