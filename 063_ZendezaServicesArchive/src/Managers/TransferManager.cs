@@ -464,6 +464,7 @@ namespace Zendeza.Services.Archive.Managers
 				}));
 			}
 			long processed = 0L;
+			bool completed = true;
 			foreach (ExamFile file in filesToCopy)
 			{
 				Storage destStorage = this.PrepareStorageForArchiving(destResource, sourceContext, storageContext, file);
@@ -494,10 +495,12 @@ namespace Zendeza.Services.Archive.Managers
 					processed += fileLenght;
 					if (!result)
 					{
+						completed = false;
 						break;
 					}
 					Storage storageFile = sourceContext.Storages.FirstOrDefault((Storage m) => m.Name == destStorage.Name);
 					file.AdjustArchiveParameterFromStorage(destFullPath, storageFile);
+					sourceContext.SaveChanges();
 					if (isMove)
 					{
 						log.DebugFormat("is move: delete file system '{0}' and remove reference", new object[]
@@ -520,6 +523,7 @@ namespace Zendeza.Services.Archive.Managers
 						destFullPath,
 						ex.Message
 					});
+					this.UnlockExam(exam, sourceContext, false);
 					throw;
 				}
 			}
@@ -531,7 +535,7 @@ namespace Zendeza.Services.Archive.Managers
 			{
 				throw;
 			}
-			bool result2 = true;
+			bool result2 = completed;
 			return result2;
 		}
 
