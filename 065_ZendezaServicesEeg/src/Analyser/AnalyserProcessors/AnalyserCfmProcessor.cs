@@ -108,7 +108,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
 
                 if (electrodeData == null)
                 {
-                    break;
+                    continue;
                 }
 
                 var electrodeSamples = electrodeData.Data;

@@ -89,7 +89,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
 
                 if (electrodeData == null)
                 {
-                    break;
+                    continue;
                 }
 
                 double[] samples = electrodeData.Data;
