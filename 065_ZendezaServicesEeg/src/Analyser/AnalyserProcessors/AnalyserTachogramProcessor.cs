@@ -133,12 +133,20 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
                     indexStart += sampleCount;
                 }
 
-                avg /= avgSamples;
+                if (avgSamples > 0)
+                {
+                    avg /= avgSamples;
+                }
+                else
+                {
+                    min = 0;
+                }
 
             }
             catch (Exception)
             {
-                // Do nothing
+                // No valid result for this block
+                return new AnalyserTrendData(trendDefinition, new double[] { 0 });
             }
 
 
