@@ -212,6 +212,8 @@ namespace Zendeza.Services.Eeg
                 foreach (var weightedElectrode in matrixLine.MatrixWeights.FindAll(w => w.Weight != 0).ToList())
                 {
                     Electrode electrode = activeElectrodes.Find(e => e.ID == weightedElectrode.ElectrodeID);
+                    if (electrode == null)
+                        continue;
                     double[] currentElectrodeData = data[activeElectrodes.IndexOf(electrode)];
                     double weight = weightedElectrode.Weight;
                     for (int i = 0; i < currentElectrodeData.Length; i++)
@@ -256,6 +258,8 @@ namespace Zendeza.Services.Eeg
                 foreach (var weightedElectrode in matrixLine.MatrixWeights.FindAll(w => w.Weight != 0).ToList())
                 {
                     Electrode electrode = activeElectrodes.Find(e => e.ID == weightedElectrode.ElectrodeID);
+                    if (electrode == null)
+                        continue;
                     double[] currentElectrodeData = data[activeElectrodes.IndexOf(electrode)];
                     double weight = weightedElectrode.Weight;
                     for (int i = 0; i < currentElectrodeData.Length; i++)
