@@ -39,7 +39,10 @@ namespace Zendeza.Services.Eeg.Reference.ReferenceCalculatorStrategies
 
                 foreach (var elec in line.MatrixWeights.FindAll(x => x.Weight != 0).ToList())
                 {
-                    var datasToAdd = eegElectrodeDataList.Find(x => x.Electrode.ID == elec.ElectrodeID).Data;
+                    var datasToAdd = eegElectrodeDataList.Find(x => x.Electrode.ID == elec.ElectrodeID)?.Data;
+
+                    if (datasToAdd == null)
+                        continue;
 
                     for (var i = 0; i < datasToAdd.Length; i++)
                     {
