@@ -23,7 +23,7 @@ namespace Zendeza.Services.EvolutionClient
     private TcpClient socket = new TcpClient();
     private NetworkStream stream;
     private List<byte[]> incomingPackets = new List<byte[]>();
-    private ManualResetEvent waitHandle = new ManualResetEvent(false);
+    private ManualResetEvent waitHandle = new ManualResetEvent(true);
 
     public event EventHandler TraceChanged;
     public int? ExamID { get; private set; }
@@ -66,12 +66,15 @@ namespace Zendeza.Services.EvolutionClient
       {
         if (d[0] < 0x80)
         {
-          incomingPackets.Add((byte[])d.Clone());
+          lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
           return null;
         }
         return d[0] == ((int)Commands.Ok + 0x31);
       }))
       {
+        stream.Close();
+        socket.Close();
+        socket = new TcpClient();
         log.Error($"Command failed.");
         log.Trace("End");
         return false;
@@ -92,17 +95,15 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.Reset();
-      byte[] data = stream.GetData((byte)Commands.Open, Name, (d) =>
+      byte[] data = RunCommand(() => stream.GetData((byte)Commands.Open, Name, (d) =>
       {
         if (d[0] < 0x80)
         {
-          incomingPackets.Add((byte[])d.Clone());
+          lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
           return null;
         }
         return d[0] == ((int)Commands.Ok + (int)Commands.Open);
-      });
-      waitHandle.Set();
+      }));
       if (data.Length == 0)
       {
         log.Error($"Command failed.");
@@ -141,17 +142,15 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.Reset();
-      bool ok = stream.SendCommand((byte)Commands.OpenVideo, Name, (d) =>
+      bool ok = RunCommand(() => stream.SendCommand((byte)Commands.OpenVideo, Name, (d) =>
       {
         if (d[0] < 0x80)
         {
-          incomingPackets.Add((byte[])d.Clone());
+          lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
           return null;
         }
         return d[0] == ((int)Commands.Ok + (int)Commands.OpenVideo);
-      });
-      waitHandle.Set();
+      }));
       if (!ok)
         log.Error($"Command failed.");
 
@@ -180,17 +179,15 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.Reset();
-      bool ok = stream.SendCommand((byte)Commands.CloseVideo, Name, (d) =>
+      bool ok = RunCommand(() => stream.SendCommand((byte)Commands.CloseVideo, Name, (d) =>
       {
         if (d[0] < 0x80)
         {
-          incomingPackets.Add((byte[])d.Clone());
+          lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
           return null;
         }
         return d[0] == ((int)Commands.Ok + (int)Commands.CloseVideo);
-      });
-      waitHandle.Set();
+      }));
       if (!ok)
         log.Error($"Command failed.");
 
@@ -206,31 +203,50 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.Reset();
-      var ok = stream.SendCommand((byte)Commands.Close, Name, (d) =>
+      var ok = false;
+      try
       {
-        if (d[0] < 0x80)
+        ok = RunCommand(() => stream.SendCommand((byte)Commands.Close, Name, (d) =>
         {
-          incomingPackets.Add((byte[])d.Clone());
-          return null;
-        }
-        return d[0] == ((int)Commands.Ok + (int)Commands.Close);
-      });
-      waitHandle.Set();
-      ExamID = null;
-      IsOpen = null;
-      IsVideoEnabled = null;
-      IsVisca1Enabled = null;
-      IsVisca2Enabled = null;
-      IsRunning = null;
-      IsSaving = null;
-      stream.Close();
-      socket.Close();
+          if (d[0] < 0x80)
+          {
+            lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
+            return null;
+          }
+          return d[0] == ((int)Commands.Ok + (int)Commands.Close);
+        }));
+      }
+      finally
+      {
+        ExamID = null;
+        IsOpen = null;
+        IsVideoEnabled = null;
+        IsVisca1Enabled = null;
+        IsVisca2Enabled = null;
+        IsRunning = null;
+        IsSaving = null;
+        stream.Close();
+        socket.Close();
+        socket = new TcpClient();
+      }
       if (!ok)
         log.Error($"Command failed.");
 
       log.Trace("End");
       return ok;
+    }
+
+    private T RunCommand<T>(Func<T> command)
+    {
+      waitHandle.Reset();
+      try
+      {
+        return command();
+      }
+      finally
+      {
+        waitHandle.Set();
+      }
     }
 
     private void ReceiveThread()
@@ -244,25 +260,30 @@ namespace Zendeza.Services.EvolutionClient
           {
             byte[] data = new byte[100];
             stream.Read(data, 0, 100);
-            incomingPackets.Add(data);
+            lock (incomingPackets) incomingPackets.Add(data);
           }
         }
         else
         {
-          if (incomingPackets.Count > 0)
+          byte[] packet = null;
+          lock (incomingPackets)
           {
-            switch (incomingPackets[0][0])
+            if (incomingPackets.Count > 0)
             {
-              case (byte)Commands.ReopenTrace:
-                {
-                  log.Info("Received trace changed");
-                  TraceChanged?.Invoke(this, new EventArgs());
-                  break;
-                }
-              default:
-                break;
+              packet = incomingPackets[0];
+              incomingPackets.RemoveAt(0);
             }
-            incomingPackets.RemoveAt(0);
+          }
+          switch (packet?[0])
+          {
+            case (byte)Commands.ReopenTrace:
+              {
+                log.Info("Received trace changed");
+                TraceChanged?.Invoke(this, new EventArgs());
+                break;
+              }
+            default:
+              break;
           }
         }
         Thread.Sleep(250);

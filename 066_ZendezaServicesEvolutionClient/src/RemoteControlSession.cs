@@ -54,7 +54,7 @@ namespace Zendeza.Services.EvolutionClient
     private TcpClient socket = new TcpClient();
     private NetworkStream stream;
     private List<byte[]> incomingPackets = new List<byte[]>();
-    private ManualResetEvent waitHandle = new ManualResetEvent(false);
+    private ManualResetEvent waitHandle = new ManualResetEvent(true);
 
     public event EventHandler TraceChanged;
     public int? ExamID { get; private set; }
@@ -103,6 +103,9 @@ namespace Zendeza.Services.EvolutionClient
         return d[0] == ((int)Commands.Ok + 0x33);
       }))
       {
+        stream.Close();
+        socket.Close();
+        socket = new TcpClient();
         log.Error($"Command failed.");
         log.Trace("End");
         return false;
@@ -124,16 +127,24 @@ namespace Zendeza.Services.EvolutionClient
         return false;
       }
       waitHandle.Reset();
-      byte[] data = stream.GetData((byte)Commands.Open, Name, (d) =>
+      byte[] data;
+      try
       {
-        if (d[0] < 0x80)
+        data = stream.GetData((byte)Commands.Open, Name, (d) =>
         {
-          incomingPackets.Add((byte[])d.Clone());
-          return null;
-        }
-        return d[0] == ((int)Commands.Ok + (int)Commands.Open);
-      });
-      waitHandle.Set();
+          if (d[0] < 0x80)
+          {
+            lock (incomingPackets)
+              incomingPackets.Add((byte[])d.Clone());
+            return null;
+          }
+          return d[0] == ((int)Commands.Ok + (int)Commands.Open);
+        });
+      }
+      finally
+      {
+        waitHandle.Set();
+      }
       if (data.Length == 0)
       {
         log.Error($"Command failed.");
@@ -173,16 +184,24 @@ namespace Zendeza.Services.EvolutionClient
         return false;
       }
       waitHandle.Reset();
-      bool ok = stream.SendCommand((byte)Commands.OpenVideo, Name, (d) =>
+      bool ok;
+      try
       {
-        if (d[0] < 0x80)
+        ok = stream.SendCommand((byte)Commands.OpenVideo, Name, (d) =>
         {
-          incomingPackets.Add((byte[])d.Clone());
-          return null;
-        }
-        return d[0] == ((int)Commands.Ok + (int)Commands.OpenVideo);
-      });
-      waitHandle.Set();
+          if (d[0] < 0x80)
+          {
+            lock (incomingPackets)
+              incomingPackets.Add((byte[])d.Clone());
+            return null;
+          }
+          return d[0] == ((int)Commands.Ok + (int)Commands.OpenVideo);
+        });
+      }
+      finally
+      {
+        waitHandle.Set();
+      }
       if (!ok)
         log.Error($"Command failed.");
 
@@ -212,16 +231,24 @@ namespace Zendeza.Services.EvolutionClient
         return false;
       }
       waitHandle.Reset();
-      bool ok = stream.SendCommand((byte)Commands.OpenVideo, Name, (d) =>
+      bool ok;
+      try
       {
-        if (d[0] < 0x80)
+        ok = stream.SendCommand((byte)Commands.OpenVideo, Name, (d) =>
         {
-          incomingPackets.Add((byte[])d.Clone());
-          return null;
-        }
-        return d[0] == ((int)Commands.Ok + (int)Commands.OpenVideo);
-      });
-      waitHandle.Set();
+          if (d[0] < 0x80)
+          {
+            lock (incomingPackets)
+              incomingPackets.Add((byte[])d.Clone());
+            return null;
+          }
+          return d[0] == ((int)Commands.Ok + (int)Commands.OpenVideo);
+        });
+      }
+      finally
+      {
+        waitHandle.Set();
+      }
       if (!ok)
         log.Error($"Command failed.");
 
@@ -238,25 +265,34 @@ namespace Zendeza.Services.EvolutionClient
         return false;
       }
       waitHandle.Reset();
-      var ok = stream.SendCommand((byte)Commands.Close, Name, (d) =>
+      var ok = false;
+      try
       {
-        if (d[0] < 0x80)
+        ok = stream.SendCommand((byte)Commands.Close, Name, (d) =>
         {
-          incomingPackets.Add((byte[])d.Clone());
-          return null;
-        }
-        return d[0] == ((int)Commands.Ok + (int)Commands.Close);
-      });
-      waitHandle.Set();
-      ExamID = null;
-      IsOpen = null;
-      IsVideoEnabled = null;
-      IsVisca1Enabled = null;
-      IsVisca2Enabled = null;
-      IsRunning = null;
-      IsSaving = null;
-      stream.Close();
-      socket.Close();
+          if (d[0] < 0x80)
+          {
+            lock (incomingPackets)
+              incomingPackets.Add((byte[])d.Clone());
+            return null;
+          }
+          return d[0] == ((int)Commands.Ok + (int)Commands.Close);
+        });
+      }
+      finally
+      {
+        waitHandle.Set();
+        ExamID = null;
+        IsOpen = null;
+        IsVideoEnabled = null;
+        IsVisca1Enabled = null;
+        IsVisca2Enabled = null;
+        IsRunning = null;
+        IsSaving = null;
+        stream.Close();
+        socket.Close();
+        socket = new TcpClient();
+      }
       if (!ok)
         log.Error($"Command failed.");
 
@@ -286,16 +322,24 @@ namespace Zendeza.Services.EvolutionClient
         return false;
       }
       waitHandle.Reset();
-      bool ok = stream.SendCommand((byte)Commands.Run, Name, (d) =>
+      bool ok;
+      try
       {
-        if (d[0] < 0x80)
+        ok = stream.SendCommand((byte)Commands.Run, Name, (d) =>
         {
-          incomingPackets.Add((byte[])d.Clone());
-          return null;
-        }
-        return d[0] == ((int)Commands.Ok + (int)Commands.Run);
-      });
-      waitHandle.Set();
+          if (d[0] < 0x80)
+          {
+            lock (incomingPackets)
+              incomingPackets.Add((byte[])d.Clone());
+            return null;
+          }
+          return d[0] == ((int)Commands.Ok + (int)Commands.Run);
+        });
+      }
+      finally
+      {
+        waitHandle.Set();
+      }
       if (!ok)
         log.Error($"Command failed.");
 
@@ -325,16 +369,24 @@ namespace Zendeza.Services.EvolutionClient
         return false;
       }
       waitHandle.Reset();
-      bool ok = stream.SendCommand((byte)Commands.Run, Name, (d) =>
+      bool ok;
+      try
       {
-        if (d[0] < 0x80)
+        ok = stream.SendCommand((byte)Commands.Run, Name, (d) =>
         {
-          incomingPackets.Add((byte[])d.Clone());
-          return null;
-        }
-        return d[0] == ((int)Commands.Ok + (int)Commands.Run);
-      });
-      waitHandle.Set();
+          if (d[0] < 0x80)
+          {
+            lock (incomingPackets)
+              incomingPackets.Add((byte[])d.Clone());
+            return null;
+          }
+          return d[0] == ((int)Commands.Ok + (int)Commands.Run);
+        });
+      }
+      finally
+      {
+        waitHandle.Set();
+      }
       if (!ok) log.Error($"Command failed.");
       log.Trace("End");
       return ok;
@@ -362,16 +414,24 @@ namespace Zendeza.Services.EvolutionClient
         return false;
       }
       waitHandle.Reset();
-      bool ok = stream.SendCommand((byte)Commands.Save, Name, (d) =>
+      bool ok;
+      try
       {
-        if (d[0] < 0x80)
+        ok = stream.SendCommand((byte)Commands.Save, Name, (d) =>
         {
-          incomingPackets.Add((byte[])d.Clone());
-          return null;
-        }
-        return d[0] == ((int)Commands.Ok + (int)Commands.Save);
-      });
-      waitHandle.Set();
+          if (d[0] < 0x80)
+          {
+            lock (incomingPackets)
+              incomingPackets.Add((byte[])d.Clone());
+            return null;
+          }
+          return d[0] == ((int)Commands.Ok + (int)Commands.Save);
+        });
+      }
+      finally
+      {
+        waitHandle.Set();
+      }
       if (!ok)
         log.Error($"Command failed.");
 
@@ -401,16 +461,24 @@ namespace Zendeza.Services.EvolutionClient
         return false;
       }
       waitHandle.Reset();
-      bool ok = stream.SendCommand((byte)Commands.Save, Name, (d) =>
+      bool ok;
+      try
       {
-        if (d[0] < 0x80)
+        ok = stream.SendCommand((byte)Commands.Save, Name, (d) =>
         {
-          incomingPackets.Add((byte[])d.Clone());
-          return null;
-        }
-        return d[0] == ((int)Commands.Ok + (int)Commands.Save);
-      });
-      waitHandle.Set();
+          if (d[0] < 0x80)
+          {
+            lock (incomingPackets)
+              incomingPackets.Add((byte[])d.Clone());
+            return null;
+          }
+          return d[0] == ((int)Commands.Ok + (int)Commands.Save);
+        });
+      }
+      finally
+      {
+        waitHandle.Set();
+      }
       if (!ok) log.Error($"Command failed.");
       log.Trace("End");
       return ok;
@@ -428,14 +496,24 @@ namespace Zendeza.Services.EvolutionClient
           {
             byte[] data = new byte[100];
             stream.Read(data, 0, 100);
-            incomingPackets.Add(data);
+            lock (incomingPackets)
+              incomingPackets.Add(data);
           }
         }
         else
         {
-          if (incomingPackets.Count > 0)
+          byte[] packet = null;
+          lock (incomingPackets)
           {
-            switch (incomingPackets[0][0])
+            if (incomingPackets.Count > 0)
+            {
+              packet = incomingPackets[0];
+              incomingPackets.RemoveAt(0);
+            }
+          }
+          if (packet != null)
+          {
+            switch (packet[0])
             {
               case (byte)Commands.ReopenTrace:
                 {
@@ -446,7 +524,6 @@ namespace Zendeza.Services.EvolutionClient
               default:
                 break;
             }
-            incomingPackets.RemoveAt(0);
           }
         }
         Thread.Sleep(250);

@@ -64,7 +64,7 @@ namespace Zendeza.Services.EvolutionClient
         NetworkStream stream;
         List<byte[]> incomingPackets = new List<byte[]>();
 
-        ManualResetEvent waitHandle = new ManualResetEvent(false);
+        ManualResetEvent waitHandle = new ManualResetEvent(true);
 
         public RemoteReviewSession(string name, string host, int port)
         {
@@ -104,12 +104,15 @@ namespace Zendeza.Services.EvolutionClient
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.Connect;
             }))
             {
+                stream.Close();
+                socket.Close();
+                socket = new TcpClient();
                 log.Error("Command failed.");
                 log.Trace("End");
                 return false;
@@ -133,17 +136,15 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var data = stream.GetData((byte)Commands.Open, Name, d =>
+            var data = RunCommand(() => stream.GetData((byte)Commands.Open, Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.Open;
-            });
-            waitHandle.Set();
+            }));
 
             if (data.Length == 0)
             {
@@ -188,17 +189,15 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendCommand((byte)Commands.OpenVideo, Name, d =>
+            var result = RunCommand(() => stream.SendCommand((byte)Commands.OpenVideo, Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.OpenVideo;
-            });
-            waitHandle.Set();
+            }));
             if (!result)
                 log.Error("Command failed.");
 
@@ -230,17 +229,15 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendCommand((byte)Commands.CloseVideo, Name, d =>
+            var result = RunCommand(() => stream.SendCommand((byte)Commands.CloseVideo, Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.CloseVideo;
-            });
-            waitHandle.Set();
+            }));
             if (!result)
                 log.Error("Command failed.");
 
@@ -258,26 +255,31 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendCommand((byte)Commands.Close, Name, d =>
+            var result = false;
+            try
             {
-                if (d[0] < (byte)Commands.Ok)
+                result = RunCommand(() => stream.SendCommand((byte)Commands.Close, Name, d =>
                 {
-                    incomingPackets.Add((byte[])d.Clone());
-                    return null;
-                }
-                else return d[0] == (byte)Commands.Ok + (byte)Commands.Close;
-            });
-            waitHandle.Set();
+                    if (d[0] < (byte)Commands.Ok)
+                    {
+                        lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
+                        return null;
+                    }
+                    else return d[0] == (byte)Commands.Ok + (byte)Commands.Close;
+                }));
+            }
+            finally
+            {
+                ExamID = null;
+                IsOpen = null;
+                IsVideoEnabled = null;
+                IsVisca1Enabled = null;
+                IsVisca2Enabled = null;
 
-            ExamID = null;
-            IsOpen = null;
-            IsVideoEnabled = null;
-            IsVisca1Enabled = null;
-            IsVisca2Enabled = null;
-
-            stream.Close();
-            socket.Close();
+                stream.Close();
+                socket.Close();
+                socket = new TcpClient();
+            }
 
             if (!result)
                 log.Error("Command failed.");
@@ -298,17 +300,15 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendData((byte)Commands.InsertNote, sample, 0u, note, Name, d =>
+            var result = RunCommand(() => stream.SendData((byte)Commands.InsertNote, sample, 0u, note, Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.InsertNote;
-            });
-            waitHandle.Set();
+            }));
             if (!result)
                 log.Error("Command failed.");
 
@@ -328,17 +328,15 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendData((byte)Commands.ModifyNote, oldSample, newSample, note, Name, d =>
+            var result = RunCommand(() => stream.SendData((byte)Commands.ModifyNote, oldSample, newSample, note, Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.ModifyNote;
-            });
-            waitHandle.Set();
+            }));
             if (!result)
                 log.Error("Command failed.");
 
@@ -358,17 +356,15 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendData((byte)Commands.DeleteNote, sample, 0u, "", Name, d =>
+            var result = RunCommand(() => stream.SendData((byte)Commands.DeleteNote, sample, 0u, "", Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.DeleteNote;
-            });
-            waitHandle.Set();
+            }));
             if (!result)
                 log.Error("Command failed.");
 
@@ -388,17 +384,15 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendData((byte)Commands.InsertFlag, sample, 0u, "", Name, d =>
+            var result = RunCommand(() => stream.SendData((byte)Commands.InsertFlag, sample, 0u, "", Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.InsertFlag;
-            });
-            waitHandle.Set();
+            }));
             if (!result)
                 log.Error("Command failed.");
 
@@ -418,17 +412,15 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendData((byte)Commands.ModifyFlag, oldSample, newSample, (left ? "0" : "1"), Name, d =>
+            var result = RunCommand(() => stream.SendData((byte)Commands.ModifyFlag, oldSample, newSample, (left ? "0" : "1"), Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.ModifyFlag;
-            });
-            waitHandle.Set();
+            }));
             if (!result)
                 log.Error("Command failed.");
 
@@ -448,17 +440,15 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendData((byte)Commands.DeleteFlag, (uint)(pair ? 1 : 0), sample, "", Name, d =>
+            var result = RunCommand(() => stream.SendData((byte)Commands.DeleteFlag, (uint)(pair ? 1 : 0), sample, "", Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.DeleteFlag;
-            });
-            waitHandle.Set();
+            }));
             if (!result)
                 log.Error("Command failed.");
 
@@ -478,17 +468,15 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendData((byte)Commands.InsertEventA, sample, 0u, "", Name, d =>
+            var result = RunCommand(() => stream.SendData((byte)Commands.InsertEventA, sample, 0u, "", Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.InsertEventA;
-            });
-            waitHandle.Set();
+            }));
             if (!result)
                 log.Error("Command failed.");
 
@@ -508,17 +496,15 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendData((byte)Commands.ModifyEventA, oldSample, newSample, (left ? "0" : "1"), Name, d =>
+            var result = RunCommand(() => stream.SendData((byte)Commands.ModifyEventA, oldSample, newSample, (left ? "0" : "1"), Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.ModifyEventA;
-            });
-            waitHandle.Set();
+            }));
             if (!result)
                 log.Error("Command failed.");
 
@@ -538,17 +524,15 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendData((byte)Commands.DeleteEventA, (uint)(pair ? 1 : 0), sample, "", Name, d =>
+            var result = RunCommand(() => stream.SendData((byte)Commands.DeleteEventA, (uint)(pair ? 1 : 0), sample, "", Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.DeleteEventA;
-            });
-            waitHandle.Set();
+            }));
             if (!result)
                 log.Error("Command failed.");
 
@@ -568,17 +552,15 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendData((byte)Commands.InsertEventB, sample, 0u, "", Name, d =>
+            var result = RunCommand(() => stream.SendData((byte)Commands.InsertEventB, sample, 0u, "", Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.InsertEventB;
-            });
-            waitHandle.Set();
+            }));
             if (!result)
                 log.Error("Command failed.");
 
@@ -598,17 +580,15 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendData((byte)Commands.ModifyEventB, oldSample, newSample, (left ? "0" : "1"), Name, d =>
+            var result = RunCommand(() => stream.SendData((byte)Commands.ModifyEventB, oldSample, newSample, (left ? "0" : "1"), Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.ModifyEventB;
-            });
-            waitHandle.Set();
+            }));
             if (!result)
                 log.Error("Command failed.");
 
@@ -628,17 +608,15 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendData((byte)Commands.DeleteEventB, (uint)(pair ? 1 : 0), sample, "", Name, d =>
+            var result = RunCommand(() => stream.SendData((byte)Commands.DeleteEventB, (uint)(pair ? 1 : 0), sample, "", Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.DeleteEventB;
-            });
-            waitHandle.Set();
+            }));
             if (!result)
                 log.Error("Command failed.");
 
@@ -658,17 +636,15 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendData((byte)Commands.InsertDigitalTrigger, sample, 0u, value, Name, d =>
+            var result = RunCommand(() => stream.SendData((byte)Commands.InsertDigitalTrigger, sample, 0u, value, Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.InsertDigitalTrigger;
-            });
-            waitHandle.Set();
+            }));
             if (!result)
                 log.Error("Command failed.");
 
@@ -688,23 +664,34 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            waitHandle.Reset();
-            var result = stream.SendData((byte)Commands.DeleteDigitalTrigger, sample, 0u, "", Name, d =>
+            var result = RunCommand(() => stream.SendData((byte)Commands.DeleteDigitalTrigger, sample, 0u, "", Name, d =>
             {
                 if (d[0] < (byte)Commands.Ok)
                 {
-                    incomingPackets.Add((byte[])d.Clone());
+                    lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
                     return null;
                 }
                 else return d[0] == (byte)Commands.Ok + (byte)Commands.DeleteDigitalTrigger;
-            });
-            waitHandle.Set();
+            }));
             if (!result)
                 log.Error("Command failed.");
 
             log.Trace("End");
 
             return result;
+        }
+
+        T RunCommand<T>(Func<T> command)
+        {
+            waitHandle.Reset();
+            try
+            {
+                return command();
+            }
+            finally
+            {
+                waitHandle.Set();
+            }
         }
 
         void ReceiveThread()
@@ -720,12 +707,21 @@ namespace Zendeza.Services.EvolutionClient
                     {
                         var incoming = new byte[100];
                         stream.Read(incoming, 0, 100);
-                        incomingPackets.Add(incoming);
+                        lock (incomingPackets) incomingPackets.Add(incoming);
                     }
                 }
-                else if (incomingPackets.Count > 0)
+                else
                 {
-                    switch (incomingPackets[0][0])
+                    byte[] packet = null;
+                    lock (incomingPackets)
+                    {
+                        if (incomingPackets.Count > 0)
+                        {
+                            packet = incomingPackets[0];
+                            incomingPackets.RemoveAt(0);
+                        }
+                    }
+                    switch (packet?[0])
                     {
                         case (byte)Commands.ReopenTrace:
                             log.Info("Received trace changed");
@@ -734,7 +730,6 @@ namespace Zendeza.Services.EvolutionClient
                         default:
                             break;
                     }
-                    incomingPackets.RemoveAt(0);
                 }
 
                 Thread.Sleep(250);
