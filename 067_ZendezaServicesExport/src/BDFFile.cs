@@ -155,6 +155,7 @@ namespace Zendeza.Services.Export
         /// <returns></returns>
         public bool StartWrite(string path)
         {
+            var opened = false;
             try
             {
                 if (_mode != FileAccess.ReadWrite)
@@ -163,6 +164,7 @@ namespace Zendeza.Services.Export
                 }
 
                 _stream = File.Open(path, FileMode.OpenOrCreate);//creates a stream with exclusive write access to an open or new file.
+                opened = true;
                 _mode = FileAccess.Write;
 
                 //header values are stored as simple char values
@@ -242,6 +244,12 @@ namespace Zendeza.Services.Export
             }
             catch
             {
+                if (opened)
+                {
+                    _stream.Dispose();
+                    _stream = null;
+                    _mode = FileAccess.ReadWrite;
+                }
                 return false;
             }
 
@@ -311,6 +319,11 @@ namespace Zendeza.Services.Export
                     throw new IndexOutOfRangeException("Number of signals in the passed data record doesn't match the number of signals.");
                 }
 
+                if (Enumerable.Range(0, data.Count).Any(s => data[s].Length != Signals[s].Samples))
+                {
+                    throw new IndexOutOfRangeException("The number of samples inside the passed data record doesn't match the samples for this signal.");
+                }
+
                 for (var signal = 0; signal < data.Count; signal++)
                 {
                     if (data[signal].Length != Signals[signal].Samples)
@@ -325,6 +338,7 @@ namespace Zendeza.Services.Export
                     }
                 }
 
+                offset = offset ?? dataRecords;
                 if (offset != null)
                 {//EDF+ files (sometimes referenced by CWA guidelines) require an annotation.
                     //While this method doesn't validate this signal exists, there is only one read path that reaches this part.
@@ -373,7 +387,7 @@ namespace Zendeza.Services.Export
             var success = true;
             foreach (var record in data)
             {
-                success = WriteDataRecord(record);
+                success = WriteDataRecord(record) && success;
             }
 
             return success;
@@ -422,6 +436,7 @@ namespace Zendeza.Services.Export
 
         public bool StartRead(string path)
         {
+            var opened = false;
             try
             {
                 if (_mode != FileAccess.ReadWrite)
@@ -431,6 +446,7 @@ namespace Zendeza.Services.Export
 
                 //we must retrieve all the header data so we know
                 _stream = File.Open(path, FileMode.Open);//creates a stream with exclusive access to a file
+                opened = true;
                 _mode = FileAccess.Read;
 
                 var data = new char[8];
@@ -566,6 +582,12 @@ namespace Zendeza.Services.Export
             catch (Exception e)
             {
                 LOG.Error(e);
+                if (opened)
+                {
+                    _stream.Dispose();
+                    _stream = null;
+                    _mode = FileAccess.ReadWrite;
+                }
                 return false;
             }
             return true;

@@ -184,11 +184,13 @@ namespace Zendeza.Services.Export
         /// <returns>False if failed, true if success</returns>
 		public bool StartWrite(string path)
 		{
+			bool opened = false;
 			try
 			{
                 if (_mode != FileAccess.ReadWrite) { throw new InvalidOperationException("The previous session must be terminated first."); }
 
                 _stream = File.Open(path, FileMode.OpenOrCreate);                
+                opened = true;
                 _mode = FileAccess.Write;
 
                 _stream.Write(Version.ToCharArray(), (byte)' ', offsetVERSION, lengthVERSION);
@@ -258,6 +260,7 @@ namespace Zendeza.Services.Export
 			}
 			catch
 			{
+                if (opened) { _stream.Close(); _stream = null; _mode = FileAccess.ReadWrite; }
 				return false;
 			}
 
@@ -290,6 +293,7 @@ namespace Zendeza.Services.Export
                 if (dataRecords == -1) { throw new InvalidOperationException("You must call StartWritingDataRecords first."); }
                 if (_mode != FileAccess.Write) { throw new InvalidOperationException("StartWrite must be called first."); }
                 if (data.Count != Signals.Count-1) { throw new IndexOutOfRangeException("Number of signals in the passed data record doesn't match the number of signals."); }
+                for (int i = 0; i < data.Count; i++) { if (data[i].Length != Signals[i].Samples) { throw new IndexOutOfRangeException("The number of samples inside the passed data record doesn't match the samples for this signal."); } }
                 for (int i = 0; i < data.Count; i++)
                 {
                     if (data[i].Length != Signals[i].Samples) { throw new IndexOutOfRangeException("The number of samples inside the passed data record doesn't match the samples for this signal."); }
@@ -299,6 +303,7 @@ namespace Zendeza.Services.Export
                         _stream.Write(currentvalue, 0, currentvalue.Length);
                     }
                 }
+                offset = offset ?? dataRecords;
                 if(offset != null)
                 {
                     for (int i = 0; i < _signals.Count; i++)
@@ -339,7 +344,7 @@ namespace Zendeza.Services.Export
             bool success = true;
             foreach (List<short[]> dataRecord in data)
             {
-                success = WriteDataRecord(dataRecord);
+                success = WriteDataRecord(dataRecord) && success;
             }
             return success;
         }
@@ -390,11 +395,13 @@ namespace Zendeza.Services.Export
         /// <returns>false if failed, true if success</returns>
 		public bool StartRead(string path)
 		{
+			bool opened = false;
 			try
 			{
                 if (_mode != FileAccess.ReadWrite) { throw new InvalidOperationException("The previous session must be terminated first."); }
 
                 _stream = File.Open(path, FileMode.Open);
+                opened = true;
                 _mode = FileAccess.Read;
 
                 char[] temp = new char[lengthVERSION];
@@ -530,6 +537,7 @@ namespace Zendeza.Services.Export
 			catch (Exception ex)
 			{
                 log.Error(ex);
+                if (opened) { _stream.Close(); _stream = null; _mode = FileAccess.ReadWrite; }
 				return false;
 			}
 			return true;
