@@ -96,7 +96,7 @@ namespace Zendeza.Services.Export
 		// Returns the estimated file size in bytes
 		public static UInt64 EstimateFileSize(int derivations,int samples)
 		{
-			return (UInt64)(offsetDATA+derivations*samples*8);
+			return (UInt64)(offsetDATA+(long)derivations*samples*8);
 		}
 		#endregion
 
@@ -333,8 +333,12 @@ namespace Zendeza.Services.Export
 				{
 					byte[] buffer = new byte[DerivationNumber*8];
 
-					stream.Seek(offsetDATA+(data.Count*8*sample),SeekOrigin.Begin);
-					stream.Read(buffer,0,buffer.Length);
+					stream.Seek(offsetDATA+((long)data.Count*8*sample),SeekOrigin.Begin);
+					if (stream.Read(buffer,0,buffer.Length)<buffer.Length)
+					{
+						_success = false;
+						break;
+					}
 
 					for(int derivation=0;derivation<data.Count;derivation++)
 					{
