@@ -71,7 +71,7 @@ namespace Zendeza.Services.Export
                     arr[j] = data[i, j];
                 }
 
-                result = Write(stream, arr, pad, offset + (i * width), width);
+                result &= Write(stream, arr, pad, offset + (i * width), width);
             }
             
             return result;
@@ -213,9 +213,10 @@ namespace Zendeza.Services.Export
             for (Int32 i = 0; i < count; i++)
             {
                 Byte[] arr = new Byte[width];
-                result = Read(stream, ref arr, offset + (i * width), width);
+                Boolean rowResult = Read(stream, ref arr, offset + (i * width), width);
+                result &= rowResult;
 
-                if (result)
+                if (rowResult)
                 {
                     for (Int32 j = 0; j < width; j++)
                     {
@@ -254,7 +255,18 @@ namespace Zendeza.Services.Export
             {
                 stream.Seek(offset, SeekOrigin.Begin);
                 var arr = new Byte[maxlen];
-                stream.Read(arr, 0, maxlen);
+                Int32 total = 0;
+                Int32 n;
+                while (total < maxlen && (n = stream.Read(arr, total, maxlen - total)) > 0)
+                {
+                    total += n;
+                }
+
+                if (total < maxlen)
+                {
+                    return false;
+                }
+
                 data = arr;
             }
             catch
