@@ -91,13 +91,13 @@ namespace Zendeza.Services.Reduction
             var eegFile = new FileInfo(sourceEegPath);
 
             SourceEegPath = sourceEegPath;
-            DestinationEegPath = Path.Combine(eegFile.DirectoryName, eegFile.Name.Replace(eegFile.Extension, "") + "." + Path.GetRandomFileName() + eegFile.Extension);
+            DestinationEegPath = Path.Combine(eegFile.DirectoryName, Path.GetFileNameWithoutExtension(eegFile.Name) + "." + Path.GetRandomFileName() + eegFile.Extension);
             DestinationEvtPath = Path.Combine(eegFile.DirectoryName, Path.GetRandomFileName());
 
             SourceEventPath = sourceEventPath;
             if (!string.IsNullOrWhiteSpace(sourceEventPath)){
                 var eventFile = new FileInfo(sourceEventPath);
-                DestinationEvtPath = Path.Combine(eventFile.DirectoryName, eventFile.Name.Replace(eventFile.Extension, "") + "." + Path.GetRandomFileName() + eventFile.Extension);
+                DestinationEvtPath = Path.Combine(eventFile.DirectoryName, Path.GetFileNameWithoutExtension(eventFile.Name) + "." + Path.GetRandomFileName() + eventFile.Extension);
             }
             SourceVideoPaths = videoPaths;
             RecordingBegin = recordingBegin;

@@ -42,7 +42,7 @@ namespace Zendeza.Services.Reduction
             var sourceFile = new FileInfo(Source.Source.LocalPath);
             if (!sourceFile.Exists)
                 throw VideoReducer.FileNotFound(Source.Source.LocalPath);
-            DestinationPath = Path.Combine(sourceFile.DirectoryName, sourceFile.Name.Replace(sourceFile.Extension, "") + "." + Path.GetRandomFileName() + sourceFile.Extension);
+            DestinationPath = Path.Combine(sourceFile.DirectoryName, Path.GetFileNameWithoutExtension(sourceFile.Name) + "." + Path.GetRandomFileName() + sourceFile.Extension);
         }
     }
 }
