@@ -122,7 +122,19 @@ namespace BravoRia
                     // if the cancellation requestion has come from the controller token, then stop the video reduction
                     if (token.IsCancellationRequested)
                     {
-                        smmT.Stop();
+                        // the native trimmer may not exist yet, so keep trying until the cut ends
+                        while (!cts.Token.IsCancellationRequested)
+                        {
+                            try
+                            {
+                                smmT.Stop();
+                                break;
+                            }
+                            catch (Exception)
+                            {
+                                System.Threading.Thread.Sleep(100);
+                            }
+                        }
                     }
                 }, cts.Token);
 

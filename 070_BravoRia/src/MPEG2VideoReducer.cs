@@ -80,8 +80,19 @@ namespace BravoRia
 						System.Threading.Thread.Sleep( 100 );
 					}
 					// The caller cancelled the reduction, so tell the trimmer to stop
-					if( token.IsCancellationRequested )
-						vTrimmer.Stop();
+					// the native trimmer may not exist yet, so keep trying until the cut ends
+					while( token.IsCancellationRequested && !cts.Token.IsCancellationRequested )
+					{
+						try
+						{
+							vTrimmer.Stop();
+							break;
+						}
+						catch( Exception )
+						{
+							System.Threading.Thread.Sleep( 100 );
+						}
+					}
 				}, cts.Token );
 				bool ret = vTrimmer.CutMpeg2( tempVideoPath, plan.DestinationPath, (int)from, (int)duration );
 				if( token.IsCancellationRequested ) return false;
