@@ -89,6 +89,7 @@ namespace BravoRia.Helpers
             try
             {
                 Progress = 0;
+                ErrorOccured = false;
 
                 // Only a failure to register this object as the callback aborts here; the
                 // remaining engine settings are applied without checking.
@@ -99,6 +100,7 @@ namespace BravoRia.Helpers
 
                 SetInputFile(videoSrc);
 
+                bool indexExisted = File.Exists(videoSrc + ".inx");
                 StartIndexing(videoSrc);
 
                 // If the .inx file already exists, StartIndexing has set Completed, so this wait
@@ -107,6 +109,10 @@ namespace BravoRia.Helpers
 
                 if (ErrorOccured)
                 {
+                    if (!indexExisted)
+                    {
+                        File.Delete(videoSrc + ".inx");
+                    }
                     return false;
                 }
 
@@ -135,6 +141,7 @@ namespace BravoRia.Helpers
         /// </summary>
         public void Stop()
         {
+            ErrorOccured = true;
             trimmer.Stop();
         }
 
@@ -324,7 +331,8 @@ namespace BravoRia.Helpers
             trimInfos[0].llStopPos = llend;
             // The module receives a single-entry list; the list structure is copied to unmanaged
             // memory, which is released right after SetValue returns.
-            trimlist.trim_list = Marshal.UnsafeAddrOfPinnedArrayElement(trimInfos, 0);
+            GCHandle trimHandle = GCHandle.Alloc(trimInfos, GCHandleType.Pinned);
+            trimlist.trim_list = trimHandle.AddrOfPinnedObject();
 
             IntPtr ptr = Marshal.AllocHGlobal(Marshal.SizeOf(trimlist));
             Marshal.StructureToPtr(trimlist, ptr, true);
@@ -349,6 +357,7 @@ namespace BravoRia.Helpers
 
             //「適用する」ボタンと同じ効果。設定済のデータをエンジン部に送る
             moduleConfig.CommitChanges(out val);            
+            trimHandle.Free();
         }
     }
 }
