@@ -57,13 +57,14 @@ namespace BravoRia
 
 			try
 			{
-				tempVideoPath = Path.ChangeExtension( plan.Source.Source.LocalPath, "mpg" );
+				string copyPath = Path.ChangeExtension( plan.Source.Source.LocalPath, "mpg" );
 
 				double from = plan.Range.Min.Subtract( plan.Source.Begin ).TotalMilliseconds; // - Process source and save into destination
 				double duration = plan.Range.Max.Subtract( plan.Range.Min ).TotalMilliseconds;
 
 				// Create copy of video we want to trim into a temporary location, to avoid trimming same video file multiple times. Could probably be avoided if we used some other way of finding what directories are being used.
-				File.Copy( plan.Source.Source.LocalPath, tempVideoPath );
+				File.Copy( plan.Source.Source.LocalPath, copyPath );
+				tempVideoPath = copyPath;
 
 				SMMVideoTrimmer vTrimmer = new SMMVideoTrimmer();
 				System.Threading.Tasks.Task.Run( () =>
