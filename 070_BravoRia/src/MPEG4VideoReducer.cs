@@ -62,7 +62,7 @@ namespace BravoRia
 
 			DiviCutMp4.DiviCutMp4_Progress progressFunc = a =>
 				{
-					return true;
+					return !token.IsCancellationRequested;
 				};
 
 			try
