@@ -92,6 +92,28 @@ namespace Zendeza.Tests.Controls
         }
 
         [Fact]
+        public void ALineAddedAfterDeletingAMiddleGroupGoesToTheEndOfItsGroup()
+        {
+            var m = Montage("a1", "b1,b2", "c1");
+
+            m.DeleteGroup(1);
+            m.AddNewLineToGroup(1);
+
+            Assert.Equal("0:a:a1 1:c:c1 2:c:new", Layout(m));
+        }
+
+        [Fact]
+        public void TheFirstMontageCanBeMovedToTheFirstPosition()
+        {
+            var montages = Enumerable.Range(0, 3).Select(i => new Montage { Name = "m" + i, MontageType = MontageType.System, OrderNumber = i }).ToList();
+
+            montages.MoveMontage(0, montages[0]);
+
+            Assert.Equal(new[] { "m0", "m1", "m2" }, montages.Select(m => m.Name));
+            Assert.Equal(new[] { 0, 1, 2 }, montages.Select(m => m.OrderNumber));
+        }
+
+        [Fact]
         public void ALineAddedInTheEditorShowsItsSignalOnTheNextPage()
         {
             using (var f = PanelJobsTests.Open())

@@ -41,6 +41,13 @@ namespace Zendeza.Tests.Controls
         }
 
         [Fact]
+        public void SamplePositionKeepsTheFractionOfAPixel()
+        {
+            // 1001 samples over 100 px: one sample every 0.1 px
+            Assert.Equal(0.5, 5.SampleToPosition(100, 1001), 9);
+        }
+
+        [Fact]
         public void DegeneratePagesMapToTheOrigin()
         {
             Assert.Equal(Begin, 500.0.PositionToDateTime(Begin, Length, 0));
@@ -116,6 +123,14 @@ namespace Zendeza.Tests.Controls
             Assert.Equal(new[] { 2.0 / 5, 3.0 / 5 }, groups[1].LineProperties.Select(l => l.Offset));
             Assert.Equal(new[] { 4, 5 }, groups[2].LineProperties.Select(l => l.Index));
             Assert.Equal(4, groups.TotalNumberOfBaselines());
+        }
+
+        [Fact]
+        public void ZoomFromTheFirstTraceHasABaselineDistance()
+        {
+            var groups = Lines(0, 0, 0, 0).InitializeZoomOffsetGroups(2, 0);
+
+            Assert.Equal(1.0 / 5, groups.BaselineDistanceRelative(), 9);
         }
 
         [Fact]

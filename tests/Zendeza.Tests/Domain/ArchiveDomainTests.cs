@@ -22,6 +22,17 @@ namespace Zendeza.Tests.Domain
         }
 
         [Fact]
+        public void ResourcePasswordWithSemicolonStaysOneValue()
+        {
+            foreach (var provider in new[] { "SQL", "MySql" })
+            {
+                var resource = new Resource { Provider = provider, ServerName = "srv", DatabaseName = "db", User = "reader", Password = "pa;ss=1", UseSqlAuthentication = true };
+                var parsed = new System.Data.Common.DbConnectionStringBuilder { ConnectionString = resource.ConnectionString };
+                Assert.Equal(("reader", "pa;ss=1"), (parsed["User ID"], parsed["Password"]));
+            }
+        }
+
+        [Fact]
         public void PatientRelativeFolder()
         {
             var patient = Patient.CreateNew();

@@ -96,6 +96,25 @@ namespace Zendeza.Tests.Domain
         }
 
         [Fact]
+        public void AnalyserProtocolWithABandlessTrendIsArranged()
+        {
+            var bsr = new AnalyserTrendDefinition
+            {
+                ID = Guid.NewGuid(), Name = "BSR", TrendType = AnalyserTrendType.BsrMean,
+                Channel = new AnalyserChannel(1, 2) { ID = Guid.NewGuid() },
+                CalculationParameters = new AnalyserCalculationParameters { EpochFft = TimeSpan.FromSeconds(60), BsrThreshold = 5 },
+            };
+            var cell = new AnalyserCellDefinition { ID = Guid.NewGuid(), TrendDefinitions = new List<AnalyserTrendDefinition> { bsr }, IndexDefinitions = new List<AnalyserIndexDefinition>() };
+            var protocol = new AnalyserProtocol { ID = Guid.NewGuid(), Name = "P", CellDefinitions = { cell } };
+
+            protocol.ArrangeChannelDefinitions();
+            protocol.ArrangeFrequencyBandsDefinitions();
+
+            Assert.Empty(protocol.AllFrequencyBands);
+            Assert.NotNull(bsr.Channel);
+        }
+
+        [Fact]
         public void AbsoluteAndRelativeTimeOverSections()
         {
             var start = new DateTime(2024, 1, 1, 10, 0, 0);

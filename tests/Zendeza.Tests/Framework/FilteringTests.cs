@@ -72,5 +72,32 @@ namespace Zendeza.Tests.Framework
             // Only settled samples are left: the offset (100) is mostly gone from the very first ones.
             Assert.All(output, line => Assert.True(Math.Abs(line.Take(Fs / 10).Average()) < 20));
         }
+
+        [Fact]
+        public void IirLowPassFiltersOneSampleBlocks()
+        {
+            var bySample = new IirLowPass(Fs, 30);
+            var byBlock = new IirLowPass(Fs, 30);
+            var x = Signal(8, 5, 12);
+            Assert.Equal(x.Select(bySample.ProcessSample).ToArray(), x.Select(v => byBlock.ProcessSamples(new[] { v })[0]).ToArray());
+        }
+
+        [Fact]
+        public void NotchFiltersOneSampleBlocks()
+        {
+            var bySample = new NotchFilter(Fs, 50) { Enabled = true };
+            var byBlock = new NotchFilter(Fs, 50) { Enabled = true };
+            var x = Signal(8, 5, 50);
+            Assert.Equal(x.Select(bySample.ProcessSample).ToArray(), x.Select(v => byBlock.ProcessSamples(new[] { v })[0]).ToArray());
+        }
+
+        [Fact]
+        public void KaiserHighPassWithoutLowPassKeepsThePassBand()
+        {
+            var bank = new FilterBank();
+            bank.Initialize(new FilterBankSetting(Fs, FilterType.KaiserFir, 0, 10, 50, NotchType.Iir, false));
+            var y = bank.Process(Signal(6 * Fs, 50, 40));
+            Assert.InRange(Amplitude(y, 2 * Fs, 40), 9, 11);
+        }
     }
 }

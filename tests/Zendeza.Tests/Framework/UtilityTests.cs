@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Threading;
 using Xunit;
 using Zendeza.Framework.Utility;
 using Zendeza.Framework.Utility.Services;
@@ -39,6 +40,31 @@ namespace Zendeza.Tests.Framework
             Assert.True(IocServiceContainer.HasService<CountingService>(7));
             IocServiceContainer.UnregisterService<CountingService>(7);
             Assert.Null(IocServiceContainer.GetService<CountingService>(7));
+        }
+
+        public class SlowStartService : ServiceBase
+        {
+            public int Starts;
+            public readonly ManualResetEventSlim Release = new ManualResetEventSlim();
+            protected override bool InternalStart() { Interlocked.Increment(ref Starts); Release.Wait(); return true; }
+        }
+
+        [Fact]
+        public void TwoThreadsStartingTheServiceStartItOnce()
+        {
+            var service = new SlowStartService();
+            service.Register<SlowStartService>();
+            var first = new Thread(() => service.Start());
+            var second = new Thread(() => service.Start());
+            first.Start();
+            SpinWait.SpinUntil(() => service.Starts == 1);
+            second.Start();
+            SpinWait.SpinUntil(() => (second.ThreadState & ThreadState.WaitSleepJoin) != 0);
+            service.Release.Set();
+            first.Join();
+            second.Join();
+            service.Unregister();
+            Assert.Equal(1, service.Starts);
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Ansi)]

@@ -121,6 +121,45 @@ namespace Zendeza.Tests.Services
         }
 
         [Fact]
+        public void BdfAndEdfStartWriteCanBeRetriedAfterItFailed()
+        {
+            var bdf = new BDFFile { Signals = new List<BDFSignal> { new BDFSignal { Label = "Fp1", Samples = 4 } } };
+            var edf = new EDFFile { Signals = new List<EDFSignal> { new EDFSignal { Label = "Fp1", Samples = 4 } } };
+
+            Assert.False(bdf.StartWrite(Path.Combine(dir, "retry.bdf")));
+            Assert.False(edf.StartWrite(Path.Combine(dir, "retry.edf")));
+            bdf.RecordingDateTime = edf.RecordingDateTime = Start;
+
+            Assert.True(bdf.StartWrite(Path.Combine(dir, "retry.bdf")) && bdf.EndWrite());
+            Assert.True(edf.StartWrite(Path.Combine(dir, "retry.edf")) && edf.EndWrite());
+        }
+
+        [Fact]
+        public void BdfAndEdfWriteDataRecordsWritesWholeRecordsWithTheirAnnotation()
+        {
+            var bdfPath = Path.Combine(dir, "records.bdf");
+            var edfPath = Path.Combine(dir, "records.edf");
+            var bdf = new BDFFile { RecordingDateTime = Start, Signals = new List<BDFSignal> { new BDFSignal { Label = "Fp1", Samples = 4 } } };
+            var edf = new EDFFile { RecordingDateTime = Start, Signals = new List<EDFSignal> { new EDFSignal { Label = "Fp1", Samples = 4 } } };
+            Assert.True(bdf.StartWrite(bdfPath) && bdf.StartWriteDataRecords());
+            Assert.True(edf.StartWrite(edfPath) && edf.StartWriteDataRecords());
+
+            // a record of a wrong length is refused whole, and the batch reports it
+            Assert.False(bdf.WriteDataRecords(new List<List<int[]>> { new List<int[]> { new int[3] }, new List<int[]> { new[] { 1, 2, 3, 4 } } }));
+            Assert.False(edf.WriteDataRecords(new List<List<short[]>> { new List<short[]> { new short[3] }, new List<short[]> { new short[] { 1, 2, 3, 4 } } }));
+            Assert.True(bdf.WriteDataRecords(new List<List<int[]>> { new List<int[]> { new[] { 5, 6, 7, 8 } } }));
+            Assert.True(edf.WriteDataRecords(new List<List<short[]>> { new List<short[]> { new short[] { 5, 6, 7, 8 } } }));
+            Assert.True(bdf.EndWriteDataRecords() && bdf.EndWrite() && edf.EndWriteDataRecords() && edf.EndWrite());
+
+            var bdfFile = File.ReadAllBytes(bdfPath);
+            var edfFile = File.ReadAllBytes(edfPath);
+            Assert.Equal(768 + 2 * (4 * 3 + 60 * 3), bdfFile.Length);
+            Assert.Equal(768 + 2 * (4 * 2 + 60 * 2), edfFile.Length);
+            Assert.Equal("+1\u0014\u0014", Encoding.ASCII.GetString(bdfFile, 768 + 192 + 12, 4));
+            Assert.Equal("+1\u0014\u0014", Encoding.ASCII.GetString(edfFile, 768 + 128 + 8, 4));
+        }
+
+        [Fact]
         public void AsciiHasHeaderLabelsAndValues()
         {
             var path = Path.Combine(dir, "exam.txt");
@@ -152,6 +191,12 @@ namespace Zendeza.Tests.Services
                 Assert.Equal(new[] { "Text", "early", "late" }, rows.Select(r => r[4]));
             }
             Assert.Equal(2ul, ExportService.EstimateEventFile(new EventExportArguments { Service = service, Intervals = Both }).NumberOfSamples);
+        }
+
+        [Fact]
+        public void ExchangeFileSizeOfTenHoursOf64DerivationsDoesNotOverflow()
+        {
+            Assert.Equal(20613UL + 64UL * 256 * 36000 * 8, ExchangeFileStream.EstimateFileSize(64, 256 * 36000));
         }
 
         [Fact]

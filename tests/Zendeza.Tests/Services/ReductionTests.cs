@@ -81,6 +81,19 @@ namespace Zendeza.Tests.Services
         }
 
         [Fact]
+        public void VideoPlanNamesTheCutOfAVideoWithoutExtensionBesideIt()
+        {
+            var path = Path.Combine(TraceFixture.NewDir(), "video");
+            File.WriteAllBytes(path, new byte[1]);
+            var video = new VideoInfo(Start, TimeSpan.FromSeconds(2), 1);
+            video.Connect(new Uri(path));
+
+            var plan = new VideoPlan(video, new Range<DateTime>(Start, Start.AddSeconds(1)));
+
+            Assert.StartsWith(path + ".", plan.DestinationPath);
+        }
+
+        [Fact]
         public async Task PlanningAndReductionErrorsKeepTheirCodes()
         {
             var (eeg, evt) = Exam();

@@ -22,6 +22,19 @@ namespace Zendeza.Tests.Archive.Core
         }
 
         [Fact]
+        public void Logged_user_not_yet_in_the_archive_is_stored_as_external_doctor()
+        {
+            var service = ArchiveDb.Service;
+            var resource = ArchiveDb.Main;
+            var lastName = "User " + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+            var id = service.GetDocTechIdFromLoggedUser(resource, "Paolo", lastName, false, true);
+
+            var stored = service.GetAllDoctorTechnicians(resource).Single(d => d.LastName == lastName);
+            Assert.Equal((id, true, false), (stored.ID, stored.IsDoctor, stored.IsInternal));
+        }
+
+        [Fact]
         public void Patient_is_added_read_modified_and_deleted()
         {
             var service = ArchiveDb.Service;

@@ -11,6 +11,7 @@ using Zendeza.Data.Event;
 using Zendeza.Domain.ComplexTypes;
 using Zendeza.Domain.Core.Common.Types;
 using Zendeza.Infrastructure.EegCommon;
+using Zendeza.Controls.ErpManager.ViewModel;
 using Zendeza.Controls.Export.ViewModel;
 using Zendeza.Controls.Measure.Messages;
 using Zendeza.Controls.Measure.ViewModel;
@@ -24,6 +25,8 @@ using Zendeza.Framework.Utility;
 using Zendeza.Infrastructure.EegCommon.Events;
 using Zendeza.Services.Eeg.Event;
 using Zendeza.Services.Dto.Types;
+using Zendeza.Services.Settings;
+using Zendeza.Services.Settings.Objects;
 using Zendeza.Services.Eeg.ComplexType;
 using Zendeza.Tests.Data.Eeg;
 using Zendeza.Tests.Services.EegReviewX;
@@ -104,6 +107,21 @@ namespace Zendeza.Tests.Controls.Panels1
                 vm.UnregisterMessages();
 
                 Assert.EndsWith("[-3200, 3200]", vm.CustomRanges[0].Item1);
+            }
+        }
+
+        [Fact]
+        public void DataAverageSettingsAreSavedWhenTheStoredMasterGainIsNotOffered()
+        {
+            using (var f = Open())
+            {
+                var settings = IocServiceContainer.GetService<ISettingsService>();
+                settings.SetSetting(new DataAverageSettings { MasterGain = 15m });
+                var vm = new DataAverageViewModel(1, 1, null) { AnalysisTitle = "ERP" };
+
+                vm.SaveSettings();
+
+                Assert.Equal("ERP", settings.GetSetting<DataAverageSettings>().AnalysisTitle);
             }
         }
 

@@ -68,6 +68,32 @@ namespace Zendeza.Tests.Data.Analyser
         }
 
         [Fact]
+        public void SavedIndexIsReadBackWithItsTrend()
+        {
+            var path = Path.Combine(dir, "analyserSetup.prg");
+            var protocol = Protocol();
+            var cell = protocol.CellDefinitions[0];
+            var trend = cell.TrendDefinitions[0];
+            var index = new AnalyserIndexDefinition { ID = Guid.NewGuid(), Name = "Ratio", K = 1m, TrendA = trend, TrendAId = trend.ID, EntityStatus = EntityStatus.New };
+            cell.IndexDefinitions.Add(index);
+            using (var context = new AnalyserSettingsContext4(path))
+            {
+                context.AnalyserProtocols = new List<AnalyserProtocol> { protocol };
+                context.AnalyserTrendDefinitions = new List<AnalyserTrendDefinition> { trend };
+                context.AnalyserChannels = new List<AnalyserChannel> { trend.Channel };
+                context.AnalyserFrequencyBands = new List<FrequencyBand> { trend.CalculationParameters.FrequencyBand };
+                context.AnalyserIndexDefinitions = new List<AnalyserIndexDefinition> { index };
+                context.AnalyserAlarms = new List<AnalyserAlarmDefinition> { cell.Alarm };
+                context.SaveChanges();
+            }
+
+            using (var unitOfWork = new AnalyserSettingsUnitOfWork(path))
+            {
+                Assert.Equal("Alpha power", unitOfWork.AnalyserIndexDefinitionRepository.GetAll().Single().TrendA?.Name);
+            }
+        }
+
+        [Fact]
         public void AnalyserDataIsAppendedAndReadByInterval()
         {
             var path = Path.Combine(dir, "ext_temp.fft");

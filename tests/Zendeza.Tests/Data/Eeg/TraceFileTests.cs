@@ -291,5 +291,105 @@ namespace Zendeza.Tests.Data.Eeg
                 Assert.Equal(32768 + (int)Math.Round(TraceFixture.Value(1, 100) / TraceFixture.Lsb), raw[1][0]);
             }
         }
+
+        [Fact]
+        public void FullSectionTableKeepsItsLastSection()
+        {
+            var path = TraceFixture.Create(TraceFixture.NewDir());
+            var header = ReadHeader(path);
+            using (var stream = new SafeStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
+                stream.SafeWrite(header.DescReduction.Offset, Enumerable.Range(1, 100).SelectMany(i => new[] { (uint)i * 1000, (uint)i * 10 }).SelectMany(BitConverter.GetBytes).ToArray(), 800);
+
+            using (var context = new EegFileContext4(path))
+            {
+                Assert.Equal(101, context.Sections.Count);
+                Assert.Equal(TraceFixture.Start.AddTicks(100000 * TimeSpan.TicksPerSecond / TraceFixture.Fs), context.Sections.Last().StartTime);
+            }
+        }
+
+        [Fact]
+        public void TraceOpensWithTwoVideosWithoutNumber()
+        {
+            var dir = TraceFixture.NewDir();
+            var path = TraceFixture.Create(dir);
+            using (var context = new EegFileContext4(path, new[] { Path.Combine(dir, "a.avi"), Path.Combine(dir, "b.avi") }))
+                Assert.Equal(2, context.Sections.Count);
+        }
+
+        [Fact]
+        public void NoteAddedToLoadedNotesGetsItsOwnId()
+        {
+            var path = TraceFixture.Create(TraceFixture.NewDir());
+            With(path, context =>
+            {
+                new InternalEventRepository(context).Add(new EventMarker(EventMarkerDefinitionPredefined.DefinitionNote, TraceFixture.Start.AddSeconds(1), "first"));
+                context.SaveChanges();
+            });
+            With(path, context =>
+            {
+                new InternalEventRepository(context).Add(new EventMarker(EventMarkerDefinitionPredefined.DefinitionNote, TraceFixture.Start.AddSeconds(1.5), "second"));
+                context.SaveChanges();
+                Assert.Equal(2, context.EventMarkers.Select(e => e.ID).Distinct().Count());
+            });
+        }
+
+        [Fact]
+        public void NoteMovedOutOfTheSectionsLeavesNoStaleRecord()
+        {
+            var path = TraceFixture.Create(TraceFixture.NewDir());
+            With(path, context =>
+            {
+                var repository = new InternalEventRepository(context);
+                repository.Add(new EventMarker(EventMarkerDefinitionPredefined.DefinitionNote, TraceFixture.Start.AddSeconds(1), "first"));
+                repository.Add(new EventMarker(EventMarkerDefinitionPredefined.DefinitionNote, TraceFixture.Start.AddSeconds(1.5), "second"));
+                context.SaveChanges();
+            });
+            using (var context = new EegFileContext4(path, null, FileOpenMode.Edit))
+            {
+                var first = context.EventMarkers.Single(e => e.Text == "first");
+                first.Begin = TraceFixture.Start.AddSeconds(30);
+                first.EntityStatus = EntityStatus.Modified;
+                context.SaveChanges();
+            }
+            using (var context = new EegFileContext4(path))
+                Assert.Equal(new[] { "second" }, context.EventMarkers.Select(e => e.Text));
+        }
+
+        [Fact]
+        public void VideoBeginningOutsideTheSectionsDoesNotHideTheNextVideos()
+        {
+            var path = TraceFixture.Create(TraceFixture.NewDir());
+            using (var context = new EegFileContext4(path, null, FileOpenMode.Edit))
+            {
+                foreach (var v in new[] { new VideoInfo(TraceFixture.Start.AddSeconds(1), TimeSpan.FromSeconds(1), 1), new VideoInfo(TraceFixture.Start.AddSeconds(30), TimeSpan.FromSeconds(1), 2), new VideoInfo(TraceFixture.SecondSection.AddSeconds(1), TimeSpan.FromSeconds(1), 3) })
+                {
+                    v.EntityStatus = EntityStatus.New;
+                    context.Videos.Add(v);
+                }
+                context.SaveChanges();
+            }
+            using (var context = new EegFileContext4(path))
+                Assert.Equal(new long[] { 1, 3 }, context.Videos.Select(v => v.VideoNumber));
+        }
+
+        [Fact]
+        public void ArchivedMontagesBeyondTheMaximumDoNotOverwriteTheBrainImage()
+        {
+            var path = TraceFixture.Create(TraceFixture.NewDir());
+            var jpeg = new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3 };
+            With(path, context =>
+            {
+                new BrainImageRepository(context).Update(new BrainImage { ImageData = jpeg, FrameRatioX = 1, FrameRatioY = 1 });
+                context.SaveChanges();
+            });
+            With(path, context =>
+            {
+                var repository = new ArchivedMontageRepository(context);
+                for (int i = 0; i < 31; i++)
+                    repository.Add(new Montage { Name = "M" + i, BaseTime = new BaseTime(TimeSpan.FromSeconds(10)), MasterGain = 50, OrderNumber = i });
+                context.SaveChanges();
+            });
+            With(path, context => Assert.Equal(jpeg, context.BrainImage.ImageData.Take(jpeg.Length)), FileOpenMode.ReadOnly);
+        }
     }
 }

@@ -4,10 +4,12 @@ using System.IO;
 using System.Linq;
 using Xunit;
 using Zendeza.Data.Eeg4;
+using Zendeza.Data.Eeg4.Structures;
 using Zendeza.Data.Exam;
 using Zendeza.Domain.ComplexTypes;
 using Zendeza.Domain.Core.Common.Types;
 using Zendeza.Domain.Entities;
+using Zendeza.Framework.Utility;
 using Zendeza.Tests.Data.Eeg;
 
 namespace Zendeza.Tests.Data.Exam
@@ -79,6 +81,26 @@ namespace Zendeza.Tests.Data.Exam
             });
 
             Assert.Empty(Use(visit, FileOpenMode.ReadOnly, u => u.ArchivedMontageRepository.GetAll()));
+        }
+
+        [Fact]
+        public void TraceWithoutChannelsStillTakesTheSavedEventFile()
+        {
+            var path = TraceFixture.Create(TraceFixture.NewDir());
+            using (var stream = new SafeStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
+            {
+                var helper = new SerializationHelper<Header4>(stream);
+                var header = helper.SafeRead(0);
+                header.Channels = 0;
+                helper.SafeWrite(header, 0);
+            }
+            var visit = Visit(path);
+            Use(visit, FileOpenMode.ReadOnly, u =>
+            {
+                var exam = visit.ExamFiles[0];
+                u.UpdateEventContext(exam, Path.ChangeExtension(path, ".evt"), exam.PathFileEvents);
+                return 0;
+            });
         }
     }
 }

@@ -118,6 +118,67 @@ namespace Zendeza.Tests.Services
         }
 
         [Fact]
+        public void CfmAndSignalOfAGroupSkipOnlyTheElectrodeMissingFromTheData()
+        {
+            var fp1 = Eeg(1, "Fp1");
+            var fp2 = Eeg(2, "Fp2");
+            var data = RawDataConverter.MakeElectrodeData(new List<Electrode> { fp2 }, new List<double[]> { Sine(10, 4 * Fs) });
+            AnalyserTrendData Run(AnalyserTrendType type) => AnalyserProcessor.GetAnalyserTrendProcessor(new AnalyserTrendDefinition
+            {
+                ID = Guid.NewGuid(), TrendType = type,
+                Channel = new AnalyserChannel(new List<Electrode> { fp1, fp2 }, "all") { IsPresent = true },
+                CalculationParameters = new AnalyserCalculationParameters { EpochFft = TimeSpan.FromSeconds(2), ReferenceType = ReferenceType.G2, CfmThreshold = 300 }
+            }, TimeSpan.FromSeconds(4), null, 50).Process(data);
+
+            var cfm = Run(AnalyserTrendType.Cfm).Values[0];
+
+            Assert.InRange(cfm[0], 190, 201);
+            Assert.InRange(cfm[1], 190, 201);
+            Assert.InRange(Run(AnalyserTrendType.SignalValueMax).Values[0][0], 50, 101);
+        }
+
+        [Fact]
+        public void TachogramOfABlockShorterThanTwoSecondsIsZero()
+        {
+            var ecg = Eeg(1, "ECG");
+            var data = RawDataConverter.MakeElectrodeData(new List<Electrode> { ecg }, new List<double[]> { Sine(1, Fs) });
+            double Run(AnalyserTrendType type) => AnalyserProcessor.GetAnalyserTrendProcessor(new AnalyserTrendDefinition
+            {
+                ID = Guid.NewGuid(), TrendType = type, Channel = new AnalyserChannel(ecg) { IsPresent = true },
+                CalculationParameters = new AnalyserCalculationParameters { EpochFft = TimeSpan.FromSeconds(2), ReferenceType = ReferenceType.G2 }
+            }, TimeSpan.FromSeconds(1), null, 50).Process(data).Values[0][0];
+
+            Assert.Equal(0, Run(AnalyserTrendType.TachogramMean_bpm));
+            Assert.Equal(0, Run(AnalyserTrendType.TachogramMin_sec));
+        }
+
+        [Fact]
+        public void SourceDerivationSkipsAWeightOfAnElectrodeThatIsNotRecorded()
+        {
+            var fp1 = Eeg(1, "Fp1");
+            var fp2 = Eeg(2, "Fp2");
+            var reference = new Electrode { ID = 4, Active = false, Type = ElectrodeType.NotPresent };
+            var matrix = new SrcMatrix { ID = Guid.NewGuid(), Lines = new List<SrcMatrixLine>
+            {
+                new SrcMatrixLine(1) { ElectrodeID = 1, MatrixWeights = new List<WeighedElectrode> { new WeighedElectrode(1, 1), new WeighedElectrode(2, -0.5f), new WeighedElectrode(9, -0.5f) } }
+            } };
+            var line = new MontageLine();
+            line.Connect(reference, fp1, ReferenceType.SRC);
+            var montage = new Montage { ReferenceType = ReferenceType.SRC };
+            montage.MontageLines.Add(line);
+            var mounter = new LineMounter();
+            mounter.InitializeMatrixes(new List<SrcMatrix> { matrix });
+            ReferenceCalculator.InitializeMatrixes(new List<SrcMatrix> { matrix });
+            var data = new List<double[]> { new[] { 10.0, 10 }, new[] { 30.0, 30 } };
+
+            var lines = mounter.Process(montage, matrix.ID, data, new List<Electrode> { fp1, fp2 });
+            var src = ReferenceCalculator.ProcessReference(ReferenceType.SRC, RawDataConverter.MakeElectrodeData(new List<Electrode> { fp1, fp2 }, data), matrix.ID);
+
+            Assert.Equal(-5.0, lines[0][0]);
+            Assert.Equal(new[] { -5.0, -5 }, src[0].Data);
+        }
+
+        [Fact]
         public void LineMounterMountsBipolarReferentialAndGeneratedMarkerLines()
         {
             var fp1 = Eeg(1, "Fp1");

@@ -2,12 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Xunit;
 using Zendeza.Data.Event;
+using Zendeza.Domain;
 using Zendeza.Domain.Entities;
 using Zendeza.Domain.Types;
 using Zendeza.EegReviewX.Services;
+using Zendeza.EegReviewX.Services.DirectServices;
 using Zendeza.Infrastructure.EegCommon.Events;
+using Zendeza.Services.Settings.Objects;
 using Zendeza.Tests.Data.Eeg;
 
 namespace Zendeza.Tests.Services.EegReviewX
@@ -80,6 +84,53 @@ namespace Zendeza.Tests.Services.EegReviewX
                 var reread = f.Service.GetMontageService(1).GetAllMontages().Single(m => m.MontageType == MontageType.Archived);
                 Assert.Equal(150m, reread.MasterGain);
                 Assert.All(reread.MontageLines.Where(l => l.IsLinkedToMasterGain), l => Assert.Equal(150m, l.Gain));
+            }
+        }
+
+        [Fact]
+        public void EventOnAllLinesIsListedForTheMontage()
+        {
+            using (var f = new ExamFixture())
+            {
+                f.Service.CreateMontageAndTraceDataService(1);
+                var raw = f.Service.GetMontageService(1).GetAllMontages().First(m => m.MontageType == MontageType.Raw);
+                f.Service.EventService.AddEvent(new EventMarker(EventMarkerDefinitionPredefined.DefinitionEyesOpen, TraceFixture.Start.AddSeconds(1), "open")
+                    { InvNotInvElectrodeIDs = Globals.DerivationAll });
+                Assert.Equal(new[] { "open" }, f.Service.EventService.GetEventsByInterval(raw.ID, TraceFixture.Start, TimeSpan.FromSeconds(30)).Select(e => e.Text));
+            }
+        }
+
+        [Fact]
+        public void FrequencyMapAtHalfHertzResolutionGivesTheBandPowers()
+        {
+            using (var f = new ExamFixture())
+            {
+                f.Service.CreateMontageAndTraceDataService(1);
+                f.Service.ConnectService.GetConnect().ActiveElectrodes.ForEach(e => e.IsInMap = true);
+                var map = new MapService(f.Service, 1);
+                map.InitializeFrequencyMapFilters(new MapFrequencySettings());
+                var bands = map.CalculatePsdPowerInBandsAsync(
+                    new List<Tuple<DateTime, DateTime>> { Tuple.Create(TraceFixture.Start, TraceFixture.Start.AddSeconds(2)) },
+                    new List<Tuple<decimal, decimal>> { Tuple.Create(1m, 30m) }, 0.5m, ReferenceType.G2, Guid.Empty,
+                    false, false, null, CancellationToken.None).Result;
+                Assert.Equal(2, bands.Single().Length);
+                Assert.All(bands.Single(), p => Assert.True(p > 0 && !float.IsInfinity(p)));
+            }
+        }
+
+        [Fact]
+        public void ExportedMontageIsImportedWithItsLines()
+        {
+            using (var f = new ExamFixture())
+            {
+                f.Service.CreateMontageAndTraceDataService(1);
+                var raw = f.Service.GetMontageService(1).GetAllMontages().First(m => m.MontageType == MontageType.Raw);
+                var path = Path.Combine(f.Dir, "exported.mtg");
+                var service = new MontageImportExportService();
+                service.ExportMontage(path, raw);
+                var imported = service.ImportMontage(path);
+                Assert.Equal(raw.Name, imported.Name);
+                Assert.Equal(raw.MontageLines.Select(l => l.InvNotInvElectrodeIDs), imported.MontageLines.Select(l => l.InvNotInvElectrodeIDs));
             }
         }
 
