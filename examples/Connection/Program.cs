@@ -1,4 +1,4 @@
-// Example of the connection dialogs (012): opens the acquisition setup dialog with its view model through a
+// Example of the connection dialogs (Zendeza.Controls.Connection): opens the acquisition setup dialog with its view model through a
 // dialog service, as the EEG window opens its setup dialogs; its "Add new connect" opens the connect setup dialog.
 using System;
 using System.Windows;

@@ -1,4 +1,4 @@
-// Stand-in for Microsoft Expression Encoder 4 (MediaItem, Job; not served as a package). Only the members 070
+// Stand-in for Microsoft Expression Encoder 4 (MediaItem, Job; not served as a package). Only the members BravoRia
 // VC1VideoReducer uses. The encoder is not installed here: opening a media item fails, so the reducer reports
 // its MediaItem error and no video is re-encoded.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.WindowsAPICodePack.Shell (Windows Shell property system, not served as a package).
-// Only the members 051 VideoService calls: ShellFile.FromFilePath(path).Properties.System.Video.FrameRate.Value.
+// Only the members VideoService (Zendeza.EegReviewX.Services) calls: ShellFile.FromFilePath(path).Properties.System.Video.FrameRate.Value.
 // The Windows property store is not available here, so the frame rate is unknown (null) and the caller falls
 // back to its default frame duration.
 using System.IO;

@@ -8,7 +8,7 @@ using Zendeza.Tests.Services.EegReviewX;
 namespace Zendeza.Tests.Controls.Panels
 {
     /// <summary>
-    /// The SRC setup dialog (033) saves its whole list through SrcMatrixService.SaveAllMatrixes; its view model
+    /// The SRC setup dialog (Zendeza.Controls.SrcSetup) saves its whole list through SrcMatrixService.SaveAllMatrixes; its view model
     /// (WPF window options) and grid validation do not load under Mono, so the save is driven as its command does.
     /// </summary>
     [Collection("EegReviewX")]

@@ -51,13 +51,13 @@ namespace Zendeza.Tests.Services.EegReviewX
         public static string DefaultSettingsFolder()
         {
             var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "003_BrainQuickViewer")))
+            while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "BrainQuickViewer")))
             {
                 dir = dir.Parent;
             }
             if (dir == null)
-                throw new DirectoryNotFoundException("003_BrainQuickViewer not found above " + AppDomain.CurrentDomain.BaseDirectory);
-            return Path.Combine(dir.FullName, "003_BrainQuickViewer", "Default Settings");
+                throw new DirectoryNotFoundException("BrainQuickViewer not found above " + AppDomain.CurrentDomain.BaseDirectory);
+            return Path.Combine(dir.FullName, "BrainQuickViewer", "Default Settings");
         }
 
         public void Reopen()
