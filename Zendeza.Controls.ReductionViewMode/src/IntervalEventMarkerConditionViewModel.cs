@@ -17,7 +17,7 @@ namespace Zendeza.Controls.Reduction.ViewModels
         {
             this.Definitions = definitions;
             if (Definition == null)
-                Definition = Definitions[0];
+                Definition = Definitions.Find(e => e.DurationType == Domain.Types.EventMarkerDurationType.Interval);
 
         }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using Xunit;
 using Zendeza.Controls.Reduction.ViewModels;
 using Zendeza.Domain.Entities;
+using Zendeza.Domain.Types;
 using Zendeza.Framework.Reduction;
 using Zendeza.Infrastructure.Reduction;
 using Zendeza.Infrastructure.Reduction.Conditions;
@@ -48,6 +49,18 @@ namespace Zendeza.Tests.Controls.Panels
             periodic.Duration = periodic.Interval;
             Assert.True(protocol.HasErrors);
             Assert.NotEmpty(protocol.GetErrors("Conditions").Cast<string>());
+        }
+
+        [Fact]
+        public void NewIntervalConditionTakesTheFirstIntervalDefinition()
+        {
+            var instant = new EventMarkerDefinition(Guid.NewGuid(), "Spike", "") { DurationType = EventMarkerDurationType.ZeroDuration };
+            var interval = new EventMarkerDefinition(Guid.NewGuid(), "Sleep", "") { DurationType = EventMarkerDurationType.Interval };
+            IntervalEventMarkerConditionViewModel Create(params EventMarkerDefinition[] definitions) =>
+                (IntervalEventMarkerConditionViewModel)ConditionViewModel.CreateViewModel(new IntervalEventMarkerCondition(), definitions.ToList());
+
+            Assert.Same(interval, Create(instant, interval).Definition);
+            Assert.Null(Create().Definition);
         }
     }
 }
