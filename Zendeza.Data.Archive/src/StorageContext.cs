@@ -194,9 +194,10 @@ namespace Zendeza.Data.Archive
             }
 
             Storage st;
-            if (!StorageDictionary.TryGetValue(storage.PathStorage, out st))
+            string storagePath = System.IO.Path.Combine(storage.PathStorage, Zendeza.Domain.Archive.SettingsFiles.StorageSystem98);
+            if (!StorageDictionary.TryGetValue(storagePath, out st))
             {
-                StorageDictionary.Add(storage.PathStorage, storage);
+                StorageDictionary.Add(storagePath, storage);
                 Storages.Add(storage);
                 log.DebugFormat("Added Storage {0}", storage.PathStorage);
             }
