@@ -92,8 +92,8 @@ internal sealed partial class EegDocumentViewModel : ViewModelBase, IMVVMDocking
         foreach(EventMarker eventMarker in pageNonHfoEvents)
         {
             MontageLine montageLine = montageLines.Find(l => eventMarker.IsOnTheSameLine(l));
-            if(eventMarker.EventDefinition.ReferenceType == EventMarkerReferenceType.SingleLine ||
-              (eventMarker.EventDefinition.ReferenceType == EventMarkerReferenceType.AllLines && montageLine != null))
+            if(eventMarker.EventDefinition.ReferenceType == EventMarkerReferenceType.AllLines ||
+              (eventMarker.EventDefinition.ReferenceType == EventMarkerReferenceType.SingleLine && montageLine != null))
             {
                 Marker markerInfo = GetMarkerInfoFromEventMarkerDto(eventMarker, montageLine != null ? montageLines.IndexOf(montageLine) : -1);
                 markerAll.Add(markerInfo);
