@@ -54,6 +54,7 @@ namespace Zendeza.ExternalCalculation.MicHfoExternalCalculation
             if (isRunning)
                 return 1;
 
+            isRunning = true;
             int result;
 
             try
@@ -67,7 +68,7 @@ namespace Zendeza.ExternalCalculation.MicHfoExternalCalculation
                 result = 2;
             }
 
-            isRunning = true;
+            isRunning = false;
             OnProgress(100);
 
             return result;

@@ -5,6 +5,7 @@ using System.Linq;
 using Xunit;
 using Zendeza.Data.Event;
 using Zendeza.Data.Event.Repositories;
+using Zendeza.ExternalCalculation.Common.Dto;
 using Zendeza.Domain.Core.Common.Types;
 using Zendeza.Domain.Entities;
 using Zendeza.ExternalCalculation.MicHfoExternalCalculation;
@@ -105,6 +106,17 @@ namespace Zendeza.Tests.Services.EegReviewX
             {
                 Directory.Delete(plugins, true);
             }
+        }
+
+        [Fact]
+        public void PluginRunsAgainAfterAFinishedRun()
+        {
+            var plugin = new MicHfoPlugin();
+            var parameters = new PluginParametersDto { ExchangeTraceFilePathList = new List<string> { "trace.mxt" }, ExchangeEventFilePath = "events.evt" };
+
+            // no detector beside the plug-in here: each run fails to start it (2) instead of being refused as busy (1)
+            Assert.Equal(2, plugin.Start(parameters));
+            Assert.Equal(2, plugin.Start(parameters));
         }
     }
 }
