@@ -82,6 +82,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
             double max = double.MinValue;
             double min = double.MaxValue;
             double avg = 0;
+            int count = 0;
 
             foreach (var el in trendDefinition.Channel.Electrodes)
             {
@@ -102,6 +103,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
                 max = Math.Max(max, elMax);
                 min = Math.Min(min, elMin);
                 avg += elAvg;
+                count++;
             }
 
             double value;
@@ -115,7 +117,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
                     value = min;
                     break;
                 case AnalyserTrendType.SignalValueMean:
-                    value = avg / trendDefinition.Channel.Electrodes.Count();
+                    value = avg / count;
                     break;
                 default:
                     return 0;
@@ -132,7 +134,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
             double min = double.MaxValue;
             double avg = 0;
 
-            foreach (var el in trendDefinition.Channel.Electrodes)
+            foreach (var el in trendDefinition.Channel.Electrodes.Take(1))
             {
                 var electrodeData1 = electrodeDataList.FirstOrDefault(e => e.Electrode == trendDefinition.Channel.Electrodes.ElementAt(0));
                 var electrodeData2 = electrodeDataList.FirstOrDefault(e => e.Electrode == trendDefinition.Channel.Electrodes.ElementAt(1));
@@ -169,7 +171,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
                     value = min;
                     break;
                 case AnalyserTrendType.SignalValueMean:
-                    value = avg / trendDefinition.Channel.Electrodes.Count();
+                    value = avg;
                     break;
                 default:
                     return 0;
