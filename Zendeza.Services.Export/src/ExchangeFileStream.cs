@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace Zendeza.Services.Export
@@ -291,7 +292,8 @@ namespace Zendeza.Services.Export
 			else
 				stream.Seek(0,SeekOrigin.End);
 
-			for(int sample=0;sample<data[0].Length;sample++)
+			int samples = data.Max(d => d.Length);
+			for(int sample=0;sample<samples;sample++)
 			{
 				List<byte> buffer = new List<byte>();
 				foreach(Double[] derivation in data)

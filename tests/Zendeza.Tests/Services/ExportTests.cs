@@ -200,6 +200,18 @@ namespace Zendeza.Tests.Services
         }
 
         [Fact]
+        public void ExchangeDataRunsToTheLongestDerivation()
+        {
+            var file = new ExchangeFileStream(Path.Combine(dir, "data.mxt"));
+            file.DerivationNumber = 2;
+            file.ClearData();
+            Assert.True(file.WriteData(new List<double[]> { new[] { 1.0 }, new[] { 2.0, 3.0 } }));
+            Assert.True(file.ReadData(out var data, 0, 2));
+            file.Dispose();
+            Assert.Equal(new[] { new[] { 1.0, 0 }, new[] { 2.0, 3.0 } }, data);
+        }
+
+        [Fact]
         public void ExchangeFilesHaveOneDistinctNamePerInterval()
         {
             var result = ExportService.CreateExchangeTraceFileList(new ExchangeExportArguments { FolderPath = dir, Service = service, WindowID = 1, MontageID = MontageId, Intervals = Both });
