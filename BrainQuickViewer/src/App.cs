@@ -262,9 +262,8 @@ namespace BrainQuickViewer
             }
             string eegFilePath = args.First();
             string extension = Path.GetExtension(eegFilePath);
-            // The comparison is exact and case-sensitive, so only a lowercase ".vwr" extension
-            // passes.
-            if (extension != ".vwr")
+            // The comparison ignores case, so ".VWR" passes as well as ".vwr".
+            if (!string.Equals(extension, ".vwr", StringComparison.OrdinalIgnoreCase))
             {
                 MessageBox.Show("Only Zendeza viewer files can be open: " + "(bad file extension)", messageBoxTitle, MessageBoxButton.OK, MessageBoxImage.Error);
                 log.ErrorFormat("Wrong file extension: {0}", extension);
