@@ -136,10 +136,10 @@ namespace Zendeza.Controls.Map.InternalControls
                         }
                         else
                         {
-                            // Any other token count, a blank line included, stops reading at this
-                            // point.
+                            // Any other token count, a blank line included, stops reading the
+                            // triangles at this point; the positions are still transformed below.
                             Console.WriteLine("-Error : IO_Gii::convertTriFileToSurface -> data format not managed.");
-                            return;
+                            break;
                         }
                     }
                     // clear normals and vertexcolors if not mandatory formats
