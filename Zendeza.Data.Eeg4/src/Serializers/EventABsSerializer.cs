@@ -171,7 +171,10 @@ namespace Zendeza.Data.Eeg4.Serializers
 
                 if (!keepEntityStatus)
                 {
+                    // a change the station refused keeps its status, so the next save sends it again
+                    var refused = events.FindAll(e => e.EventDefinition.ID == this.definition.ID && e.EntityStatus != Domain.Core.Common.Types.EntityStatus.Unchanged).ConvertAll(e => Tuple.Create(e, e.EntityStatus));
                     PrepareEntitiesAfterSerialization(events);
+                    refused.ForEach(r => r.Item1.EntityStatus = r.Item2);
                 }
             }
             else
