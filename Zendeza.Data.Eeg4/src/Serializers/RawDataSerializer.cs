@@ -313,6 +313,7 @@ namespace Zendeza.Data.Eeg4.Serializers
 
             if (endSection > 0)
             {
+                long dataEnd = nSamples + endSection;
                 int samplesPerBuffer = (int)(bufferSize / multiplexer);
                 int numberOfLoads = (int)(endSection / samplesPerBuffer);
                 int numberOfSamplesInLastLoad = (int)(endSection % samplesPerBuffer);
@@ -400,6 +401,10 @@ namespace Zendeza.Data.Eeg4.Serializers
                         }
                     }
                 }
+
+                // past the end of the section: zero, as in a new cache
+                foreach (var cacheChannel in cacheDataDecoded)
+                    Array.Clear(cacheChannel, (int)dataEnd, (int)(numberOfSamples - dataEnd));
             }
             else
             {

@@ -293,6 +293,19 @@ namespace Zendeza.Tests.Data.Eeg
         }
 
         [Fact]
+        public void WindowPastTheLastSectionEndsInZerosWhenTheCacheIsReused()
+        {
+            using (var trace = new EegFileContext4(TraceFixture.Create(TraceFixture.NewDir())))
+            {
+                var cache = trace.GetDecodedData(TraceFixture.SecondSection, TimeSpan.FromSeconds(2));
+                var last = trace.GetDecodedData(TraceFixture.SecondSection.AddSeconds(1), TimeSpan.FromSeconds(2), cache);
+
+                var expected = TraceFixture.Data(TraceFixture.Samples + 256, 256).Select(c => c.Concat(new double[256]).ToArray()).ToList();
+                Assert.Equal(expected, last);
+            }
+        }
+
+        [Fact]
         public void FullSectionTableKeepsItsLastSection()
         {
             var path = TraceFixture.Create(TraceFixture.NewDir());
