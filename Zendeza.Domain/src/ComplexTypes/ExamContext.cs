@@ -62,7 +62,7 @@ namespace Zendeza.Domain.ComplexTypes
             var hashCode = -641330501;
             hashCode = hashCode * -1521134295 + ExamFileId.GetHashCode();
             hashCode = hashCode * -1521134295 + ExamId.GetHashCode();
-            hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(PathFileEeg);
+            hashCode = hashCode * -1521134295 + (PathFileEeg == null ? 0 : StringComparer.InvariantCultureIgnoreCase.GetHashCode(PathFileEeg));
             return hashCode;
         }
         /// <summary>

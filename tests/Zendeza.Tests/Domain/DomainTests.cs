@@ -167,6 +167,8 @@ namespace Zendeza.Tests.Domain
             Assert.True(visit == Visit(3, 5, 3));
             Assert.Contains(Visit(3, 5, 3), new List<VisitContext> { visit });
             Assert.False(visit.Equals((object)Visit(3, 5)));
+            var exams = new HashSet<ExamContext> { new ExamContext { ExamId = 3, PathFileEeg = @"C:\EEG\Exam.trc" } };
+            Assert.Contains(new ExamContext { ExamId = 3, PathFileEeg = @"c:\eeg\exam.TRC" }, exams);
         }
 
         [Fact]
