@@ -23,7 +23,7 @@ namespace Zendeza.Services.EvolutionClient
     private TcpClient socket = new TcpClient();
     private NetworkStream stream;
     private List<byte[]> incomingPackets = new List<byte[]>();
-    private ManualResetEvent waitHandle = new ManualResetEvent(true);
+    private AutoResetEvent waitHandle = new AutoResetEvent(true);
 
     public event EventHandler TraceChanged;
     public int? ExamID { get; private set; }
@@ -238,7 +238,7 @@ namespace Zendeza.Services.EvolutionClient
 
     private T RunCommand<T>(Func<T> command)
     {
-      waitHandle.Reset();
+      waitHandle.WaitOne();
       try
       {
         return command();
@@ -262,6 +262,7 @@ namespace Zendeza.Services.EvolutionClient
             stream.Read(data, 0, 100);
             lock (incomingPackets) incomingPackets.Add(data);
           }
+          waitHandle.Set();
         }
         else
         {

@@ -54,7 +54,7 @@ namespace Zendeza.Services.EvolutionClient
     private TcpClient socket = new TcpClient();
     private NetworkStream stream;
     private List<byte[]> incomingPackets = new List<byte[]>();
-    private ManualResetEvent waitHandle = new ManualResetEvent(true);
+    private AutoResetEvent waitHandle = new AutoResetEvent(true);
 
     public event EventHandler TraceChanged;
     public int? ExamID { get; private set; }
@@ -126,7 +126,7 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.Reset();
+      waitHandle.WaitOne();
       byte[] data;
       try
       {
@@ -183,7 +183,7 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.Reset();
+      waitHandle.WaitOne();
       bool ok;
       try
       {
@@ -230,7 +230,7 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.Reset();
+      waitHandle.WaitOne();
       bool ok;
       try
       {
@@ -264,7 +264,7 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.Reset();
+      waitHandle.WaitOne();
       var ok = false;
       try
       {
@@ -321,7 +321,7 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.Reset();
+      waitHandle.WaitOne();
       bool ok;
       try
       {
@@ -368,7 +368,7 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.Reset();
+      waitHandle.WaitOne();
       bool ok;
       try
       {
@@ -413,7 +413,7 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.Reset();
+      waitHandle.WaitOne();
       bool ok;
       try
       {
@@ -460,7 +460,7 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.Reset();
+      waitHandle.WaitOne();
       bool ok;
       try
       {
@@ -499,6 +499,7 @@ namespace Zendeza.Services.EvolutionClient
             lock (incomingPackets)
               incomingPackets.Add(data);
           }
+          waitHandle.Set();
         }
         else
         {

@@ -64,7 +64,7 @@ namespace Zendeza.Services.EvolutionClient
         NetworkStream stream;
         List<byte[]> incomingPackets = new List<byte[]>();
 
-        ManualResetEvent waitHandle = new ManualResetEvent(true);
+        AutoResetEvent waitHandle = new AutoResetEvent(true);
 
         public RemoteReviewSession(string name, string host, int port)
         {
@@ -683,7 +683,7 @@ namespace Zendeza.Services.EvolutionClient
 
         T RunCommand<T>(Func<T> command)
         {
-            waitHandle.Reset();
+            waitHandle.WaitOne();
             try
             {
                 return command();
@@ -709,6 +709,7 @@ namespace Zendeza.Services.EvolutionClient
                         stream.Read(incoming, 0, 100);
                         lock (incomingPackets) incomingPackets.Add(incoming);
                     }
+                    waitHandle.Set();
                 }
                 else
                 {
