@@ -142,7 +142,7 @@ namespace Zendeza.EegReviewX.Services.Services
             }
             else if (e.Error != null)
             {
-                log.Info("analyse error while performing background operation");               
+                log.Error("analyse error while performing background operation", e.Error);               
             }
             else
             {
