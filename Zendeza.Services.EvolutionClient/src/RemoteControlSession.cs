@@ -126,25 +126,15 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.WaitOne();
-      byte[] data;
-      try
+      byte[] data = RunCommand(() => stream.GetData((byte)Commands.Open, Name, (d) =>
       {
-        data = stream.GetData((byte)Commands.Open, Name, (d) =>
+        if (d[0] < 0x80)
         {
-          if (d[0] < 0x80)
-          {
-            lock (incomingPackets)
-              incomingPackets.Add((byte[])d.Clone());
-            return null;
-          }
-          return d[0] == ((int)Commands.Ok + (int)Commands.Open);
-        });
-      }
-      finally
-      {
-        waitHandle.Set();
-      }
+          lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
+          return null;
+        }
+        return d[0] == ((int)Commands.Ok + (int)Commands.Open);
+      }));
       if (data.Length == 0)
       {
         log.Error($"Command failed.");
@@ -183,25 +173,15 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.WaitOne();
-      bool ok;
-      try
+      bool ok = RunCommand(() => stream.SendCommand((byte)Commands.OpenVideo, Name, (d) =>
       {
-        ok = stream.SendCommand((byte)Commands.OpenVideo, Name, (d) =>
+        if (d[0] < 0x80)
         {
-          if (d[0] < 0x80)
-          {
-            lock (incomingPackets)
-              incomingPackets.Add((byte[])d.Clone());
-            return null;
-          }
-          return d[0] == ((int)Commands.Ok + (int)Commands.OpenVideo);
-        });
-      }
-      finally
-      {
-        waitHandle.Set();
-      }
+          lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
+          return null;
+        }
+        return d[0] == ((int)Commands.Ok + (int)Commands.OpenVideo);
+      }));
       if (!ok)
         log.Error($"Command failed.");
 
@@ -230,25 +210,15 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.WaitOne();
-      bool ok;
-      try
+      bool ok = RunCommand(() => stream.SendCommand((byte)Commands.OpenVideo, Name, (d) =>
       {
-        ok = stream.SendCommand((byte)Commands.OpenVideo, Name, (d) =>
+        if (d[0] < 0x80)
         {
-          if (d[0] < 0x80)
-          {
-            lock (incomingPackets)
-              incomingPackets.Add((byte[])d.Clone());
-            return null;
-          }
-          return d[0] == ((int)Commands.Ok + (int)Commands.OpenVideo);
-        });
-      }
-      finally
-      {
-        waitHandle.Set();
-      }
+          lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
+          return null;
+        }
+        return d[0] == ((int)Commands.Ok + (int)Commands.OpenVideo);
+      }));
       if (!ok)
         log.Error($"Command failed.");
 
@@ -264,24 +234,21 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.WaitOne();
       var ok = false;
       try
       {
-        ok = stream.SendCommand((byte)Commands.Close, Name, (d) =>
+        ok = RunCommand(() => stream.SendCommand((byte)Commands.Close, Name, (d) =>
         {
           if (d[0] < 0x80)
           {
-            lock (incomingPackets)
-              incomingPackets.Add((byte[])d.Clone());
+            lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
             return null;
           }
           return d[0] == ((int)Commands.Ok + (int)Commands.Close);
-        });
+        }));
       }
       finally
       {
-        waitHandle.Set();
         ExamID = null;
         IsOpen = null;
         IsVideoEnabled = null;
@@ -321,25 +288,15 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.WaitOne();
-      bool ok;
-      try
+      bool ok = RunCommand(() => stream.SendCommand((byte)Commands.Run, Name, (d) =>
       {
-        ok = stream.SendCommand((byte)Commands.Run, Name, (d) =>
+        if (d[0] < 0x80)
         {
-          if (d[0] < 0x80)
-          {
-            lock (incomingPackets)
-              incomingPackets.Add((byte[])d.Clone());
-            return null;
-          }
-          return d[0] == ((int)Commands.Ok + (int)Commands.Run);
-        });
-      }
-      finally
-      {
-        waitHandle.Set();
-      }
+          lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
+          return null;
+        }
+        return d[0] == ((int)Commands.Ok + (int)Commands.Run);
+      }));
       if (!ok)
         log.Error($"Command failed.");
 
@@ -368,25 +325,15 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.WaitOne();
-      bool ok;
-      try
+      bool ok = RunCommand(() => stream.SendCommand((byte)Commands.Run, Name, (d) =>
       {
-        ok = stream.SendCommand((byte)Commands.Run, Name, (d) =>
+        if (d[0] < 0x80)
         {
-          if (d[0] < 0x80)
-          {
-            lock (incomingPackets)
-              incomingPackets.Add((byte[])d.Clone());
-            return null;
-          }
-          return d[0] == ((int)Commands.Ok + (int)Commands.Run);
-        });
-      }
-      finally
-      {
-        waitHandle.Set();
-      }
+          lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
+          return null;
+        }
+        return d[0] == ((int)Commands.Ok + (int)Commands.Run);
+      }));
       if (!ok) log.Error($"Command failed.");
       log.Trace("End");
       return ok;
@@ -413,25 +360,15 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      waitHandle.WaitOne();
-      bool ok;
-      try
+      bool ok = RunCommand(() => stream.SendCommand((byte)Commands.Save, Name, (d) =>
       {
-        ok = stream.SendCommand((byte)Commands.Save, Name, (d) =>
+        if (d[0] < 0x80)
         {
-          if (d[0] < 0x80)
-          {
-            lock (incomingPackets)
-              incomingPackets.Add((byte[])d.Clone());
-            return null;
-          }
-          return d[0] == ((int)Commands.Ok + (int)Commands.Save);
-        });
-      }
-      finally
-      {
-        waitHandle.Set();
-      }
+          lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
+          return null;
+        }
+        return d[0] == ((int)Commands.Ok + (int)Commands.Save);
+      }));
       if (!ok)
         log.Error($"Command failed.");
 
@@ -460,28 +397,31 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
+      bool ok = RunCommand(() => stream.SendCommand((byte)Commands.Save, Name, (d) =>
+      {
+        if (d[0] < 0x80)
+        {
+          lock (incomingPackets) incomingPackets.Add((byte[])d.Clone());
+          return null;
+        }
+        return d[0] == ((int)Commands.Ok + (int)Commands.Save);
+      }));
+      if (!ok) log.Error($"Command failed.");
+      log.Trace("End");
+      return ok;
+    }
+
+    private T RunCommand<T>(Func<T> command)
+    {
       waitHandle.WaitOne();
-      bool ok;
       try
       {
-        ok = stream.SendCommand((byte)Commands.Save, Name, (d) =>
-        {
-          if (d[0] < 0x80)
-          {
-            lock (incomingPackets)
-              incomingPackets.Add((byte[])d.Clone());
-            return null;
-          }
-          return d[0] == ((int)Commands.Ok + (int)Commands.Save);
-        });
+        return command();
       }
       finally
       {
         waitHandle.Set();
       }
-      if (!ok) log.Error($"Command failed.");
-      log.Trace("End");
-      return ok;
     }
 
     private void ReceiveThread()

@@ -45,8 +45,6 @@ namespace Zendeza.EegReviewX.Services.Services
         {
             ReportElements = reportElements;
             SelectedReport = selectedReport;
-            ReportModels = reportModelElements;
-            SelectedModel = selectedModel;
             ReportBlocks = reportBlockElements;
 
             if (reportElements != null)
@@ -85,16 +83,6 @@ namespace Zendeza.EegReviewX.Services.Services
         /// Blocchi di report.
         /// </summary>
         public List<ReportBlockElement> ReportBlocks { get; private set; }
-
-        /// <summary>
-        /// Elenco di tutti i modelli di report.
-        /// </summary>
-        public List<ReportModelElement> ReportModels { get; private set; }
-
-        /// <summary>
-        /// Modello selezionato.
-        /// </summary>
-        public ReportModelElement SelectedModel { get; private set; }
 
         /// <summary>
         /// Crea il <see cref="ReportContext"/> per la apertura di un referto.
