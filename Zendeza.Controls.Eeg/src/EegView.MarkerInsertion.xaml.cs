@@ -716,15 +716,9 @@ namespace Zendeza.Controls.Eeg
             {
                 Mouse.Capture(null);
                 Mouse.OverrideCursor = null;
-                Marker m = Markers.DataObjects.Find(m1 => m1.ID == editingMarker.ID);
-                if (m != null)
-                {
-                    m.Begin = editingMarker.Begin;
-                    m.End = editingMarker.End;
-                }
-                UpdateMarkerGraphics();
                 userInteractionStatus = UserInteractionStatus.Idle;
                 editingMarker = null;
+                UpdateMarkerGraphics();
                 return true;
             }
 
