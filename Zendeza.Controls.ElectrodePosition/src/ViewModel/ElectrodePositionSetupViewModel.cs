@@ -269,7 +269,7 @@ namespace Zendeza.Controls.ElectrodePosition.ViewModel
             {
                 return new DelegateCommand(() =>
                 {
-                    foreach (var electrode in Electrodes)
+                    foreach (var electrode in Electrodes.Where(e => !e.IsInMap))
                     {
                         electrode.MapLatitude = 0;
                         electrode.MapLongitude = 0;
