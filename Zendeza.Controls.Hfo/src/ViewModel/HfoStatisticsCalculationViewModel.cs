@@ -247,6 +247,11 @@ namespace Zendeza.Controls.Hfo.ViewModel
 				return false;
 			}
 
+			if (this.IsOptionSelectedInterval && this.SelectedMarkerDefinition == null)
+			{
+				return false;
+			}
+
 			return true;
 		}
 
