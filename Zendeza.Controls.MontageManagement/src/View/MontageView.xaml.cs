@@ -119,9 +119,9 @@ namespace Zendeza.Controls.MontageManagement.View
                 List<long> electrodeIDs = new List<long>();
                 foreach (int index in indexList)
                 {
-                    // Indexes at or past the end of MontageLines are skipped, so a list left over
-                    // after the lines shrink does not throw here.
-                    if (index < MontageLines.Count)
+                    // Negative indexes and those at or past the end of MontageLines are skipped,
+                    // so no selection (-1) or a list left over after the lines shrink does not throw here.
+                    if (index >= 0 && index < MontageLines.Count)
                     {
                         // An ID of zero means that side of the line has no electrode, so nothing
                         // is collected for it.
@@ -466,7 +466,7 @@ namespace Zendeza.Controls.MontageManagement.View
 
         /// <summary>
         /// Builds one ArrowButton for each EEG montage line that is present, has two nonzero
-        /// electrode IDs, avoids the A1 and A2 reference electrodes and joins electrodes at
+        /// electrode IDs, avoids the A1 and A2 reference electrodes and joins two electrodes of Electrodes at
         /// different map positions.
         /// </summary>
         private void InitializeDerivations(List<MontageLine> montageLines)
@@ -492,12 +492,12 @@ namespace Zendeza.Controls.MontageManagement.View
                     d.InvNotInvElectrodeIDs.Item1 != 0 && d.InvNotInvElectrodeIDs.Item2 != 0 &&
                     d.InvNotInvElectrodeIDs.Item1 != idA1 && d.InvNotInvElectrodeIDs.Item2 != idA1 && d.InvNotInvElectrodeIDs.Item1 != idA2 && d.InvNotInvElectrodeIDs.Item2 != idA2))
                 {
-                    Electrode electrodeIN = Electrodes.Find(e => e.ID == derivation.InvNotInvElectrodeIDs.Item1);
-                    Electrode electrodeNIN = Electrodes.Find(e => e.ID == derivation.InvNotInvElectrodeIDs.Item2);
+                    Electrode electrodeIN = Electrodes?.Find(e => e.ID == derivation.InvNotInvElectrodeIDs.Item1);
+                    Electrode electrodeNIN = Electrodes?.Find(e => e.ID == derivation.InvNotInvElectrodeIDs.Item2);
 
-                    // Two electrodes at the same map position would give a zero-length arrow, so
-                    // such a line gets none.
-                    if (electrodeIN.MapLatitude != electrodeNIN.MapLatitude || electrodeIN.MapLongitude != electrodeNIN.MapLongitude)
+                    // A line whose electrodes are not both in Electrodes gets no arrow, nor do two
+                    // electrodes at the same map position, which would give a zero-length arrow.
+                    if (electrodeIN != null && electrodeNIN != null && (electrodeIN.MapLatitude != electrodeNIN.MapLatitude || electrodeIN.MapLongitude != electrodeNIN.MapLongitude))
                     {
                         // LineIndex comes from the unfiltered list, so it matches the MontageLines
                         // positions used by the highlight and selection lists. Threshold is half
