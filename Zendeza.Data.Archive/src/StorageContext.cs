@@ -73,22 +73,22 @@ namespace Zendeza.Data.Archive
 
             string myProvider = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + fullPath;
             DataTable dt;
+            Storage storage = new Storage();
             try
             {
                 dt = CreateQueryDataTable("SELECT * FROM T_STOVersion", myProvider);
+
+                IEnumerable<DataRow> result = dt.AsEnumerable().Select(myRow => myRow);
+                storage.Version = result.ElementAt(0).ItemArray[0].ToString().Split(':')[1];
+                storage.Name = result.ElementAt(1).ItemArray[0].ToString().Split(':')[1];
+                storage.ArchName = result.ElementAt(2).ItemArray[0].ToString().Split(':')[1];
+                storage.ID = Convert.ToInt32(result.ElementAt(3).ItemArray[0].ToString().Split(':')[1]);
             }
             catch (Exception ex)
             {
                 log.WarnFormat("GetStorageFromPath [{0}]: {1} ", fullPath, ex.ToString());
                 return null;
             }
-
-            IEnumerable<DataRow> result = dt.AsEnumerable().Select(myRow => myRow);
-            Storage storage = new Storage();
-            storage.Version = result.ElementAt(0).ItemArray[0].ToString().Split(':')[1];
-            storage.Name = result.ElementAt(1).ItemArray[0].ToString().Split(':')[1];
-            storage.ArchName = result.ElementAt(2).ItemArray[0].ToString().Split(':')[1];
-            storage.ID = Convert.ToInt32(result.ElementAt(3).ItemArray[0].ToString().Split(':')[1]);
             string actualPath = myProvider.Split('=')[2];
             storage.PathStorage = System.IO.Path.GetDirectoryName(actualPath) + @"\";
 
