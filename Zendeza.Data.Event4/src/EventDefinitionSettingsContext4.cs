@@ -180,7 +180,6 @@ namespace Zendeza.Data.Event4
                 log.ErrorFormat(
                             "error while saving event definitions setup file  \"{0}\"",
                             ex.ToString());
-                File.Copy(Path.ChangeExtension(this.filePath, "bak"), this.filePath, true);
                 return false;
             }
 
