@@ -541,7 +541,7 @@ namespace Zendeza.EegReviewX.Services
                 String oldName = fileLock.LockFilePath;
                 fileLock.LockFilePath = Path.Combine(Path.GetDirectoryName(fullPath), 
                     Path.GetFileNameWithoutExtension(fullPath)) + ".lock";                
-                if (File.Exists(oldName))
+                if (File.Exists(oldName) && !string.Equals(oldName, fileLock.LockFilePath, StringComparison.OrdinalIgnoreCase))
                 {                    
                     ReportService.MoveWithReplace(oldName, Path.Combine(Path.GetDirectoryName(fullPath),
                     Path.GetFileNameWithoutExtension(fullPath)) + ".lock");

@@ -52,6 +52,8 @@ namespace Zendeza.Tests.Controls.Reporting
 
             string finalPath = Path.Combine(folder, "final.docx");
             new ReportService(ReportOperation.DEPLOYMENT).AdjustReportLock(first, finalPath);
+            // a path whose lock has the same name keeps the lock where it is
+            new ReportService(ReportOperation.DEPLOYMENT).AdjustReportLock(first, Path.ChangeExtension(finalPath, ".pdf"));
 
             string finalLock = Path.Combine(folder, "final.lock");
             Assert.False(File.Exists(Path.Combine(folder, "temp.lock")));
