@@ -574,7 +574,7 @@ namespace Zendeza.Services.Archive
             return true;
         }
 
-        public void AddExamFileToResource(Resource resource, ExamFile examFile, bool hasAdjusting = true)
+        public bool AddExamFileToResource(Resource resource, ExamFile examFile, bool hasAdjusting = true)
         {
             try
             {
@@ -582,7 +582,7 @@ namespace Zendeza.Services.Archive
                 {
                     //only if the resource is sqlserver: on jet silently fail
                     if (resource.IsResourceJetProvider())
-                        return;
+                        return false;
 
                     using (DbContextTransaction transaction = context.Database.BeginTransaction())
                     {
@@ -599,6 +599,7 @@ namespace Zendeza.Services.Archive
                             examFile.Exam.ControlPrimary();
                             context.SaveChanges();
                             transaction.Commit();
+                            return true;
                         }
                         catch (Exception)
                         {
@@ -611,6 +612,7 @@ namespace Zendeza.Services.Archive
             catch (Exception e)
             {
                 log.ErrorFormat("Archiveservice.AddExamFileToResource failed: {0}", e.ToString());
+                return false;
             }
         }
 
@@ -1086,7 +1088,8 @@ namespace Zendeza.Services.Archive
             Resource resource = GetResourceById(resourceID);
             ExamFile ef = CreateExamFile(resource, examID, DateTime.Now, 11, selectedDoctorID,
                 selectedTechnicianID, selectedRequiringDoctorID, selectedHospitalID, comment, tempPath);
-            AddExamFileToResource(resource, ef);
+            if (!AddExamFileToResource(resource, ef))
+                return null;
             fileID = ef.ID;
             return ef.FullPath;
         }

@@ -29,6 +29,10 @@ namespace Zendeza.Tests.Archive.Core
                 3, false, false, false, false, false, false, false, false, ref fileID, ref examID);
             var reportID = 0;
             var report = service.CreateReport(resource.ID, examID, TempFile(resource, "rep.doc"), 17, 17, 17, 8, "", ref reportID);
+            // a report whose file cannot be moved into the archive is not created
+            var failedID = 0;
+            Assert.Null(service.CreateReport(resource.ID, examID, Path.Combine(resource.GetTempResourceFolder("tests"), "missing.doc"), 17, 17, 17, 8, "", ref failedID));
+            Assert.Equal(0, failedID);
 
             var exam = service.GetExamById(resource, examID);
             Assert.True(exam.ExamFiles.Single(f => f.ID == fileID).IsAnamnesis);
