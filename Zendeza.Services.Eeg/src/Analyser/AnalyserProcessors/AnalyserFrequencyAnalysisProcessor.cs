@@ -102,12 +102,13 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
             int epochShiftInSeconds = TrendDefinition.CalculationParameters.EpochShiftInSeconds((int)GrandEpochPeriod.TotalSeconds);
 
             int validEpochs = 0;
+            List<double[]> processedPsdValues = new List<double[]>();
             foreach (Electrode electrode in TrendDefinition.Channel.Electrodes)
             {
                 ElectrodeData ed = electrodeDataList.FirstOrDefault(e => e.Electrode == electrode);
                 if(ed == null)
                 {
-                    break;
+                    continue;
                 }
 
                 double[] data = ed.Data;
@@ -131,9 +132,13 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
                     validEpochs++;
                     offset += (epochShiftInSeconds * N) / 2;
                 }
-
+                processedPsdValues.Add(psdValuesList[electrodeIndex]);
             }
-            double[] calculatedValues = ProcessPeriodFromEpochs(psdValuesList, validEpochs);
+            if (processedPsdValues.Count == 0)
+            {
+                return new AnalyserTrendData(TrendDefinition, new double[Psd.PsdArrayLength(TrendDefinition.NumberOfSamplesInEpoch)]);
+            }
+            double[] calculatedValues = ProcessPeriodFromEpochs(processedPsdValues, validEpochs);
             return new AnalyserTrendData(TrendDefinition, calculatedValues);
         }
 
@@ -172,7 +177,7 @@ namespace Zendeza.Services.Eeg.Analyser.AnalyserProcessors
                         }
                         Parallel.For(0, channelCalculatedValues.Length, i =>
                         {
-                            channelCalculatedValues[i] /= TrendDefinition.Channel.Electrodes.Count();
+                            channelCalculatedValues[i] /= calculatedValues.Count;
                         });
                         break;
                     }

@@ -138,20 +138,23 @@ namespace Zendeza.Tests.Services
         }
 
         [Fact]
-        public void SignalMeanCountsOnlyRecordedElectrodesAndFiltersADerivationOnce()
+        public void GroupMeansCountOnlyRecordedElectrodesAndADerivationIsFilteredOnce()
         {
             var fp1 = Eeg(1, "Fp1");
             var fp2 = Eeg(2, "Fp2");
             var signal = Sine(10, 4 * Fs).Select(v => v + 40).ToArray();
-            double Run(AnalyserChannel channel, List<Electrode> recorded, List<double[]> data) => AnalyserProcessor.GetAnalyserTrendProcessor(new AnalyserTrendDefinition
+            double Run(AnalyserChannel channel, List<Electrode> recorded, List<double[]> data, AnalyserTrendType type = AnalyserTrendType.SignalValueMean) => AnalyserProcessor.GetAnalyserTrendProcessor(new AnalyserTrendDefinition
             {
-                ID = Guid.NewGuid(), TrendType = AnalyserTrendType.SignalValueMean, Channel = channel,
-                CalculationParameters = new AnalyserCalculationParameters { EpochFft = TimeSpan.FromSeconds(2), ReferenceType = ReferenceType.G2, HighPassFilter = 1, LowPassFilter = 30 }
+                ID = Guid.NewGuid(), TrendType = type, Channel = channel,
+                CalculationParameters = new AnalyserCalculationParameters { EpochFft = TimeSpan.FromSeconds(2), ReferenceType = ReferenceType.G2, HighPassFilter = 1, LowPassFilter = 30, FrequencyBand = new FrequencyBand { Inf = 8, Sup = 12 } }
             }, TimeSpan.FromSeconds(4), null, 50).Process(RawDataConverter.MakeElectrodeData(recorded, data)).Values[0][0];
 
             double alone = Run(new AnalyserChannel(fp2) { IsPresent = true }, new List<Electrode> { fp2 }, new List<double[]> { signal });
             Assert.NotEqual(0, alone, 3);
             Assert.Equal(alone, Run(new AnalyserChannel(new List<Electrode> { fp1, fp2 }, "all") { IsPresent = true }, new List<Electrode> { fp2 }, new List<double[]> { signal }), 6);
+            double power = Run(new AnalyserChannel(fp2) { IsPresent = true }, new List<Electrode> { fp2 }, new List<double[]> { signal }, AnalyserTrendType.AbsolutePower);
+            Assert.True(power > 0);
+            Assert.Equal(power, Run(new AnalyserChannel(new List<Electrode> { fp1, fp2 }, "all") { IsPresent = true }, new List<Electrode> { fp2 }, new List<double[]> { signal }, AnalyserTrendType.AbsolutePower), 6);
             // the derivation Fp2 - Fp1 with a flat Fp1 is the signal itself, through its own filter once
             Assert.Equal(alone, Run(new AnalyserChannel(fp2, fp1) { IsPresent = true }, new List<Electrode> { fp1, fp2 }, new List<double[]> { new double[4 * Fs], signal }), 6);
         }
