@@ -79,7 +79,8 @@ namespace Zendeza.Services.EvolutionClient
         log.Trace("End");
         return false;
       }
-      Thread networkingThread = new Thread(ReceiveThread);
+      // End may close the stream while the loop is checking it; the thread then just ends.
+      Thread networkingThread = new Thread(() => { try { ReceiveThread(); } catch (ObjectDisposedException) { } });
       log.Trace("Before starting thread.");
       networkingThread.Start();
       log.Trace("End");
@@ -225,9 +226,12 @@ namespace Zendeza.Services.EvolutionClient
         IsVisca2Enabled = null;
         IsRunning = null;
         IsSaving = null;
+        // closed while the receive thread is not reading
+        waitHandle.WaitOne();
         stream.Close();
         socket.Close();
         socket = new TcpClient();
+        waitHandle.Set();
       }
       if (!ok)
         log.Error($"Command failed.");
@@ -256,7 +260,7 @@ namespace Zendeza.Services.EvolutionClient
         if (stream.DataAvailable)
         {
           waitHandle.WaitOne();
-          if (socket.Available >= 100)
+          if (socket.Connected && socket.Available >= 100)
           {
             byte[] data = new byte[100];
             stream.Read(data, 0, 100);

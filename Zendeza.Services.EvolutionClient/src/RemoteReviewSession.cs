@@ -118,7 +118,8 @@ namespace Zendeza.Services.EvolutionClient
                 return false;
             }
 
-            Thread receiveThread = new Thread(ReceiveThread);
+            // End may close the stream while the loop is checking it; the thread then just ends.
+            Thread receiveThread = new Thread(() => { try { ReceiveThread(); } catch (ObjectDisposedException) { } });
             log.Trace("Before starting thread.");
             receiveThread.Start();
             log.Trace("End");
@@ -276,9 +277,12 @@ namespace Zendeza.Services.EvolutionClient
                 IsVisca1Enabled = null;
                 IsVisca2Enabled = null;
 
+                // closed while the receive thread is not reading
+                waitHandle.WaitOne();
                 stream.Close();
                 socket.Close();
                 socket = new TcpClient();
+                waitHandle.Set();
             }
 
             if (!result)
@@ -703,7 +707,7 @@ namespace Zendeza.Services.EvolutionClient
                 if (stream.DataAvailable)
                 {
                     waitHandle.WaitOne();
-                    if (socket.Available >= 100)
+                    if (socket.Connected && socket.Available >= 100)
                     {
                         var incoming = new byte[100];
                         stream.Read(incoming, 0, 100);
@@ -911,7 +915,9 @@ namespace Zendeza.Services.EvolutionClient
             System.Text.ASCIIEncoding.ASCII.GetBytes(name).CopyTo(data, 2);
             BitConverter.GetBytes(param1).CopyTo(data, 2 + name.Length);
             BitConverter.GetBytes(param2).CopyTo(data, 6 + name.Length);
-            System.Text.ASCIIEncoding.ASCII.GetBytes(paramString).CopyTo(data, 10 + name.Length);
+            // a longer text is cut to what the packet holds after the name and the two parameters
+            var text = System.Text.ASCIIEncoding.ASCII.GetBytes(paramString);
+            Array.Copy(text, 0, data, 10 + name.Length, Math.Min(text.Length, PacketSize - 10 - name.Length));
 
             log.Debug(@"Sending " + BitConverter.ToString(data));
 

@@ -35,7 +35,7 @@ namespace Zendeza.Tests.EvolutionClient
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            byte[] received = null;
+            byte[] received = null, longNote = null;
 
             var station = new Thread(() =>
             {
@@ -52,6 +52,7 @@ namespace Zendeza.Tests.EvolutionClient
                     Reply(s, 0x80 + 5, open);
                     received = ReadPacket(s); Reply(s, 0x80 + 54);
                     Reply(s, 0x0F);
+                    longNote = ReadPacket(s); Reply(s, 0x80 + 54);
                     ReadPacket(s); Reply(s, 0x80 + 6);
                 }
             });
@@ -68,6 +69,8 @@ namespace Zendeza.Tests.EvolutionClient
             Assert.True(session.IsVideoEnabled);
             Assert.True(session.InsertNote(1234u, "spike"));
             Assert.True(changed.WaitOne(TimeSpan.FromSeconds(10)));
+            // a note longer than the packet holds is cut to fit
+            Assert.True(session.InsertNote(1234u, new string('n', 120)));
             Assert.True(session.End());
             station.Join();
             listener.Stop();
@@ -79,6 +82,7 @@ namespace Zendeza.Tests.EvolutionClient
             BitConverter.GetBytes(1234u).CopyTo(expected, 2 + Name.Length);
             Encoding.ASCII.GetBytes("spike").CopyTo(expected, 10 + Name.Length);
             Assert.Equal(expected, received);
+            Assert.Equal(new string('n', 90 - Name.Length), Encoding.ASCII.GetString(longNote, 10 + Name.Length, 90 - Name.Length));
         }
     }
 }
