@@ -10,9 +10,9 @@ namespace Zendeza.Services.Export
     public class BDFFile : IDisposable
     {
         /// <summary>
-        /// Stores the version of BDF file format.
+        /// Stores the version of BDF file format, the only one the Version setter accepts.
         /// </summary>
-        private string _version = "0";
+        private string _version = Encoding.GetEncoding(28591).GetString(new byte[] { 255, (byte)'B', (byte)'I', (byte)'O', (byte)'S', (byte)'E', (byte)'M', (byte)'I' });
 
         /// <summary>
         /// An object that represents the local patient identification information of a BDF file.

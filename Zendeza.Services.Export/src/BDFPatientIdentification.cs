@@ -53,10 +53,11 @@ namespace Zendeza.Services.Export
 
             mysplit[1] = mysplit[1].Replace("M", Boolean.TrueString);
             mysplit[1] = mysplit[1].Replace("F", Boolean.FalseString);
-            if (!Boolean.TryParse(mysplit[1], out _gender))
+            // X (unknown) keeps the defaults: Gender has no unknown value, and Birthdate MinValue is written back as X
+            if (mysplit[1] != "X" && !Boolean.TryParse(mysplit[1], out _gender))
                 throw new Exception("Gender field is not in the correct format.");
 
-            if (!DateTime.TryParseExact(mysplit[2], "dd-MMM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out _birthdate))
+            if (mysplit[2] != "X" && !DateTime.TryParseExact(mysplit[2], "dd-MMM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out _birthdate))
                 throw new Exception("Birthdate field is not the correct format.");
 
             _name = mysplit[3];

@@ -46,7 +46,7 @@ namespace Zendeza.Services.Export
             if (mysplit.Length < 5) throw new FormatException("Input string is not the correct format. Not enough fields.");
             if (mysplit[0].ToLower() != "startdate") throw new FormatException("Input string is not the correct format. Not enough fields.");
 
-            if (!DateTime.TryParseExact(mysplit[1], "dd-MMM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out _startdate))
+            if (mysplit[1] != "X" && !DateTime.TryParseExact(mysplit[1], "dd-MMM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out _startdate))
                 throw new Exception("StartDate field is not the correct format.");
 
             _code = mysplit[2];

@@ -157,6 +157,13 @@ namespace Zendeza.Tests.Services
             Assert.Equal(768 + 2 * (4 * 2 + 60 * 2), edfFile.Length);
             Assert.Equal("+1\u0014\u0014", Encoding.ASCII.GetString(bdfFile, 768 + 192 + 12, 4));
             Assert.Equal("+1\u0014\u0014", Encoding.ASCII.GetString(edfFile, 768 + 128 + 8, 4));
+
+            // the files read back, with their default version and the unknown patient fields (X) in the header
+            var bdfBack = new BDFFile();
+            var edfBack = new EDFFile();
+            Assert.True(bdfBack.StartRead(bdfPath) && bdfBack.EndRead());
+            Assert.True(edfBack.StartRead(edfPath) && edfBack.EndRead());
+            Assert.Equal(DateTime.MinValue, edfBack.PatientID.Birthdate);
         }
 
         [Fact]
