@@ -542,7 +542,7 @@ namespace Zendeza.Services.Print
                         pages.Last().Add(new Interval(tempStart, inter.End));
 
                         // if the sheet end then put the guard if the space is in the page(width, height)
-                        if (pageSizeWithMargin.Width < _guardWidth || concat < (pageSizeWithMargin.Width * 0.80))
+                        if (pageSizeWithMargin.Width >= _guardWidth && concat < (pageSizeWithMargin.Width * 0.80))
                         {
                             isGuardDraw = true;
 
