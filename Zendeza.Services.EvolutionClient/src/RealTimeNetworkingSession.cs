@@ -227,11 +227,7 @@ namespace Zendeza.Services.EvolutionClient
         IsRunning = null;
         IsSaving = null;
         // closed while the receive thread is not reading
-        waitHandle.WaitOne();
-        stream.Close();
-        socket.Close();
-        socket = new TcpClient();
-        waitHandle.Set();
+        RunCommand(() => { stream.Close(); socket.Close(); socket = new TcpClient(); return true; });
       }
       if (!ok)
         log.Error($"Command failed.");

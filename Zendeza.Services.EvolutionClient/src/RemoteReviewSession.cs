@@ -278,11 +278,7 @@ namespace Zendeza.Services.EvolutionClient
                 IsVisca2Enabled = null;
 
                 // closed while the receive thread is not reading
-                waitHandle.WaitOne();
-                stream.Close();
-                socket.Close();
-                socket = new TcpClient();
-                waitHandle.Set();
+                RunCommand(() => { stream.Close(); socket.Close(); socket = new TcpClient(); return true; });
             }
 
             if (!result)
